@@ -1,5 +1,4 @@
-using Backend.Services;
-using Backend.Service;
+using static Backend.Services;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

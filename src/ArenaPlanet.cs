@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 public class ArenaPlanet : MonoBehaviour {
     public LocalizedText label;

@@ -3,7 +3,7 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 public class ArenaPositionInfoPanel : MonoBehaviour {
     public RectTransform rowHolder;

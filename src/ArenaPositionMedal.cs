@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 public class ArenaPositionMedal : MonoBehaviour {
     public Image icon;

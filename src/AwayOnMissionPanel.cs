@@ -1,11 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Backend;
-using Backend.Services;
-using Backend.Service;
+using static Backend.Services;
 using Backend.Model;
-using Backend.Model.CareerModel;
-using Backend.Model.Store;
+using static Backend.Model.CareerModel;
 
 public class AwayOnMissionPanel : ScreenBase
 {
@@ -84,7 +82,7 @@ public class AwayOnMissionPanel : ScreenBase
     /// </summary>
     public void SetData(string memberID)
     {
-        memberType = CrewService.GetMemberFromID(memberID);
+        memberType = Backend.Service.CrewService.GetMemberFromID(memberID);
         var memberMissionData = CrewService.GetCrewMember(memberType).GetActiveMission();
 
         if (memberMissionData == null)
@@ -95,7 +93,7 @@ public class AwayOnMissionPanel : ScreenBase
         }
         else
         {
-            memberMissionData.Log();
+            memberMissionData.Log(string.Empty);
         }
 
         //
@@ -238,7 +236,7 @@ public class AwayOnMissionPanel : ScreenBase
     /// </summary>
     public void OnPayToSkip()
     {
-        int currency = UserService.GetUser().GetBalance(Currency.Hard);
+        long currency = UserService.GetUser().GetBalance(Currency.Hard);
 
         // With enough hard currency the button is disabled until the server replies. Otherwise the
         // store opens, and buying hard currency retries this method.
@@ -250,8 +248,8 @@ public class AwayOnMissionPanel : ScreenBase
         else
         {
             // Not enough balance, open store
-            UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.HardCurrency, delegate (StoreService.BoughtItem boughtItem) {
-                if (boughtItem == StoreService.BoughtItem.HardCurrency)
+            UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.HardCurrency, delegate (Backend.Service.StoreService.BoughtItem boughtItem) {
+                if (boughtItem == Backend.Service.StoreService.BoughtItem.HardCurrency)
                 {
                     OnPayToSkip();
                 }

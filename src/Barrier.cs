@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Backend.Services;
+using static Backend.Services;
 
 /**
 * Barrier element for the level

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
-using Backend.Services;
+using static Backend.Services;
 
 [RequireComponent(typeof(BoxCollider))]
 public class BoostLane : LevelTriggerBase {

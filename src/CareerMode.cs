@@ -1,6 +1,6 @@
 using Backend;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
 using GameSparks.Api.Responses;
 using UnityEngine;
@@ -231,7 +230,7 @@ public class CareerScreen : ScreenBase
     {
         UIEvents.closeStoreEvent += OnCloseStoreEvent;
         UserService.userLeagueTicketsChangedEvent += OnUserLeagueTicketsChanged;
-        UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.LiveTickets, null);
+        UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.LiveTickets, null);
     }
 
     void OnUserLeagueTicketsChanged(int debit, int credit, int balance)
@@ -267,7 +266,7 @@ public class CareerScreen : ScreenBase
     {
         // Each tier shows its hazard tutorial before play; the flag set here has a different name
         // from the one checked in the condition.
-        if (CareerService.GetTier(CareerService.CurrentTierId) == CareerService.Tier.Pro && !UserService.User.tutorialModel.careerProTierViewed)
+        if (Backend.Service.CareerService.GetTier(CareerService.CurrentTierId) == Backend.Service.CareerService.Tier.Pro && !UserService.User.tutorialModel.careerProTierViewed)
         {
             UserService.User.tutorialModel.SetFlag("proTierTutorial", true);
             PopupManager.PopupOptions options = new PopupManager.PopupOptions
@@ -276,7 +275,7 @@ public class CareerScreen : ScreenBase
             };
             PopupManager.Show("ID_POPUP_TUTORIAL_BARRIERS_HEADER", "ID_POPUP_TUTORIAL_BARRIERS_DESCRIPTION", "ID_POPUP_OK", OnTutorialPopupDismissed, PopupManager.PopupTypes.Information, 710f, options);
         }
-        else if (CareerService.GetTier(CareerService.CurrentTierId) == CareerService.Tier.Elite && !UserService.User.tutorialModel.careerEliteTierViewed)
+        else if (Backend.Service.CareerService.GetTier(CareerService.CurrentTierId) == Backend.Service.CareerService.Tier.Elite && !UserService.User.tutorialModel.careerEliteTierViewed)
         {
             UserService.User.tutorialModel.SetFlag("eliteTierTutorial", true);
             PopupManager.PopupOptions options = new PopupManager.PopupOptions
@@ -285,7 +284,7 @@ public class CareerScreen : ScreenBase
             };
             PopupManager.Show("ID_POPUP_TUTORIAL_MINES_HEADER", "ID_POPUP_TUTORIAL_MINES_DESCRIPTION", "ID_POPUP_OK", OnTutorialPopupDismissed, PopupManager.PopupTypes.Information, 710f, options);
         }
-        else if (CareerService.GetTier(CareerService.CurrentTierId) == CareerService.Tier.Master && !UserService.User.tutorialModel.careerLegendaryTierViewed)
+        else if (Backend.Service.CareerService.GetTier(CareerService.CurrentTierId) == Backend.Service.CareerService.Tier.Master && !UserService.User.tutorialModel.careerLegendaryTierViewed)
         {
             UserService.User.tutorialModel.SetFlag("legendaryTierTutorial", true);
             PopupManager.PopupOptions options = new PopupManager.PopupOptions

@@ -6,7 +6,6 @@ using Backend.Model;
 using Backend.Model.Inventory;
 using DG.Tweening;
 using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
 using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using Models.Customization;
 
@@ -29,7 +28,7 @@ public class CategoryList : MonoBehaviour
     private Vector2 hidePos;
 
     [Serializable]
-    public class Params : ScrollRectItemsAdapter.BaseParams
+    public class Params : BaseParams
     {
         public RectTransform rowPrefab;
         public InventoryCategory[] data;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Applies suit, head, projectile, trail and emote data to the rig and keeps the current choice in

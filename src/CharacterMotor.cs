@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
-using Melletra.Utilities.Core;
 using Lorviro;
 
-[RequireComponent(typeof(CharacterControllerBase))]
+[RequireComponent(typeof(Lorviro.Core.CharacterController))]
 public class CharacterMotor : CharacterStateMachine
 {
 	[Header("Components")]
@@ -12,7 +11,7 @@ public class CharacterMotor : CharacterStateMachine
 	[SerializeField] private CharacterAnimator animator;
 	[SerializeField] private CharacterEffects effects;
 	
-	private CharacterControllerBase controller;
+	private Lorviro.Core.CharacterController controller;
 	public Transform characterMesh;
 	public Transform customUp;
 
@@ -52,7 +51,7 @@ public class CharacterMotor : CharacterStateMachine
 
 	private void Awake()
 	{
-		controller = GetComponent<CharacterControllerBase>();
+		controller = GetComponent<Lorviro.Core.CharacterController>();
 		if (!input) { input = GetComponent<InputController>(); }
 		forward = transform.forward;
 		currentState = PlayerState.Idle;

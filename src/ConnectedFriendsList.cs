@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using frame8.Logic.Misc.Other.Extensions;
-using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 
 /// <summary>
 /// Friend list with one header row at index 0 followed by one row per name.
@@ -11,14 +10,14 @@ using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
 public class ConnectedFriendsList : MonoBehaviour
 {
 	[System.Serializable]
-	public class Params : ScrollRectItemsAdapter.BaseParams {
+	public class Params : BaseParams {
 		
 		public RectTransform rowPrefab;
         public RectTransform headerRowPrefab;
 		[HideInInspector] public string[] data;
 	}
 
-	public class ItemViewsHolder : ScrollRectItemsAdapter.BaseItemViewsHolder
+	public class ItemViewsHolder : BaseItemViewsHolder
 	{
         public ConnectedFacebookFriendRow rowComp;
         public bool isHeader;
@@ -32,7 +31,7 @@ public class ConnectedFriendsList : MonoBehaviour
         }
 	}
 
-	public class ScrollRectAdapter : ScrollRectItemsAdapter.ScrollRectItemsAdapter8<Params, ItemViewsHolder>
+	public class ScrollRectAdapter : ScrollRectItemsAdapter8<Params, ItemViewsHolder>
 	{
 		/// <summary>
 		/// The same array serves height and width, whichever axis the scroll rect uses.

@@ -1,4 +1,3 @@
-using frame8.Logic.Misc.Visual.UI.MyListView;
 using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 
 public class CrewBottomBar : ScreenBase
 {
@@ -84,7 +84,7 @@ public class CrewBottomBar : ScreenBase
                 {
                     crewButtons[i].selected = true;
                     selectedMemberId = crewButtons[i].member;
-                    UIEvents.InvokeCrewMemberChangedEvent(CrewService.GetMemberIDFromMember(selectedMemberId));
+                    UIEvents.InvokeCrewMemberChangedEvent(Backend.Service.CrewService.GetMemberIDFromMember(selectedMemberId));
                 }
                 else
                 {

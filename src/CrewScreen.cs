@@ -1,5 +1,4 @@
 using GameSparks.Core;
-using Models;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

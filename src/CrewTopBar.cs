@@ -54,9 +54,9 @@ public class CrewTopBar : ScreenBase
 
 	public void UpdateData()
 	{
-		// Unknown means no member is selected yet, so the labels and colours keep their last
+		// None means no member is selected yet, so the labels and colours keep their last
 		// values.
-		if (currCrewMember == CrewMemberType.Unknown)
+		if (currCrewMember == CrewMemberType.None)
 		{
 			return;
 		}

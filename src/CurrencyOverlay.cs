@@ -1,7 +1,5 @@
 using Backend.Model;
-using Backend.Quest;
 using DG.Tweening;
-using SimpleJSON;
 using System;
 using System.Globalization;
 using UnityEngine;

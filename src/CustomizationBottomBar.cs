@@ -1,11 +1,8 @@
 using System;
 using System.Globalization;
-using Web;
 using UnityEngine;
 using UnityEngine.UI;
 using Backend.Model.Inventory;
-using Facebook.Simple.GameSparks;
-using Lootbox;
 using Models.Customization;
 
 /// <summary>
@@ -305,8 +302,8 @@ public class CustomizationBottomBar : MonoBehaviour
                 success = true;
                 if (!SelectedItem.selectedItem.ownedByUser)
                 {
-                    SelectedItem.selectedItem.SetIsOwned(true);
-                    Backend.Services.UserService.GetUser().AddInventoryItem(itemShortCode);
+                    SelectedItem.selectedItem.SetIsOwned(true, 1);
+                    Backend.Services.UserService.GetUser().AddInventoryItem(itemShortCode, 1);
                 }
             }
             Debug.Log("Customization :: PurchaseCallback :: shortCode " + item.ShortCode + " :: quantity " + item.Quantity);

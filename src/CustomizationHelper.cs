@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Backend.Model.Inventory;
-using Backend.Hypercasual.Scripts.Database;
 
 public class CustomizationHelper : MonoBehaviour
 {  

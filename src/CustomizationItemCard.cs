@@ -1,6 +1,4 @@
 using System;
-using Web;
-using Facebook.Simple.GameSparks;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
 using Backend.Model;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 /// <summary>

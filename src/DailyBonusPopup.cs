@@ -10,7 +10,7 @@ public class DailyBonusPopup : ScreenBase {
 		base.Init();
 
 		// hide initially
-		Hide(show : false);
+		Hide(instant : false);
 
 		UIEvents.showDailyBonusPopupEvent += ShowDailyBonusPane;
 	}
@@ -24,7 +24,7 @@ public class DailyBonusPopup : ScreenBase {
 	}
 
 	public override void OnClose() {
-		Hide(show : false);
+		Hide(instant : false);
 
 		UIEvents.InvokeDailyBonusPopupHiddenEvent();
 	}
@@ -32,7 +32,7 @@ public class DailyBonusPopup : ScreenBase {
 	void ShowDailyBonusPane() {
 		// The event is ignored unless the locker room is the current screen.
 		if(UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen) {
-			Show(show : false);
+			Show(instant : false);
 
 			dailyBonusPanel.Show();
 		}

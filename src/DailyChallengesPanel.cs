@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Backend.Model;
-using Backend.Services;
-using UI.Popups;
+using static Backend.Services;
 using UnityEngine;
 
 /// <summary>

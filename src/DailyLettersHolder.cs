@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Panel for daily-letter progress, its timer and the loot crate reward, locked below the unlock

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using DG.Tweening;
-using Stores;
 
 /// <summary>
 /// Speech bubble whose height follows its translated text and which pops in with a scale bounce

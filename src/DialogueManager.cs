@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 
 using DG.Tweening;
 

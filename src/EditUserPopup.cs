@@ -28,7 +28,7 @@ public class EditUserPopup : PopupBase {
 		// Being the last sibling makes it draw above the other UI under the same parent.
 		transform.SetAsLastSibling();
 		// Every opening starts on the name tab.
-		tabHolder.SetSelected("name", animated : true);
+		tabHolder.SetSelected("name", invokeCallback : true);
 		gameObject.SetActive(true);
 	}
 

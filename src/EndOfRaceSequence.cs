@@ -1,6 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Only the first instance registers; static Start and End do nothing when there is none.

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 using Backend;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Row for one endless mission, showing its progress and letting the player skip it for soft

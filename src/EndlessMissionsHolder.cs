@@ -1,7 +1,6 @@
 using System;
 using Backend.Model;
-using Backend.Service.Localization;
-using Backend.Services;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

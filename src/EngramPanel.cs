@@ -1,14 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Backend.Model;
-using Backend.Service;
 using System.Collections;
 using Backend.Model.Inventory;
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
 using Models.Customization;
-using Backend.Animation;
 using UnityEngine.Analytics.Experimental;
 
 /// <summary>
@@ -128,7 +126,7 @@ public class EngramPanel : ScreenBase {
     /// <summary>
     /// The close area is locked for 1 second before the player can dismiss.
     /// </summary>
-    public void ShowLootItemEvent(LootCrateItemModel item, bool previouslyOwned = false, string rewardLabel = null, CareerService.Tier tier = CareerService.Tier.None, string arenaLabel = null, bool _haveNextScreen = false) {
+    public void ShowLootItemEvent(LootCrateItemModel item, bool previouslyOwned = false, string rewardLabel = null, Backend.Service.CareerService.Tier tier = Backend.Service.CareerService.Tier.None, string arenaLabel = null, bool _haveNextScreen = false) {
         DisableCloseButtonTime(1);
         haveNextScreen = _haveNextScreen;
 
@@ -155,7 +153,7 @@ public class EngramPanel : ScreenBase {
     /// Customization types need an inventory entry with item.shortCode. ItemCategory needs a
     /// category with that shortCode.
     /// </summary>
-    public void SetData(LootCrateItemModel item, bool previouslyOwned, string rewardLabelText = null, CareerService.Tier tier = CareerService.Tier.None, string arenaLabelText = null) {
+    public void SetData(LootCrateItemModel item, bool previouslyOwned, string rewardLabelText = null, Backend.Service.CareerService.Tier tier = Backend.Service.CareerService.Tier.None, string arenaLabelText = null) {
 
         this.item = item;
         Color itemRarityColor = Color.white;
@@ -378,14 +376,14 @@ public class EngramPanel : ScreenBase {
                 }
                 // The boss block appears when any of the three reward details is given. It then
                 // replaces the new/duplicate callout.
-                if (rewardLabelText == null && tier == CareerService.Tier.None && arenaLabelText == null) {
+                if (rewardLabelText == null && tier == Backend.Service.CareerService.Tier.None && arenaLabelText == null) {
                     bossHolder.SetActive(false);
                 } else {
                     bossHolder.SetActive(true);
                     rewardLabel.text = rewardLabelText;
                     showCallout = false;
 
-                    if (tier != CareerService.Tier.None) {
+                    if (tier != Backend.Service.CareerService.Tier.None) {
                         // Tier names build both keys, e.g. "ID_LEAGUE_<TIER>_HEADER_UNFORMATTED"
                         // and "league_<tier>_color".
                         leagueLabel.text = Localization.GetLocalizedString("ID_LEAGUE_" + tier.ToString().ToUpper() + "_HEADER_UNFORMATTED");

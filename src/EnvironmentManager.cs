@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.IO;
 using Backend;
-using Backend.Service.AssetBundleService;
+using static Backend.Service.AssetBundleService;
 
 public class EnvironmentManager : MonoBehaviour {
 	[System.Serializable]

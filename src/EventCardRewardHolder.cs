@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Backend.Model;
-using Backend.Model.EventsMetaDataModel;
-using Backend.Model.EventsProgressionModel;
-using Backend.Services;
+using static Backend.Model.EventsMetaDataModel;
+using static Backend.Model.EventsProgressionModel;
+using static Backend.Services;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Backend.Model.EventsMetaDataModel;
-using Backend.Services;
+using static Backend.Model.EventsMetaDataModel;
+using static Backend.Services;
 using UnityEngine.UI;
 
 public class EventInfoPopup : ScreenBase

@@ -1,7 +1,7 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Backend.Service;
-using Backend.Services;
-using Backend.Model.EventsMetaDataModel;
+using static Backend.Model.EventsMetaDataModel;
 
 public class EventLeaderboardsPopup : ScreenBase
 {
@@ -54,7 +54,7 @@ public class EventLeaderboardsPopup : ScreenBase
         // The error message is reset on each show and reappears only if the request fails.
         errorMessageHolder.SetActive(false);
 
-        var eventData = EventsService.MetaData.GetEventById(EventsService.CurrentEventId);
+        var eventData = Backend.Services.EventsService.MetaData.GetEventById(Backend.Services.EventsService.CurrentEventId);
 
         // The header key is the event title with "_LC" appended.
         headerLabel.key = eventData.title + "_LC";

@@ -1,7 +1,7 @@
 using Backend.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 
 public class EventRewardHeaderRow : MonoBehaviour
 {

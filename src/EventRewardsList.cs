@@ -1,12 +1,12 @@
 using Backend.Model;
-using Backend.Model.EventsMetaDataModel;
-using Backend.Services;
+using static Backend.Model.EventsMetaDataModel;
+using static Backend.Services;
 using System.Collections.Generic;
 using System.Security.Policy;
 using UnityEngine;
 using UnityEngine.UI;
 using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MyListView;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 
 /// <summary>
 /// Contact point for our adapter. Instantiation; initialization with item count; item updates all happen (indirectly) through this class
@@ -15,7 +15,7 @@ public class EventRewardsList : MonoBehaviour
 {
     // Two types of cells: a header row and a regular reward row. These are prefabs that will be instantiated as needed
     [System.Serializable]
-    public class Params : ScrollRectItemsAdapter.BaseParams
+    public class Params : BaseParams
     {
         public RectTransform headerRowPrefab;
         public RectTransform regularRowPrefab;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Backend.Services;
+using static Backend.Services;
 using Backend.Model;
 
 public class EventRewardsPopup : ScreenBase

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 using Backend.Model;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 
 public class EventsPod : MonoBehaviour {
     public LocalizedTimer timer;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Backend;
 using Backend.Model;
-using Backend.Model.EventsMetaDataModel;
+using static Backend.Model.EventsMetaDataModel;
 using Backend.Service;
 using DG.Tweening;
 using GameSparks.Api.Responses;
@@ -290,7 +290,7 @@ public class EventsScreen : ScreenBase
 	{
 		// Fee and currency come from the selection evaluated by OnSelectionChanged.
 		int cost = Services.EventsService.MetaData.events[currentEventIdx].entryFees[0].amount;
-		int balance = Services.UserService.User.GetBalance(playCurrencyType);
+		long balance = Services.UserService.User.GetBalance(playCurrencyType);
 		if(balance < cost)
 		{
 			switch(playCurrencyType)

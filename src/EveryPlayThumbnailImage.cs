@@ -77,7 +77,7 @@ public class EveryPlayThumbnailImage : MonoBehaviour {
     void OnScoreAdded(ScoreManager.ScoreType type, int additionalScore, int totalScore)
     {
         // Start scores are not counted, and only one automatic thumbnail is taken per race.
-        if (type == ScoreManager.ScoreType.Start || thumbnailTaken)
+        if (type == ScoreManager.ScoreType.StartShot || type == ScoreManager.ScoreType.PerfectStartShot || thumbnailTaken)
             return;
 
         scoreAddedCount++;

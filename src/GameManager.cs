@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using Backend;
-using Stores;
 using UnityEngine;
 
 using Debug = UnityEngine.Debug;

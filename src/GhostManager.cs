@@ -6,7 +6,7 @@ using Backend.Model;
 using Lorviro.Recording;
 using UnityEngine;
 using Random = System.Random;
-using Backend.Model.CareerModel;
+using static Backend.Model.CareerModel;
 
 /// <summary>
 /// Keeps the ghosts loaded for the current race, keyed by ghost id, and saves the player's

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 using System.Globalization;
 
 public class HighScoreHolder : MonoBehaviour

@@ -7,6 +7,13 @@ using UnityEngine.UI;
 	/// </summary>
 	public class IconButton : UIButtonBase
 	{
+		/// <summary>Indices into iconTextures of the icons callers ask for by name.</summary>
+		public enum Icons
+		{
+			NONE,
+			CHECK
+		}
+
 		[Header("Icon Button")] public Image icon;
 		public Sprite[] iconTextures;
 		public bool flipH;

@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Inbox list: shows only messages of type "inbox" in a recycling scroll view and shows a

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Inbox screen with two tabs: "inbox" and "messages". Any tab id other than "messages" shows the

@@ -1,5 +1,5 @@
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

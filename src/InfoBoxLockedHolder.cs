@@ -1,6 +1,6 @@
 using System;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -31,15 +31,15 @@ public class InfoBoxLockedHolder : MonoBehaviour
                 requirementLabel.SetParam("ID_LEAGUE_" + prereqLevel.tierId.ToString().ToUpper() + "_HEADER");
                 string goldPhrase = "ID_UNLOCK_REQUIREMENT_GOLD_ALL_LEVELS";
 
-                switch (CareerService.GetTier(prereqLevel.tierId))
+                switch (Backend.Service.CareerService.GetTier(prereqLevel.tierId))
                 {
-                    case CareerService.Tier.None:
+                    case Backend.Service.CareerService.Tier.None:
                         goldPhrase = "ID_UNLOCK_REQUIREMENT_GOLD_ALL_LEVELS";
                         break;
-                    case CareerService.Tier.Regular:
+                    case Backend.Service.CareerService.Tier.Regular:
                         goldPhrase = "ID_UNLOCK_REQUIREMENT_BRONZE_ALL_LEVELS";
                         break;
-                    case CareerService.Tier.Pro:
+                    case Backend.Service.CareerService.Tier.Pro:
                         goldPhrase = "ID_UNLOCK_REQUIREMENT_SILVER_ALL_LEVELS";
                         break;
                 }

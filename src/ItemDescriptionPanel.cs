@@ -72,9 +72,9 @@ public class ItemDescriptionPanel : MonoBehaviour {
 			else {
                 descriptionLabel.key = $"ID_CUSTOMIZATION_DESCRIPTION_LOOT_CRATE";
 			}
-            if (selectedItem.statsType != Backend.Model.Inventory.InventoryItem.StatsTypes.None) {
+            if (selectedItem.statsType != Backend.Model.Inventory.InventoryItem.StatsType.None) {
                 // The key comes from the enum name in upper case, so the key suffix follows any
-                // rename of a StatsTypes member.
+                // rename of a StatsType member.
                 statsLabel.key = $"ID_CUSTOMIZATION_STATS_{selectedItem.statsType.ToString().ToUpper()}";
                 statsLabel.gameObject.SetActive(true);
                 statsHolder.gameObject.SetActive(true);

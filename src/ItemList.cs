@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Backend.Model.Inventory;
 using DG.Tweening;
-using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -14,7 +13,7 @@ using UnityEngine.Purchasing;
 public class ItemList : MonoBehaviour
 {
     [Serializable]
-    public class Params : ScrollRectItemsAdapter.BaseParams
+    public class Params : BaseParams
     {
         public RectTransform rowPrefab;
         public InventoryItem[] data;
@@ -22,7 +21,7 @@ public class ItemList : MonoBehaviour
         [HideInInspector] public System.Action<int, string> selectAction;
     }
 
-    public class ItemViewsHolder : ScrollRectItemsAdapter.BaseItemViewsHolder
+    public class ItemViewsHolder : BaseItemViewsHolder
     {
         public CustomizationItemCard rowComp;
         public void UpdateComponents(){
@@ -30,7 +29,7 @@ public class ItemList : MonoBehaviour
         }
     }
 
-    public class ScrollRectAdapter : ScrollRectItemsAdapter.ScrollRectItemsAdapter8<Params, ItemViewsHolder>
+    public class ScrollRectAdapter : ScrollRectItemsAdapter8<Params, ItemViewsHolder>
     {
         /// <summary>
         /// One entry per item, all equal to the prefab's width or height depending on scroll

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Background effects: the top glow always fades in, and the right gradient depends on the game

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-using Backend.Services;
-using Backend.Model.EventsMetaDataModel;
+using static Backend.Services;
+using static Backend.Model.EventsMetaDataModel;
 
 /// <summary>
 /// Fills ghost slots in the order the ghosts load, playing a sound for each one.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Backend.Model.CareerModel;
+using static Backend.Model.CareerModel;
 
 /// <summary>
 /// Header strip of the loading screen: mode title, subtitle, an optional banner and an optional VS

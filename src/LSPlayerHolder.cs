@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Backend;
 using Backend.Model;
 using DG.Tweening;
-using Backend.Model.EventsMetaDataModel;
+using static Backend.Model.EventsMetaDataModel;
 
 /// <summary>
 /// Player card that slides in from the side. The local user's card comes from the left, and the

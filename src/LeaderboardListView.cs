@@ -1,5 +1,5 @@
 using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MyScrollView;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using System;
 using UnityEngine;
 using Backend.Service;
@@ -67,7 +67,7 @@ public class LeaderboardListView : MonoBehaviour
 
     //* These Params items are set inside the inspector
     [Serializable]
-    public class Params : ScrollRectItemsAdapter.BaseParams
+    public class Params : BaseParams
     {
         public RectTransform rowPrefab;
         [HideInInspector]
@@ -75,7 +75,7 @@ public class LeaderboardListView : MonoBehaviour
     }
 
     //* Views holder class containing references to UI components present in all item prefabs
-    public class ItemViewsHolder : ScrollRectItemsAdapter.BaseItemViewsHolder
+    public class ItemViewsHolder : BaseItemViewsHolder
     {
         public LeaderboardRow rowComp;
 

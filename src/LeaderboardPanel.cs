@@ -5,8 +5,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Backend;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Leaderboard overlay that steps through every level of every arena in order, fetching finish-time
@@ -71,10 +70,10 @@ public class LeaderboardPanel : ScreenBase
         stepperHeader.text = Localization.GetLocalizedString("ID_" + arenaId + "_NAME") + " " + Localization.GetLocalizedString("ID_LEAGUE_" + tierId.ToUpper() + "_HEADER");
         stepperSubHeader.key = "ID_" + levelId.ToUpper() + "_NAME";
 
-        LeaderboardService.GetLeaderboardForTierAndLevel(tierId, levelId, LeaderBoardResponse, "FINISH_TIME");
+        Backend.Service.LeaderboardService.GetLeaderboardForTierAndLevel(tierId, levelId, LeaderBoardResponse, "FINISH_TIME");
     }
 
-    void LeaderBoardResponse(bool success, LeaderboardService.LeaderboardItem[] data)
+    void LeaderBoardResponse(bool success, Backend.Service.LeaderboardService.LeaderboardItem[] data)
     {
         if (success)
         {
@@ -86,7 +85,7 @@ public class LeaderboardPanel : ScreenBase
         }
     }
 
-    void UpdateList(LeaderboardService.LeaderboardItem[] data)
+    void UpdateList(Backend.Service.LeaderboardService.LeaderboardItem[] data)
     {
         listView.UpdateData(data);
         UpdateStepperButtonStates();

@@ -1,6 +1,6 @@
 using Backend.Model;
 using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.UI;
 

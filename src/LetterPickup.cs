@@ -1,4 +1,4 @@
-using Backend.Services;
+using static Backend.Services;
 using UnityEngine;
 
 public class LetterPickup : Pickup {

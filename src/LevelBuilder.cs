@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine.Events;
-using Backend.Services;
+using static Backend.Services;
 
 public class LevelBuilder : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Backend.Model;
 using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// One slot in the level carousel. Its slot (CardPosition) is fixed, and the level it shows changes

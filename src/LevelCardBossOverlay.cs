@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using Backend.Model.Inventory;
 
 /// <summary>
@@ -51,9 +50,9 @@ public class LevelCardBossOverlay : MonoBehaviour
 		CareerProgressionModel.Level progression = Backend.Services.CareerService.GetLevelProgression (level.arenaId, level.tierId, level.id);
 		// The check icon appears only once the current streak equals the level's required streak.
 		if (progression != null && progression.currentStreak == level.streak)
-			infoButton.SetIcon (IconButton.Icons.CHECK);
+			infoButton.SetIcon ((int)IconButton.Icons.CHECK);
 		else
-			infoButton.SetIcon (IconButton.Icons.NONE);
+			infoButton.SetIcon ((int)IconButton.Icons.NONE);
 	}
 
 	public void SetActive (bool value)

@@ -3,10 +3,9 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Backend.Model;
-using Backend.Model.CareerModel;
+using static Backend.Model.CareerModel;
 using Backend;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using GameSparks.Api.Messages;
 
 using Type = Backend.Model.CareerModel.Level.Type;

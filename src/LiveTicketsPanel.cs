@@ -1,7 +1,5 @@
-using Backend.State;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 using System.Collections.Generic;
 using System.Linq;

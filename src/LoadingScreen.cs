@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using frame8.Logic.Misc.Other.Extensions;
-using Com.LuisPedroFonseca.ProCamera2D;
 
 /// <summary>
 /// Shows loading progress.

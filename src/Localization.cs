@@ -158,7 +158,7 @@ public class Localization
 	/// Unlike the single-argument overload, this one skips the ready check and the "ID_" prefix
 	/// rule. It only requires that data exists and contains the key.
 	/// </summary>
-	public static string GetLocalizedString(string key, object[] parameters)
+	public static string GetLocalizedString(string key, params object[] parameters)
 	{
 		if (parameters == null || parameters.Length == 0)
 		{

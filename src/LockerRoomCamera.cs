@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 using Lorviro;
 public class LockerRoomCamera : MonoBehaviour {
 

@@ -1,11 +1,10 @@
 using UnityEngine;
 using DG.Tweening;
 using Backend;
-using Backend.Service;
 using Backend.Model;
 using System.Collections.Generic;
 using System.Collections;
-using Backend.Services;
+using static Backend.Services;
 using Lorviro;
 
 /// <summary>

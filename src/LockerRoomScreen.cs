@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using Backend;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using GameSparks.Api.Responses;
 using UnityEngine;
 using UnityEngine.Events;
@@ -179,7 +178,7 @@ public class LockerRoomScreen : ScreenBase
 		}
 		else
 		{
-			UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.Offer);
+			UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.Offer);
 		}
 	}
 
@@ -274,7 +273,7 @@ public class LockerRoomScreen : ScreenBase
 		// ends the wait and neither remains subscribed.
 		UIEvents.closeStoreEvent += OnCloseStoreEvent;
 		UserService.userEnergyTicketsChangedEvent += OnUserEnergyTicketsChangedEvent;
-		UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.LiveTickets, null, true);
+		UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.LiveTickets, null, true);
 	}
 
 	void OnUserEnergyTicketsChangedEvent(int debit, int credit, int balance)

@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 public class LootCrateController : MonoBehaviour {
     #region Public Vars

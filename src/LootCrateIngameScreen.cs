@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Shows the crate count and sets the animator to the first crate's rarity.

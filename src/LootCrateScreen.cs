@@ -1,16 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
 using Backend.Model;
 using Models.Customization;
 using Backend.Model.Inventory;
-using Models;
-using Backend.Service;
 using Backend;
-using Analytics;
-using Backend.Service.Model;
 
 /// <summary>
 /// Crate-opening screen: snapshots the inventory when a crate pops, shows each item won through the
@@ -142,7 +138,7 @@ public class LootCrateScreen : ScreenBase
 			Debug.Log ("OnEngramClickedEvent inventoryItem :: null");
 		}
 
-		UIEvents.InvokeShowLootItemEvent (item, previouslyOwned, null, CareerService.Tier.None, null, haveNextScreen);
+		UIEvents.InvokeShowLootItemEvent (item, previouslyOwned, null, Backend.Service.CareerService.Tier.None, null, haveNextScreen);
     }
 
 	public void ShowItemCategory(LootCrateItemModel item, bool haveNextScreen = false)
@@ -166,11 +162,11 @@ public class LootCrateScreen : ScreenBase
 		UIEvents.EngramAllCollected ();
 	}
 
-	public void ShowLootItemEvent(LootCrateItemModel item, bool previouslyOwned = false, string rewardLabel = null, CareerService.Tier tier = CareerService.Tier.None, string arenaLabel = null, bool haveNextScreen = false)
+	public void ShowLootItemEvent(LootCrateItemModel item, bool previouslyOwned = false, string rewardLabel = null, Backend.Service.CareerService.Tier tier = Backend.Service.CareerService.Tier.None, string arenaLabel = null, bool haveNextScreen = false)
 	{
 		// A plain crate item (no reward label, tier or arena label) keeps the bottom bar; any of
 		// those shows the engram panel and hides the bar.
-		if(rewardLabel == null && tier == CareerService.Tier.None && arenaLabel == null)
+		if(rewardLabel == null && tier == Backend.Service.CareerService.Tier.None && arenaLabel == null)
 		{
 			bottomBar.gameObject.SetActive (true);
 		} else {
@@ -188,7 +184,7 @@ public class LootCrateScreen : ScreenBase
 
 	public void ShowInfo()
 	{
-        Analytics.AnalyticsManager.ScreenVisit("InfoPopup_LootCrate");
+        AnalyticsManager.ScreenVisit("InfoPopup_LootCrate");
 
         PopupManager.Show ("ID_POPUP_LOOT_CRATES_HEDER", "ID_POPUP_LOOT_CRATES_INFO", PopupManager.PopupTypes.Information, 710f);
 	}
@@ -203,12 +199,12 @@ public class LootCrateScreen : ScreenBase
 			PopupManager.Show(model.GetHeader(), model.GetMessage(), PopupManager.PopupTypes.Warning, -1);
 			return;
 		}
-		UIEvents.InvokeGoToStoreEvent (StoreService.BoughtItem.LootCrate);
+		UIEvents.InvokeGoToStoreEvent (Backend.Service.StoreService.BoughtItem.LootCrate);
 	}
 
-	void PurchaseComplete(StoreService.BoughtItem boughtItem)
+	void PurchaseComplete(Backend.Service.StoreService.BoughtItem boughtItem)
 	{
-		if(boughtItem == StoreService.BoughtItem.LootCrate)
+		if(boughtItem == Backend.Service.StoreService.BoughtItem.LootCrate)
 		{
 			LockerRoomManger.InvokeShowNextLootcrateEvent();
 		}

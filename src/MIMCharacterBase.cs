@@ -7,6 +7,7 @@ public class MIMCharacterBase : StateMachine
 {
     [System.Flags]
 	public enum Actions {
+		None = 0,
 		Aim = 1 << 0,
 		Shoot = 1 << 1,
 		Teleport = 1 << 2

@@ -142,7 +142,7 @@ public class MIMPlayerProjectile : MIMProjectileBase
         Lorviro.IBCamera.Punch(Vector3.forward, 4.0f);
 
         zKickEffect.SetActive(false);
-        parent.StopLoopingAudio();
+        ((MIMPlayer)parent).StopLoopingAudio();
     }
 
     public override void Launch(Vector3 origin, Vector3 direction, float speed, float chargePower, bool overcharge = false)
@@ -380,7 +380,7 @@ public class MIMPlayerProjectile : MIMProjectileBase
 
 		// The ball breaks the barrier only while overcharged or shielded; otherwise it just plays
 		// the bounce audio.
-		if (this.CurrentState == ProjectileState.Overcharged || parent.powerups.ShieldEnabled)
+		if ((ProjectileState)this.CurrentState == ProjectileState.Overcharged || parent.powerups.ShieldEnabled)
         {
             TrackingManager.Track(TrackingManager.Type.BarrierBreaks);
 

@@ -1,13 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Backend.Services;
-using Backend.Service;
+using static Backend.Services;
 using Backend.Model.Message;
 using Backend.Model;
 using Backend.Model.Inventory;
-using Analytics;
 using UnityEngine.Events;
-using Backend.Model.EndlessModels;
 using GameSparks.Core;
 using GameSparks.Api.Responses;
 
@@ -146,7 +143,7 @@ public class MenuTopBarScreen : ScreenBase
 		levelbarOverlay.UpdateData (false);
 	}
 
-	void OnGoToStoreEvent(StoreService.BoughtItem type, UnityAction<StoreService.BoughtItem> callback = null)
+	void OnGoToStoreEvent(Backend.Service.StoreService.BoughtItem type, UnityAction<Backend.Service.StoreService.BoughtItem> callback = null)
 	{
 		// Entering the store hides every top-bar button; CloseStoreEvent restores those for the
 		// current screen.

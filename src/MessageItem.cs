@@ -178,7 +178,7 @@ public class MessageItem : MonoBehaviour
 				// state follows the server.
 				ServiceHelper.SendEventData ("MESSAGE_CLAIM", sendData, (success, response) => 
 					{
-                        MessagesService.SetData(response.ScriptData.GetGSDataList("messages"));
+                        Backend.Services.MessagesService.SetData(response.ScriptData.GetGSDataList("messages"));
 
                         refreshFunction();
 					}
@@ -205,7 +205,7 @@ public class MessageItem : MonoBehaviour
                     sendData.Add("id", message.id);
                     ServiceHelper.SendEventData("MESSAGE_CLAIM", sendData, (success, response) =>
                     {
-                        MessagesService.SetData(response.ScriptData.GetGSDataList("messages"));
+                        Backend.Services.MessagesService.SetData(response.ScriptData.GetGSDataList("messages"));
                         refreshFunction();
                         HideFunction();
 

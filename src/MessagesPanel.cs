@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Backend.Services;
+using static Backend.Services;
 using Backend.Model;
-using frame8.Logic.Misc.Visual.UI;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 
 /// <summary>
 /// Inbox panel that shows only messages whose type is "messages" in a recycling list, with a notice
@@ -18,7 +18,7 @@ public class MessagesPanel : ScreenBase
 	public Params adapterParams;
 
 	[System.Serializable]
-	public class Params : ScrollRectItemsAdapter.BaseParams
+	public class Params : BaseParams
 	{
 		public RectTransform rowPrefab;
 
@@ -28,7 +28,7 @@ public class MessagesPanel : ScreenBase
 		public System.Action refreshAction;
 	}
 
-	public class ItemViewsHolder : ScrollRectItemsAdapter.BaseItemViewsHolder
+	public class ItemViewsHolder : BaseItemViewsHolder
 	{
 		public MessageItem rowComp;
 
@@ -43,7 +43,7 @@ public class MessagesPanel : ScreenBase
 		}
 	}
 
-	public class ScrollRectAdapter : ScrollRectItemsAdapter.ScrollRectItemsAdapter8<Params, ItemViewsHolder>
+	public class ScrollRectAdapter : ScrollRectItemsAdapter8<Params, ItemViewsHolder>
 	{
 		float[] sizes;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Backend.Services;
+using static Backend.Services;
 
 public class Mine : LevelTriggerBase {
 

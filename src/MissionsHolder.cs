@@ -1,14 +1,11 @@
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using GameSparks.Api.Messages;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
 using Backend;
 using UnityEngine.UI;
-using Rewards.UI;
-using Rewards;
 
 /// <summary>
 /// Tab host for the achievements and daily bonus pages inside the profile panel; it keeps the

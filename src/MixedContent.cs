@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GameSparks.Core;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Builds a vertical stack of localized text and image items from a list of content models.

@@ -4,8 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 
 public class MixedContentScreen : ScreenBase {
     public GameObject content;

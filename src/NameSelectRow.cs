@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Name select row in settings screen. This row indicated what service we are connected with

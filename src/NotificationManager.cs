@@ -103,7 +103,7 @@ public class NotificationManager : ScreenBase
     /// <param name="message">Body of message</param>
     /// <param name="callback">callback to be invoked on tap</param>
     /// <param name="invokeAutoHideCallback">whether the callback should be fired when the notification auto-hides</param>
-    public static void ShowNotification(string id, CrewMemberType character, string message, UnityAction<string> callback, bool invokeAutoHideCallback = false )
+    public static void ShowNotification(string id, CrewMemberType character, string message, UnityAction<string> callback = null, bool invokeAutoHideCallback = false )
     {
         CrewStyleData crewData = CrewStyleDataModel.GetDataByMemberID(character);
         // Crew toasts always use font size 20 and a flipped face image.

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
 using DG.Tweening;
-using Backend.Services;
+using static Backend.Services;
 using System.Globalization;
 using GameSparks.Core;
 using GameSparks.Api.Messages;

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Backend.Services;
-using Transitions;
+using static Backend.Services;
 using System.Collections.Generic;
 
 public class OverlayScreen : ScreenBase {

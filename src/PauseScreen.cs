@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 using Backend.Model;
 
 

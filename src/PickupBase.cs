@@ -1,5 +1,5 @@
 using UnityEngine;
-using Backend.Service.AssetBundleService;
+using static Backend.Service.AssetBundleService;
 
 /// <summary>
 /// Like Pickup, but in world space, with a variant loaded from an asset bundle, and without the

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 public class PlanetDisplay : MonoBehaviour {
 

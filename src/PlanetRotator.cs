@@ -1,7 +1,6 @@
 using UnityEngine;
 using Backend.Model;
-using Backend.Services;
-using Backend.MetaData;
+using static Backend.Services;
 using DG.Tweening;
 
 /// <summary>

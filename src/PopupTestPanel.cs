@@ -5,8 +5,7 @@ using System.Collections.Generic;
 
 using Backend;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 
 public class PopupTestPanel : MonoBehaviour
 {
@@ -118,7 +117,7 @@ public class PopupTestPanel : MonoBehaviour
     {
         PopupManager.ShowStorePopup("ID_POPUP_OUT_OF_CREDITS_HEADER", "ID_POPUP_OUT_OF_CREDITS_MESSAGE", "ID_POPUP_OK", null, "ID_POPUP_GO_TO_STORE", () =>
         {
-            UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.SoftCurrency);
+            UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.SoftCurrency);
 
         }, PopupManager.PopupTypes.Default);
     }
@@ -127,7 +126,7 @@ public class PopupTestPanel : MonoBehaviour
     {
         PopupManager.ShowStorePopup("ID_POPUP_OUT_OF_GEMS_HEADER", "ID_POPUP_OUT_OF_GEMS_MESSAGE", "ID_POPUP_OK", null, "ID_POPUP_GO_TO_STORE", () =>
         {
-            UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.HardCurrency);
+            UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.HardCurrency);
 
         }, PopupManager.PopupTypes.Default);
     }
@@ -172,7 +171,7 @@ public class PopupTestPanel : MonoBehaviour
         PopupManager.UnlockPopupData data3 = new PopupManager.UnlockPopupData("ID_POPUP_UNLOCK_ARENA_HEADER", "ID_POPUP_UNLOCK_" + regionID + "_DESCRIPTION", "Arena", UnlockPopupDismissed);
         unlockMessageQueue.Enqueue(data3);
 
-        CareerService.Tier tier = CareerService.Tier.Master;
+        Backend.Service.CareerService.Tier tier = Backend.Service.CareerService.Tier.Master;
         PopupManager.UnlockPopupData data4 = new PopupManager.UnlockPopupData("ID_POPUP_UNLOCK_" + tier.ToString().ToUpper() + "_LEAGUE_HEADER", "ID_POPUP_UNLOCK_" + tier.ToString().ToUpper() + "_LEAGUE_DESCRIPTION", tier.ToString(), UnlockPopupDismissed);
         unlockMessageQueue.Enqueue(data4);
 

@@ -1,7 +1,5 @@
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
-using GameData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using Backend;
-using Backend.Services;
-using Backend.Service;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -116,7 +115,7 @@ public class ProfileHolder : ScreenBase
 		Hide();
 		profilePanel.Hide();
 		// These handlers are added only in OnChangeDisplayName and are removed here.
-		AuthService.displayNameChangedEvent -= OnDisplayNameChanged;
+		Backend.Service.AuthService.displayNameChangedEvent -= OnDisplayNameChanged;
 		UIEvents.flagChanged -= OnFlagChanged;
 	}
 
@@ -297,8 +296,8 @@ public class ProfileHolder : ScreenBase
 	{
 		// Removing before adding keeps exactly one subscription however often the button is
 		// pressed.
-		AuthService.displayNameChangedEvent -= OnDisplayNameChanged;
-		AuthService.displayNameChangedEvent += OnDisplayNameChanged;
+		Backend.Service.AuthService.displayNameChangedEvent -= OnDisplayNameChanged;
+		Backend.Service.AuthService.displayNameChangedEvent += OnDisplayNameChanged;
 
 		UIEvents.flagChanged -= OnFlagChanged;
 		UIEvents.flagChanged += OnFlagChanged;

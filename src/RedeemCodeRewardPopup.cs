@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Backend;
 using Backend.Model;
 using Backend.Model.Inventory;
-using Backend.Services;
+using static Backend.Services;
 using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.UI;

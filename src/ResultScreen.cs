@@ -1,5 +1,4 @@
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
 using GameSparks.Core;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Backend.Service.RaceService;
+using static Backend.Service.RaceService;
 using Lorviro;
 using System.Collections;
 using UnityEngine;

@@ -37,7 +37,7 @@ public class ResultScreenTokenHolder : MonoBehaviour {
 
         // Unknown token types leave every field unchanged, so finalTokenSid may stay empty and
         // finalTokenAmount may keep an earlier value.
-        if (member != CrewMemberType.NONE) {
+        if (member != CrewMemberType.None) {
             tokens = 0;
             CrewStyleData style = CrewStyleDataModel.GetDataByMemberID(member);
 

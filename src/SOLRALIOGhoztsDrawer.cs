@@ -1,14 +1,12 @@
 using Backend;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 using Random = UnityEngine.Random;
-using TournamentService = Backend.Services.TournamentService;
 
 
 public class SOLRALIOGhoztsDrawer : ScreenBase
@@ -149,11 +147,11 @@ public class SOLRALIOGhoztsDrawer : ScreenBase
 		replaceGhostButton.disabled = true;
 		UIManager.instance.topBarScreen.disableCurrencyEvents = false;
 		if (UserService.User.GetBalance(Currency.Hard) < TournamentService.divisions.replaceGhostCost)
-			UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.HardCurrency, boughtItem =>
+			UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.HardCurrency, boughtItem =>
 			{
 				// Only this store outcome continues the replacement; any other result leaves the
 				// button disabled and the ghost unchanged.
-				if (boughtItem == StoreService.BoughtItem.GotoNextStore)
+				if (boughtItem == Backend.Service.StoreService.BoughtItem.HardCurrency)
 				{
 					UIManager.instance.shopPanel.OnClose();
 

@@ -3,12 +3,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
-using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.Common;
 using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using GameSparks.Api.Responses;
 using frame8.Logic.Misc.Visual.UI;
 using DG.Tweening;
@@ -45,7 +42,7 @@ public class SOLRALIOListView : MonoBehaviour
 			// An empty timerKey means no row shows the league timer.
 			string timerKey = string.Empty;
 
-			TimerService.TimerData lTimer = TimerService.GetTimer("leagueInstance");
+			TimerModel lTimer = TimerService.GetTimer("leagueInstance");
 			if (lTimer != null)
 			{
 				timerKey = "leagueInstance";
@@ -382,7 +379,7 @@ public class SOLRALIOListView : MonoBehaviour
 
 	void OnShowTicketStore()
 	{
-		UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.LiveTickets);
+		UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.LiveTickets);
 	}
 
 	void OnShowTicketAd()

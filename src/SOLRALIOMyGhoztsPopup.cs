@@ -2,12 +2,9 @@ using Backend;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
-using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.Common;
 using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using Backend.Model;
-using Backend.Services;
-using Ghost;
+using static Backend.Services;
 
 public class SOLRALIOMyGhoztsPopup : ScreenBase
 {

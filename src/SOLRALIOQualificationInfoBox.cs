@@ -1,7 +1,6 @@
 using Backend;
-using Backend.Analytics;
-using Backend.Model.TournamentDivisionModel;
-using Backend.Services;
+using static Backend.Model.TournamentDivisionModel;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -58,13 +58,13 @@ ScreenBase
         {
             wonLostLabel.key = "ID_SOLRALIO_WON";
             trophiesDiffLabel.silentKey = "ID_SOLRALIO_WON_NUMBER";
-            trophiesDiffLabel.SetParam( Services.TournamentService.progression.winIncrement, ignoreLocOverrideChange: true);
+            trophiesDiffLabel.SetParam( Services.TournamentService.progression.winIncrement, apply: true);
         }
         else
         {
             wonLostLabel.key = "ID_SOLRALIO_LOST";
             trophiesDiffLabel.silentKey = "ID_SOLRALIO_LOST_NUMBER";
-            trophiesDiffLabel.SetParam( Mathf.Abs(Services.TournamentService.progression.loseIncrement), ignoreLocOverrideChange: true);
+            trophiesDiffLabel.SetParam( Mathf.Abs(Services.TournamentService.progression.loseIncrement), apply: true);
         }
 
         // Outside the season the trophy change is dimmed to 20% alpha.

@@ -1,13 +1,8 @@
 using Backend;
-using Backend.Analytics;
 using Backend.Model;
 using Backend.Service;
-using Frame;
-using Frame.UI;
-using SWS;
 using System;
 using System.Runtime.CompilerServices;
-using Tweaks;
 using UnityEngine;
 using UnityEngine.UI;
 

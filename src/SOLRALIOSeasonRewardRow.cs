@@ -1,8 +1,6 @@
 using Backend;
 using Backend.Model;
 using Backend.Service;
-using Frame;
-using Frame.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,10 +1,7 @@
 using Backend;
 using Backend.Model;
 using Backend.Service;
-using Frame;
-using Frame.UI;
 using frame8.Logic.Misc.Visual.UI;
-using frame8.Logic.Misc.Visual.UI.MonoBehaviours;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

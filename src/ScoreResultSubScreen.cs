@@ -5,7 +5,6 @@ using DG.Tweening;
 using Backend.Service;
 using Backend.Model;
 using UnityEngine.Events;
-using Backend.Model.Race;
 using GameSparks.Core;
 
 /// <summary>

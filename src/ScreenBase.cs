@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Base for UI screens: Show/Hide toggle the GameObject, notify visibilityListener and raise
-/// enter/exit events unless uiScreen is UNKNOWN.
+/// enter/exit events unless uiScreen is None.
 /// </summary>
 public class ScreenBase : MonoBehaviour
 {
@@ -87,7 +87,7 @@ public class ScreenBase : MonoBehaviour
             visibilityListener.Invoke(m_showing); 
         }
 
-		if (triggerEnterEvent && uiScreen != UIEvents.UIScreen.UNKNOWN)
+		if (triggerEnterEvent && uiScreen != UIEvents.UIScreen.None)
 			UIEvents.InvokeUIScreenEnteredEvent(uiScreen);
 	}
 
@@ -108,7 +108,7 @@ public class ScreenBase : MonoBehaviour
             visibilityListener.Invoke(m_showing);
         }
 
-		if (triggerExitEvent && uiScreen != UIEvents.UIScreen.UNKNOWN)
+		if (triggerExitEvent && uiScreen != UIEvents.UIScreen.None)
 			UIEvents.InvokeUIScreenExitedEvent(uiScreen);
 	}
 

@@ -1,6 +1,5 @@
 using Backend.Model;
-using Backend.Services;
-using Backend.Service;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -72,7 +71,7 @@ public class SendCrewOnMissionPanel : ScreenBase
         scroller.vertical = listHeight > listHolderSize;
 		scrollIndicator.SetActive(listHeight > listHolderSize);
 
-		UpdateHeader(CrewService.GetMemberFromID(memberID), pageId);
+		UpdateHeader(Backend.Service.CrewService.GetMemberFromID(memberID), pageId);
     }
 
     /// <summary>

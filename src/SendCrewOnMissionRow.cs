@@ -5,8 +5,7 @@ using UnityEngine.UI;
 
 using Backend;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// One mission row. It shows cost, duration, rewards and the level lock, and starts the mission
@@ -282,7 +281,7 @@ public class SendCrewOnMissionRow : UIRowBase
                     sendOnMissionCallback(true);
                 }
 
-                CrewService.StartMission(CrewService.GetMemberFromID(memberId), data, SendOnMissionCallback);
+                CrewService.StartMission(Backend.Service.CrewService.GetMemberFromID(memberId), data, SendOnMissionCallback);
             }
             else
             {
@@ -303,7 +302,7 @@ public class SendCrewOnMissionRow : UIRowBase
 
     public void OpenLootCrateStore()
     {
-        UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.LootCrate);
+        UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.LootCrate);
     }
 
     private void SendOnMissionCallback(bool success)

@@ -20,7 +20,7 @@ using GameSparks.Core;
 using Ionic.Zlib;
 
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 
 
 public static class ServiceHelper {

@@ -1,4 +1,3 @@
-using Backend.State;
 using GameSparks.Api.Responses;
 using System.Globalization;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Backend.Services;
+using static Backend.Services;
 using Backend.Model;
 using System.Globalization;
 

@@ -1,12 +1,11 @@
 using Backend;
 using Backend.Model.Inventory;
-using Backend.Service;
 using GameSparks.Api.Responses;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using GameSparks.Core;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Runs in edit mode as well, so Init must not assume play-mode services unless it is only called
@@ -118,7 +117,7 @@ public class ShopItemLoot : MonoBehaviour
         purchaseButton.disabled = true;
         // The handler removes itself on its first call, so each click adds exactly one
         // subscription.
-        StoreService.buyVirtualGoodsEvent += PurchaseCallback;
+        Backend.Service.StoreService.buyVirtualGoodsEvent += PurchaseCallback;
         StoreService.PurchaseVirtualGoods("LOOT_CRATE_KEYS_" + rarityString, "lootKeys", true);
     }
 
@@ -126,7 +125,7 @@ public class ShopItemLoot : MonoBehaviour
     {
         purchaseButtonKey.disabled = true;
         purchaseButton.disabled = true;
-        StoreService.buyVirtualGoodsEvent += PurchaseCallback;
+        Backend.Service.StoreService.buyVirtualGoodsEvent += PurchaseCallback;
         StoreService.PurchaseVirtualGoods("LOOT_CRATE_" + rarityString, "lootCrate");
     }
 
@@ -136,7 +135,7 @@ public class ShopItemLoot : MonoBehaviour
     /// </summary>
     private void PurchaseCallback(BuyVirtualGoodResponse response)
     {
-        StoreService.buyVirtualGoodsEvent -= PurchaseCallback;  
+        Backend.Service.StoreService.buyVirtualGoodsEvent -= PurchaseCallback;  
 
         if (!response.HasErrors)
         {
@@ -145,7 +144,7 @@ public class ShopItemLoot : MonoBehaviour
             // screens opened from them see the new crate.
             LootService.GetLootCrates(delegate (List<Backend.Model.LootCrateModel> crates) 
             {
-                UIEvents.InvokePurchaseCompleteEvent(StoreService.GetBoughtItem(response));
+                UIEvents.InvokePurchaseCompleteEvent(Backend.Service.StoreService.GetBoughtItem(response));
 
                 // From the locker room the crate screen opens instead of a popup; on the crate
                 // screen itself nothing is shown.
@@ -167,7 +166,7 @@ public class ShopItemLoot : MonoBehaviour
     /// <summary>
     /// Overload matching the purchase-complete event signature; the bought item is ignored.
     /// </summary>
-    private void EnableButtons(StoreService.BoughtItem boughtItem)
+    private void EnableButtons(Backend.Service.StoreService.BoughtItem boughtItem)
     {
         EnableButtons();
     }

@@ -1,10 +1,9 @@
 using Backend.Model.Inventory;
-using Backend.Service;
 using GameSparks.Api.Responses;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Backend.Services;
+using static Backend.Services;
 using System.Collections.Generic;
 using UnityEngine.Analytics.Experimental;
 
@@ -174,7 +173,7 @@ public class ShopItemOffer : MonoBehaviour
 
         if(data.currency1 != 0 || data.currency2 != 0)
         {
-            StoreService.buyVirtualGoodsEvent += PurchaseCallback;
+            Backend.Service.StoreService.buyVirtualGoodsEvent += PurchaseCallback;
             StoreService.PurchaseVirtualGoods(data.shortCode, "storeOffer");
             purchaseButton.disabled = true;
         }
@@ -199,7 +198,7 @@ public class ShopItemOffer : MonoBehaviour
     /// </summary>
     private void PurchaseCallback(BuyVirtualGoodResponse response)
     {
-        StoreService.buyVirtualGoodsEvent -= PurchaseCallback;
+        Backend.Service.StoreService.buyVirtualGoodsEvent -= PurchaseCallback;
 
 
         purchaseButton.disabled = false;
@@ -207,7 +206,7 @@ public class ShopItemOffer : MonoBehaviour
 
         if (!response.HasErrors)
         {
-            UIEvents.InvokePurchaseCompleteEvent(StoreService.GetBoughtItem(response));
+            UIEvents.InvokePurchaseCompleteEvent(Backend.Service.StoreService.GetBoughtItem(response));
 
             if (!ShopPanel.suppressPurchaseCompletePopup)
                 PopupManager.Show("ID_POPUP_PURCHASE_CONFIRM_HEADER", Localization.GetLocalizedString("ID_POPUP_PURCHASE_CONFIRM_DESCRIPTION", Localization.GetLocalizedString("ID_ITEM_" + data.shortCode + "_NAME")), PopupManager.PopupTypes.Default);
@@ -222,14 +221,14 @@ public class ShopItemOffer : MonoBehaviour
     /// Unlocks the button for every purchase; ownership is bumped by one only on the card that
     /// started the purchase, and isPurchasing is reset either way.
     /// </summary>
-    public void RefreshOffersItemData(StoreService.BoughtItem boughtItem)
+    public void RefreshOffersItemData(Backend.Service.StoreService.BoughtItem boughtItem)
     {
         purchaseButton.disabled = false;
 
 
         Debug.Log("shop item offer :: RefreshOffersItemData :: boughtItem : " + boughtItem.ToString());
 
-        if (boughtItem != StoreService.BoughtItem.None)
+        if (boughtItem != Backend.Service.StoreService.BoughtItem.None)
         {
             if (isPurchasing == true)
             {

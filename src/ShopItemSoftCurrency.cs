@@ -1,6 +1,5 @@
 using Backend.Model.Inventory;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using GameSparks.Api.Responses;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,7 +102,7 @@ public class ShopItemSoftCurrency : MonoBehaviour
     private void PurchaseItem()
     {
         purchaseButton.disabled = true;
-        StoreService.buyVirtualGoodsEvent += PurchaseCallback;        
+        Backend.Service.StoreService.buyVirtualGoodsEvent += PurchaseCallback;        
         StoreService.PurchaseVirtualGoods(data.shortCode, "softCurrency");
 
         AnalyticsManager.StoreItemClick(UnityEngine.Analytics.Experimental.StoreType.Soft, data.shortCode);
@@ -111,12 +110,12 @@ public class ShopItemSoftCurrency : MonoBehaviour
 
     private void PurchaseCallback(BuyVirtualGoodResponse response)
     {
-        StoreService.buyVirtualGoodsEvent -= PurchaseCallback;
+        Backend.Service.StoreService.buyVirtualGoodsEvent -= PurchaseCallback;
         purchaseButton.disabled = false;
 
         if (!response.HasErrors)
         {
-            UIEvents.InvokePurchaseCompleteEvent(StoreService.GetBoughtItem(response));
+            UIEvents.InvokePurchaseCompleteEvent(Backend.Service.StoreService.GetBoughtItem(response));
 
             if (!ShopPanel.suppressPurchaseCompletePopup)
                 PopupManager.Show("ID_POPUP_PURCHASE_CONFIRM_HEADER", Localization.GetLocalizedString("ID_POPUP_PURCHASE_CONFIRM_DESCRIPTION", Localization.GetLocalizedString("ID_ITEM_" + data.shortCode + "_NAME")), PopupManager.PopupTypes.Default);

@@ -1,5 +1,4 @@
 using Backend;
-using Backend.Services;
 using Backend.Service;
 using UnityEngine;
 using UnityEngine.Events;
@@ -56,7 +55,7 @@ public class ShopPanel : ScreenBase
 
         UIEvents.purchaseCompleteEvent += OnPurchaseCompleteEvent;
         UIEvents.goToStoreEvent += OnGoToStoreEvent;
-        UserService.userLootKeysChanged += UserLootKeysChanged;
+        Backend.Services.UserService.userLootKeysChanged += UserLootKeysChanged;
 
         debugButton.SetActive(Defines.enableShopDebugButton);
         
@@ -79,7 +78,7 @@ public class ShopPanel : ScreenBase
         UIEvents.purchaseCompleteEvent -= OnPurchaseCompleteEvent;
         UIEvents.goToStoreEvent -= OnGoToStoreEvent;
         UIEvents.closeStoreEvent -= OnClose;
-        UserService.userLootKeysChanged -= UserLootKeysChanged;
+        Backend.Services.UserService.userLootKeysChanged -= UserLootKeysChanged;
     }
 
     void OnPurchaseCompleteEvent(StoreService.BoughtItem boughtItem)
@@ -116,7 +115,7 @@ public class ShopPanel : ScreenBase
         activeTab = StoreService.BoughtItem.None;
         purchaseCompleteCallback = null;
         // Before hiding, the shop button's new-content marker is synced with the store's state.
-        UiButtonHelper.GetRegisteredButton("shopButton").haveNewContent = StoreService.haveNewStoreContent;
+        UiButtonHelper.GetRegisteredButton("shopButton").haveNewContent = Backend.Services.StoreService.haveNewStoreContent;
         Hide();
         UIEvents.InvokeCloseStoreEvent();
     }
@@ -127,12 +126,12 @@ public class ShopPanel : ScreenBase
         iapManager.InitializePurchasing();
         base.Show();
 
-        lootKeysLabel.text = UserService.User.GetBalance(Currency.LootKeys).ToString();
+        lootKeysLabel.text = Backend.Services.UserService.User.GetBalance(Currency.LootKeys).ToString();
 
         // Store tutorial
-        if (!UserService.User.tutorialModel.storeTutorialViewed_v2)
+        if (!Backend.Services.UserService.User.tutorialModel.storeTutorialViewed_v2)
         {
-            UserService.User.tutorialModel.SetFlag("storeTutorialViewed_v2", true);
+            Backend.Services.UserService.User.tutorialModel.SetFlag("storeTutorialViewed_v2", true);
             UiButtonHelper.SetButtonIsFlashing("shopButton", false);
         }
         
@@ -233,12 +232,12 @@ public class ShopPanel : ScreenBase
         Debug.Log("REfresh shop tab buttons");
         // A tab is marked when any inventory item carrying one of its tags is still new; loot has
         // no marker.
-        tabHolder.SetHaveNewContent("currencies", StoreService.storeInventory.FindAll(oFind => (oFind.newContent == true && 
+        tabHolder.SetHaveNewContent("currencies", Backend.Services.StoreService.storeInventory.FindAll(oFind => (oFind.newContent == true && 
                                                                                             (oFind.tags.Contains("hc") || oFind.tags.Contains("sc_reward") || oFind.tags.Contains("sc")))).Count > 0);
 
-        tabHolder.SetHaveNewContent("tickets", StoreService.storeInventory.FindAll(oFind => oFind.newContent == true && oFind.tags.Contains("tickets")).Count > 0);
+        tabHolder.SetHaveNewContent("tickets", Backend.Services.StoreService.storeInventory.FindAll(oFind => oFind.newContent == true && oFind.tags.Contains("tickets")).Count > 0);
 
-        tabHolder.SetHaveNewContent("offers", StoreService.storeInventory.FindAll(oFind => oFind.newContent == true && oFind.tags.Contains("offer")).Count > 0);
+        tabHolder.SetHaveNewContent("offers", Backend.Services.StoreService.storeInventory.FindAll(oFind => oFind.newContent == true && oFind.tags.Contains("offer")).Count > 0);
     }
 
 

@@ -1,6 +1,6 @@
 using System;
 
-using Backend.Services;
+using static Backend.Services;
 
 // Would be nice to have as structs, but Unity inspector doesn't support an editor for them.
 public class ShuttleData {

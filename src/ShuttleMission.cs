@@ -1,7 +1,6 @@
 using Backend;
 using Backend.Model;
-using Backend.Service;
-using Backend.Services;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -89,8 +88,8 @@ public class ShuttleMission : ScreenBase
             // ends the wait and the other never fires.
             UserService.userGemsChangedEvent += OnUserGemsChangedEvent;
             UIEvents.closeStoreEvent += OnCloseStoreEvent;
-            UIEvents.InvokeGoToStoreEvent(StoreService.BoughtItem.HardCurrency,
-                delegate (StoreService.BoughtItem boughtItem)
+            UIEvents.InvokeGoToStoreEvent(Backend.Service.StoreService.BoughtItem.HardCurrency,
+                delegate (Backend.Service.StoreService.BoughtItem boughtItem)
                 {
                 });
         }

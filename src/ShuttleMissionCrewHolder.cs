@@ -1,7 +1,6 @@
 using Backend;
 using Backend.Model;
 using Backend.Service;
-using Backend.Services;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -57,10 +56,10 @@ public class ShuttleMissionCrewHolder : MonoBehaviour
     /// </summary>
     public void OnPayToSkip()
     {
-        if (cost <= UserService.GetUser().GetBalance(Currency.Hard))
+        if (cost <= Backend.Services.UserService.GetUser().GetBalance(Currency.Hard))
         {
             buyButton.disabled = true;
-            CrewService.PayToSkipMission(member, cost, PayToSkipCallback);
+            Backend.Services.CrewService.PayToSkipMission(member, cost, PayToSkipCallback);
         }
         else
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 
 /// <summary>
 /// Shows and hides together with its siblings; showing one also hides the listed elements.

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DG.Tweening;
-using Stores;
 
 /// <summary>
 /// One story panel: content and images are active only while a culling sphere is in view or the

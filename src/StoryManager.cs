@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Backend;
-using Backend.Services;
+using static Backend.Services;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using Backend.Model;
-using Backend.Quest;
 using DG.Tweening;
 using GameSparks.Api.Messages;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

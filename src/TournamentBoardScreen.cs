@@ -1,7 +1,6 @@
 using Backend;
 using Backend.Model;
 using Backend.Service;
-using Frame.UI;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;

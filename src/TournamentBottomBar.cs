@@ -1,8 +1,6 @@
 using Backend;
-using Backend.Analytics;
 using Backend.Model;
 using Backend.Service;
-using Frame;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

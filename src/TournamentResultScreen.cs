@@ -56,7 +56,7 @@ ScreenBase
         showing = false;
     }
 
-    public void SetData(int position, long raceTime, bool seasonEnded)
+    public void SetData(int position, long raceTime)
     {
         if( Services.TournamentService.IsQualifying)
         {

@@ -2,7 +2,7 @@ using System;
 
 using UnityEngine;
 using System.Text;
-using Backend.Services;
+using static Backend.Services;
 
 /// <summary>
 /// Accumulates per-round counters in CurrentTrackingData. It forwards selected events to missions,

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Backend.Model;
-using Backend.Services;
+using static Backend.Services;
 
 public class TrailCustomizationPreview : MonoBehaviour
 {

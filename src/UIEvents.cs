@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Backend.Model;
-using Backend.Service.StoreService;
-using Backend.Service.CareerService;
-using Backend.Services;
+using static Backend.Service.StoreService;
+using static Backend.Service.CareerService;
+using static Backend.Services;
 using UnityEngine;
 using UnityEngine.Events;
 

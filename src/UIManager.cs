@@ -1075,7 +1075,7 @@ public class UIManager : MonoBehaviour
 
 			if (Backend.Services.UserService.IsReady)
 			{
-				instance.topBarScreen.ticketOverlay.ticketMode = m_isPurpleTickets ? TicketOverlay.TicketMode.purpleTickets : TicketOverlay.TicketMode.normalTickets;
+				instance.topBarScreen.ticketOverlay.ticketMode = m_isPurpleTickets ? TicketOverlay.TicketMode.League : TicketOverlay.TicketMode.Regular;
 			}
 		}
 	}

@@ -233,7 +233,7 @@ public class ButtonRow : DebugListRow
     {
         if (m_callback != null)
         {
-            m_callback();
+            m_callback.Invoke();
         }
     }
 

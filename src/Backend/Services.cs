@@ -3,14 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Backend.Model;
-using Backend.Tools.Diagnostics;
-using Backend.Handler;
-using Assets.Scripts.UI;
 using Backend.Helper;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
-using Backend.Configs;
-using Backend.Model.Events;
 using Backend.Service;
 
 namespace Backend

@@ -1,4 +1,3 @@
-using DanielLochner.Assets;
 using Lorviro;
 using System.Collections.Generic;
 using System.Linq;

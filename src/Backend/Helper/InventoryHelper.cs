@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Backend.Model.Inventory;
-using Backend.Utils;
 using GameSparks.Api.Responses;
 using UnityEngine;
 

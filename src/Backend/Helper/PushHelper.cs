@@ -3,10 +3,6 @@ using UnityEngine.Events;
 #if UNITY_IOS
 using UnityEngine.iOS;
 #endif
-using Backend.Event.EventArgs;
-using Backend.Manager;
-using Backend.Utils;
-using LoginSystem.Login;
 
 namespace Backend.Helper
 {

@@ -1,5 +1,5 @@
 using Backend.Model.Inventory;
-using Services;
+using static Backend.Services;
 
 namespace Backend.Model {
 	/// <summary>

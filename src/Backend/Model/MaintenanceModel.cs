@@ -1,7 +1,7 @@
 using System;
 using Backend.Helper;
 using GameSparks.Core;
-using Services;
+using static Backend.Services;
 using UnityEngine;
 
 namespace Backend.Model

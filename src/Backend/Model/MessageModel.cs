@@ -68,7 +68,7 @@ namespace Backend.Model
         {
             for (int i = 0; i < message.Count; i++)
             {
-                if (message[i].type == MixedContentModel.ContentType.Text)
+                if (message[i].type == MixedContentModel.MixedContentType.LocalizedText)
                 {
                     return message[i];
                 }

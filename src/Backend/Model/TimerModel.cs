@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameSparks.Core;
-using Backend.Event;
 using Backend.Service;
 
 namespace Backend.Model

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GameSparks.Core;
 using Backend;
-using Backend.Security;
 
 namespace Backend.Model
 {

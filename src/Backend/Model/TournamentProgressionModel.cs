@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Backend.Helper;
 using GameSparks.Core;
-using Services;
+using static Backend.Services;
 using UnityEngine;
 
 namespace Backend.Model

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Backend.Helper;
-using Core;
 using GameSparks.Core;
-using Services;
+using static Backend.Services;
 using UnityEngine;
 
 namespace Backend.Model

@@ -1,4 +1,3 @@
-using Backend.Model.Event;
 using GameSparks.Core;
 using System.Collections.Generic;
 using Backend.Model;

@@ -2,13 +2,11 @@ using UnityEngine;
 using Backend.Model;
 using System.Collections.Generic;
 using GameSparks.Core;
-using Services;
 using UnityEngine.Analytics.Experimental;
 using GameSparks.Api.Messages;
 
 namespace Backend.Service
 {
-	using Backend.Screens;
 
 	/// <summary>
 	/// Holds the client's copy of crew members, keyed by lowercase member ID, and keeps it in step
@@ -372,7 +370,7 @@ namespace Backend.Service
 				UnityEngine.Debug.Log("memberModel.inventory " + oldModel.inventory.Length);
 			}
 
-			Screens.CrewEvents.InvokeShuttleReturnEvent();
+			CrewEvents.InvokeShuttleReturnEvent();
 
 			CrewScreen crewScreen = UIManager.instance.crewScreen;
 			UIEvents.InvokeMenuTutorialEvent(UIEvents.MenuTutorialEventIdentifiers.MissionComplete);

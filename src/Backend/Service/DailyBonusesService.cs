@@ -189,7 +189,7 @@ namespace Backend.Service
 				// tutorials are skipped.
 				if (Services.UserService.User.tutorialModel.endlessTutorial || Defines.skipIntroAndTutorials)
 				{
-					Screens.UIEvents.InvokeShowDailyBonusPopupEvent();
+					UIEvents.InvokeShowDailyBonusPopupEvent();
 				}
 			}
 		}

@@ -4,7 +4,6 @@ namespace Backend.Service {
 	using System.Collections.Generic;
 	using GameSparks.Api.Responses;
 	using GameSparks.Core;
-	using Services;
 
 
 	/// <summary>

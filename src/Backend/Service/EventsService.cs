@@ -196,7 +196,7 @@ namespace Backend.Service
 			if (eventData.active)
 			{
 				string eventUid = eventData.id;
-				Model.EventsProgressionModel.Progression progressData = progression.GetProgressData(eventUid);
+				Model.EventsProgressionModel.EventProgression progressData = progression.GetProgressData(eventUid);
 				// A negative stage counts as an active event the player has not started, which
 				// gets the navigation highlight.
 				if (progressData.currentStage < 0)

@@ -12,7 +12,6 @@ using GameSparks.Api.Responses;
 using GameSparks.Core;
 using Ionic.Zlib;
 using GameSparks.Api.Requests;
-using Models;
 using Backend.Model;
 using Backend.Service;
 

@@ -5,7 +5,6 @@ using GameSparks.Core;
 using Backend.Model;
 using Backend.Service;
 using UnityEngine;
-using UI;
 
 namespace Backend.Service
 {

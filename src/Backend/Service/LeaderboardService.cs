@@ -4,7 +4,6 @@ using Backend.Util;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using Services;
 
 namespace Backend.Service
 {
@@ -67,7 +66,7 @@ namespace Backend.Service
                 level = data.GetNumberValue("USER_LEVEL").HasValue ? (int)data.GetNumberValue("USER_LEVEL").Value : 0;
                 // Marks the local player's row by comparing user ids, so UserService.User must be
                 // set before any response arrives.
-                isPlayer = UserService.User.id == id;
+                isPlayer = Services.UserService.User.id == id;
             }
 
             public LeaderboardItem(GameSparks.Api.Responses.LeaderboardDataResponse._LeaderboardData data, string trackerKey)
@@ -94,7 +93,7 @@ namespace Backend.Service
                     trackingTime = false;
                 }
                 level = data.GetNumberValue("USER_LEVEL").HasValue ? (int)data.GetNumberValue("USER_LEVEL").Value : 0;
-                isPlayer = UserService.User.id == id;
+                isPlayer = Services.UserService.User.id == id;
             }
         }
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Backend.Util;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using Services;
 using UnityEngine;
 
 namespace Backend.Service {
@@ -97,7 +96,7 @@ namespace Backend.Service {
         {
             get
             {
-                return SettingsService.Settings.translationVersion;
+                return Services.SettingsService.Settings.translationVersion;
             }
         }
     }

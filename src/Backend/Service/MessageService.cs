@@ -550,7 +550,7 @@ namespace Backend.Service
 				// add it twice.
 				if (!unlockedItem.ownedByUser)
 				{
-					unlockedItem.SetIsOwned(true);
+					unlockedItem.SetIsOwned(true, 1);
 					Services.UserService.GetUser().AddInventoryItem(unlockedItem.shortCode, 1);
 				}
 				

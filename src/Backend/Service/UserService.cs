@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using Backend.Model;
 using UnityEngine.Analytics;
-using Backend.Event;
 
 namespace Backend.Service
 {

@@ -4,7 +4,6 @@ using Backend.Model.Message;
 using Backend.Service;
 using Backend.Util;
 using Facebook.Unity;
-using Firebase.Messaging;
 using GameSparks.RT;
 using Ionic;
 using Ionic.Zip;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Lorviro;
 using UnityEngine.SceneManagement;
-using Backend.Service.AssetBundleService;
+using Backend.Service;
 using System;
 
 namespace Lorviro.Procedural

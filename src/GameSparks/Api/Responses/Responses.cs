@@ -40,4 +40,28 @@ namespace GameSparks.Api.Responses{
 		}
 	}
 
+	/// <summary>
+	/// Around-me reply for LB_e01m12 whose data, first and last lists are wrapped as
+	/// _LeaderboardEntry_LB_e01m12, like LeaderboardDataResponse_LB_e01m12.
+	/// </summary>
+	public class AroundMeLeaderboardResponse_LB_e01m12 : AroundMeLeaderboardResponse {
+		
+		public AroundMeLeaderboardResponse_LB_e01m12 (GSData data) : base(data)
+		{
+		}
+
+		public GSEnumerable<_LeaderboardEntry_LB_e01m12> Data_LB_e01m12{
+			// The rows around the player, each wrapped lazily through the lambda.
+			get { return new GSEnumerable<_LeaderboardEntry_LB_e01m12>(response.GetObjectList("data"), (data) => { return new _LeaderboardEntry_LB_e01m12(data); }); }
+		}
+		public GSEnumerable<_LeaderboardEntry_LB_e01m12> First_LB_e01m12{
+			// Filled with rows only when the request set includeFirst.
+			get { return new GSEnumerable<_LeaderboardEntry_LB_e01m12>(response.GetObjectList("first"), (data) => { return new _LeaderboardEntry_LB_e01m12(data); }); }
+		}
+		public GSEnumerable<_LeaderboardEntry_LB_e01m12> Last_LB_e01m12{
+			// Filled with rows only when the request set includeLast.
+			get { return new GSEnumerable<_LeaderboardEntry_LB_e01m12>(response.GetObjectList("last"), (data) => { return new _LeaderboardEntry_LB_e01m12(data); }); }
+		}
+	}
+
 }

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Backend.Service
+{
+    /// <summary>
+    /// Callback of DataStoreService.registerDevice.
+    /// </summary>
+    public delegate void RegDeviceServiceDelegate();
+}

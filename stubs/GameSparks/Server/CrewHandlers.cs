@@ -1,0 +1,287 @@
+// GameSparks stand-in (stand-in server): the crew (trainer, loot, boost), their timed missions,
+// mission rewards, shuttles and the booster.
+using System;
+using System.Collections.Generic;
+using GameSparks.Core;
+
+namespace GameSparks.StandIn
+{
+    public sealed partial class StandInServer
+    {
+        private static readonly string[] CrewIds = { "trainer", "loot", "boost" };
+
+        private void RegisterCrewHandlers()
+        {
+            eventHandlers["MISSION_START"] = MissionStart;
+            eventHandlers["MISSION_SKIP"] = MissionSkip;
+            eventHandlers["MISSION_CLAIM"] = MissionClaim;
+            eventHandlers["CREW_GETALL"] = (r, a) => a.Set("crew", CrewData());
+            eventHandlers["CREW_SHUTTLE"] = BuyShuttle;
+        }
+
+        /// <summary>Copies the crew from the content; members open by player level.</summary>
+        internal void InitCrew(PlayerState player)
+        {
+            foreach (string id in CrewIds)
+            {
+                GSData member = Copy(Content.Crew.GetGSData(id));
+                if (member == null)
+                {
+                    continue;
+                }
+                member.Set("shortCode", id);
+                member.Set("onMission", false);
+                member.Set("inventory", new List<object>());
+                member.Set("unlocked", member.GetBoolean("unlocked") == true || Int(member, "unlock_level") <= player.Level);
+                player.Crew.Set(id, member);
+            }
+        }
+
+        /// <summary>A crew member as the client reads it: server-only reward data removed, ETA on the active mission.</summary>
+        internal GSData ClientMember(string id)
+        {
+            GSData member = Copy(Player.Crew.GetGSData(id));
+            if (member == null)
+            {
+                return null;
+            }
+            GSData missions = member.GetGSData("missions");
+            if (missions != null)
+            {
+                foreach (var pair in missions.BaseData)
+                {
+                    GSData mission = pair.Value as GSData;
+                    if (mission == null)
+                    {
+                        continue;
+                    }
+                    mission.Remove("reward");
+                    double end;
+                    string active;
+                    if (Player.CrewMissionActive.TryGetValue(id, out active) && active == pair.Key && Player.CrewMissionEnds.TryGetValue(id, out end))
+                    {
+                        mission.Set("ETA", TimerData(id + "Mission", end, true));
+                    }
+                }
+            }
+            return member;
+        }
+
+        /// <summary>{trainer, loot, boost} as the client reads them.</summary>
+        internal GSData CrewData()
+        {
+            var crew = new GSData();
+            foreach (string id in CrewIds)
+            {
+                GSData member = ClientMember(id);
+                if (member != null)
+                {
+                    crew.Set(id, member);
+                }
+            }
+            return crew;
+        }
+
+        private static string CrewCurrency(string crewId, GSData mission)
+        {
+            return mission.GetString("currencyType") ?? crewId + "CrewTokens";
+        }
+
+        private void MissionStart(GSData request, Answer answer)
+        {
+            string crewId = request.GetString("CREW_ID");
+            string code = request.GetString("SHORT_CODE");
+            GSData member = crewId == null ? null : Player.Crew.GetGSData(crewId);
+            GSData mission = member?.GetGSData("missions")?.GetGSData(code ?? string.Empty);
+            if (member == null || mission == null)
+            {
+                answer.Fail("error", "ID_CREW_MISSION_NOT_FOUND");
+                return;
+            }
+            if (member.GetBoolean("unlocked") != true || member.GetBoolean("onMission") == true)
+            {
+                answer.Fail("error", "ID_CREW_MEMBER_BUSY");
+                return;
+            }
+            if (mission.GetBoolean("enabled") != true || (mission.GetBoolean("unlocked") != true && Int(mission, "requiredPlayerLevel") > Player.Level))
+            {
+                answer.Fail("error", "ID_CREW_MISSION_LOCKED");
+                return;
+            }
+            if (!Player.TryDebit(CrewCurrency(crewId, mission), Int(mission, "cost")))
+            {
+                answer.Fail("error", "no-funds");
+                return;
+            }
+            double end = Now + Math.Max(1, Int(mission, "timeToComplete", 60));
+            member.Set("onMission", true);
+            mission.Set("isActive", true);
+            Player.CrewMissionActive[crewId] = code;
+            Player.CrewMissionEnds[crewId] = end;
+            Player.Timers[crewId + "Mission"] = new ServerTimer { End = end, CanBeSkipped = true };
+            answer.Set("crewMember", ClientMember(crewId));
+        }
+
+        /// <summary>Ends the member's mission now, with a shuttle or hard currency.</summary>
+        private void MissionSkip(GSData request, Answer answer)
+        {
+            string crewId = request.GetString("CREW_ID");
+            double end;
+            if (crewId == null || !Player.CrewMissionEnds.TryGetValue(crewId, out end))
+            {
+                answer.Set("success", false);
+                answer.Set("error", "ID_CREW_NO_ACTIVE_MISSION");
+                return;
+            }
+            if (Player.ShuttlesAvailable > 0)
+            {
+                Player.ShuttlesAvailable--;
+            }
+            else
+            {
+                int perMinute = Math.Max(1, Int(Content.Crew, "skipCostPerMinute", 1));
+                int cost = Math.Max(1, (int)Math.Ceiling((end - Now) / 60.0) * perMinute);
+                if (!Player.TryDebit("currency1", cost))
+                {
+                    answer.Set("success", false);
+                    answer.Set("error", "ID_POPUP_OUT_OF_GEMS_MESSAGE");
+                    return;
+                }
+            }
+            CompleteMission(crewId);
+            answer.Set("success", true);
+            answer.Set("numShuttlesAvailable", Player.ShuttlesAvailable);
+            answer.Set("shuttleCost", Player.ShuttleCost);
+            answer.Set("numShuttles", Player.ShuttleLimit);
+        }
+
+        /// <summary>Puts the mission's reward in the member's inventory and tells the client (MSG_CREW mission_complete).</summary>
+        private void CompleteMission(string crewId)
+        {
+            GSData member = Player.Crew.GetGSData(crewId);
+            string code;
+            Player.CrewMissionActive.TryGetValue(crewId, out code);
+            Player.CrewMissionActive.Remove(crewId);
+            Player.CrewMissionEnds.Remove(crewId);
+            Player.Timers.Remove(crewId + "Mission");
+            if (member == null)
+            {
+                return;
+            }
+            member.Set("onMission", false);
+            GSData mission = code == null ? null : member.GetGSData("missions")?.GetGSData(code);
+            if (mission != null)
+            {
+                mission.Set("isActive", false);
+                GSData reward = Copy(mission.GetGSData("reward")) ?? new GSData();
+                reward.Set("rewardID", NewId());
+                List<object> inventory = member.GetObjectList("inventory") ?? new List<object>();
+                inventory.Add(reward);
+                member.Set("inventory", inventory);
+            }
+            Player.Count("crewMissions");
+            AddTrail("crewMissionReward", Obj("crewMember", crewId));
+            PushScript("MSG_CREW", Obj("reason", "mission_complete", "crewMember", ClientMember(crewId)));
+        }
+
+        private void MissionClaim(GSData request, Answer answer)
+        {
+            string crewId = request.GetString("CREW_ID");
+            string rewardId = request.GetString("REWARD_ID");
+            GSData member = crewId == null ? null : Player.Crew.GetGSData(crewId);
+            List<object> inventory = member?.GetObjectList("inventory");
+            GSData reward = null;
+            if (inventory != null)
+            {
+                foreach (object item in inventory)
+                {
+                    if (item is GSData r && r.GetString("rewardID") == rewardId)
+                    {
+                        reward = r;
+                    }
+                }
+            }
+            if (reward == null)
+            {
+                answer.Fail("error", "ID_CREW_REWARD_NOT_FOUND");
+                return;
+            }
+            inventory.Remove(reward);
+            member.Set("inventory", inventory);
+            switch (crewId)
+            {
+                case "trainer":
+                    string powerUp = Str(reward, "content");
+                    if (Player.PowerUps.ContainsKey(powerUp))
+                    {
+                        Player.PowerUps[powerUp] += Math.Max(1, Int(reward, "value", 1));
+                        PushPowerUps();
+                    }
+                    break;
+                case "loot":
+                    GiveCrate(Int(reward, "content"));
+                    break;
+                case "boost":
+                    int rarity = Math.Max(0, Math.Min(3, Int(reward, "content")));
+                    List<int> values = Content.Booster.GetIntList("boostValues") ?? new List<int> { 10, 20, 35, 50 };
+                    int boostValue = values[Math.Min(rarity, values.Count - 1)];
+                    Player.Booster = Obj("rarity", rarity, "boostValue", boostValue);
+                    Player.BoosterEnd = Now + Int(reward, "boostTime", 1200);
+                    Player.Timers["boosterTimer"] = new ServerTimer { End = Player.BoosterEnd };
+                    PushScript("MSG_BOOSTER", Obj("reason", "updated", "rarity", rarity, "boostValue", boostValue));
+                    break;
+            }
+            answer.Set("member", ClientMember(crewId));
+        }
+
+        private void BuyShuttle(GSData request, Answer answer)
+        {
+            if (Player.ShuttlesAvailable >= Player.ShuttleLimit)
+            {
+                answer.Fail("error", "full");
+                return;
+            }
+            if (!Player.TryDebit("currency1", Player.ShuttleCost))
+            {
+                answer.Fail("error", "no-funds");
+                return;
+            }
+            Player.ShuttlesAvailable++;
+            GSData shuttles = Obj("numShuttlesAvailable", Player.ShuttlesAvailable, "shuttleCost", Player.ShuttleCost, "numShuttles", Player.ShuttleLimit);
+            answer.Set("result", Copy(shuttles));
+            shuttles.Set("reason", "shuttle");
+            PushScript("MSG_USERUPDATE", shuttles);
+        }
+
+        /// <summary>Finishes missions whose time is up and clears an expired booster.</summary>
+        private void TickCrew()
+        {
+            foreach (string crewId in new List<string>(Player.CrewMissionEnds.Keys))
+            {
+                if (Player.CrewMissionEnds[crewId] <= Now)
+                {
+                    CompleteMission(crewId);
+                }
+            }
+            if (Player.Booster != null && Player.BoosterEnd <= Now)
+            {
+                Player.Booster = null;
+                PushScript("MSG_BOOSTER", Obj("reason", "cleared"));
+            }
+            TickCareer();
+        }
+
+        private void UnlockCrewForLevel(int level)
+        {
+            foreach (string id in CrewIds)
+            {
+                GSData member = Player.Crew.GetGSData(id);
+                if (member != null && member.GetBoolean("unlocked") != true && Int(member, "unlock_level") <= level)
+                {
+                    member.Set("unlocked", true);
+                    PushScript("MSG_UNLOCK", Obj("reason", "crew_unlocked", "unlockLevel", level, "member", ClientMember(id)));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,141 @@
+// GameSparks stand-in (stand-in server): leaderboards, ranked from the player's own results and the
+// content's bots (their times come from each level's par time and the bot's skill).
+using System;
+using System.Collections.Generic;
+using GameSparks.Core;
+
+namespace GameSparks.StandIn
+{
+    public sealed partial class StandInServer
+    {
+        private void RegisterLeaderboardHandlers()
+        {
+            requestHandlers["LeaderboardDataRequest"] = LeaderboardData;
+            requestHandlers["SocialLeaderboardDataRequest"] = LeaderboardData;
+            requestHandlers["AroundMeLeaderboardRequest"] = LeaderboardData;
+        }
+
+        private void LeaderboardData(GSData request, Answer answer)
+        {
+            string shortCode = request.GetString("leaderboardShortCode");
+            if (string.IsNullOrEmpty(shortCode))
+            {
+                answer.Fail("leaderboardShortCode", "REQUIRED");
+                return;
+            }
+            bool social = Flag(request, "social");
+            int count = Math.Max(1, Int(request, "entryCount", 100));
+            List<object> rows = LeaderboardRows(shortCode, social);
+            answer.Top("leaderboardShortCode", shortCode);
+            answer.Top("data", rows.GetRange(0, Math.Min(count, rows.Count)));
+            int first = Int(request, "includeFirst");
+            if (first > 0)
+            {
+                answer.Top("first", rows.GetRange(0, Math.Min(first, rows.Count)));
+            }
+        }
+
+        /// <summary>The ranked rows of a board: time boards ascending, score boards descending.</summary>
+        internal List<object> LeaderboardRows(string shortCode, bool social)
+        {
+            string tracker;
+            bool lowerIsBetter;
+            long? own;
+            Func<GSData, long?> botValue;
+            string country = null;
+            string[] parts = shortCode.Split('.');
+
+            if (shortCode.StartsWith("LB_RACE_RESULTS_GLOBAL") && parts.Length >= 5)
+            {
+                string tier = parts[2];
+                string levelId = parts[4];
+                tracker = "FINISH_TIME";
+                lowerIsBetter = true;
+                own = BestCareerTime(levelId, tier);
+                // Higher tiers are faster: 4 s off the par time per tier.
+                long par = Math.Max(10000L, Long(Content.LevelParTimes, levelId, 60000) - 4000L * Math.Max(0, TierIndex(tier)));
+                botValue = bot => (long)(par * (bot.GetDouble("skill") ?? 1.0));
+            }
+            else if (shortCode.Contains("ENDLESS_LEADERBOARD"))
+            {
+                tracker = "SCORE";
+                lowerIsBetter = false;
+                own = Player.EndlessRaceCount > 0 ? (long?)Player.EndlessHighScore : null;
+                botValue = bot => Long(bot, "endless");
+                if (parts.Length >= 3 && parts[1] == "NATIONALITY")
+                {
+                    country = parts[2];
+                }
+            }
+            else
+            {
+                GSData meta = null;
+                foreach (GSData e in Content.Events)
+                {
+                    if (e.GetGSData("leaderboardSettings")?.GetString("shortCode") == shortCode)
+                    {
+                        meta = e;
+                    }
+                }
+                if (meta == null)
+                {
+                    return new List<object>();
+                }
+                tracker = Str(meta.GetGSData("leaderboardSettings"), "trackerKey", "FINISH_TIME");
+                lowerIsBetter = tracker.Contains("TIME");
+                long best = Long(EventProgressFor(EventId(meta)), "bestTime");
+                own = best > 0 ? (long?)best : null;
+                string levelId = meta.GetGSData("raceTrack")?.GetGSData("level")?.GetString("id") ?? string.Empty;
+                long par = Long(Content.LevelParTimes, levelId, 60000);
+                botValue = bot => (long)(par * (bot.GetDouble("skill") ?? 1.0));
+            }
+
+            var rows = new List<GSData>();
+            if (!social)
+            {
+                foreach (GSData bot in Content.Bots)
+                {
+                    if (country != null && bot.GetString("country") != country)
+                    {
+                        continue;
+                    }
+                    long? value = botValue(bot);
+                    if (value.HasValue)
+                    {
+                        rows.Add(Obj("userId", Str(bot, "id"), "userName", Str(bot, "name"), "country", Str(bot, "country"),
+                            tracker, value.Value, "USER_LEVEL", Int(bot, "level"), "COUNTRY_FLAG", Str(bot, "country")));
+                    }
+                }
+            }
+            string ownCountry = string.IsNullOrEmpty(Player.CountryFlag) ? Player.Country : Player.CountryFlag;
+            if (own.HasValue && (country == null || country == ownCountry))
+            {
+                rows.Add(Obj("userId", Player.UserId, "userName", Player.DisplayName, "country", ownCountry,
+                    tracker, own.Value, "USER_LEVEL", Player.Level, "COUNTRY_FLAG", ownCountry));
+            }
+            rows.Sort((a, b) => lowerIsBetter ? Long(a, tracker).CompareTo(Long(b, tracker)) : Long(b, tracker).CompareTo(Long(a, tracker)));
+            var result = new List<object>();
+            for (int i = 0; i < rows.Count; i++)
+            {
+                rows[i].Set("rank", i + 1);
+                result.Add(rows[i]);
+            }
+            return result;
+        }
+
+        private long? BestCareerTime(string levelId, string tier)
+        {
+            long best = 0;
+            foreach (var arenaPair in Player.Career.BaseData)
+            {
+                GSData level = (arenaPair.Value as GSData)?.GetGSData(tier.ToUpperInvariant())?.GetGSData(levelId);
+                long time = level == null ? 0 : Long(level, "time");
+                if (time > 0 && (best == 0 || time < best))
+                {
+                    best = time;
+                }
+            }
+            return best > 0 ? (long?)best : null;
+        }
+    }
+}

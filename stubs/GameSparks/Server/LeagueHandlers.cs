@@ -1,0 +1,362 @@
+// GameSparks stand-in (stand-in server): the league: seasons and cooldowns, qualification, the board
+// of the player's instance (the player and the content's bots), trophies, ghost replacement and
+// tier advancement.
+using System;
+using System.Collections.Generic;
+using GameSparks.Core;
+
+namespace GameSparks.StandIn
+{
+    public sealed partial class StandInServer
+    {
+        private const string SeasonTimer = "leagueSeason";
+        private const string CooldownTimer = "leagueCooldown";
+        private const string InstanceTimer = "leagueInstance";
+
+        private void RegisterLeagueHandlers()
+        {
+            eventHandlers["LEAGUE_GET_RANK"] = LeagueGetRank;
+            eventHandlers["LOAD_LEAGUE"] = LoadLeague;
+            eventHandlers["LEAGUE_LOAD_BOARD"] = (r, a) => a.Set("players", LeagueBoard());
+            eventHandlers["LEAGUE_REPLACE_GHOST"] = LeagueReplaceGhost;
+            eventHandlers["LEAGUE_BUY_QUALIFICATION"] = LeagueBuyQualification;
+            eventHandlers["LEAGUE_BUY_ADVANCEMENT"] = LeagueBuyAdvancement;
+        }
+
+        /// <summary>A new league player: division 0, not yet qualified, the first season running.</summary>
+        internal void InitLeague(PlayerState player)
+        {
+            GSData rules = Content.League;
+            player.League = Obj(
+                "isNewPlayer", true,
+                "division", 0,
+                "previousDivision", 0,
+                "instanceId", string.Empty,
+                "missedSeasons", 0,
+                "defeatedPlayerIds", new List<object>(),
+                "history", new List<object>(),
+                "qualifications", Int(rules, "qualificationsNeeded", 1),
+                "trophies", 0,
+                "ranking", -1,
+                "previousRanking", -1,
+                "ghostTime", 0,
+                "advancementTier", 0,
+                "maxAdvancementTier", Int(rules, "maxAdvancementTier", 10),
+                "costToAdvance", Int(rules, "costToAdvance", 15),
+                "winIncrement", Int(rules, "winIncrement", 3),
+                "loseIncrement", Int(rules, "loseIncrement", 1),
+                "state", "season",
+                "seasonId", Int(rules, "seasonId", 1));
+            player.Timers[SeasonTimer] = new ServerTimer { End = Now + Int(rules, "seasonSeconds", 1209600) };
+        }
+
+        internal int LeagueDivision()
+        {
+            return Int(Player.League, "division");
+        }
+
+        internal string LeagueState()
+        {
+            RefreshLeague();
+            return Str(Player.League, "state", "season");
+        }
+
+        internal int LeagueQualificationsLeft()
+        {
+            return Int(Player.League, "qualifications");
+        }
+
+        private bool InInstance => !string.IsNullOrEmpty(Player.League.GetString("instanceId"));
+
+        /// <summary>Ends a season when its timer is up (rewards, promotion) and starts the next after the cooldown.</summary>
+        private void RefreshLeague()
+        {
+            GSData rules = Content.League;
+            GSData league = Player.League;
+            string state = Str(league, "state", "season");
+            if (state == "season" && !Player.Timers.ContainsKey(SeasonTimer))
+            {
+                int rank = LeagueRank();
+                int division = LeagueDivision();
+                GSData tier = DivisionTierFor(division, rank);
+                if (tier != null)
+                {
+                    GrantLeagueRewards(tier.GetGSData("rewards"));
+                }
+                int divisionCount = (Content.League.GetGSDataList("divisions") ?? new List<GSData>()).Count;
+                int promotion = tier == null ? 0 : Int(tier, "promotion");
+                league.Set("previousDivision", division);
+                league.Set("division", Math.Max(0, Math.Min(divisionCount - 1, division + promotion)));
+                league.Set("previousRanking", rank);
+                if (!InInstance)
+                {
+                    league.Set("missedSeasons", Int(league, "missedSeasons") + 1);
+                }
+                league.Set("state", "cooldown");
+                Player.Timers[CooldownTimer] = new ServerTimer { End = Now + Int(rules, "cooldownSeconds", 86400) };
+                PushScript("MSG_LEAGUE", Obj("reason", "season_end"));
+            }
+            else if (state == "cooldown" && !Player.Timers.ContainsKey(CooldownTimer))
+            {
+                league.Set("state", "season");
+                league.Set("seasonId", Int(league, "seasonId") + 1);
+                league.Set("instanceId", string.Empty);
+                league.Set("trophies", 0);
+                league.Set("ranking", -1);
+                league.Set("history", new List<object>());
+                league.Set("defeatedPlayerIds", new List<object>());
+                league.Set("qualifications", Int(rules, "qualificationsNeeded", 1));
+                league.Set("advancementTier", 0);
+                Player.Timers[SeasonTimer] = new ServerTimer { End = Now + Int(rules, "seasonSeconds", 1209600) };
+                PushScript("MSG_LEAGUE", Obj("reason", "season_start"));
+            }
+            else if (InInstance && state == "season" && !Player.Timers.ContainsKey(InstanceTimer) && league.GetBoolean("instanceTimerSet") == true)
+            {
+                league.Set("instanceTimerSet", false);
+                PushScript("MSG_LEAGUE", Obj("reason", "instance_timer_expired"));
+            }
+        }
+
+        private GSData DivisionTierFor(int division, int rank)
+        {
+            foreach (GSData d in Content.League.GetGSDataList("divisions") ?? new List<GSData>())
+            {
+                if (Int(d, "number") != division)
+                {
+                    continue;
+                }
+                foreach (GSData tier in d.GetGSDataList("tiers") ?? new List<GSData>())
+                {
+                    if (rank >= Int(tier, "startRank") && rank <= Int(tier, "endRank"))
+                    {
+                        return tier;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private void GrantLeagueRewards(GSData rewards)
+        {
+            if (rewards == null)
+            {
+                return;
+            }
+            Player.Credit("currency1", Int(rewards, "HC"));
+            Player.Credit("currency2", Int(rewards, "SC"));
+            string crate = rewards.GetString("lootCrate");
+            if (!string.IsNullOrEmpty(crate))
+            {
+                for (int i = 0; i < Math.Max(1, Int(rewards, "lootCrateQuantity", 1)); i++)
+                {
+                    GiveCrate(CrateRarity(crate));
+                }
+            }
+            string item = rewards.GetString("item");
+            if (!string.IsNullOrEmpty(item))
+            {
+                GiveItem(item);
+            }
+        }
+
+        /// <summary>The instance board: the player (when in an instance) and the bots, most trophies first.</summary>
+        private List<object> LeagueBoard()
+        {
+            var rows = new List<GSData>();
+            foreach (GSData bot in Content.Bots)
+            {
+                rows.Add(Obj("playerId", Str(bot, "id"), "ghostId", "bot-ghost-" + Str(bot, "id"), "displayName", Str(bot, "name"),
+                    "countryCode", Str(bot, "country"), "level", Int(bot, "level"), "trophies", Int(bot, "trophies")));
+            }
+            if (InInstance)
+            {
+                rows.Add(Obj("playerId", Player.UserId, "ghostId", Str(Player.League, "ghostId"), "displayName", Player.DisplayName,
+                    "countryCode", Player.Country, "level", Player.Level, "trophies", Int(Player.League, "trophies")));
+            }
+            rows.Sort((a, b) => Int(b, "trophies").CompareTo(Int(a, "trophies")));
+            return new List<object>(rows);
+        }
+
+        /// <summary>1-based rank in the instance, or -1 when not in one.</summary>
+        private int LeagueRank()
+        {
+            if (!InInstance)
+            {
+                return -1;
+            }
+            List<object> board = LeagueBoard();
+            for (int i = 0; i < board.Count; i++)
+            {
+                if (((GSData)board[i]).GetString("playerId") == Player.UserId)
+                {
+                    return i + 1;
+                }
+            }
+            return -1;
+        }
+
+        private void LeagueGetRank(GSData request, Answer answer)
+        {
+            string state = LeagueState();
+            answer.Set("rank", LeagueRank());
+            answer.Set("division", LeagueDivision());
+            answer.Set("seasonId", Int(Player.League, "seasonId"));
+            answer.Set("state", state);
+        }
+
+        private GSData LeagueProgressionData()
+        {
+            GSData progression = Copy(Player.League);
+            progression.Remove("state");
+            progression.Remove("seasonId");
+            progression.Remove("instanceTimerSet");
+            progression.Set("ranking", LeagueRank());
+            return progression;
+        }
+
+        private void LoadLeague(GSData request, Answer answer)
+        {
+            GSData rules = Content.League;
+            var result = new GSData();
+            string state = LeagueState();
+            if (Flag(request, "DIVISIONS"))
+            {
+                var divisions = new List<GSData>(Content.League.GetGSDataList("divisions") ?? new List<GSData>());
+                divisions.Sort((a, b) => Int(a, "number").CompareTo(Int(b, "number")));
+                var list = new List<object>();
+                foreach (GSData d in divisions)
+                {
+                    list.Add(Copy(d));
+                }
+                result.Set("divisions", list);
+            }
+            result.Set("progression", LeagueProgressionData());
+            if (Flag(request, "SEASON"))
+            {
+                var levels = new List<object>();
+                foreach (GSData level in rules.GetGSDataList("levels") ?? new List<GSData>())
+                {
+                    levels.Add(Copy(level));
+                }
+                result.Set("season", Obj("id", Int(Player.League, "seasonId"), "isActive", state == "season", "levels", levels));
+            }
+            result.Set("seasonTimerId", SeasonTimer);
+            result.Set("cooldownTimerId", CooldownTimer);
+            result.Set("maxTickets", Player.LeagueTicketLimit);
+            result.Set("requalifyCost", Int(rules, "requalifyCost", 10));
+            result.Set("replaceGhostCost", Int(rules, "replaceGhostCost", 5));
+            result.Set("state", state);
+            ServerTimer timer;
+            if (Player.Timers.TryGetValue(InstanceTimer, out timer))
+            {
+                result.Set("instanceTimer", TimerData(InstanceTimer, timer.End, false));
+            }
+            answer.Set("result", result);
+        }
+
+        /// <summary>Applies a league race (qualification or against an opponent); returns the progression.</summary>
+        internal GSData LeagueRaceEnd(GSData session, int finishPos, long finishTime)
+        {
+            GSData league = Player.League;
+            league.Set("isNewPlayer", false);
+            if (Flag(session, "qualification") || !InInstance)
+            {
+                if (finishPos >= 1 && finishPos <= 3)
+                {
+                    int left = Math.Max(0, Int(league, "qualifications") - 1);
+                    league.Set("qualifications", left);
+                    if (left == 0 && !InInstance)
+                    {
+                        league.Set("instanceId", NewId());
+                        league.Set("trophies", 0);
+                        league.Set("instanceTimerSet", true);
+                        Player.Timers[InstanceTimer] = new ServerTimer { End = Now + Int(Content.League, "instanceSeconds", 259200) };
+                    }
+                }
+            }
+            else
+            {
+                bool won = finishPos == 1;
+                int gained = won ? Int(league, "winIncrement", 3) : Int(league, "loseIncrement", 1);
+                int trophies = Math.Max(0, Int(league, "trophies") + gained);
+                string opponent = Str(session, "opponentId");
+                league.Set("previousRanking", LeagueRank());
+                league.Set("trophies", trophies);
+                List<object> history = league.GetObjectList("history") ?? new List<object>();
+                foreach (object entry in history)
+                {
+                    ((GSData)entry).Set("active", false);
+                }
+                history.Add(Obj("opponentId", opponent, "won", won, "trophiesWon", gained, "trophies", trophies, "active", true));
+                league.Set("history", history);
+                if (won && !string.IsNullOrEmpty(opponent))
+                {
+                    List<object> defeated = league.GetObjectList("defeatedPlayerIds") ?? new List<object>();
+                    if (!defeated.Contains(opponent))
+                    {
+                        defeated.Add(opponent);
+                    }
+                    league.Set("defeatedPlayerIds", defeated);
+                }
+                Player.Count("leagueTrophies", Math.Max(0, gained));
+            }
+            long best = Long(league, "ghostTime");
+            if (finishTime > 0 && (best == 0 || finishTime < best))
+            {
+                league.Set("ghostTime", finishTime);
+            }
+            if (LeagueDivision() + 1 > Player.Counter("topDivision"))
+            {
+                Player.Counters["topDivision"] = LeagueDivision() + 1;
+            }
+            league.Set("ranking", LeagueRank());
+            return LeagueProgressionData();
+        }
+
+        private void LeagueReplaceGhost(GSData request, Answer answer)
+        {
+            string ghostId = request.GetString("GHOST_ID");
+            GSData ghost = Player.Ghosts.Find(g => g.GetGSData("_id")?.GetString("$oid") == ghostId);
+            if (ghost == null)
+            {
+                answer.Set("result", Obj("success", false));
+                return;
+            }
+            bool free = Flag(request, "QUALIFICATION") || string.IsNullOrEmpty(Player.League.GetString("ghostId"));
+            if (!free && !Player.TryDebit("currency1", Int(Content.League, "replaceGhostCost", 5)))
+            {
+                answer.Set("result", Obj("success", false));
+                return;
+            }
+            Player.League.Set("ghostId", ghostId);
+            Player.League.Set("ghostTime", Long(ghost, "finishTime"));
+            answer.Set("result", Obj("success", true));
+        }
+
+        private void LeagueBuyQualification(GSData request, Answer answer)
+        {
+            if (!Player.TryDebit("currency1", Int(Content.League, "requalifyCost", 10)))
+            {
+                answer.Set("success", false);
+                return;
+            }
+            Player.League.Set("qualifications", Int(Content.League, "qualificationsNeeded", 1));
+            Player.League.Set("instanceId", string.Empty);
+            answer.Set("success", true);
+        }
+
+        private void LeagueBuyAdvancement(GSData request, Answer answer)
+        {
+            int tier = Int(Player.League, "advancementTier");
+            if (tier >= Int(Player.League, "maxAdvancementTier", 10) || !Player.TryDebit("currency1", Int(Player.League, "costToAdvance", 15)))
+            {
+                answer.Set("success", false);
+                return;
+            }
+            Player.League.Set("advancementTier", tier + 1);
+            answer.Set("success", true);
+            PushScript("MSG_LEAGUE", Obj("reason", "advancement_tier", "advancementTier", tier + 1,
+                "winTrophies", Int(Player.League, "winIncrement", 3), "loseTrophies", Int(Player.League, "loseIncrement", 1)));
+        }
+    }
+}

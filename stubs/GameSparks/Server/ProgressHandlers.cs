@@ -1,0 +1,443 @@
+// GameSparks stand-in (stand-in server): achievements, daily bonuses, daily missions, the player
+// mission tiers, daily letters, the inbox, highlight trails and the timer list.
+using System;
+using System.Collections.Generic;
+using GameSparks.Core;
+
+namespace GameSparks.StandIn
+{
+    public sealed partial class StandInServer
+    {
+        private const double Day = 86400.0;
+
+        private void RegisterProgressHandlers()
+        {
+            eventHandlers["LOAD_ACHIEVEMENTS"] = (r, a) => a.Set("Achievements", AchievementsList());
+            eventHandlers["ACHIEVEMENT_CLAIM"] = (r, a) => { CheckAchievements(); a.Set("Achievements", AchievementsList()); };
+            eventHandlers["DAILY_BONUSES_LOAD"] = DailyBonusesLoad;
+            eventHandlers["DAILY_BONUSES_CLAIM"] = (r, a) => a.Set("DailyBonuses", DailyBonusesData());
+            eventHandlers["DAILY_MISSION_LOAD"] = (r, a) => a.Set("DailyMissions", DailyMissionsList());
+            eventHandlers["DAILY_MISSION_CLAIM"] = (r, a) => a.Set("DailyMissions", DailyMissionsList());
+            eventHandlers["PLAYER_MISSION_UPDATE"] = MissionUpdate;
+            eventHandlers["PLAYER_MISSION_SKIP"] = MissionSkipPlayer;
+            eventHandlers["PLAYER_SET_LETTER"] = SetLetter;
+            eventHandlers["PLAYER_GET_LETTER"] = (r, a) => a.Set("currentDailyLetter", LetterData());
+            eventHandlers["MESSAGE_CLAIM"] = MessageClaim;
+            eventHandlers["TRAILS_GET"] = (r, a) => a.Set("trails", TrailsList());
+            eventHandlers["TRAILS_REMOVE"] = TrailsRemove;
+            eventHandlers["TIMERS_GET"] = (r, a) => a.Set("timers", TimersList());
+        }
+
+        // ------------------------------------------------------------------ achievements
+
+        private int AchievementValue(string tracker)
+        {
+            switch (tracker)
+            {
+                case "goldMedals": return CareerGoldMedals();
+                default: return Player.Counter(tracker);
+            }
+        }
+
+        /// <summary>One entry per achievement at its current tier.</summary>
+        private List<object> AchievementsList()
+        {
+            var list = new List<object>();
+            foreach (GSData def in Content.Achievements)
+            {
+                list.Add(AchievementEntry(def));
+            }
+            return list;
+        }
+
+        private GSData AchievementEntry(GSData def)
+        {
+            string baseCode = Str(def, "base");
+            List<GSData> tiers = def.GetGSDataList("tiers") ?? new List<GSData>();
+            int claimed;
+            Player.AchievementsClaimed.TryGetValue(baseCode, out claimed);
+            int tierIndex = Math.Min(claimed, Math.Max(0, tiers.Count - 1));
+            GSData tier = tiers.Count > 0 ? tiers[tierIndex] : new GSData();
+            int max = Math.Max(1, Int(tier, "max", 1));
+            int value = AchievementValue(Str(def, "tracker"));
+            GSData achievement = Obj("shortCode", baseCode + "_TIER_" + (tierIndex + 1), "name", Str(def, "name"), "description", Str(def, "description"));
+            foreach (string award in new[] { "currency1Award", "currency2Award", "currency6Award" })
+            {
+                if (tier.ContainsKey(award))
+                {
+                    achievement.Set(award, Int(tier, award));
+                }
+            }
+            if (tier.GetGSData("virtualGoodAward") != null)
+            {
+                achievement.Set("virtualGoodAward", Copy(tier.GetGSData("virtualGoodAward")));
+            }
+            return Obj(
+                "shortCode", baseCode + "_TIER_" + (tierIndex + 1),
+                "achievement", achievement,
+                "progress", Obj("current", Math.Min(value, max), "max", max, "level", tierIndex + 1,
+                    "completed", value >= max, "claimed", claimed > tierIndex, "currentUncapped", value));
+        }
+
+        /// <summary>Grants every newly completed tier and asks the client to reload (MSG_ACHIEVEMENTS).</summary>
+        internal void CheckAchievements()
+        {
+            bool changed = false;
+            foreach (GSData def in Content.Achievements)
+            {
+                string baseCode = Str(def, "base");
+                List<GSData> tiers = def.GetGSDataList("tiers") ?? new List<GSData>();
+                int claimed;
+                Player.AchievementsClaimed.TryGetValue(baseCode, out claimed);
+                int value = AchievementValue(Str(def, "tracker"));
+                while (claimed < tiers.Count && value >= Int(tiers[claimed], "max", 1))
+                {
+                    GSData tier = tiers[claimed];
+                    Player.Credit("currency1", Int(tier, "currency1Award"));
+                    Player.Credit("currency2", Int(tier, "currency2Award"));
+                    if (Int(tier, "currency6Award") > 0)
+                    {
+                        Player.AddXp(Int(tier, "currency6Award"));
+                        PushScript("MSG_USERUPDATE", Obj("reason", "XP", "newXP", Player.Xp));
+                    }
+                    string good = tier.GetGSData("virtualGoodAward")?.GetString("shortCode");
+                    if (!string.IsNullOrEmpty(good))
+                    {
+                        GrantReward(Obj("shortCode", good));
+                    }
+                    claimed++;
+                    changed = true;
+                }
+                Player.AchievementsClaimed[baseCode] = claimed;
+            }
+            if (changed)
+            {
+                PushScript("MSG_ACHIEVEMENTS", Obj("reason", "achievements_reload"));
+            }
+        }
+
+        internal int AchievementsCompleted()
+        {
+            int total = 0;
+            foreach (var pair in Player.AchievementsClaimed)
+            {
+                total += pair.Value;
+            }
+            return total;
+        }
+
+        // ------------------------------------------------------------------ daily bonuses
+
+        private int DayIndex => (int)Math.Floor((Now - ClockStart) / Day);
+
+        /// <summary>On the first load of a day the day's bonus (and streak bonus) is credited; that load says claimedToday false.</summary>
+        private void DailyBonusesLoad(GSData request, Answer answer)
+        {
+            int today = DayIndex;
+            if (Player.LastBonusDay < today)
+            {
+                List<GSData> days = Content.DailyBonuses.GetGSDataList("days") ?? new List<GSData>();
+                Player.BonusStreakNumber = Player.LastBonusDay == today - 1 ? Player.BonusStreakNumber + 1 : 1;
+                Player.BonusDaysNumber = days.Count == 0 ? 0 : Player.BonusDaysNumber % days.Count + 1;
+                Player.LastBonusDay = today;
+                if (Player.BonusDaysNumber > 0)
+                {
+                    GrantDailyBonus(days[Player.BonusDaysNumber - 1]);
+                }
+                foreach (GSData streak in Content.DailyBonuses.GetGSDataList("streak") ?? new List<GSData>())
+                {
+                    if (Int(streak, "day") == Player.BonusStreakNumber)
+                    {
+                        GrantDailyBonus(streak);
+                    }
+                }
+                answer.Set("DailyBonuses", DailyBonusesData(false));
+                Player.BonusClaimedToday = true;
+                return;
+            }
+            answer.Set("DailyBonuses", DailyBonusesData());
+        }
+
+        private void GrantDailyBonus(GSData bonus)
+        {
+            string type = Str(bonus, "type");
+            if (type == "crate" || bonus.ContainsKey("crate"))
+            {
+                GiveCrate(CrateRarity(Str(bonus, "crate", "LOOT_CRATE_COMMON")));
+                return;
+            }
+            Player.Credit(type, Int(bonus, "amount"));
+        }
+
+        private GSData DailyBonusesData(bool? claimedToday = null)
+        {
+            return Obj(
+                "streak", BonusList("streak", Player.BonusStreakNumber),
+                "days", BonusList("days", Player.BonusDaysNumber),
+                "streakNumber", Player.BonusStreakNumber,
+                "daysNumber", Player.BonusDaysNumber,
+                "claimedToday", claimedToday ?? Player.BonusClaimedToday);
+        }
+
+        /// <summary>The bonus list with claimed (up to the current day) and exactly one today entry.</summary>
+        private List<object> BonusList(string section, int current)
+        {
+            var list = new List<object>();
+            List<GSData> entries = Content.DailyBonuses.GetGSDataList(section) ?? new List<GSData>();
+            int todayIndex = -1;
+            for (int i = 0; i < entries.Count; i++)
+            {
+                if (Int(entries[i], "day") <= Math.Max(1, current))
+                {
+                    todayIndex = i;
+                }
+            }
+            for (int i = 0; i < entries.Count; i++)
+            {
+                GSData entry = Copy(entries[i]);
+                entry.Set("claimed", Int(entry, "day") <= current);
+                entry.Set("today", i == Math.Max(0, todayIndex));
+                list.Add(entry);
+            }
+            return list;
+        }
+
+        /// <summary>Daily missions: the content has none, so the list is empty.</summary>
+        private List<object> DailyMissionsList()
+        {
+            return new List<object>();
+        }
+
+        // ------------------------------------------------------------------ player missions
+
+        internal void InitMissions(PlayerState player)
+        {
+            player.MissionTierIndex = 0;
+            player.MissionTier = NewMissionTier(0);
+            player.LetterPeriodEnd = 0;
+        }
+
+        private GSData NewMissionTier(int index)
+        {
+            List<GSData> tiers = Content.Missions.GetGSDataList("tiers") ?? new List<GSData>();
+            if (index < 0 || index >= tiers.Count)
+            {
+                return null;
+            }
+            GSData tier = Copy(tiers[index]);
+            GSData missions = tier.GetGSData("missions") ?? new GSData();
+            foreach (var pair in missions.BaseData)
+            {
+                GSData mission = (GSData)pair.Value;
+                mission.Set("count", 0);
+                mission.Set("completed", false);
+                mission.Set("tries", 0);
+            }
+            return tier;
+        }
+
+        internal GSData MissionTierData()
+        {
+            return Copy(Player.MissionTier);
+        }
+
+        private void MissionUpdate(GSData request, Answer answer)
+        {
+            string id = request.GetString("MID");
+            GSData mission = Player.MissionTier?.GetGSData("missions")?.GetGSData(id ?? string.Empty);
+            if (mission == null)
+            {
+                answer.Fail("MID", "NOT_FOUND");
+                return;
+            }
+            if (mission.GetBoolean("completed") == true)
+            {
+                return;
+            }
+            int target = Math.Max(1, Int(mission, "target", 1));
+            int count = Math.Min(target, Int(mission, "count") + Math.Max(0, Int(request, "INCREMENT")));
+            mission.Set("count", count);
+            mission.Set("tries", Int(mission, "tries") + 1);
+            if (Flag(request, "COMPLETED") || count >= target)
+            {
+                CompletePlayerMission(id, mission);
+            }
+        }
+
+        /// <summary>Skips a mission for its costToSkip in coins (the client's missing MissionService.SkipMission).</summary>
+        private void MissionSkipPlayer(GSData request, Answer answer)
+        {
+            string id = request.GetString("MID");
+            GSData mission = Player.MissionTier?.GetGSData("missions")?.GetGSData(id ?? string.Empty);
+            if (mission == null || mission.GetBoolean("completed") == true)
+            {
+                answer.Fail("MID", "NOT_FOUND");
+                return;
+            }
+            if (!Player.TryDebit("currency2", Int(mission, "costToSkip")))
+            {
+                answer.Fail("error", "no-funds");
+                return;
+            }
+            mission.Set("count", Int(mission, "target", 1));
+            CompletePlayerMission(id, mission);
+        }
+
+        /// <summary>Marks a mission done; when the whole tier is done, grants its rewards and moves to the next tier.</summary>
+        private void CompletePlayerMission(string id, GSData mission)
+        {
+            mission.Set("completed", true);
+            PushScript("MSG_PLAYER_MISSION", Obj("reason", "mission_completed", "missionId", id));
+            foreach (var pair in Player.MissionTier.GetGSData("missions").BaseData)
+            {
+                if (((GSData)pair.Value).GetBoolean("completed") != true)
+                {
+                    return;
+                }
+            }
+            foreach (GSData reward in Player.MissionTier.GetGSData("nextTier")?.GetGSDataList("rewards") ?? new List<GSData>())
+            {
+                GrantReward(reward);
+            }
+            GSData next = NewMissionTier(Player.MissionTierIndex + 1);
+            if (next != null)
+            {
+                Player.MissionTierIndex++;
+                Player.MissionTier = next;
+                PushScript("MSG_PLAYER_MISSION", Obj("reason", "new_mission_tier", "missionTierData", MissionTierData(), "lastMissionId", id));
+            }
+        }
+
+        // ------------------------------------------------------------------ daily letters
+
+        /// <summary>Starts a new letter period (hashCode = period number) when the last one ended.</summary>
+        internal void RefreshLetters(PlayerState player, double now)
+        {
+            double period = Math.Max(60, Int(Content.DailyLetters, "periodSeconds", 86400));
+            if (now < player.LetterPeriodEnd)
+            {
+                return;
+            }
+            long index = (long)Math.Floor((now - ClockStart) / period);
+            player.LetterCount = 0;
+            player.LetterCompleted = false;
+            player.LetterHashCode = (int)(index + 1);
+            player.LetterPeriodEnd = ClockStart + (index + 1) * period;
+            player.Timers["dailyLetterTimer"] = new ServerTimer { End = player.LetterPeriodEnd, HashCode = player.LetterHashCode };
+        }
+
+        internal GSData LetterData()
+        {
+            GSData letter = Obj("letter", Player.LetterCount, "hashCode", Player.LetterHashCode, "completed", Player.LetterCompleted);
+            List<GSData> rewards = Content.DailyLetters.GetGSDataList("rewards");
+            if (rewards != null && rewards.Count > 0)
+            {
+                letter.Set("rewards", Copy(Obj("r", rewards)).GetObjectList("r"));
+            }
+            return letter;
+        }
+
+        private void SetLetter(GSData request, Answer answer)
+        {
+            int letters = Math.Max(1, Int(Content.DailyLetters, "letters", 5));
+            int count = Math.Max(0, Math.Min(letters, Int(request, "LETTER")));
+            if (!Player.LetterCompleted && count > Player.LetterCount)
+            {
+                Player.LetterCount = count;
+                if (count >= letters)
+                {
+                    Player.LetterCompleted = true;
+                    Player.Count("dailyLetters");
+                    foreach (GSData reward in Content.DailyLetters.GetGSDataList("rewards") ?? new List<GSData>())
+                    {
+                        GrantReward(reward);
+                    }
+                }
+            }
+            answer.Set("result", LetterData());
+        }
+
+        // ------------------------------------------------------------------ inbox
+
+        internal List<object> MessagesList()
+        {
+            var list = new List<object>();
+            foreach (GSData message in Player.Messages)
+            {
+                list.Add(Copy(message));
+            }
+            return list;
+        }
+
+        private void MessageClaim(GSData request, Answer answer)
+        {
+            string id = request.GetString("id");
+            GSData message = Player.Messages.Find(m => m.GetGSData("_id")?.GetString("$oid") == id);
+            if (message == null)
+            {
+                answer.Fail("id", "NOT_FOUND");
+            }
+            else if (message.GetBoolean("claimed") == true)
+            {
+                answer.Fail("id", "ALREADY_CLAIMED");
+            }
+            else
+            {
+                message.Set("claimed", true);
+                foreach (GSData reward in message.GetGSDataList("rewards") ?? new List<GSData>())
+                {
+                    GrantReward(reward);
+                }
+            }
+            answer.Set("messages", MessagesList());
+        }
+
+        // ------------------------------------------------------------------ trails and timers
+
+        /// <summary>Adds a highlight trail (something new for the player to look at).</summary>
+        internal void AddTrail(string type, GSData data)
+        {
+            Player.Trails.Add(Obj("_id", Oid(NewId()), "type", type, "data", data ?? new GSData()));
+        }
+
+        private List<object> TrailsList()
+        {
+            var list = new List<object>();
+            foreach (GSData trail in Player.Trails)
+            {
+                list.Add(Copy(trail));
+            }
+            return list;
+        }
+
+        private void TrailsRemove(GSData request, Answer answer)
+        {
+            string id = request.GetString("TRAIL_ID");
+            int removed = Player.Trails.RemoveAll(t => t.GetGSData("_id")?.GetString("$oid") == id);
+            if (removed == 0)
+            {
+                answer.Fail("TRAIL_ID", "NOT_FOUND");
+            }
+        }
+
+        /// <summary>Every running timer (the client completes any it does not see).</summary>
+        private List<object> TimersList()
+        {
+            var list = new List<object>();
+            foreach (var pair in Player.Timers)
+            {
+                if (pair.Value.End <= Now)
+                {
+                    continue;
+                }
+                GSData timer = TimerData(pair.Key, pair.Value.End, pair.Value.CanBeSkipped);
+                if (pair.Value.HashCode.HasValue)
+                {
+                    timer.Set("hashCode", pair.Value.HashCode.Value);
+                }
+                list.Add(timer);
+            }
+            return list;
+        }
+    }
+}

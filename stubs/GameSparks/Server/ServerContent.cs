@@ -1,0 +1,127 @@
+// GameSparks stand-in (stand-in server): the game content the server serves, read from
+// ServerData.json (embedded in the Stubs assembly).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using GameSparks.Core;
+
+namespace GameSparks.StandIn
+{
+    /// <summary>Read-only access to the sections of ServerData.json.</summary>
+    public sealed class ServerContent
+    {
+        private ServerContent(GSData root)
+        {
+            Root = root;
+        }
+
+        /// <summary>The whole content file.</summary>
+        public GSData Root { get; }
+
+        public GSData PlayerDefaults => Section("player");
+        public List<GSData> XpLevels => Root.GetGSDataList("xpLevels") ?? new List<GSData>();
+        public GSData Race => Section("race");
+        public GSData Career => Section("career");
+        public List<GSData> VirtualGoods => Root.GetGSDataList("virtualGoods") ?? new List<GSData>();
+        public GSData Customization => Section("customization");
+        public List<GSData> PowerUps => Root.GetGSDataList("powerUps") ?? new List<GSData>();
+        public GSData PropertySet => Section("propertySet");
+        public List<GSData> Maintenance => Root.GetGSDataList("maintenance") ?? new List<GSData>();
+        public GSData Translations => Section("translations");
+        public GSData Crew => Section("crew");
+        public GSData LootCrates => Section("lootCrates");
+        public List<GSData> Achievements => Root.GetGSDataList("achievements") ?? new List<GSData>();
+        public GSData DailyBonuses => Section("dailyBonuses");
+        public List<GSData> Events => Root.GetGSDataList("events") ?? new List<GSData>();
+        public GSData League => Section("league");
+        public List<GSData> Bots => Root.GetGSDataList("bots") ?? new List<GSData>();
+        public GSData LevelParTimes => Section("levelParTimes");
+        public GSData Missions => Section("missions");
+        public GSData DailyLetters => Section("dailyLetters");
+        public List<GSData> Inbox => Root.GetGSDataList("inbox") ?? new List<GSData>();
+        public GSData RedeemCodes => Section("redeemCodes");
+        public GSData Energizer => Section("energizer");
+        public GSData Booster => Section("booster");
+
+        private GSData Section(string key)
+        {
+            return Root.GetGSData(key) ?? new GSData();
+        }
+
+        /// <summary>The virtual good with this shortCode, or null.</summary>
+        public GSData FindGood(string shortCode)
+        {
+            foreach (GSData good in VirtualGoods)
+            {
+                if (good.GetString("shortCode") == shortCode)
+                {
+                    return good;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The customization item entry (rarity, category ...) with this shortCode, or null.</summary>
+        public GSData FindItem(string shortCode)
+        {
+            foreach (GSData item in Customization.GetGSDataList("items") ?? new List<GSData>())
+            {
+                if (item.GetString("shortCode") == shortCode)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The event with this id (its _id.$oid), or null.</summary>
+        public GSData FindEvent(string eventId)
+        {
+            foreach (GSData e in Events)
+            {
+                GSData id = e.GetGSData("_id");
+                if (id != null && id.GetString("$oid") == eventId)
+                {
+                    return e;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Loads the embedded ServerData.json; failing that, a file beside the assembly.</summary>
+        internal static ServerContent Load()
+        {
+            string json = ReadEmbedded() ?? ReadBesideAssembly();
+            if (json == null)
+            {
+                throw new InvalidOperationException("GameSparks stand-in: ServerData.json not found");
+            }
+            return new ServerContent(new GSData(GSJson.From(json) as Dictionary<string, object>));
+        }
+
+        private static string ReadEmbedded()
+        {
+            Assembly assembly = typeof(ServerContent).Assembly;
+            foreach (string name in assembly.GetManifestResourceNames())
+            {
+                if (name.EndsWith("ServerData.json", StringComparison.OrdinalIgnoreCase))
+                {
+                    using (Stream stream = assembly.GetManifestResourceStream(name))
+                    using (var reader = new StreamReader(stream))
+                    {
+                        return reader.ReadToEnd();
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static string ReadBesideAssembly()
+        {
+            string folder = Path.GetDirectoryName(typeof(ServerContent).Assembly.Location) ?? ".";
+            string path = Path.Combine(folder, "ServerData.json");
+            return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Engine stand-in: UnityEngine.Ray, written from its callers in src.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>A half-line from origin along a unit direction.</summary>
+    [Serializable]
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        /// <summary>The direction is normalized.</summary>
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin
+        {
+            get { return m_Origin; }
+            set { m_Origin = value; }
+        }
+
+        /// <summary>Always of length 1 (or zero); a set value is normalized.</summary>
+        public Vector3 direction
+        {
+            get { return m_Direction; }
+            set { m_Direction = value.normalized; }
+        }
+
+        /// <summary>The point distance units along the ray.</summary>
+        public Vector3 GetPoint(float distance)
+        {
+            return m_Origin + m_Direction * distance;
+        }
+
+        public override string ToString()
+        {
+            return "Origin: " + m_Origin + ", Dir: " + m_Direction;
+        }
+    }
+}

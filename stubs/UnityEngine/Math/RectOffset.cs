@@ -1,0 +1,32 @@
+// Engine stand-in: UnityEngine.RectOffset, written from its callers in src.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>Padding or margins: four integer edges (a class, as in Unity).</summary>
+    [Serializable]
+    public class RectOffset
+    {
+        public int left;
+        public int right;
+        public int top;
+        public int bottom;
+
+        public RectOffset()
+        {
+        }
+
+        public RectOffset(int left, int right, int top, int bottom)
+        {
+            this.left = left;
+            this.right = right;
+            this.top = top;
+            this.bottom = bottom;
+        }
+
+        public override string ToString()
+        {
+            return "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+
+namespace Game.Tests.Support
+{
+    /// <summary>
+    /// The game keeps its state in statics, so each test runs in a fresh load context: the game, the
+    /// stand-ins, the Player and this assembly are loaded anew, and the test body runs there.
+    /// </summary>
+    public static class Isolated
+    {
+        private static readonly string[] Fresh = { "Game", "Stubs", "Player", "Game.Tests", "DotNetZip" };
+
+        private sealed class Context : AssemblyLoadContext
+        {
+            private readonly string folder;
+
+            public Context(string folder) : base("test", isCollectible: true)
+            {
+                this.folder = folder;
+            }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                string path = Path.Combine(folder, name.Name + ".dll");
+                return Array.IndexOf(Fresh, name.Name) >= 0 && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
+        }
+
+        /// <summary>Runs the public static method of the type in a fresh context; its exceptions come out as they are.</summary>
+        public static void Run(Type type, string method)
+        {
+            string folder = Path.GetDirectoryName(typeof(Isolated).Assembly.Location);
+            var context = new Context(folder);
+            try
+            {
+                using (context.EnterContextualReflection())
+                {
+                    Assembly tests = context.LoadFromAssemblyName(new AssemblyName(type.Assembly.GetName().Name));
+                    MethodInfo body = tests.GetType(type.FullName, true).GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+                    try
+                    {
+                        body.Invoke(null, null);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    }
+                }
+            }
+            finally
+            {
+                context.Unload();
+            }
+        }
+    }
+}
