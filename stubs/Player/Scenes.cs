@@ -20,23 +20,29 @@ namespace Player
             Engine.AddScene(LevelManager.MAIN_SCENE, () =>
             {
                 new GameObject("GameManager", typeof(GameManager));
+                new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform)).tag = "MainCamera";
+                new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform));
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
+                new GameObject("LoadingPipe", typeof(LoadingPipe));
                 new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence));
                 new GameObject("ObjectPool", typeof(ObjectPool));
                 new GameObject("AudioManager", typeof(AudioManager));
                 new GameObject("EnvironmentManager", typeof(EnvironmentManager));
                 new GameObject("WeatherManager", typeof(WeatherManager));
-                new GameObject("LevelDirectionalLight", typeof(LevelDirectionalLight));
-                new GameObject("Player", typeof(MIMPlayer));
-                new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera)).tag = "MainCamera";
+                new GameObject("LevelDirectionalLight", typeof(Light), typeof(LevelDirectionalLight));
                 new GameObject("LevelManager", typeof(LevelManager));
             });
 
             Engine.AddScene(LevelManager.UI_SCENE, () =>
             {
-                new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(UIManager));
                 new GameObject("EventSystem", typeof(EventSystem));
+                var ui = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(UIManager)).GetComponent<UIManager>();
+                ui.icons = Icons(IconData.UiIconCollections.Icons);
+                ui.flags = Icons(IconData.UiIconCollections.Flags);
+                ui.levels = Icons(IconData.UiIconCollections.LevelImages);
+                ui.currencies = Icons(IconData.UiIconCollections.Currencies);
+                ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -60,6 +66,16 @@ namespace Player
             {
                 new GameObject("LevelData", typeof(LevelData));
             };
+        }
+
+        /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
+        private static IconData Icons(IconData.UiIconCollections collection)
+        {
+            var data = ScriptableObject.CreateInstance<IconData>();
+            data.name = collection.ToString();
+            data.collectionIdentifier = collection;
+            data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } };
+            return data;
         }
     }
 }

@@ -274,6 +274,34 @@ namespace UnityEngine.Host
             return c;
         }
 
+        /// <summary>The blank component a blank placeholder gives when asked for one, with blanks in its references.</summary>
+        internal static Component AddBlankComponent(GameObject go, Type type)
+        {
+            if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type))
+            {
+                return null;
+            }
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                if (type == typeof(RectTransform))
+                {
+                    MakeRectTransform(go);
+                }
+                return go.transform as Component;
+            }
+            Component c = null;
+            Deferred(() =>
+            {
+                c = AddComponent(go, type);
+                if (c != null)
+                {
+                    SceneFill.FillBlank(c);
+                }
+            });
+            Activate(go);
+            return c;
+        }
+
         private static void MakeRectTransform(GameObject go)
         {
             if (go.transform is RectTransform)

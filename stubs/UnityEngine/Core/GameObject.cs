@@ -13,6 +13,9 @@ namespace UnityEngine
         internal Transform transformComponent;
         internal SceneData sceneData;
         internal bool isPrefabAsset;
+
+        /// <summary>A blank placeholder: it stands for content the build does not have, so it answers for any component asked of it.</summary>
+        internal bool isBlank;
         private bool selfActive = true;
 
         public GameObject() : this("New Game Object")
@@ -131,7 +134,7 @@ namespace UnityEngine
                     return c;
                 }
             }
-            return null;
+            return isBlank ? Engine.AddBlankComponent(this, type) : null;
         }
 
         public T[] GetComponents<T>()
@@ -161,7 +164,7 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            return ComponentsInChildren(type, includeInactive).FirstOrDefault();
+            return ComponentsInChildren(type, includeInactive).FirstOrDefault() ?? (isBlank ? GetComponent(type) : null);
         }
 
         public T[] GetComponentsInChildren<T>()

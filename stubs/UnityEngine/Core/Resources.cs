@@ -114,7 +114,9 @@ namespace UnityEngine
             }
             if (type == typeof(Object) || type == typeof(GameObject))
             {
-                return MakePrefab(name);
+                GameObject blankPrefab = MakePrefab(name);
+                blankPrefab.isBlank = true;
+                return blankPrefab;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {

@@ -241,6 +241,7 @@ namespace UnityEngine.Host
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             var go = new GameObject(source.name);
+            go.isBlank = source.isBlank;
             map[source] = go;
             go.layer = source.layer;
             go.tag = source.tag;
@@ -300,7 +301,8 @@ namespace UnityEngine.Host
     /// </summary>
     internal static class SceneFill
     {
-        private const int MaxDepth = 3;
+        // Placeholders are shared per type, so the depth only bounds the walk.
+        private const int MaxDepth = 12;
 
         internal static void Fill(SceneData scene)
         {
@@ -311,6 +313,12 @@ namespace UnityEngine.Host
                 components.AddRange(root.GetComponentsInChildren<Component>(true));
             }
             FillAll(components, new Dictionary<Type, Object>(), scene);
+        }
+
+        /// <summary>Fills a component that a blank placeholder gave.</summary>
+        internal static void FillBlank(Component component)
+        {
+            FillAll(new List<Component> { component }, new Dictionary<Type, Object>(), null);
         }
 
         /// <summary>Fills a placeholder prefab's components (Resources loads, prefab fields).</summary>
@@ -384,9 +392,49 @@ namespace UnityEngine.Host
             }
         }
 
+        private static bool IsArt(Type t)
+        {
+            return typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)
+                && !typeof(ScriptableObject).IsAssignableFrom(t) && t != typeof(RenderTexture) && !t.IsAbstract;
+        }
+
+        /// <summary>An engine component of a scene shows its art: each art reference it exposes is a blank of its type.</summary>
+        private static void FillArt(Component target, Dictionary<Type, Object> shared)
+        {
+            foreach (PropertyInfo p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (!p.CanRead || !p.CanWrite || p.GetIndexParameters().Length > 0 || !IsArt(p.PropertyType) || p.SetMethod == null || !p.SetMethod.IsPublic)
+                {
+                    continue;
+                }
+                try
+                {
+                    if (!Object.IsNull(p.GetValue(target) as Object))
+                    {
+                        continue;
+                    }
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                if (!shared.TryGetValue(p.PropertyType, out Object art) || Object.IsNull(art))
+                {
+                    art = (Object)SerializedFields.NewInstance(p.PropertyType);
+                    art.name = string.Empty;
+                    shared[p.PropertyType] = art;
+                }
+                p.SetValue(target, art);
+            }
+        }
+
         private static void FillFields(object target, GameObject owner, int depth, Dictionary<Type, Object> shared, SceneData scene,
             Queue<(object, GameObject, int)> queue, int nesting)
         {
+            if (target is Component engineComponent && target.GetType().Assembly == typeof(Object).Assembly)
+            {
+                FillArt(engineComponent, shared);
+            }
             foreach (FieldInfo f in WiredFields(target.GetType()))
             {
                 Type type = f.FieldType;
@@ -427,26 +475,35 @@ namespace UnityEngine.Host
 
         private static Object Placeholder(Type type, string fieldName, GameObject owner, Dictionary<Type, Object> shared, SceneData scene)
         {
+            type = ConcreteEngineType(type);
             if (type.IsAbstract || type.IsInterface || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
             {
                 return null;
+            }
+            bool prefab = fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner.isPrefabAsset;
+            // A script's reference to a component of its own object is wired to that component.
+            if (!prefab && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) && owner.GetComponent(type) is Component sibling)
+            {
+                return sibling;
             }
             if (shared.TryGetValue(type, out Object existing) && !Object.IsNull(existing))
             {
                 return existing;
             }
             Object made;
-            bool prefab = fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner.isPrefabAsset;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                Component found = prefab || scene == null || typeof(Transform).IsAssignableFrom(type) ? null : FindInScene(scene, type);
+                // The scene's own scripts (managers, the player ...) are found in it; engine components are blanks.
+                bool gameScript = type.Assembly != typeof(Object).Assembly;
+                Component found = prefab || scene == null || !gameScript ? null : FindInScene(scene, type);
                 if (found != null)
                 {
                     made = found;
                 }
                 else
                 {
-                    GameObject go = prefab && !owner.isPrefabAsset ? Resources.MakePrefab(fieldName) : new GameObject(fieldName);
+                    GameObject go = prefab && !owner.isPrefabAsset ? Resources.MakePrefab(fieldName) : NewChild(fieldName, owner);
+                    go.isBlank = true;
                     if (!prefab)
                     {
                         go.transform.SetParent(owner.transform, false);
@@ -460,7 +517,13 @@ namespace UnityEngine.Host
             }
             else if (type == typeof(GameObject))
             {
-                GameObject go = prefab && !owner.isPrefabAsset ? Resources.MakePrefab(fieldName) : new GameObject(fieldName);
+                GameObject named = prefab || scene == null ? null : FindNamed(scene, fieldName);
+                if (named != null)
+                {
+                    return named;
+                }
+                GameObject go = prefab && !owner.isPrefabAsset ? Resources.MakePrefab(fieldName) : NewChild(fieldName, owner);
+                go.isBlank = true;
                 if (!prefab || owner.isPrefabAsset)
                 {
                     go.transform.SetParent(owner.transform, false);
@@ -480,6 +543,47 @@ namespace UnityEngine.Host
             }
             shared[type] = made;
             return made;
+        }
+
+        /// <summary>The engine component a scene would hold for a field of an abstract engine type.</summary>
+        private static Type ConcreteEngineType(Type type)
+        {
+            if (type == typeof(UI.Graphic) || type == typeof(UI.MaskableGraphic))
+            {
+                return typeof(UI.Image);
+            }
+            if (type == typeof(UI.LayoutGroup) || type == typeof(UI.HorizontalOrVerticalLayoutGroup))
+            {
+                return typeof(UI.VerticalLayoutGroup);
+            }
+            return type;
+        }
+
+        /// <summary>A new object for a placeholder; under a UI object it is a UI object too.</summary>
+        private static GameObject NewChild(string name, GameObject owner)
+        {
+            var go = new GameObject(name);
+            if (owner.transform is RectTransform)
+            {
+                go.AddComponent<RectTransform>();
+            }
+            return go;
+        }
+
+        /// <summary>An object of the scene named as the field that refers to it.</summary>
+        private static GameObject FindNamed(SceneData scene, string name)
+        {
+            foreach (GameObject root in scene.roots.ToArray())
+            {
+                foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                {
+                    if (string.Equals(t.name, name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return t.gameObject;
+                    }
+                }
+            }
+            return null;
         }
 
         private static Component FindInScene(SceneData scene, Type type)

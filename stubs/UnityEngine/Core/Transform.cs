@@ -130,6 +130,14 @@ namespace UnityEngine
             {
                 return;
             }
+            for (Transform t = newParent; t != null; t = t.parentTransform)
+            {
+                if (t == this)
+                {
+                    Debug.LogError("Cannot make " + name + " a child of its own descendant " + newParent.name + ".");
+                    return;
+                }
+            }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
