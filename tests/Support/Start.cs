@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Host;
+
+namespace Game.Tests.Support
+{
+    /// <summary>
+    /// Starts the game as the Player does: the scenes of the build, the bootstrap scene, frames. Each test
+    /// runs in its own load context (see Isolated), with a data folder of its own.
+    /// </summary>
+    public static class Start
+    {
+        /// <summary>Every log line of the run, "[Type] text".</summary>
+        public static readonly List<string> Log = new List<string>();
+
+        public static void Boot()
+        {
+            Application.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Application.logMessageReceived += (condition, stack, type) => Log.Add("[" + type + "] " + condition);
+            Player.Scenes.Register();
+            Engine.Boot();
+        }
+
+        /// <summary>Boots and runs until the locker room screen is shown with every service ready.</summary>
+        public static void ToLockerRoom()
+        {
+            Boot();
+            Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+        }
+
+        /// <summary>Runs frames until the condition holds; fails the test if it does not within maxFrames.</summary>
+        public static void Until(Func<bool> condition, int maxFrames = 600)
+        {
+            if (!Engine.RunUntil(condition, maxFrames))
+            {
+                throw new Xunit.Sdk.XunitException("Condition not reached within " + maxFrames + " frames. Last log lines:\n"
+                    + string.Join("\n", Log.GetRange(Math.Max(0, Log.Count - 25), Math.Min(25, Log.Count))));
+            }
+        }
+
+        public static void Frames(int frames)
+        {
+            Engine.RunFrames(frames);
+        }
+
+        /// <summary>Exceptions the game's scripts logged so far.</summary>
+        public static List<string> Exceptions()
+        {
+            return Log.FindAll(l => l.StartsWith("[Exception]"));
+        }
+    }
+}
