@@ -1,10 +1,15 @@
+using System.Collections.Generic;
+using Backend;
+using GameSparks.Core;
+using GameSparks.StandIn;
 using Game.Tests.Support;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J01: boot and scene assembly.</summary>
+    /// <summary>J01-J07: from the bootstrap scene to the locker room, and the menu shell around it.</summary>
     public class StartTests
     {
         [Fact]
@@ -13,7 +18,7 @@ namespace Game.Tests
         internal static void BootLoadsScenes()
         {
             Start.Boot();
-            Start.Until(() => SceneManager.GetSceneByName("LockerRoom").isLoaded);
+            Start.Until(() => SceneManager.GetSceneByName(LevelManager.LOCKER_ROOM).isLoaded);
 
             Assert.False(SceneManager.GetSceneByName("Bootstrap").isLoaded);
             Assert.True(SceneManager.GetSceneByName(LevelManager.MAIN_SCENE).isLoaded);
@@ -21,6 +26,131 @@ namespace Game.Tests
             Assert.True(GameManager.Initialized);
             Assert.True(UIManager.isReady);
             Assert.False(GameManager.isAdHocMode);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Services_load_in_order_and_show_the_locker_room() => Isolated.Run(typeof(StartTests), nameof(ServicesLoad));
+
+        internal static void ServicesLoad()
+        {
+            var ready = new List<bool>();
+            Start.Boot();
+            Services.servicesReadyEvent += ready.Add;
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+
+            Assert.Equal(new[] { true }, ready);
+            Assert.True(Services.ServicesReady);
+            Assert.Equal(ConnectionStatusType.Connected, Services.ConnectionStatus);
+            Assert.True(UIManager.instance.lockerRoomScreen.showing);
+            // The connection screen fades out, then hides itself.
+            Start.Until(() => !UIManager.instance.connectionScreen.showing, 120);
+            Assert.Equal(0f, UIManager.instance.connectionScreen.canvasGroup.alpha);
+            int auth = Start.Log.FindIndex(l => l.Contains("processed \"Backend.Service.AuthService\""));
+            int timers = Start.Log.FindIndex(l => l.Contains("processed \"Backend.Service.TimerService\""));
+            Assert.InRange(auth, 0, timers);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void A_lost_connection_times_out_and_reconnects() => Isolated.Run(typeof(StartTests), nameof(LostConnection));
+
+        internal static void LostConnection()
+        {
+            Start.ToLockerRoom();
+            var ready = new List<bool>();
+            Services.servicesReadyEvent += ready.Add;
+
+            GS.Available = false;
+            GS.GameSparksAvailable(false);
+            Assert.Equal(new[] { false }, ready);
+            Assert.Equal(ConnectionStatusType.Disconnected, Services.ConnectionStatus);
+
+            // The status change starts the connection timeout.
+            Start.Until(() => ServiceErrorManager.connectionPopup != null, (Defines.connectionTimeout + 1) * 60);
+
+            Services.RefreshServices();
+            Start.Until(() => ready.Count == 2, 900);
+            Assert.True(ready[1]);
+            Assert.Equal(ConnectionStatusType.Connected, Services.ConnectionStatus);
+        }
+
+        [Fact]
+        public void The_device_signs_in_and_links_facebook_from_settings() => Isolated.Run(typeof(StartTests), nameof(SignIn));
+
+        internal static void SignIn()
+        {
+            Start.ToLockerRoom();
+            Assert.True(Services.AuthService.IsAuthenticated);
+            Assert.Equal(StandInServer.Instance.Player.DisplayName, Services.UserService.User.displayName);
+            Assert.False(Services.AuthService.HasFacebookAuthentication);
+
+            UIManager.instance.settingsScreen.settingsPanel.ToggleFacebookConnection();
+            Start.Until(() => Services.AuthService.HasFacebookAuthentication);
+
+            Assert.True(StandInServer.Instance.Player.ExternalIds.ContainsKey("FB"));
+        }
+
+        [Fact]
+        public void A_pushed_message_updates_the_balance_and_the_top_bar() => Isolated.Run(typeof(StartTests), nameof(PushedBalance));
+
+        internal static void PushedBalance()
+        {
+            Start.ToLockerRoom();
+            long before = Services.UserService.User.GetBalance(Currency.Soft);
+
+            StandInServer.Instance.Player.Credit("SC", 250);
+            Start.Until(() => Services.UserService.User.GetBalance(Currency.Soft) == before + 250);
+            Start.Frames(2);
+
+            Assert.Equal(before + 250, UIManager.instance.topBarScreen.currencyOverlay.softCurrency);
+        }
+
+        [Fact]
+        public void Settings_come_from_the_property_set_and_maintenance_blocks_the_shop() => Isolated.Run(typeof(StartTests), nameof(Maintenance));
+
+        internal static void Maintenance()
+        {
+            Start.ToLockerRoom();
+            Assert.False(Services.SettingsService.IsGameFunctionInMaintenance("shop"));
+            Assert.True(Services.SettingsService.HaveLatestVersion);
+
+            var shop = new GSData();
+            shop.Set("type", "shop");
+            shop.Set("enabled", true);
+            shop.Set("header", "ID_MAINTENANCE_HEADER");
+            shop.Set("message", "ID_MAINTENANCE_SHOP");
+            var data = new GSData();
+            data.Set("subSystems", new List<object> { shop });
+            StandInServer.PushScriptMessage("MSG_MAINTENANCE", data);
+            Start.Until(() => Services.SettingsService.IsGameFunctionInMaintenance("shop"));
+
+            UIEvents.InvokeGoToStoreEvent();
+            Start.Frames(2);
+            Assert.False(UIManager.instance.shopPanel.showing);
+            Assert.Contains(PopupManager.instance.GetComponentsInChildren<DefaultPopup>(true), p => p.m_message.key == "ID_MAINTENANCE_SHOP");
+        }
+
+        [Fact]
+        public void Screens_show_one_at_a_time_with_a_way_back() => Isolated.Run(typeof(StartTests), nameof(Navigation));
+
+        internal static void Navigation()
+        {
+            Start.ToLockerRoom();
+
+            UIEvents.InvokeShowUIScreenEvent(UIEvents.UIScreen.SettingsScreen);
+            Start.Frames(2);
+            Assert.True(UIManager.instance.settingsScreen.showing);
+            Assert.Equal(UIEvents.UIScreen.LockerRoomScreen, UIEvents.previousScreen);
+
+            UIManager.instance.settingsScreen.OnClose();
+            Start.Frames(2);
+            Assert.Equal(UIEvents.UIScreen.LockerRoomScreen, UIEvents.currScreen);
+            Assert.False(UIManager.instance.settingsScreen.showing);
+
+            PopupBase popup = PopupManager.Show("ID_HEADER", "ID_MESSAGE");
+            Assert.IsType<DefaultPopup>(popup);
+            Assert.True(popup.showing);
             Assert.Empty(Start.Exceptions());
         }
     }

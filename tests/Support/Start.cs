@@ -18,7 +18,8 @@ namespace Game.Tests.Support
         public static void Boot()
         {
             Application.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Application.logMessageReceived += (condition, stack, type) => Log.Add("[" + type + "] " + condition);
+            Application.logMessageReceived += (condition, stack, type) =>
+                Log.Add("[" + type + "] " + condition + (type == LogType.Exception ? "\n" + stack : string.Empty));
             Player.Scenes.Register();
             Engine.Boot();
         }
@@ -35,8 +36,9 @@ namespace Game.Tests.Support
         {
             if (!Engine.RunUntil(condition, maxFrames))
             {
+                List<string> lines = Log.FindAll(l => !l.Contains("could not find key"));
                 throw new Xunit.Sdk.XunitException("Condition not reached within " + maxFrames + " frames. Last log lines:\n"
-                    + string.Join("\n", Log.GetRange(Math.Max(0, Log.Count - 25), Math.Min(25, Log.Count))));
+                    + string.Join("\n", lines.GetRange(Math.Max(0, lines.Count - 25), Math.Min(25, lines.Count))));
             }
         }
 

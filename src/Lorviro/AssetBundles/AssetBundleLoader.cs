@@ -490,12 +490,13 @@ namespace Lorviro.AssetBundles
         {
             string path = BundleURL + "/" + manifestName;
 
-            // Drops one reference to a manifest bundle that is already loaded so that the Add
-            // below does not fail on a duplicate key. This only works when that bundle holds a
-            // single reference.
+            // Drops a manifest bundle that is already loaded so that the Add below does not fail
+            // on a duplicate key. It is kept under its exact name, which UnloadAssetBundle, lower-
+            // casing the name, would not find.
             if (loadedBundles.ContainsKey(manifestName))
             {
-                UnloadAssetBundle(manifestName, true);
+                loadedBundles[manifestName].assetBundle.Unload(true);
+                loadedBundles.Remove(manifestName);
             }
 
             // The manifest is fetched without a cache hash, because the hashes come from the
