@@ -44,7 +44,8 @@ public class WorkerThread
 	{
 		if(thread != null)
 		{
-			thread.Abort();
+			// .NET has no Thread.Abort; the worker ends by itself once its work is done, so Kill waits for that.
+			thread.Join();
 		}
 	}
 

@@ -25,10 +25,32 @@ namespace Player
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
-                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence));
-                new GameObject("ObjectPool", typeof(ObjectPool));
+                // The results room holds a pedestal for the player and each of up to four ghosts.
+                var room = new GameObject("ResultScreenRoom", typeof(ResultScreenRoom)).GetComponent<ResultScreenRoom>();
+                room.pedestals = new Transform[5];
+                for (int i = 0; i < room.pedestals.Length; i++)
+                {
+                    room.pedestals[i] = new GameObject("Pedestal" + (i + 1)).transform;
+                    room.pedestals[i].SetParent(room.transform, false);
+                }
+                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence)).GetComponent<EndOfRaceSequence>().resultScreenRoom = room;
+                // The pool of ghost racers: a character that replays a recording, with its ball; one per opponent.
+                GameObject ghost = Engine.MakePrefab("Ghost", root =>
+                {
+                    root.AddComponent<MIMGhost>();
+                    root.AddComponent<InterpolatedTransform>();
+                    new GameObject("Projectile", typeof(MIMGhostProjectile)).transform.SetParent(root.transform, false);
+                });
+                new GameObject("ObjectPool", typeof(ObjectPool)).GetComponent<ObjectPool>().pool = new[]
+                {
+                    new ObjectPool.ObjectPoolEntry { prefab = ghost, amount = Defines.maxNumberOfGhosts }
+                };
+                new GameObject("ThreadWorker", typeof(ThreadWorker));
                 new GameObject("AudioManager", typeof(AudioManager));
-                new GameObject("EnvironmentManager", typeof(EnvironmentManager));
+                // The default environment is the fallback of every level environment: it holds one background.
+                var environments = new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>();
+                environments.defaultEnvironment = ScriptableObject.CreateInstance<EnvironmentData>();
+                environments.defaultEnvironment.backgrounds = new[] { new EnvironmentData.BackgroundData() };
                 new GameObject("WeatherManager", typeof(WeatherManager));
                 new GameObject("LevelDirectionalLight", typeof(Light), typeof(LevelDirectionalLight));
                 new GameObject("LevelManager", typeof(LevelManager));
@@ -65,6 +87,7 @@ namespace Player
             Engine.UnknownScene = name => () =>
             {
                 new GameObject("LevelData", typeof(LevelData));
+                new GameObject("CountdownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             };
         }
 

@@ -53,7 +53,26 @@ namespace Game.Tests.Support
             }
             finally
             {
+                ForgetFormatterTypes();
                 context.Unload();
+            }
+        }
+
+        /// <summary>
+        /// BinaryFormatter (loaded once, in the default context) caches the types it resolved, some by name, for
+        /// the whole process; emptied after each test so the next context's ghosts and saves resolve to its own types.
+        /// </summary>
+        private static void ForgetFormatterTypes()
+        {
+            foreach (Type type in typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter).Assembly.GetTypes())
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!field.IsLiteral && typeof(System.Collections.IDictionary).IsAssignableFrom(field.FieldType))
+                    {
+                        (field.GetValue(null) as System.Collections.IDictionary)?.Clear();
+                    }
+                }
             }
         }
     }

@@ -68,6 +68,27 @@ namespace UnityEngine.Host
             sceneDefinitions.Add(new SceneDefinition { name = name, build = build });
         }
 
+        /// <summary>
+        /// Builds a prefab asset (never woken; Instantiate clones it): build adds its components and children,
+        /// then its unset references are wired as a prefab file would have them (see SceneFill.FillBuiltPrefab).
+        /// </summary>
+        public static GameObject MakePrefab(string name, Action<GameObject> build)
+        {
+            GameObject root = Resources.MakePrefab(name);
+            bool was = CreatingPrefab;
+            CreatingPrefab = true;
+            try
+            {
+                build(root);
+            }
+            finally
+            {
+                CreatingPrefab = was;
+            }
+            SceneFill.FillBuiltPrefab(root);
+            return root;
+        }
+
         public static int SceneCountInBuild
         {
             get { return sceneDefinitions.Count; }

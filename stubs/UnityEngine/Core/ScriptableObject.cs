@@ -15,6 +15,8 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = string.Empty;
+            // As with a new component, the serializer gives its fields their defaults (empty arrays and lists).
+            SceneFill.ApplyDefaults(so);
             Messages.Call(so, "Awake");
             Messages.Call(so, "OnEnable");
             return so;

@@ -327,6 +327,27 @@ namespace UnityEngine.Host
             FillAll(prefab.GetComponentsInChildren<Component>(true).ToList(), new Dictionary<Type, Object>(), null);
         }
 
+        /// <summary>
+        /// Fills a prefab the Player built: a reference to a type the prefab holds is wired to the prefab's own
+        /// component (as a prefab file wires it); the rest get blanks.
+        /// </summary>
+        internal static void FillBuiltPrefab(GameObject prefab)
+        {
+            List<Component> components = prefab.GetComponentsInChildren<Component>(true).ToList();
+            var shared = new Dictionary<Type, Object>();
+            foreach (Component c in components)
+            {
+                for (Type t = c.GetType(); t != null && t != typeof(Component) && !typeof(Transform).IsAssignableFrom(t); t = t.BaseType)
+                {
+                    if (!shared.ContainsKey(t))
+                    {
+                        shared[t] = c;
+                    }
+                }
+            }
+            FillAll(components, shared, null);
+        }
+
         private static void FillAll(List<Component> start, Dictionary<Type, Object> shared, SceneData scene)
         {
             var queue = new Queue<(object target, GameObject owner, int depth)>();
@@ -443,6 +464,11 @@ namespace UnityEngine.Host
                 {
                     if (!Object.IsNull(value as Object))
                     {
+                        // An asset the scene set itself is wired like a placeholder one.
+                        if (value is ScriptableObject)
+                        {
+                            queue.Enqueue((value, owner, depth + 1));
+                        }
                         continue;
                     }
                     Object placeholder = Placeholder(type, f.Name, owner, shared, scene);
