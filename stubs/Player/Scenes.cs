@@ -1,5 +1,7 @@
 // The start: the scenes of the build. No scene files exist, so each scene names the root objects it holds;
 // the engine stand-in gives their serialized references blank objects, as the scene would have wired them.
+using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.EventSystems;
@@ -9,6 +11,28 @@ namespace Player
 {
     public static class Scenes
     {
+        /// <summary>
+        /// The endless chunk scenes (entrance_exit_variation; CH checkpoint, RE bonus, LA landing): the first leave
+        /// the tutorial and the start, the rest lead on from exit A.
+        /// </summary>
+        private static readonly string[] ChunkNames =
+        {
+            "TUTORIAL_A_01", "START_A_01", "A_A_01", "A_A_02", "A_A_CH01", "A_A_RE01", "A_A_LA01"
+        };
+
+        /// <summary>The chunk library asset the Endless scene's level builder refers to.</summary>
+        private static Lorviro.Procedural.ChunkLibrary Chunks()
+        {
+            var library = ScriptableObject.CreateInstance<Lorviro.Procedural.ChunkLibrary>();
+            library.name = "ChunkLibrary";
+            foreach (string name in ChunkNames)
+            {
+                string[] parts = name.Split('_');
+                library.serializedList.Add(new Lorviro.Procedural.ChunkLibrary.Chunk(parts[0], parts[1], parts[2]));
+            }
+            return library;
+        }
+
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
         public static void Register()
         {
@@ -21,14 +45,33 @@ namespace Player
             {
                 new GameObject("GameManager", typeof(GameManager));
                 new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform)).tag = "MainCamera";
-                new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform));
+                var player = new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform)).GetComponent<MIMPlayer>();
+                // The player's ball, wired to the player.
+                var ball = new GameObject("Projectile", typeof(MIMPlayerProjectile), typeof(InterpolatedTransform)).GetComponent<MIMPlayerProjectile>();
+                ball.parent = player;
+                typeof(MIMCharacterBase).GetField("projectile", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player, ball);
+                // Its rig's level-of-detail group shows the suit's skinned mesh (slot 0) at each level.
+                player.rig = new GameObject("rig", typeof(CharacterRig), typeof(LODGroup)).GetComponent<CharacterRig>();
+                player.rig.transform.SetParent(player.transform, false);
+                player.rig.lodGroup = player.rig.GetComponent<LODGroup>();
+                var suit = new GameObject("suit", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+                suit.transform.SetParent(player.rig.transform, false);
+                player.rig.lodGroup.SetLODs(new[] { new LOD(0.6f, new Renderer[] { suit }), new LOD(0.3f, new Renderer[] { suit }) });
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
-                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence));
+                // The results room has a pedestal for each finishing place (the player and up to three opponents).
+                var resultsRoom = new GameObject("ResultScreenRoom", typeof(ResultScreenRoom)).GetComponent<ResultScreenRoom>();
+                resultsRoom.pedestals = new Transform[4];
+                for (int i = 0; i < resultsRoom.pedestals.Length; i++)
+                {
+                    resultsRoom.pedestals[i] = new GameObject("Pedestal" + (i + 1)).transform;
+                    resultsRoom.pedestals[i].SetParent(resultsRoom.transform, false);
+                }
+                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence)).GetComponent<EndOfRaceSequence>().resultScreenRoom = resultsRoom;
                 new GameObject("ObjectPool", typeof(ObjectPool));
                 new GameObject("AudioManager", typeof(AudioManager));
-                new GameObject("EnvironmentManager", typeof(EnvironmentManager));
+                new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>().defaultEnvironment = DefaultEnvironment();
                 new GameObject("WeatherManager", typeof(WeatherManager));
                 new GameObject("LevelDirectionalLight", typeof(Light), typeof(LevelDirectionalLight));
                 new GameObject("LevelManager", typeof(LevelManager));
@@ -57,8 +100,13 @@ namespace Player
 
             Engine.AddScene(LevelManager.PROCEDURAL, () =>
             {
-                new GameObject("LevelData", typeof(LevelData));
-                new GameObject("LevelBuilder", typeof(LevelBuilder));
+                // The endless level: its settings asset (difficulty, chaser, chunk frequencies) at its defaults, the
+                // level builder with its chunk library, the chaser and the countdown.
+                new GameObject("LevelData", typeof(LevelData)).GetComponent<LevelData>().gameModeSettings = ScriptableObject.CreateInstance<EndlessModeSettings>();
+                var builder = new GameObject("LevelBuilder", typeof(LevelBuilder)).GetComponent<LevelBuilder>();
+                typeof(LevelBuilder).GetField("library", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(builder, Chunks());
+                new GameObject("LevelChaser", typeof(LevelChaser));
+                new GameObject("CountDownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             });
 
             // Level scenes are named by the server's level ids.
@@ -66,6 +114,31 @@ namespace Player
             {
                 new GameObject("LevelData", typeof(LevelData));
             };
+
+            // The endless chunks are scenes of their own bundles.
+            Func<string, Action> levelScene = Engine.UnknownScene;
+            Engine.UnknownScene = name => Array.IndexOf(ChunkNames, name) >= 0
+                ? () => new GameObject(name, typeof(Lorviro.Procedural.ChunkData))
+                : levelScene(name);
+        }
+
+        /// <summary>
+        /// The default environment asset, the fallback for whatever a level's environment leaves empty: its art is
+        /// missing, so it holds one blank background and blank materials.
+        /// </summary>
+        private static EnvironmentData DefaultEnvironment()
+        {
+            var data = ScriptableObject.CreateInstance<EnvironmentData>();
+            data.name = "DefaultEnvironment";
+            data.backgrounds = new[] { new EnvironmentData.BackgroundData() };
+            data.tubeMaterial = Resources.Load<Material>("Tube");
+            data.tubeSplitterMaterial = Resources.Load<Material>("TubeSplitter");
+            data.foregroundFieldMaterial = Resources.Load<Material>("ForegroundField");
+            data.foregroundObjectMaterial = Resources.Load<Material>("ForegroundObject");
+            data.startPlatformMaterial = Resources.Load<Material>("StartPlatform");
+            data.stadiumBleachersMaterial = Resources.Load<Material>("StadiumBleachers");
+            data.billboards = new Texture2D[0];
+            return data;
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
