@@ -69,7 +69,8 @@ namespace Player
                     resultsRoom.pedestals[i].SetParent(resultsRoom.transform, false);
                 }
                 new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence)).GetComponent<EndOfRaceSequence>().resultScreenRoom = resultsRoom;
-                new GameObject("ObjectPool", typeof(ObjectPool));
+                // The pool holds the effects the endless super kick and checkpoints ask for by name.
+                new GameObject("ObjectPool", typeof(ObjectPool)).GetComponent<ObjectPool>().pool = new[] { Pooled<EffectBase>("ZKick"), Pooled<EffectBase>("CheckpointEffect") };
                 new GameObject("AudioManager", typeof(AudioManager));
                 new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>().defaultEnvironment = DefaultEnvironment();
                 new GameObject("WeatherManager", typeof(WeatherManager));
@@ -86,6 +87,10 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
+                // The popup manager, and the continue-endless popup on an object of its own with its own button layout.
+                ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
+                ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
+                ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -139,6 +144,20 @@ namespace Player
             data.stadiumBleachersMaterial = Resources.Load<Material>("StadiumBleachers");
             data.billboards = new Texture2D[0];
             return data;
+        }
+
+        /// <summary>A pool entry: two copies of a (blank) prefab holding the component, named as the game asks for it.</summary>
+        private static ObjectPool.ObjectPoolEntry Pooled<T>(string name) where T : Component
+        {
+            return new ObjectPool.ObjectPoolEntry { prefab = Resources.Load<T>(name).gameObject, amount = 2, ifEmpty = ObjectPool.EmptyBehaviour.ReuseOldest };
+        }
+
+        /// <summary>A UI object of a scene holding the component, under the parent.</summary>
+        private static T UiChild<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform), typeof(T));
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>();
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
