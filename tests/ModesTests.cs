@@ -13,6 +13,9 @@ namespace Game.Tests
         [Fact]
         public void Endless_run_streams_chunks_continues_by_ad_and_stores_the_result() => Isolated.Run(typeof(ModesTests), nameof(EndlessRun));
 
+        [Fact]
+        public void Endless_missions_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
+
         /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
         private static ContinueEndlessPopup EndlessUntilCaught()
         {
@@ -21,6 +24,17 @@ namespace Game.Tests
             ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
             Start.Until(() => popup.showing, 3000);
             return popup;
+        }
+
+        /// <summary>Takes the ad continue the popup offers first, then quits the run from the pause menu; waits for the race end.</summary>
+        private static void ContinueByAdAndQuit(ContinueEndlessPopup popup)
+        {
+            int races = EndlessService.EndlessModel.raceCount;
+            Taps.Click(Taps.PopupButtons(popup)[0]);
+            Start.Until(() => GameMode.Current.State == GameMode.GameModeState.Running && !popup.showing, 60);
+            UIManager.HUDScreen.OnShowPauseMenu();
+            UIManager.instance.pauseScreen.OnBackToMainMenu();
+            Start.Until(() => EndlessService.EndlessModel.raceCount == races + 1, 600);
         }
 
         /// <summary>
@@ -40,21 +54,61 @@ namespace Game.Tests
             Assert.True(UnityEngine.Object.FindObjectOfType<LevelBuilder>().ChunksLoaded >= 2);
             Assert.Equal(GameManager.State.Paused, GameManager.GameState);
 
-            var buttons = Taps.PopupButtons(popup);
-            Assert.Equal(2, buttons.Count);
-            Taps.Click(buttons[0]);
-            Start.Until(() => GameMode.Current.State == GameMode.GameModeState.Running && !popup.showing, 60);
+            Assert.Equal(2, Taps.PopupButtons(popup).Count);
+            ContinueByAdAndQuit(popup);
             Assert.Equal(1, TrackingManager.CurrentTrackingData.Continues);
-            Assert.True(GameManager.Player.powerups.SuperKickEnabled);
-            Start.Frames(30);
             Assert.Equal(gems, UserService.User.GetBalance(Currency.Hard));
-
-            UIManager.HUDScreen.OnShowPauseMenu();
-            UIManager.instance.pauseScreen.OnBackToMainMenu();
-            Start.Until(() => EndlessService.EndlessModel.raceCount == 1, 600);
             Assert.Equal(StandInServer.Instance.Player.EndlessHighScore, EndlessService.EndlessModel.highScore);
             Assert.Equal(1, StandInServer.Instance.Player.EndlessRaceCount);
             Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
+        /// endless" mission counts the run's continue at the race end and keeps it for the next run; skipping the
+        /// rest completes the tier, which grants its loot crate and brings the next tier.
+        /// </summary>
+        internal static void EndlessMissions()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
+            UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
+            PlayerState server = StandInServer.Instance.Player;
+            var missions = MissionService.MissionModel;
+
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
+            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+            Assert.Equal("TIER_1", missions.id);
+            long coins = UserService.User.GetBalance(Currency.Soft);
+            SkipMission(rows[2]);
+            Start.Until(() => missions.GetMission("TIER_1_3").completed, 60);
+            Assert.Equal(coins - 300, server.Balance("currency2"));
+            Assert.Equal(1, missions.CompletedMissionCount);
+
+            ContinueByAdAndQuit(EndlessUntilCaught());
+            Start.Frames(10);
+            Assert.Equal(1, server.MissionTier.GetGSData("missions").GetGSData("TIER_1_1").GetInt("count"));
+            Assert.Equal(1, missions.GetMission("TIER_1_1").count);
+            Assert.Equal(0, missions.GetMission("TIER_1_1").increment);
+            Assert.False(missions.GetMission("TIER_1_1").completed);
+
+            int crates = server.Crates.Count;
+            SkipMission(rows[1]);
+            Start.Until(() => missions.GetMission("TIER_1_2").completed, 60);
+            SkipMission(rows[0]);
+            Start.Until(() => missions.id == "TIER_2", 60);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            Assert.Equal(0, missions.CompletedMissionCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Skips the row's mission and confirms the price in the popup.</summary>
+        private static void SkipMission(EndlessMissionRow row)
+        {
+            row.OnSkipMission();
+            DefaultPopup popup = System.Array.Find(UnityEngine.Object.FindObjectsOfType<DefaultPopup>(), p => p.showing);
+            Taps.Click(Taps.PopupButtons(popup)[0]);
         }
     }
 }

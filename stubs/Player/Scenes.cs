@@ -91,6 +91,18 @@ namespace Player
                 ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
                 ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
+                // The endless missions panel: a row for each of the three missions of a tier.
+                ui.endlessMissionsPanel = UiChild<EndlessMissionsPanel>("endlessMissionsPanel", ui.transform);
+                ui.endlessMissionsPanel.missionsHolder = UiChild<EndlessMissionsHolder>("missionsHolder", ui.endlessMissionsPanel.transform);
+                ui.endlessMissionsPanel.missionsHolder.rows = new EndlessMissionRow[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    ui.endlessMissionsPanel.missionsHolder.rows[i] = UiChild<EndlessMissionRow>("row" + (i + 1), ui.endlessMissionsPanel.missionsHolder.transform);
+                }
+                // The top bar's endless stats open that panel.
+                ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
+                ui.topBarScreen.endlessStatsHolder = UiChild<EndlessStatsHolder>("endlessStatsHolder", ui.topBarScreen.transform);
+                ui.topBarScreen.endlessStatsHolder.endlessMissionsPanel = ui.endlessMissionsPanel;
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>

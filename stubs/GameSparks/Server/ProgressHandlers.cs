@@ -262,6 +262,11 @@ namespace GameSparks.StandIn
             {
                 CompletePlayerMission(id, mission);
             }
+            else
+            {
+                // The progress is counted: the client restarts its unsent increment from the stored count.
+                PushScript("MSG_PLAYER_MISSION", Obj("reason", "mission_reset", "missionId", id, "mission", Copy(mission)));
+            }
         }
 
         /// <summary>Skips a mission for its costToSkip in coins (the client's missing MissionService.SkipMission).</summary>
