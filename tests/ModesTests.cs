@@ -1,4 +1,5 @@
 using Backend;
+using Backend.Model;
 using Game.Tests.Support;
 using GameSparks.StandIn;
 using UnityEngine.SceneManagement;
@@ -15,6 +16,9 @@ namespace Game.Tests
 
         [Fact]
         public void Endless_missions_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
+
+        [Fact]
+        public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
         /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
         private static ContinueEndlessPopup EndlessUntilCaught()
@@ -100,6 +104,60 @@ namespace Game.Tests
             Start.Until(() => missions.id == "TIER_2", 60);
             Assert.Equal(crates + 1, server.Crates.Count);
             Assert.Equal(0, missions.CompletedMissionCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Opens the events screen from the play menu and waits for the event list.</summary>
+        private static EventsScreen OpenEvents()
+        {
+            UserService.User.tutorialModel.SetFlag("eventsTutorialViewed_v2", true);
+            UIManager.instance.playMenu.OnShowEventsScreen();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 300);
+            return UIManager.instance.eventsScreen;
+        }
+
+        /// <summary>Swipes the card carousel to an event and waits until it is selected.</summary>
+        private static void SelectEvent(EventsScreen screen, int index)
+        {
+            screen.cardHolder.SetSelectedIndex(index);
+            Start.Until(() => EventsService.CurrentEventId == EventsService.MetaData.events[index].id, 120);
+        }
+
+        /// <summary>
+        /// J21: the play menu opens the events screen, which lists the live event (coin fee, level requirement met,
+        /// two reward stages) and an upcoming one (gem fee, level 5 required) that stays locked; playing the live
+        /// event pays its fee and starts its race.
+        /// </summary>
+        internal static void EventsBrowse()
+        {
+            Start.ToLockerRoom();
+            EventsScreen screen = OpenEvents();
+            var events = EventsService.MetaData.events;
+            Assert.Equal(2, events.Count);
+            Assert.True(events[0].active);
+            Assert.Equal(Currency.Soft, events[0].entryFees[0].type);
+            Assert.Equal(100, events[0].entryFees[0].amount);
+            Assert.Equal(EventsMetaDataModel.RequirementBase.RequirementState.ReqMet, events[0].requirements[0].requirementState);
+            Assert.Equal(2, events[0].progressionRewards.tiers.Count);
+            Assert.Equal(10, EventsService.Progression.GetProgressData(events[0].id).numTries);
+            Assert.False(events[1].active);
+            Assert.False(events[1].ended);
+            Assert.Equal(Currency.Hard, events[1].entryFees[0].type);
+            Assert.Equal(EventsMetaDataModel.RequirementBase.RequirementState.ReqNotMet, events[1].requirements[0].requirementState);
+
+            SelectEvent(screen, 1);
+            long gems = StandInServer.Instance.Player.Balance("currency1");
+            screen.OnPlayButtonClicked();
+            Start.Frames(120);
+            Assert.False(GameMode.Current is EventsMode);
+
+            SelectEvent(screen, 0);
+            long coins = StandInServer.Instance.Player.Balance("currency2");
+            screen.OnPlayButtonClicked();
+            Start.Until(() => GameMode.Current is EventsMode && GameMode.Current.State == GameMode.GameModeState.Running, 1500);
+            Assert.True(SceneManager.GetSceneByName("ARN_0002").isLoaded);
+            Assert.Equal(coins - 100, StandInServer.Instance.Player.Balance("currency2"));
+            Assert.Equal(gems, StandInServer.Instance.Player.Balance("currency1"));
             Assert.Empty(Start.Exceptions());
         }
 

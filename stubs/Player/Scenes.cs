@@ -130,6 +130,7 @@ namespace Player
             Engine.UnknownScene = name => () =>
             {
                 new GameObject("LevelData", typeof(LevelData));
+                new GameObject("CountdownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             };
 
             // The endless chunks are scenes of their own bundles.
