@@ -20,6 +20,12 @@ namespace Game.Tests
         [Fact]
         public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
+        [Fact]
+        public void Event_countdown_fails_the_race_at_zero_and_the_race_counts_for_the_stages() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
+
+        [Fact]
+        public void Event_that_ends_on_a_crash_fails_at_the_first_crash() => Isolated.Run(typeof(ModesTests), nameof(EventCrash));
+
         /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
         private static ContinueEndlessPopup EndlessUntilCaught()
         {
@@ -158,6 +164,56 @@ namespace Game.Tests
             Assert.True(SceneManager.GetSceneByName("ARN_0002").isLoaded);
             Assert.Equal(coins - 100, StandInServer.Instance.Player.Balance("currency2"));
             Assert.Equal(gems, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Enters the live event from the events screen and runs until its race is on.</summary>
+        private static EventsMode PlayLiveEvent()
+        {
+            EventsScreen screen = OpenEvents();
+            SelectEvent(screen, 0);
+            screen.OnPlayButtonClicked();
+            Start.Until(() => GameMode.Current is EventsMode && GameMode.Current.State == GameMode.GameModeState.Running, 1500);
+            return (EventsMode)GameMode.Current;
+        }
+
+        /// <summary>
+        /// J22: the live event's countdown modifier turns the race clock into a 60 s countdown; the idle player runs
+        /// out of time and the race fails with "TIME"; the race still counts: the server reaches the first stage,
+        /// pays its coins and tells the client, which reports the stage.
+        /// </summary>
+        internal static void EventCountdown()
+        {
+            Start.ToLockerRoom();
+            PlayerState server = StandInServer.Instance.Player;
+            EventsMode mode = PlayLiveEvent();
+            string eventId = EventsService.CurrentEventId;
+            Assert.Equal(GameMode.TimerMode.Countdown, mode.GameModeTimer);
+            Start.Frames(600);
+            Assert.InRange(mode.LevelTimerMilliseconds, 40000, 51000);
+            long coins = server.Balance("currency2");
+
+            Start.Until(() => mode.State == GameMode.GameModeState.Failed, 60 * 60);
+            Assert.Equal("TIME", mode.FailId);
+            Assert.Equal(0, TrackingManager.CurrentTrackingData.FinishingPosition);
+            Start.Until(() => server.EventProgress[eventId].GetInt("count") == 1, 600);
+            Assert.Equal(0, server.EventProgress[eventId].GetInt("stage"));
+            Start.Until(() => Start.Log.Exists(l => l.Contains("event_stage_increased")), 60);
+            Assert.True(server.Balance("currency2") >= coins + 200);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Event modifier: the live event ends on a crash, so the first crash fails its race.</summary>
+        internal static void EventCrash()
+        {
+            Start.ToLockerRoom();
+            EventsMode mode = PlayLiveEvent();
+            Start.Frames(60);
+            // What the character reports when it crashes into an obstacle (the stand-in world has no colliders).
+            TrackingManager.Track(TrackingManager.Type.Crashes);
+            Assert.Equal(GameMode.GameModeState.Failed, mode.State);
+            Assert.Equal("CRASH", mode.FailId);
+            Assert.InRange(mode.LevelTimerMilliseconds, 55000, 59500);
             Assert.Empty(Start.Exceptions());
         }
 
