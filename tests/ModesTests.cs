@@ -1,5 +1,6 @@
 using Backend;
 using Backend.Model;
+using GameSparks.Core;
 using Game.Tests.Support;
 using GameSparks.StandIn;
 using UnityEngine.SceneManagement;
@@ -25,6 +26,18 @@ namespace Game.Tests
 
         [Fact]
         public void Event_that_ends_on_a_crash_fails_at_the_first_crash() => Isolated.Run(typeof(ModesTests), nameof(EventCrash));
+
+        [Fact]
+        public void League_hub_shows_the_season_the_division_board_the_rank_and_the_season_timer() => Isolated.Run(typeof(ModesTests), nameof(LeagueHub));
+
+        [Fact]
+        public void League_qualification_is_free_for_a_new_player_and_opens_a_division_instance() => Isolated.Run(typeof(ModesTests), nameof(LeagueQualification));
+
+        [Fact]
+        public void League_race_against_a_board_opponent_costs_a_ticket_and_wins_trophies() => Isolated.Run(typeof(ModesTests), nameof(LeagueOpponentRace));
+
+        [Fact]
+        public void League_season_end_promotes_the_top_ranks_and_pays_the_division_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
 
         /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
         private static ContinueEndlessPopup EndlessUntilCaught()
@@ -214,6 +227,161 @@ namespace Game.Tests
             Assert.Equal(GameMode.GameModeState.Failed, mode.State);
             Assert.Equal("CRASH", mode.FailId);
             Assert.InRange(mode.LevelTimerMilliseconds, 55000, 59500);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>The server state a qualification race leaves: this season's division 0 instance, with trophies.</summary>
+        private static void Qualified(int trophies)
+        {
+            GSData league = StandInServer.Instance.Player.League;
+            league.Set("isNewPlayer", false);
+            league.Set("instanceId", "INSTANCE_1");
+            league.Set("qualifications", 0);
+            league.Set("trophies", trophies);
+        }
+
+        /// <summary>Opens the league from the play menu and waits until the screen has picked its state.</summary>
+        private static TournamentScreen OpenLeague(TournamentScreen.TournamentState expected)
+        {
+            UserService.User.tutorialModel.SetFlag("leagueTutorialViewed_v2", true);
+            UIManager.instance.playMenu.OnShowLeagueScreen();
+            TournamentScreen screen = UIManager.instance.tournamentScreen;
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.TournamentScreen && screen.state == expected, 300);
+            return screen;
+        }
+
+        /// <summary>The board rows the league list shows, top first.</summary>
+        private static SOLRALIORow[] BoardRows(TournamentScreen screen)
+        {
+            return screen.boardScreen.listView.adapterParams.content.GetComponentsInChildren<SOLRALIORow>(true);
+        }
+
+        /// <summary>The player reaches the finish line (the stand-in world has no colliders): what the finish line does.</summary>
+        private static void Finish()
+        {
+            GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
+        }
+
+        /// <summary>
+        /// J23: a qualified player opens the league: the screen shows the board of the division instance (the
+        /// player among the bots), the player's rank, the season with its level and the season timer.
+        /// </summary>
+        internal static void LeagueHub()
+        {
+            Start.ToLockerRoom();
+            Qualified(4);
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            var league = TournamentService;
+            Assert.True(screen.boardScreen.showing);
+            Assert.Equal(1, league.season.id);
+            Assert.True(league.season.isActive);
+            Assert.Equal("ARN_0001", league.CurrLevelId());
+            Assert.Equal(0, league.CurrentDivisionIdx);
+            Assert.Equal(2, league.divisions.GetDivision(0).tiers.Length);
+            Assert.Equal(5, league.progression.boardPlayers.Length);
+            Assert.Contains(league.progression.boardPlayers, p => p.isUser && p.trophies == 4);
+            Assert.Equal(4, league.CurrentRanking);
+            Assert.Equal(5, BoardRows(screen).Length);
+            TimerModel season = TimerService.GetTimer("leagueSeason", false);
+            Assert.True(season.active);
+            Assert.InRange(season.secondsRemaining, 1209600 - 60, 1209600);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J24: a new player's league shows the qualification; its free entry starts the qualification race on
+        /// the season's level; finishing it qualifies: the server opens a division instance and the client's
+        /// progression follows from the race end; the run is uploaded as the player's ghost.
+        /// </summary>
+        internal static void LeagueQualification()
+        {
+            Start.ToLockerRoom();
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.NeverStarted);
+            Assert.True(screen.qualificationScreen.showing);
+            long tickets = server.Balance("currency5");
+            long gems = server.Balance("currency1");
+
+            screen.bottomBar.OnMainButtonClicked();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Assert.True(TournamentService.IsQualifying);
+            Assert.True(SceneManager.GetSceneByName("ARN_0001").isLoaded);
+            Start.Frames(60);
+            Finish();
+            Start.Until(() => !string.IsNullOrEmpty(TournamentService.progression.instanceID), 600);
+            Assert.Equal(server.League.GetString("instanceId"), TournamentService.progression.instanceID);
+            Assert.Equal(0, TournamentService.progression.qualificationsLeft);
+            Assert.Equal(tickets, server.Balance("currency5"));
+            Assert.Equal(gems, server.Balance("currency1"));
+            Start.Until(() => server.Ghosts.Count == 1, 600);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// League race: the top row of the board is raced; the race takes a league ticket; beating the opponent
+        /// adds the win trophies, records the race in the history and marks the opponent defeated.
+        /// </summary>
+        internal static void LeagueOpponentRace()
+        {
+            Start.ToLockerRoom();
+            Qualified(4);
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            TournamentProgressionModel.TournamentBoardPlayer top = TournamentService.progression.boardPlayers[0];
+            Assert.False(top.isUser);
+            long tickets = server.Balance("currency5");
+
+            BoardRows(screen)[0].OnRace();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Assert.False(TournamentService.IsQualifying);
+            Assert.Equal(top.playerId, TournamentService.CurrentOpponentId);
+            Assert.Equal(tickets - 1, server.Balance("currency5"));
+            Start.Frames(60);
+            Finish();
+            Start.Until(() => TournamentService.progression.trophies == 7, 600);
+            Assert.Contains(top.playerId, TournamentService.progression.defeatedPlayerIds);
+            Assert.True(TournamentService.progression.history.Exists(h => h.opponentId == top.playerId && h.won && h.trophiesWon == 3));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J25: the top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
+        /// MSG_LEAGUE); the season rewards and division bonuses tables open; when the season ends the screen turns
+        /// to the next-season wait, the player is promoted to division 1 and gets the division's top-tier reward.
+        /// </summary>
+        internal static void LeagueSeasonEnd()
+        {
+            Start.ToLockerRoom();
+            Qualified(40);
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            Assert.Equal(1, TournamentService.CurrentRanking);
+
+            long gems = server.Balance("currency1");
+            screen.OnShowTrophyRewards();
+            screen.trophyRewardPopup.OnBuyNewTier();
+            Start.Until(() => TournamentService.progression.advancementTier == 1, 120);
+            Assert.Equal(gems - 15, server.Balance("currency1"));
+            Assert.True(screen.trophyRewaredPopup.showing);
+
+            screen.OnShowSeasonRewards();
+            Assert.True(screen.seasonRewardsPopup.showing);
+            screen.seasonRewardsPopup.OnClose();
+            screen.OnShowDivisionBonuses();
+            Assert.True(screen.bonusPopup.showing);
+            screen.bonusPopup.OnClose();
+
+            int crates = server.Crates.Count;
+            gems = server.Balance("currency1");
+            StandInServer.AdvanceTime(1209600);
+            screen.OnRefreshProgressData();
+            Start.Until(() => screen.state == TournamentScreen.TournamentState.WaitingForQualification, 300);
+            Assert.Equal(Backend.Service.TournamentService.TournamentState.InCoolDown, TournamentService.tournamentState);
+            Assert.Equal(1, TournamentService.progression.division);
+            Assert.Equal(0, TournamentService.progression.previousDivision);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            Assert.Equal(gems + 20, server.Balance("currency1"));
+            Assert.True(screen.prepareForNextSeasonScreen.showing);
             Assert.Empty(Start.Exceptions());
         }
 

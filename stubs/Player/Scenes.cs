@@ -103,6 +103,16 @@ namespace Player
                 ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
                 ui.topBarScreen.endlessStatsHolder = UiChild<EndlessStatsHolder>("endlessStatsHolder", ui.topBarScreen.transform);
                 ui.topBarScreen.endlessStatsHolder.endlessMissionsPanel = ui.endlessMissionsPanel;
+                // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
+                ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
+                ui.tournamentScreen.bottomBar = UiChild<TournamentBottomBar>("bottomBar", ui.tournamentScreen.transform);
+                ui.tournamentScreen.bottomBar.tournamentScreen = ui.tournamentScreen;
+                ui.tournamentScreen.bonusPopup = UiChild<SOLRALIODivBonusesPopup>("bonusPopup", ui.tournamentScreen.transform);
+                var bonusRow = UiChild<SOLRALIODivBonusRow>("divBonusRow", ui.tournamentScreen.bonusPopup.transform);
+                bonusRow.gameObject.SetActive(false);
+                bonusRow.speedHolder = UiChild<SpeedHolder>("speedHolder", bonusRow.transform);
+                bonusRow.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
+                ui.tournamentScreen.bonusPopup.adapterParams.rowPrefab = (RectTransform)bonusRow.transform;
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
