@@ -28,6 +28,18 @@ namespace Game.Tests
         public void Event_that_ends_on_a_crash_fails_at_the_first_crash() => Isolated.Run(typeof(ModesTests), nameof(EventCrash));
 
         [Fact]
+        public void Endless_paid_continue_costs_the_first_price_in_gems() => Isolated.Run(typeof(ModesTests), nameof(EndlessPaidContinue));
+
+        [Fact]
+        public void Endless_paid_continue_is_disabled_without_the_gems() => Isolated.Run(typeof(ModesTests), nameof(EndlessContinueWithoutGems));
+
+        [Fact]
+        public void Chunk_library_sorts_chunks_by_variation_and_chains_exits_and_a_new_player_starts_at_the_tutorial() => Isolated.Run(typeof(ModesTests), nameof(ChunkSelection));
+
+        [Fact]
+        public void Daily_letters_collected_in_runs_complete_the_word_and_pay_its_crate_once() => Isolated.Run(typeof(ModesTests), nameof(DailyLetters));
+
+        [Fact]
         public void League_hub_shows_the_season_the_division_board_the_rank_and_the_season_timer() => Isolated.Run(typeof(ModesTests), nameof(LeagueHub));
 
         [Fact]
@@ -35,6 +47,9 @@ namespace Game.Tests
 
         [Fact]
         public void League_race_against_a_board_opponent_costs_a_ticket_and_wins_trophies() => Isolated.Run(typeof(ModesTests), nameof(LeagueOpponentRace));
+
+        [Fact]
+        public void League_requalification_costs_gems_once_the_free_ones_are_used() => Isolated.Run(typeof(ModesTests), nameof(LeaguePaidQualification));
 
         [Fact]
         public void League_season_end_promotes_the_top_ranks_and_pays_the_division_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
@@ -83,6 +98,113 @@ namespace Game.Tests
             Assert.Equal(gems, UserService.User.GetBalance(Currency.Hard));
             Assert.Equal(StandInServer.Instance.Player.EndlessHighScore, EndlessService.EndlessModel.highScore);
             Assert.Equal(1, StandInServer.Instance.Player.EndlessRaceCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Sets the player's gems on the server and tells the client, as a balance change does.</summary>
+        private static void SetGems(long gems)
+        {
+            PlayerState server = StandInServer.Instance.Player;
+            server.Currencies["currency1"] = gems;
+            GSData data = server.BalanceData("currency1", 0, 0);
+            data.Set("reason", PlayerState.UpdateReason("currency1"));
+            StandInServer.PushScriptMessage("MSG_USERUPDATE", data);
+            Start.Until(() => UserService.User.GetBalance(Currency.Hard) == gems, 60);
+        }
+
+        /// <summary>Endless continue: the paid button of the first continue costs the first price of the settings (5 gems).</summary>
+        internal static void EndlessPaidContinue()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            long gems = StandInServer.Instance.Player.Balance("currency1");
+            ContinueEndlessPopup popup = EndlessUntilCaught();
+            Taps.Click(Taps.PopupButtons(popup)[1]);
+            Start.Until(() => StandInServer.Instance.Player.Balance("currency1") == gems - 5, 60);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.Continues);
+            Assert.Equal(GameMode.GameModeState.Running, GameMode.Current.State);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Endless continue without the gems: the paid button is disabled, a tap does nothing, the ad still works.</summary>
+        internal static void EndlessContinueWithoutGems()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            SetGems(4);
+            ContinueEndlessPopup popup = EndlessUntilCaught();
+            Taps.Click(Taps.PopupButtons(popup)[1]);
+            Start.Frames(30);
+            Assert.True(popup.showing);
+            Assert.Equal(0, TrackingManager.CurrentTrackingData.Continues);
+            Assert.Equal(4, StandInServer.Instance.Player.Balance("currency1"));
+            Taps.Click(Taps.PopupButtons(popup)[0]);
+            Start.Until(() => TrackingManager.CurrentTrackingData.Continues == 1, 60);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// Chunk selection: checkpoint (CH), bonus (RE, FL) and landing (LA) chunks are kept apart from the
+        /// regular ones, a transition chains exits to the asked one, an unknown entrance throws; a player who has
+        /// not done the endless tutorial starts the run at the tutorial chunk.
+        /// </summary>
+        internal static void ChunkSelection()
+        {
+            Start.ToLockerRoom();
+            var library = UnityEngine.ScriptableObject.CreateInstance<Lorviro.Procedural.ChunkLibrary>();
+            foreach (string name in new[] { "START_A_01", "A_B_01", "B_A_01", "A_A_CH01", "B_B_RE01", "A_A_FL01", "A_A_LA01" })
+            {
+                string[] parts = name.Split('_');
+                library.serializedList.Add(new Lorviro.Procedural.ChunkLibrary.Chunk(parts[0], parts[1], parts[2]));
+            }
+            library.Generate();
+            library.Generate();
+            Assert.Single(library.GetChunks("A"));
+            Assert.Equal("A_B_01", library.GetChunk("A").filename);
+            Assert.Equal("A_A_CH01", library.GetCheckpointChunk("A").filename);
+            Assert.Equal("A_A_FL01", library.GetBonusChunk("A").filename);
+            Assert.Equal("B_B_RE01", library.GetBonusChunk("B").filename);
+            Assert.Equal("A_A_LA01", library.GetLandingChunk("A").filename);
+            var chain = library.GetTransitionChunks("START", "B", 2);
+            Assert.Equal(new[] { "START_A_01", "A_B_01" }, System.Array.ConvertAll(chain, c => c.filename));
+            Assert.Throws<System.NullReferenceException>(() => library.GetChunk("C"));
+            Assert.Throws<System.Exception>(() => library.GetChunks("A", "C"));
+
+            UIManager.instance.playMenu.OnLoadEndless();
+            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            Assert.True(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("START_A_01").isLoaded);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// Daily letters: each letter picked up in a run is stored by the server; the fifth completes the day's
+        /// word and pays its loot crate; a letter after that changes nothing.
+        /// </summary>
+        internal static void DailyLetters()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            PlayerState server = StandInServer.Instance.Player;
+            var letters = MissionService.DailyLettersModel;
+            int crates = server.Crates.Count;
+            UIManager.instance.playMenu.OnLoadEndless();
+            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            for (int i = 1; i <= 5; i++)
+            {
+                // What a letter pickup reports when the ball collects it (the stand-in world has no colliders).
+                TrackingManager.Track(TrackingManager.Type.LetterPickups);
+                int count = i;
+                Start.Until(() => server.LetterCount == count, 60);
+            }
+            Start.Until(() => letters.completed, 60);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            TrackingManager.Track(TrackingManager.Type.LetterPickups);
+            Start.Frames(30);
+            Assert.Equal(5, server.LetterCount);
+            Assert.Equal(5, letters.currentLetter);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            Assert.Equal(6, TrackingManager.CurrentTrackingData.LetterPickups);
             Assert.Empty(Start.Exceptions());
         }
 
@@ -280,7 +402,7 @@ namespace Game.Tests
             Assert.Equal(2, league.divisions.GetDivision(0).tiers.Length);
             Assert.Equal(5, league.progression.boardPlayers.Length);
             Assert.Contains(league.progression.boardPlayers, p => p.isUser && p.trophies == 4);
-            Assert.Equal(4, league.CurrentRanking);
+            Assert.Equal(3, league.CurrentRanking);
             Assert.Equal(5, BoardRows(screen).Length);
             TimerModel season = TimerService.GetTimer("leagueSeason", false);
             Assert.True(season.active);
@@ -344,6 +466,31 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
+        /// <summary>A player who missed the last season and has used the free qualification race of this one.</summary>
+        private static TournamentScreen RequalifyScreen()
+        {
+            GSData league = StandInServer.Instance.Player.League;
+            league.Set("isNewPlayer", false);
+            league.Set("missedSeasons", 1);
+            league.Set("qualifications", 0);
+            return OpenLeague(TournamentScreen.TournamentState.QualifyForNextSeason);
+        }
+
+        /// <summary>Qualification: with no free ones left, the qualify button buys one for the requalify price and starts its race.</summary>
+        internal static void LeaguePaidQualification()
+        {
+            Start.ToLockerRoom();
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = RequalifyScreen();
+            long gems = server.Balance("currency1");
+            screen.bottomBar.OnMainButtonClicked();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Assert.Equal(gems - 10, server.Balance("currency1"));
+            Assert.Equal(1, server.League.GetInt("qualifications"));
+            Assert.True(TournamentService.IsQualifying);
+            Assert.Empty(Start.Exceptions());
+        }
+
         /// <summary>
         /// J25: the top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
         /// MSG_LEAGUE); the season rewards and division bonuses tables open; when the season ends the screen turns
@@ -355,7 +502,7 @@ namespace Game.Tests
             Qualified(40);
             PlayerState server = StandInServer.Instance.Player;
             TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
-            Assert.Equal(1, TournamentService.CurrentRanking);
+            Assert.Equal(0, TournamentService.CurrentRanking);
 
             long gems = server.Balance("currency1");
             screen.OnShowTrophyRewards();

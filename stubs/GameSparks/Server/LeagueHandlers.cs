@@ -78,7 +78,7 @@ namespace GameSparks.StandIn
             {
                 int rank = LeagueRank();
                 int division = LeagueDivision();
-                GSData tier = DivisionTierFor(division, rank);
+                GSData tier = DivisionTierFor(division, rank + 1);
                 if (tier != null)
                 {
                     GrantLeagueRewards(tier.GetGSData("rewards"));
@@ -177,7 +177,7 @@ namespace GameSparks.StandIn
             return new List<object>(rows);
         }
 
-        /// <summary>1-based rank in the instance, or -1 when not in one.</summary>
+        /// <summary>Rank in the instance as the client counts it, the board index (0 for the top), or -1 when not in one.</summary>
         private int LeagueRank()
         {
             if (!InInstance)
@@ -189,7 +189,7 @@ namespace GameSparks.StandIn
             {
                 if (((GSData)board[i]).GetString("playerId") == Player.UserId)
                 {
-                    return i + 1;
+                    return i;
                 }
             }
             return -1;
@@ -261,11 +261,11 @@ namespace GameSparks.StandIn
             league.Set("isNewPlayer", false);
             if (Flag(session, "qualification") || !InInstance)
             {
+                // Each qualification race uses one of the qualifications left; a top-three finish qualifies.
+                league.Set("qualifications", Math.Max(0, Int(league, "qualifications") - 1));
                 if (finishPos >= 1 && finishPos <= 3)
                 {
-                    int left = Math.Max(0, Int(league, "qualifications") - 1);
-                    league.Set("qualifications", left);
-                    if (left == 0 && !InInstance)
+                    if (!InInstance)
                     {
                         league.Set("instanceId", NewId());
                         league.Set("trophies", 0);
