@@ -16,7 +16,7 @@ namespace Game.Tests
         public void Endless_run_streams_chunks_continues_by_ad_and_stores_the_result() => Isolated.Run(typeof(ModesTests), nameof(EndlessRun));
 
         [Fact]
-        public void Endless_missions_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
+        public void Endless_missions_keep_a_run_s_progress_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
 
         [Fact]
         public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
@@ -37,7 +37,7 @@ namespace Game.Tests
         public void Chunk_library_sorts_chunks_by_variation_and_chains_exits_and_a_new_player_starts_at_the_tutorial() => Isolated.Run(typeof(ModesTests), nameof(ChunkSelection));
 
         [Fact]
-        public void Daily_letters_collected_in_runs_complete_the_word_and_pay_its_crate_once() => Isolated.Run(typeof(ModesTests), nameof(DailyLetters));
+        public void Daily_letters_picked_up_in_a_run_complete_the_word_and_pay_its_crate_once() => Isolated.Run(typeof(ModesTests), nameof(DailyLetters));
 
         [Fact]
         public void League_hub_shows_the_season_the_division_board_the_rank_and_the_season_timer() => Isolated.Run(typeof(ModesTests), nameof(LeagueHub));
@@ -50,6 +50,9 @@ namespace Game.Tests
 
         [Fact]
         public void League_requalification_costs_gems_once_the_free_ones_are_used() => Isolated.Run(typeof(ModesTests), nameof(LeaguePaidQualification));
+
+        [Fact]
+        public void League_season_end_keeps_the_lower_ranks_in_their_division_with_coins() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEndLowerRank));
 
         [Fact]
         public void League_season_end_promotes_the_top_ranks_and_pays_the_division_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
@@ -529,6 +532,26 @@ namespace Game.Tests
             Assert.Equal(crates + 1, server.Crates.Count);
             Assert.Equal(gems + 20, server.Balance("currency1"));
             Assert.True(screen.prepareForNextSeasonScreen.showing);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Promotion: the last of the board stays in division 0 at the season end and gets the lower tier's coins.</summary>
+        internal static void LeagueSeasonEndLowerRank()
+        {
+            Start.ToLockerRoom();
+            Qualified(0);
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            Assert.Equal(4, TournamentService.CurrentRanking);
+            long coins = server.Balance("currency2");
+            int crates = server.Crates.Count;
+            StandInServer.AdvanceTime(1209600);
+            screen.OnRefreshProgressData();
+            Start.Until(() => screen.state == TournamentScreen.TournamentState.WaitingForQualification, 300);
+            Assert.Equal(0, TournamentService.progression.division);
+            Assert.Equal(4, TournamentService.progression.previousRank);
+            Assert.Equal(coins + 500, server.Balance("currency2"));
+            Assert.Equal(crates, server.Crates.Count);
             Assert.Empty(Start.Exceptions());
         }
 
