@@ -1,5 +1,7 @@
 // The start: the scenes of the build. No scene files exist, so each scene names the root objects it holds;
 // the engine stand-in gives their serialized references blank objects, as the scene would have wired them.
+using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.EventSystems;
@@ -9,6 +11,28 @@ namespace Player
 {
     public static class Scenes
     {
+        /// <summary>
+        /// The endless chunk scenes (entrance_exit_variation; CH checkpoint, RE bonus, LA landing): the first leave
+        /// the tutorial and the start, the rest lead on from exit A.
+        /// </summary>
+        private static readonly string[] ChunkNames =
+        {
+            "TUTORIAL_A_01", "START_A_01", "A_A_01", "A_A_02", "A_A_CH01", "A_A_RE01", "A_A_LA01"
+        };
+
+        /// <summary>The chunk library asset the Endless scene's level builder refers to.</summary>
+        private static Lorviro.Procedural.ChunkLibrary Chunks()
+        {
+            var library = ScriptableObject.CreateInstance<Lorviro.Procedural.ChunkLibrary>();
+            library.name = "ChunkLibrary";
+            foreach (string name in ChunkNames)
+            {
+                string[] parts = name.Split('_');
+                library.serializedList.Add(new Lorviro.Procedural.ChunkLibrary.Chunk(parts[0], parts[1], parts[2]));
+            }
+            return library;
+        }
+
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
         public static void Register()
         {
@@ -21,7 +45,18 @@ namespace Player
             {
                 new GameObject("GameManager", typeof(GameManager));
                 new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform)).tag = "MainCamera";
-                new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform));
+                var player = new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform)).GetComponent<MIMPlayer>();
+                // The player's ball, wired to the player.
+                var ball = new GameObject("Projectile", typeof(MIMPlayerProjectile), typeof(InterpolatedTransform)).GetComponent<MIMPlayerProjectile>();
+                ball.parent = player;
+                typeof(MIMCharacterBase).GetField("projectile", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player, ball);
+                // Its rig's level-of-detail group shows the suit's skinned mesh (slot 0) at each level.
+                player.rig = new GameObject("rig", typeof(CharacterRig), typeof(LODGroup)).GetComponent<CharacterRig>();
+                player.rig.transform.SetParent(player.transform, false);
+                player.rig.lodGroup = player.rig.GetComponent<LODGroup>();
+                var suit = new GameObject("suit", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+                suit.transform.SetParent(player.rig.transform, false);
+                player.rig.lodGroup.SetLODs(new[] { new LOD(0.6f, new Renderer[] { suit }), new LOD(0.3f, new Renderer[] { suit }) });
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
@@ -41,16 +76,16 @@ namespace Player
                     root.AddComponent<InterpolatedTransform>();
                     new GameObject("Projectile", typeof(MIMGhostProjectile)).transform.SetParent(root.transform, false);
                 });
+                // It also holds the effects the endless super kick and checkpoints ask for by name.
                 new GameObject("ObjectPool", typeof(ObjectPool)).GetComponent<ObjectPool>().pool = new[]
                 {
-                    new ObjectPool.ObjectPoolEntry { prefab = ghost, amount = Defines.maxNumberOfGhosts }
+                    new ObjectPool.ObjectPoolEntry { prefab = ghost, amount = Defines.maxNumberOfGhosts },
+                    Pooled<EffectBase>("ZKick"),
+                    Pooled<EffectBase>("CheckpointEffect")
                 };
                 new GameObject("ThreadWorker", typeof(ThreadWorker));
                 new GameObject("AudioManager", typeof(AudioManager));
-                // The default environment is the fallback of every level environment: it holds one background.
-                var environments = new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>();
-                environments.defaultEnvironment = ScriptableObject.CreateInstance<EnvironmentData>();
-                environments.defaultEnvironment.backgrounds = new[] { new EnvironmentData.BackgroundData() };
+                new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>().defaultEnvironment = DefaultEnvironment();
                 new GameObject("WeatherManager", typeof(WeatherManager));
                 new GameObject("LevelDirectionalLight", typeof(Light), typeof(LevelDirectionalLight));
                 new GameObject("LevelManager", typeof(LevelManager));
@@ -65,6 +100,32 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
+                // The popup manager, and the continue-endless popup on an object of its own with its own button layout.
+                ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
+                ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
+                ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
+                // The endless missions panel: a row for each of the three missions of a tier.
+                ui.endlessMissionsPanel = UiChild<EndlessMissionsPanel>("endlessMissionsPanel", ui.transform);
+                ui.endlessMissionsPanel.missionsHolder = UiChild<EndlessMissionsHolder>("missionsHolder", ui.endlessMissionsPanel.transform);
+                ui.endlessMissionsPanel.missionsHolder.rows = new EndlessMissionRow[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    ui.endlessMissionsPanel.missionsHolder.rows[i] = UiChild<EndlessMissionRow>("row" + (i + 1), ui.endlessMissionsPanel.missionsHolder.transform);
+                }
+                // The top bar's endless stats open that panel.
+                ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
+                ui.topBarScreen.endlessStatsHolder = UiChild<EndlessStatsHolder>("endlessStatsHolder", ui.topBarScreen.transform);
+                ui.topBarScreen.endlessStatsHolder.endlessMissionsPanel = ui.endlessMissionsPanel;
+                // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
+                ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
+                ui.tournamentScreen.bottomBar = UiChild<TournamentBottomBar>("bottomBar", ui.tournamentScreen.transform);
+                ui.tournamentScreen.bottomBar.tournamentScreen = ui.tournamentScreen;
+                ui.tournamentScreen.bonusPopup = UiChild<SOLRALIODivBonusesPopup>("bonusPopup", ui.tournamentScreen.transform);
+                var bonusRow = UiChild<SOLRALIODivBonusRow>("divBonusRow", ui.tournamentScreen.bonusPopup.transform);
+                bonusRow.gameObject.SetActive(false);
+                bonusRow.speedHolder = UiChild<SpeedHolder>("speedHolder", bonusRow.transform);
+                bonusRow.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
+                ui.tournamentScreen.bonusPopup.adapterParams.rowPrefab = (RectTransform)bonusRow.transform;
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -79,8 +140,13 @@ namespace Player
 
             Engine.AddScene(LevelManager.PROCEDURAL, () =>
             {
-                new GameObject("LevelData", typeof(LevelData));
-                new GameObject("LevelBuilder", typeof(LevelBuilder));
+                // The endless level: its settings asset (difficulty, chaser, chunk frequencies) at its defaults, the
+                // level builder with its chunk library, the chaser and the countdown.
+                new GameObject("LevelData", typeof(LevelData)).GetComponent<LevelData>().gameModeSettings = ScriptableObject.CreateInstance<EndlessModeSettings>();
+                var builder = new GameObject("LevelBuilder", typeof(LevelBuilder)).GetComponent<LevelBuilder>();
+                typeof(LevelBuilder).GetField("library", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(builder, Chunks());
+                new GameObject("LevelChaser", typeof(LevelChaser));
+                new GameObject("CountDownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             });
 
             // Level scenes are named by the server's level ids.
@@ -89,6 +155,45 @@ namespace Player
                 new GameObject("LevelData", typeof(LevelData));
                 new GameObject("CountdownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             };
+
+            // The endless chunks are scenes of their own bundles.
+            Func<string, Action> levelScene = Engine.UnknownScene;
+            Engine.UnknownScene = name => Array.IndexOf(ChunkNames, name) >= 0
+                ? () => new GameObject(name, typeof(Lorviro.Procedural.ChunkData))
+                : levelScene(name);
+        }
+
+        /// <summary>
+        /// The default environment asset, the fallback for whatever a level's environment leaves empty: its art is
+        /// missing, so it holds one blank background and blank materials.
+        /// </summary>
+        private static EnvironmentData DefaultEnvironment()
+        {
+            var data = ScriptableObject.CreateInstance<EnvironmentData>();
+            data.name = "DefaultEnvironment";
+            data.backgrounds = new[] { new EnvironmentData.BackgroundData() };
+            data.tubeMaterial = Resources.Load<Material>("Tube");
+            data.tubeSplitterMaterial = Resources.Load<Material>("TubeSplitter");
+            data.foregroundFieldMaterial = Resources.Load<Material>("ForegroundField");
+            data.foregroundObjectMaterial = Resources.Load<Material>("ForegroundObject");
+            data.startPlatformMaterial = Resources.Load<Material>("StartPlatform");
+            data.stadiumBleachersMaterial = Resources.Load<Material>("StadiumBleachers");
+            data.billboards = new Texture2D[0];
+            return data;
+        }
+
+        /// <summary>A pool entry: two copies of a (blank) prefab holding the component, named as the game asks for it.</summary>
+        private static ObjectPool.ObjectPoolEntry Pooled<T>(string name) where T : Component
+        {
+            return new ObjectPool.ObjectPoolEntry { prefab = Resources.Load<T>(name).gameObject, amount = 2, ifEmpty = ObjectPool.EmptyBehaviour.ReuseOldest };
+        }
+
+        /// <summary>A UI object of a scene holding the component, under the parent.</summary>
+        private static T UiChild<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform), typeof(T));
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>();
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>

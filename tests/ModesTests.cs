@@ -1,0 +1,566 @@
+using Backend;
+using Backend.Model;
+using GameSparks.Core;
+using Game.Tests.Support;
+using GameSparks.StandIn;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Backend.Services;
+
+namespace Game.Tests
+{
+    /// <summary>J19-J25: endless, special events and the league.</summary>
+    public class ModesTests
+    {
+        [Fact]
+        public void Endless_run_streams_chunks_continues_by_ad_and_stores_the_result() => Isolated.Run(typeof(ModesTests), nameof(EndlessRun));
+
+        [Fact]
+        public void Endless_missions_keep_a_run_s_progress_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
+
+        [Fact]
+        public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
+
+        [Fact]
+        public void Event_countdown_fails_the_race_at_zero_and_the_race_counts_for_the_stages() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
+
+        [Fact]
+        public void Event_that_ends_on_a_crash_fails_at_the_first_crash() => Isolated.Run(typeof(ModesTests), nameof(EventCrash));
+
+        [Fact]
+        public void Endless_paid_continue_costs_the_first_price_in_gems() => Isolated.Run(typeof(ModesTests), nameof(EndlessPaidContinue));
+
+        [Fact]
+        public void Endless_paid_continue_is_disabled_without_the_gems() => Isolated.Run(typeof(ModesTests), nameof(EndlessContinueWithoutGems));
+
+        [Fact]
+        public void Chunk_library_sorts_chunks_by_variation_and_chains_exits_and_a_new_player_starts_at_the_tutorial() => Isolated.Run(typeof(ModesTests), nameof(ChunkSelection));
+
+        [Fact]
+        public void Daily_letters_picked_up_in_a_run_complete_the_word_and_pay_its_crate_once() => Isolated.Run(typeof(ModesTests), nameof(DailyLetters));
+
+        [Fact]
+        public void League_hub_shows_the_season_the_division_board_the_rank_and_the_season_timer() => Isolated.Run(typeof(ModesTests), nameof(LeagueHub));
+
+        [Fact]
+        public void League_qualification_is_free_for_a_new_player_and_opens_a_division_instance() => Isolated.Run(typeof(ModesTests), nameof(LeagueQualification));
+
+        [Fact]
+        public void League_race_against_a_board_opponent_costs_a_ticket_and_wins_trophies() => Isolated.Run(typeof(ModesTests), nameof(LeagueOpponentRace));
+
+        [Fact]
+        public void League_requalification_costs_gems_once_the_free_ones_are_used() => Isolated.Run(typeof(ModesTests), nameof(LeaguePaidQualification));
+
+        [Fact]
+        public void League_season_end_keeps_the_lower_ranks_in_their_division_with_coins() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEndLowerRank));
+
+        [Fact]
+        public void League_season_end_promotes_the_top_ranks_and_pays_the_division_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
+
+        /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
+        private static ContinueEndlessPopup EndlessUntilCaught()
+        {
+            UIManager.instance.playMenu.OnLoadEndless();
+            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
+            Start.Until(() => popup.showing, 3000);
+            return popup;
+        }
+
+        /// <summary>Takes the ad continue the popup offers first, then quits the run from the pause menu; waits for the race end.</summary>
+        private static void ContinueByAdAndQuit(ContinueEndlessPopup popup)
+        {
+            int races = EndlessService.EndlessModel.raceCount;
+            Taps.Click(Taps.PopupButtons(popup)[0]);
+            Start.Until(() => GameMode.Current.State == GameMode.GameModeState.Running && !popup.showing, 60);
+            UIManager.HUDScreen.OnShowPauseMenu();
+            UIManager.instance.pauseScreen.OnBackToMainMenu();
+            Start.Until(() => EndlessService.EndlessModel.raceCount == races + 1, 600);
+        }
+
+        /// <summary>
+        /// J19: the play menu starts endless; the level builder streams chunks from the start exit; the chaser catches
+        /// the idle player; the first continue is an ad (no server call); the player quits from the pause menu and
+        /// the result reaches EndlessService.
+        /// </summary>
+        internal static void EndlessRun()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            long gems = UserService.User.GetBalance(Currency.Hard);
+
+            ContinueEndlessPopup popup = EndlessUntilCaught();
+            Assert.True(SceneManager.GetSceneByName("START_A_01").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
+            Assert.True(UnityEngine.Object.FindObjectOfType<LevelBuilder>().ChunksLoaded >= 2);
+            Assert.Equal(GameManager.State.Paused, GameManager.GameState);
+
+            Assert.Equal(2, Taps.PopupButtons(popup).Count);
+            ContinueByAdAndQuit(popup);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.Continues);
+            Assert.Equal(gems, UserService.User.GetBalance(Currency.Hard));
+            Assert.Equal(StandInServer.Instance.Player.EndlessHighScore, EndlessService.EndlessModel.highScore);
+            Assert.Equal(1, StandInServer.Instance.Player.EndlessRaceCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Sets the player's gems on the server and tells the client, as a balance change does.</summary>
+        private static void SetGems(long gems)
+        {
+            PlayerState server = StandInServer.Instance.Player;
+            server.Currencies["currency1"] = gems;
+            GSData data = server.BalanceData("currency1", 0, 0);
+            data.Set("reason", PlayerState.UpdateReason("currency1"));
+            StandInServer.PushScriptMessage("MSG_USERUPDATE", data);
+            Start.Until(() => UserService.User.GetBalance(Currency.Hard) == gems, 60);
+        }
+
+        /// <summary>Endless continue: the paid button of the first continue costs the first price of the settings (5 gems).</summary>
+        internal static void EndlessPaidContinue()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            long gems = StandInServer.Instance.Player.Balance("currency1");
+            ContinueEndlessPopup popup = EndlessUntilCaught();
+            Taps.Click(Taps.PopupButtons(popup)[1]);
+            Start.Until(() => StandInServer.Instance.Player.Balance("currency1") == gems - 5, 60);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.Continues);
+            Assert.Equal(GameMode.GameModeState.Running, GameMode.Current.State);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Endless continue without the gems: the paid button is disabled, a tap does nothing, the ad still works.</summary>
+        internal static void EndlessContinueWithoutGems()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            SetGems(4);
+            ContinueEndlessPopup popup = EndlessUntilCaught();
+            Taps.Click(Taps.PopupButtons(popup)[1]);
+            Start.Frames(30);
+            Assert.True(popup.showing);
+            Assert.Equal(0, TrackingManager.CurrentTrackingData.Continues);
+            Assert.Equal(4, StandInServer.Instance.Player.Balance("currency1"));
+            Taps.Click(Taps.PopupButtons(popup)[0]);
+            Start.Until(() => TrackingManager.CurrentTrackingData.Continues == 1, 60);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// Chunk selection: checkpoint (CH), bonus (RE, FL) and landing (LA) chunks are kept apart from the
+        /// regular ones, a transition chains exits to the asked one, an unknown entrance throws; a player who has
+        /// not done the endless tutorial starts the run at the tutorial chunk.
+        /// </summary>
+        internal static void ChunkSelection()
+        {
+            Start.ToLockerRoom();
+            var library = UnityEngine.ScriptableObject.CreateInstance<Lorviro.Procedural.ChunkLibrary>();
+            foreach (string name in new[] { "START_A_01", "A_B_01", "B_A_01", "A_A_CH01", "B_B_RE01", "A_A_FL01", "A_A_LA01" })
+            {
+                string[] parts = name.Split('_');
+                library.serializedList.Add(new Lorviro.Procedural.ChunkLibrary.Chunk(parts[0], parts[1], parts[2]));
+            }
+            library.Generate();
+            library.Generate();
+            Assert.Single(library.GetChunks("A"));
+            Assert.Equal("A_B_01", library.GetChunk("A").filename);
+            Assert.Equal("A_A_CH01", library.GetCheckpointChunk("A").filename);
+            Assert.Equal("A_A_FL01", library.GetBonusChunk("A").filename);
+            Assert.Equal("B_B_RE01", library.GetBonusChunk("B").filename);
+            Assert.Equal("A_A_LA01", library.GetLandingChunk("A").filename);
+            var chain = library.GetTransitionChunks("START", "B", 2);
+            Assert.Equal(new[] { "START_A_01", "A_B_01" }, System.Array.ConvertAll(chain, c => c.filename));
+            Assert.Throws<System.NullReferenceException>(() => library.GetChunk("C"));
+            Assert.Throws<System.Exception>(() => library.GetChunks("A", "C"));
+
+            UIManager.instance.playMenu.OnLoadEndless();
+            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            Assert.True(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("START_A_01").isLoaded);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// Daily letters: each letter picked up in a run is stored by the server; the fifth completes the day's
+        /// word and pays its loot crate; a letter after that changes nothing.
+        /// </summary>
+        internal static void DailyLetters()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            PlayerState server = StandInServer.Instance.Player;
+            var letters = MissionService.DailyLettersModel;
+            int crates = server.Crates.Count;
+            UIManager.instance.playMenu.OnLoadEndless();
+            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            for (int i = 1; i <= 5; i++)
+            {
+                // What a letter pickup reports when the ball collects it (the stand-in world has no colliders).
+                TrackingManager.Track(TrackingManager.Type.LetterPickups);
+                int count = i;
+                Start.Until(() => server.LetterCount == count, 60);
+            }
+            Start.Until(() => letters.completed, 60);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            TrackingManager.Track(TrackingManager.Type.LetterPickups);
+            Start.Frames(30);
+            Assert.Equal(5, server.LetterCount);
+            Assert.Equal(5, letters.currentLetter);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            Assert.Equal(6, TrackingManager.CurrentTrackingData.LetterPickups);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
+        /// endless" mission counts the run's continue at the race end and keeps it for the next run; skipping the
+        /// rest completes the tier, which grants its loot crate and brings the next tier.
+        /// </summary>
+        internal static void EndlessMissions()
+        {
+            Start.ToLockerRoom();
+            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
+            UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
+            PlayerState server = StandInServer.Instance.Player;
+            var missions = MissionService.MissionModel;
+
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
+            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+            Assert.Equal("TIER_1", missions.id);
+            long coins = UserService.User.GetBalance(Currency.Soft);
+            SkipMission(rows[2]);
+            Start.Until(() => missions.GetMission("TIER_1_3").completed, 60);
+            Assert.Equal(coins - 300, server.Balance("currency2"));
+            Assert.Equal(1, missions.CompletedMissionCount);
+
+            ContinueByAdAndQuit(EndlessUntilCaught());
+            Start.Frames(10);
+            Assert.Equal(1, server.MissionTier.GetGSData("missions").GetGSData("TIER_1_1").GetInt("count"));
+            Assert.Equal(1, missions.GetMission("TIER_1_1").count);
+            Assert.Equal(0, missions.GetMission("TIER_1_1").increment);
+            Assert.False(missions.GetMission("TIER_1_1").completed);
+
+            int crates = server.Crates.Count;
+            SkipMission(rows[1]);
+            Start.Until(() => missions.GetMission("TIER_1_2").completed, 60);
+            SkipMission(rows[0]);
+            Start.Until(() => missions.id == "TIER_2", 60);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            Assert.Equal(0, missions.CompletedMissionCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Opens the events screen from the play menu and waits for the event list.</summary>
+        private static EventsScreen OpenEvents()
+        {
+            UserService.User.tutorialModel.SetFlag("eventsTutorialViewed_v2", true);
+            UIManager.instance.playMenu.OnShowEventsScreen();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 300);
+            return UIManager.instance.eventsScreen;
+        }
+
+        /// <summary>Swipes the card carousel to an event and waits until it is selected.</summary>
+        private static void SelectEvent(EventsScreen screen, int index)
+        {
+            screen.cardHolder.SetSelectedIndex(index);
+            Start.Until(() => EventsService.CurrentEventId == EventsService.MetaData.events[index].id, 120);
+        }
+
+        /// <summary>
+        /// J21: the play menu opens the events screen, which lists the live event (coin fee, level requirement met,
+        /// two reward stages) and an upcoming one (gem fee, level 5 required) that stays locked; playing the live
+        /// event pays its fee and starts its race.
+        /// </summary>
+        internal static void EventsBrowse()
+        {
+            Start.ToLockerRoom();
+            EventsScreen screen = OpenEvents();
+            var events = EventsService.MetaData.events;
+            Assert.Equal(2, events.Count);
+            Assert.True(events[0].active);
+            Assert.Equal(Currency.Soft, events[0].entryFees[0].type);
+            Assert.Equal(100, events[0].entryFees[0].amount);
+            Assert.Equal(EventsMetaDataModel.RequirementBase.RequirementState.ReqMet, events[0].requirements[0].requirementState);
+            Assert.Equal(2, events[0].progressionRewards.tiers.Count);
+            Assert.Equal(10, EventsService.Progression.GetProgressData(events[0].id).numTries);
+            Assert.False(events[1].active);
+            Assert.False(events[1].ended);
+            Assert.Equal(Currency.Hard, events[1].entryFees[0].type);
+            Assert.Equal(EventsMetaDataModel.RequirementBase.RequirementState.ReqNotMet, events[1].requirements[0].requirementState);
+
+            SelectEvent(screen, 1);
+            long gems = StandInServer.Instance.Player.Balance("currency1");
+            screen.OnPlayButtonClicked();
+            Start.Frames(120);
+            Assert.False(GameMode.Current is EventsMode);
+
+            SelectEvent(screen, 0);
+            long coins = StandInServer.Instance.Player.Balance("currency2");
+            screen.OnPlayButtonClicked();
+            Start.Until(() => GameMode.Current is EventsMode && GameMode.Current.State == GameMode.GameModeState.Running, 1500);
+            Assert.True(SceneManager.GetSceneByName("ARN_0002").isLoaded);
+            Assert.Equal(coins - 100, StandInServer.Instance.Player.Balance("currency2"));
+            Assert.Equal(gems, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Enters the live event from the events screen and runs until its race is on.</summary>
+        private static EventsMode PlayLiveEvent()
+        {
+            EventsScreen screen = OpenEvents();
+            SelectEvent(screen, 0);
+            screen.OnPlayButtonClicked();
+            Start.Until(() => GameMode.Current is EventsMode && GameMode.Current.State == GameMode.GameModeState.Running, 1500);
+            return (EventsMode)GameMode.Current;
+        }
+
+        /// <summary>
+        /// J22: the live event's countdown modifier turns the race clock into a 60 s countdown; the idle player runs
+        /// out of time and the race fails with "TIME"; the race still counts: the server reaches the first stage,
+        /// pays its coins and tells the client, which reports the stage.
+        /// </summary>
+        internal static void EventCountdown()
+        {
+            Start.ToLockerRoom();
+            PlayerState server = StandInServer.Instance.Player;
+            EventsMode mode = PlayLiveEvent();
+            string eventId = EventsService.CurrentEventId;
+            Assert.Equal(GameMode.TimerMode.Countdown, mode.GameModeTimer);
+            Start.Frames(600);
+            Assert.InRange(mode.LevelTimerMilliseconds, 40000, 51000);
+            long coins = server.Balance("currency2");
+
+            Start.Until(() => mode.State == GameMode.GameModeState.Failed, 60 * 60);
+            Assert.Equal("TIME", mode.FailId);
+            Assert.Equal(0, TrackingManager.CurrentTrackingData.FinishingPosition);
+            Start.Until(() => server.EventProgress[eventId].GetInt("count") == 1, 600);
+            Assert.Equal(0, server.EventProgress[eventId].GetInt("stage"));
+            Start.Until(() => Start.Log.Exists(l => l.Contains("event_stage_increased")), 60);
+            Assert.True(server.Balance("currency2") >= coins + 200);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Event modifier: the live event ends on a crash, so the first crash fails its race.</summary>
+        internal static void EventCrash()
+        {
+            Start.ToLockerRoom();
+            EventsMode mode = PlayLiveEvent();
+            Start.Frames(60);
+            // What the character reports when it crashes into an obstacle (the stand-in world has no colliders).
+            TrackingManager.Track(TrackingManager.Type.Crashes);
+            Assert.Equal(GameMode.GameModeState.Failed, mode.State);
+            Assert.Equal("CRASH", mode.FailId);
+            Assert.InRange(mode.LevelTimerMilliseconds, 55000, 59500);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>The server state a qualification race leaves: this season's division 0 instance, with trophies.</summary>
+        private static void Qualified(int trophies)
+        {
+            GSData league = StandInServer.Instance.Player.League;
+            league.Set("isNewPlayer", false);
+            league.Set("instanceId", "INSTANCE_1");
+            league.Set("qualifications", 0);
+            league.Set("trophies", trophies);
+        }
+
+        /// <summary>Opens the league from the play menu and waits until the screen has picked its state.</summary>
+        private static TournamentScreen OpenLeague(TournamentScreen.TournamentState expected)
+        {
+            UserService.User.tutorialModel.SetFlag("leagueTutorialViewed_v2", true);
+            UIManager.instance.playMenu.OnShowLeagueScreen();
+            TournamentScreen screen = UIManager.instance.tournamentScreen;
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.TournamentScreen && screen.state == expected, 300);
+            return screen;
+        }
+
+        /// <summary>The board rows the league list shows, top first.</summary>
+        private static SOLRALIORow[] BoardRows(TournamentScreen screen)
+        {
+            return screen.boardScreen.listView.adapterParams.content.GetComponentsInChildren<SOLRALIORow>(true);
+        }
+
+        /// <summary>The player reaches the finish line (the stand-in world has no colliders): what the finish line does.</summary>
+        private static void Finish()
+        {
+            GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
+        }
+
+        /// <summary>
+        /// J23: a qualified player opens the league: the screen shows the board of the division instance (the
+        /// player among the bots), the player's rank, the season with its level and the season timer.
+        /// </summary>
+        internal static void LeagueHub()
+        {
+            Start.ToLockerRoom();
+            Qualified(4);
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            var league = TournamentService;
+            Assert.True(screen.boardScreen.showing);
+            Assert.Equal(1, league.season.id);
+            Assert.True(league.season.isActive);
+            Assert.Equal("ARN_0001", league.CurrLevelId());
+            Assert.Equal(0, league.CurrentDivisionIdx);
+            Assert.Equal(2, league.divisions.GetDivision(0).tiers.Length);
+            Assert.Equal(5, league.progression.boardPlayers.Length);
+            Assert.Contains(league.progression.boardPlayers, p => p.isUser && p.trophies == 4);
+            Assert.Equal(3, league.CurrentRanking);
+            Assert.Equal(5, BoardRows(screen).Length);
+            TimerModel season = TimerService.GetTimer("leagueSeason", false);
+            Assert.True(season.active);
+            Assert.InRange(season.secondsRemaining, 1209600 - 60, 1209600);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J24: a new player's league shows the qualification; its free entry starts the qualification race on
+        /// the season's level; finishing it qualifies: the server opens a division instance and the client's
+        /// progression follows from the race end; the run is uploaded as the player's ghost.
+        /// </summary>
+        internal static void LeagueQualification()
+        {
+            Start.ToLockerRoom();
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.NeverStarted);
+            Assert.True(screen.qualificationScreen.showing);
+            long tickets = server.Balance("currency5");
+            long gems = server.Balance("currency1");
+
+            screen.bottomBar.OnMainButtonClicked();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Assert.True(TournamentService.IsQualifying);
+            Assert.True(SceneManager.GetSceneByName("ARN_0001").isLoaded);
+            Start.Frames(60);
+            Finish();
+            Start.Until(() => !string.IsNullOrEmpty(TournamentService.progression.instanceID), 600);
+            Assert.Equal(server.League.GetString("instanceId"), TournamentService.progression.instanceID);
+            Assert.Equal(0, TournamentService.progression.qualificationsLeft);
+            Assert.Equal(tickets, server.Balance("currency5"));
+            Assert.Equal(gems, server.Balance("currency1"));
+            Start.Until(() => server.Ghosts.Count == 1, 600);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// League race: the top row of the board is raced; the race takes a league ticket; beating the opponent
+        /// adds the win trophies, records the race in the history and marks the opponent defeated.
+        /// </summary>
+        internal static void LeagueOpponentRace()
+        {
+            Start.ToLockerRoom();
+            Qualified(4);
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            TournamentProgressionModel.TournamentBoardPlayer top = TournamentService.progression.boardPlayers[0];
+            Assert.False(top.isUser);
+            long tickets = server.Balance("currency5");
+
+            BoardRows(screen)[0].OnRace();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Assert.False(TournamentService.IsQualifying);
+            Assert.Equal(top.playerId, TournamentService.CurrentOpponentId);
+            Assert.Equal(tickets - 1, server.Balance("currency5"));
+            Start.Frames(60);
+            Finish();
+            Start.Until(() => TournamentService.progression.trophies == 7, 600);
+            Assert.Contains(top.playerId, TournamentService.progression.defeatedPlayerIds);
+            Assert.True(TournamentService.progression.history.Exists(h => h.opponentId == top.playerId && h.won && h.trophiesWon == 3));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>A player who missed the last season and has used the free qualification race of this one.</summary>
+        private static TournamentScreen RequalifyScreen()
+        {
+            GSData league = StandInServer.Instance.Player.League;
+            league.Set("isNewPlayer", false);
+            league.Set("missedSeasons", 1);
+            league.Set("qualifications", 0);
+            return OpenLeague(TournamentScreen.TournamentState.QualifyForNextSeason);
+        }
+
+        /// <summary>Qualification: with no free ones left, the qualify button buys one for the requalify price and starts its race.</summary>
+        internal static void LeaguePaidQualification()
+        {
+            Start.ToLockerRoom();
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = RequalifyScreen();
+            long gems = server.Balance("currency1");
+            screen.bottomBar.OnMainButtonClicked();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Assert.Equal(gems - 10, server.Balance("currency1"));
+            Assert.Equal(1, server.League.GetInt("qualifications"));
+            Assert.True(TournamentService.IsQualifying);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J25: the top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
+        /// MSG_LEAGUE); the season rewards and division bonuses tables open; when the season ends the screen turns
+        /// to the next-season wait, the player is promoted to division 1 and gets the division's top-tier reward.
+        /// </summary>
+        internal static void LeagueSeasonEnd()
+        {
+            Start.ToLockerRoom();
+            Qualified(40);
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            Assert.Equal(0, TournamentService.CurrentRanking);
+
+            long gems = server.Balance("currency1");
+            screen.OnShowTrophyRewards();
+            screen.trophyRewardPopup.OnBuyNewTier();
+            Start.Until(() => TournamentService.progression.advancementTier == 1, 120);
+            Assert.Equal(gems - 15, server.Balance("currency1"));
+            Assert.True(screen.trophyRewaredPopup.showing);
+
+            screen.OnShowSeasonRewards();
+            Assert.True(screen.seasonRewardsPopup.showing);
+            screen.seasonRewardsPopup.OnClose();
+            screen.OnShowDivisionBonuses();
+            Assert.True(screen.bonusPopup.showing);
+            screen.bonusPopup.OnClose();
+
+            int crates = server.Crates.Count;
+            gems = server.Balance("currency1");
+            StandInServer.AdvanceTime(1209600);
+            screen.OnRefreshProgressData();
+            Start.Until(() => screen.state == TournamentScreen.TournamentState.WaitingForQualification, 300);
+            Assert.Equal(Backend.Service.TournamentService.TournamentState.InCoolDown, TournamentService.tournamentState);
+            Assert.Equal(1, TournamentService.progression.division);
+            Assert.Equal(0, TournamentService.progression.previousDivision);
+            Assert.Equal(crates + 1, server.Crates.Count);
+            Assert.Equal(gems + 20, server.Balance("currency1"));
+            Assert.True(screen.prepareForNextSeasonScreen.showing);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Promotion: the last of the board stays in division 0 at the season end and gets the lower tier's coins.</summary>
+        internal static void LeagueSeasonEndLowerRank()
+        {
+            Start.ToLockerRoom();
+            Qualified(0);
+            PlayerState server = StandInServer.Instance.Player;
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.InSeason);
+            Assert.Equal(4, TournamentService.CurrentRanking);
+            long coins = server.Balance("currency2");
+            int crates = server.Crates.Count;
+            StandInServer.AdvanceTime(1209600);
+            screen.OnRefreshProgressData();
+            Start.Until(() => screen.state == TournamentScreen.TournamentState.WaitingForQualification, 300);
+            Assert.Equal(0, TournamentService.progression.division);
+            Assert.Equal(4, TournamentService.progression.previousRank);
+            Assert.Equal(coins + 500, server.Balance("currency2"));
+            Assert.Equal(crates, server.Crates.Count);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Skips the row's mission and confirms the price in the popup.</summary>
+        private static void SkipMission(EndlessMissionRow row)
+        {
+            row.OnSkipMission();
+            DefaultPopup popup = System.Array.Find(UnityEngine.Object.FindObjectsOfType<DefaultPopup>(), p => p.showing);
+            Taps.Click(Taps.PopupButtons(popup)[0]);
+        }
+    }
+}
