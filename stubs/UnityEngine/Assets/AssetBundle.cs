@@ -44,6 +44,11 @@ namespace UnityEngine
                 return asset;
             }
             asset = Resources.Placeholder(name, type);
+            if (asset is ScriptableObject)
+            {
+                // A deserialized asset: its serialized arrays, lists and strings are empty, never null.
+                SceneFill.ApplyDefaults(asset);
+            }
             if (asset != null)
             {
                 loaded[(name, type)] = asset;
