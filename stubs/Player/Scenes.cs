@@ -25,7 +25,15 @@ namespace Player
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
-                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence));
+                // The results room holds a pedestal for the player and each of up to four ghosts.
+                var room = new GameObject("ResultScreenRoom", typeof(ResultScreenRoom)).GetComponent<ResultScreenRoom>();
+                room.pedestals = new Transform[5];
+                for (int i = 0; i < room.pedestals.Length; i++)
+                {
+                    room.pedestals[i] = new GameObject("Pedestal" + (i + 1)).transform;
+                    room.pedestals[i].SetParent(room.transform, false);
+                }
+                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence)).GetComponent<EndOfRaceSequence>().resultScreenRoom = room;
                 new GameObject("ObjectPool", typeof(ObjectPool));
                 new GameObject("AudioManager", typeof(AudioManager));
                 new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>().defaultEnvironment = DefaultEnvironment();
@@ -43,20 +51,22 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
-                // The career screen with its arena and level panels; the level info box holds one background per
-                // league tier (Regular, Pro, Elite, Master).
-                var career = UiChild<CareerScreen>("CareerScreen", ui.transform);
-                UiChild<ArenaPanel>("ArenaPanel", career.transform);
-                var levelSelect = UiChild<LevelSelectPanel>("LevelSelectPanel", career.transform);
-                var infoBox = UiChild<LevelInfoBox>("LevelInfoBox", levelSelect.transform);
-                infoBox.leagueBackgrounds = new[] { BlankSprite(), BlankSprite(), BlankSprite(), BlankSprite() };
-                // Its speed bar colours speed levels 0 to 20.
-                UiChild<SpeedHolder>("SpeedHolder", infoBox.transform).colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
+                ui.crewScreen = CrewScreen(ui.transform);
+                // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
+                ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
+                ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
+                ui.careerScreen = CareerScreen(ui.transform);
+                ui.resultScreen = ResultScreen(ui.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
             {
-                new GameObject("LockerRoomManager", typeof(LockerRoomManger));
+                var lockerRoom = new GameObject("LockerRoomManager", typeof(LockerRoomManger)).GetComponent<LockerRoomManger>();
+                // The camera sits under a rig of its own: LockerRoomCamera.SetActive toggles its parent too.
+                var cameraRig = new GameObject("LockerRoomCameraRig");
+                lockerRoom.lockerRoomCamera = new GameObject("lockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera)).GetComponent<LockerRoomCamera>();
+                lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
+                // The career map's planets, shown over the locker room while the career screen is up.
                 new GameObject("ArenaSelectRoom", typeof(ArenaSelectRoom));
             });
 
@@ -106,6 +116,59 @@ namespace Player
             data.collectionIdentifier = collection;
             data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } };
             return data;
+        }
+
+        /// <summary>
+        /// The career screen with its arena and level panels; the level info box holds one background per league
+        /// tier (Regular, Pro, Elite, Master) and its speed bar colours speed levels 0 to 20.
+        /// </summary>
+        private static CareerScreen CareerScreen(Transform canvas)
+        {
+            var screen = UiChild<CareerScreen>("careerScreen", canvas);
+            screen.arenaPanel = UiChild<ArenaPanel>("arenaPanel", screen.transform);
+            screen.levelSelectPanel = UiChild<LevelSelectPanel>("levelSelectPanel", screen.transform);
+            LevelInfoBox infoBox = UiChild<LevelInfoBox>("infoBox", screen.levelSelectPanel.transform);
+            screen.levelSelectPanel.infoBox = infoBox;
+            infoBox.leagueBackgrounds = new[] { BlankSprite(), BlankSprite(), BlankSprite(), BlankSprite() };
+            infoBox.speedHolder = UiChild<SpeedHolder>("speedHolder", infoBox.transform);
+            infoBox.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
+            return screen;
+        }
+
+        /// <summary>
+        /// The result screen with its score page, whose drawers show one after the other; the last has no next
+        /// one, so a plain drawer that shows nothing ends the chain (the fill would give an empty field a drawer).
+        /// </summary>
+        private static ResultScreen ResultScreen(Transform canvas)
+        {
+            var screen = UiChild<ResultScreen>("resultScreen", canvas);
+            ScoreResultSubScreen scores = UiChild<ScoreResultSubScreen>("scoreResultScreen", screen.transform);
+            screen.scoreResultScreen = scores;
+            scores.scoreDrawer = UiChild<ResultScreenScoreResultDrawer>("scoreDrawer", scores.transform);
+            scores.creditsDrawer = UiChild<ResultScreenCreditsDrawer>("creditsDrawer", scores.transform);
+            scores.rewardDrawer = UiChild<ResultScreenRewardDrawer>("rewardDrawer", scores.transform);
+            scores.scoreDrawer.nextDrawer = scores.creditsDrawer;
+            scores.creditsDrawer.nextDrawer = scores.rewardDrawer;
+            scores.rewardDrawer.nextDrawer = UiChild<ResultScreenDrawerBase>("drawerEnd", scores.transform);
+            return screen;
+        }
+
+        /// <summary>The crew screen, saved hidden, with a style asset for each crew member (dialogues look them up by id).</summary>
+        private static CrewScreen CrewScreen(Transform canvas)
+        {
+            var screen = UiChild<CrewScreen>("crewScreen", canvas);
+            screen.gameObject.SetActive(false);
+            var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
+            screen.crewStyleData = new CrewStyleData[members.Length];
+            for (int i = 0; i < members.Length; i++)
+            {
+                CrewStyleData style = ScriptableObject.CreateInstance<CrewStyleData>();
+                style.member = members[i];
+                style.memberID = Backend.Service.CrewService.GetMemberIDFromMember(members[i]);
+                style.name = style.memberID;
+                screen.crewStyleData[i] = style;
+            }
+            return screen;
         }
 
         /// <summary>A UI object of a scene holding the component, under the parent.</summary>

@@ -28,6 +28,7 @@ namespace UnityEngine.Host
 
         private static readonly List<SceneDefinition> sceneDefinitions = new List<SceneDefinition>();
         private static readonly List<SceneLoad> pendingLoads = new List<SceneLoad>();
+        private static readonly List<(SceneData scene, AsyncOperation operation)> pendingUnloads = new List<(SceneData, AsyncOperation)>();
         private static readonly List<AsyncOperation> completeNextFrame = new List<AsyncOperation>();
         private static readonly List<(Object target, float time)> pendingDestroy = new List<(Object, float)>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -89,6 +90,7 @@ namespace UnityEngine.Host
             }
             sceneDefinitions.Clear();
             pendingLoads.Clear();
+            pendingUnloads.Clear();
             completeNextFrame.Clear();
             pendingDestroy.Clear();
             behaviours.Clear();
@@ -138,6 +140,7 @@ namespace UnityEngine.Host
         {
             FrameCount++;
             Time.Advance(FrameStep);
+            ProcessUnloads();
             ProcessLoads();
             foreach (AsyncOperation operation in completeNextFrame.ToArray())
             {
@@ -663,6 +666,31 @@ namespace UnityEngine.Host
                 return null;
             }
             return new SceneLoad { definition = definition, buildIndex = buildIndex, mode = mode, operation = new AsyncOperation() };
+        }
+
+        /// <summary>SceneManager.UnloadSceneAsync: the scene's objects stay until the next frame, as the engine unloads in the background.</summary>
+        internal static AsyncOperation QueueUnload(SceneData scene)
+        {
+            if (pendingUnloads.Exists(p => p.scene == scene))
+            {
+                return null;
+            }
+            var operation = new AsyncOperation();
+            pendingUnloads.Add((scene, operation));
+            return operation;
+        }
+
+        private static void ProcessUnloads()
+        {
+            foreach (var (scene, operation) in pendingUnloads.ToList())
+            {
+                pendingUnloads.RemoveAt(0);
+                if (scene.isLoaded)
+                {
+                    Unload(scene);
+                }
+                operation.Complete();
+            }
         }
 
         private static void ProcessLoads()

@@ -207,10 +207,7 @@ namespace UnityEngine.SceneManagement
             {
                 return null;
             }
-            Engine.Unload(scene.data);
-            var operation = new AsyncOperation();
-            Engine.CompleteNextFrame(operation);
-            return operation;
+            return Engine.QueueUnload(scene.data);
         }
 
         [Obsolete("Use SceneManager.UnloadSceneAsync.")]
