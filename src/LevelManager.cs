@@ -259,6 +259,8 @@ if (scene.name != LOCKER_ROOM) {
                 Backend.Services.CareerService.CurrentArenaIndex, Backend.Services.CareerService.CurrentLevelIndex + 1);
             if (data != null)
             {
+                Backend.Services.CareerService.SetCurrentLevel(Backend.Services.CareerService.CurrentArenaIndex,
+                    Backend.Services.CareerService.GetTierIndexById(Backend.Services.CareerService.CurrentArenaIndex, data.tierId), Backend.Services.CareerService.CurrentLevelIndex + 1);
                 LoadLevel(data.id);
             }
             else

@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using Backend;
+using Backend.Model;
 using Game.Tests.Support;
+using GameSparks.Core;
+using GameSparks.StandIn;
 using UnityEngine;
 using Xunit;
 using static Backend.Services;
@@ -98,6 +102,175 @@ namespace Game.Tests
             Assert.Equal("ARN_0002", CareerService.CurrentLevelId);
             Assert.True(CareerRace.Screen.levelSelectPanel.infoBox.unlockedHolder.gameObject.activeSelf);
             Assert.Equal(GameManager.State.LockerRoom, GameManager.GameState);
+            Assert.Empty(Start.Exceptions());
+        }
+    
+        [Theory]
+        [InlineData(true, "ARN_0002")]
+        [InlineData(false, "ARN_0001")]
+        public void Result_screen_next_loads_the_next_level_and_retry_the_same(bool next, string level) => Isolated.Run(typeof(CareerTests), next ? nameof(ResultNext) : nameof(ResultRetry));
+
+        internal static void ResultNext()
+        {
+            NextOrRetry(() => UIManager.instance.resultScreen.OnContinue(), "ARN_0002");
+        }
+
+        internal static void ResultRetry()
+        {
+            NextOrRetry(() => UIManager.instance.resultScreen.OnRestart(), "ARN_0001");
+        }
+
+        private static void NextOrRetry(System.Action press, string level)
+        {
+            Start.ToLockerRoom();
+            CareerRace.OpenLevels();
+            CareerRace.Play();
+            CareerRace.Finish();
+            CareerRace.ShowScores();
+            var loads = new List<GameEvents.LevelLoadStatus>();
+            GameEvents.levelLoadEvent += (id, status) => { if (id == level) loads.Add(status); };
+
+            press();
+            Start.Until(() => loads.Contains(GameEvents.LevelLoadStatus.Loaded), 300);
+            Assert.Equal(level, LevelManager.LoadingLevelId);
+            Assert.Equal(level, LevelManager.CurrentLevelData.gameObject.scene.name);
+            // The career's current level is the one raced, so RACE_START and the results name it.
+            Assert.Equal(level, CareerService.CurrentLevelId);
+            Assert.Equal(GameManager.GameModes.Career, GameManager.CurrentGameMode);
+        }
+
+        /// <summary>
+        /// A player who has won the tier's first two levels, so its boss duel (a streak of two races: the playlist
+        /// ARN_0001 then ARN_0003) is open, with the streak run so far; then the boss card on the career map.
+        /// </summary>
+        private static void StartAtBossDuel(int streak)
+        {
+            Start.Boot();
+            GSData tier = CareerRace.Server.Career.GetGSData("A1").GetGSData("REGULAR");
+            tier.GetGSData("ARN_0001").Set("position", 1);
+            tier.Set("ARN_0002", new GSData(new Dictionary<string, object> { { "position", 1 }, { "plays", 1 }, { "time", 1000L }, { "currentStreak", 0 } }));
+            tier.Set("ARN_0003", new GSData(new Dictionary<string, object> { { "position", 0 }, { "plays", 0 }, { "time", 0L }, { "currentStreak", streak },
+                { "levels", new List<object> { "ARN_0001", "ARN_0003" } } }));
+            Start.Until(() => ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            CareerRace.OpenLevels();
+            CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
+        }
+
+        private static GSData ServerBoss
+        {
+            get { return CareerRace.Server.Career.GetGSData("A1").GetGSData("REGULAR").GetGSData("ARN_0003"); }
+        }
+
+        private static CareerProgressionModel.Level Boss
+        {
+            get { return CareerService.GetLevelProgression("A1", "Regular", "ARN_0003"); }
+        }
+
+        [Fact]
+        public void Boss_duel_is_raced_level_by_level_through_its_streak() => Isolated.Run(typeof(CareerTests), nameof(BossStreak));
+
+        internal static void BossStreak()
+        {
+            StartAtBossDuel(0);
+            Assert.Equal("ARN_0003", CareerService.CurrentLevelId);
+            Assert.True(CareerRace.Screen.levelSelectPanel.infoBox.bossHolder.gameObject.activeSelf);
+
+            CareerRace.Play();
+            GSData session = CareerRace.Server.Sessions[GameData.session.id];
+            Assert.True(session.GetBoolean("boss"));
+            Assert.Equal("ARN_0001", LevelManager.ActiveLevelId);
+            Assert.Equal("ARN_0003", session.GetString("bossLevel"));
+
+            // A win moves the streak on to the playlist's next race; the duel is not won yet.
+            CareerRace.Finish();
+            Assert.Equal(1, ServerBoss.GetInt("currentStreak"));
+            Assert.Equal(1, Boss.currentStreak);
+            Assert.Equal("ARN_0003", Boss.currentLevelId);
+            Assert.True(string.IsNullOrEmpty(Boss.timerId));
+            Assert.Null(CareerService.GetTierProgression("A1", "Pro"));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Theory]
+        [InlineData("resume")]
+        [InlineData("skip")]
+        [InlineData("wait")]
+        public void Lost_boss_duel_waits_out_a_cool_down_unless_resumed_or_skipped(string ending) => Isolated.Run(typeof(CareerTests), ending == "resume" ? nameof(BossResume) : ending == "skip" ? nameof(BossSkip) : nameof(BossWait));
+
+        /// <summary>A boss race where the boss's ghost crosses the finish line first.</summary>
+        private static void LoseBossRace()
+        {
+            StartAtBossDuel(0);
+            CareerRace.Play();
+            GameMode.Current.OnGhostFinish();
+            CareerRace.Finish();
+            Assert.Equal(2, TrackingManager.CurrentTrackingData.FinishingPosition);
+            Assert.True(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
+            Start.Until(() => Boss.timerId == "A1_REGULAR_ARN_0003_BOSS", 60);
+            Assert.Equal(0, Boss.currentStreak);
+        }
+
+        internal static void BossResume()
+        {
+            LoseBossRace();
+            CareerRace.ShowScores();
+            StreakFailPopup popup = PopupManager.instance.streakFailPopup;
+            Assert.True(popup.showing);
+            Assert.Equal("10", popup.costLabel.text);
+
+            long gems = CareerRace.Server.Balance("currency1");
+            popup.OnPayToPlay();
+            Start.Until(() => UIManager.instance.resultScreen.scoreResultScreen.restartLevel, 60);
+            Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
+            Assert.Equal(gems - 10, CareerRace.Server.Balance("currency1"));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        internal static void BossSkip()
+        {
+            LoseBossRace();
+            UIManager.instance.resultScreen.OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.CareerScreen && CareerRace.Screen.levelSelectPanel.showing, 300);
+            CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
+
+            long gems = CareerRace.Server.Balance("currency1");
+            CareerRace.Screen.levelSelectPanel.OnPayToSkip();
+            CareerRace.PressPopupButton("ID_POPUP_SKIP_CHAMPION_TIMER_CONFIRM_MESSAGE", 0);
+            Start.Until(() => string.IsNullOrEmpty(Boss.timerId), 60);
+            Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
+            Assert.True(CareerRace.Server.Balance("currency1") < gems);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        internal static void BossWait()
+        {
+            LoseBossRace();
+            StandInServer.AdvanceTime(1799);
+            Start.Frames(30);
+            Assert.Equal("A1_REGULAR_ARN_0003_BOSS", Boss.timerId);
+            StandInServer.AdvanceTime(2);
+            Start.Until(() => string.IsNullOrEmpty(Boss.timerId), 120);
+            Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Quitting_a_boss_duel_from_pause_aborts_its_streak() => Isolated.Run(typeof(CareerTests), nameof(BossAbort));
+
+        internal static void BossAbort()
+        {
+            StartAtBossDuel(1);
+            CareerRace.Play();
+            Assert.Equal("ARN_0003", LevelManager.ActiveLevelId);
+            string session = GameData.session.id;
+
+            UIManager.instance.hudScreen.OnShowPauseMenu();
+            UIManager.instance.pauseScreen.OnBackToMainMenu();
+            CareerRace.PressPopupButton("ID_POPUP_QUTI_CHAMPION_DUEL_MESSAGE", 0);
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 300);
+            Assert.False(CareerRace.Server.Sessions.ContainsKey(session));
+            Assert.Equal(0, ServerBoss.GetInt("currentStreak"));
+            Assert.Equal(0, Boss.currentStreak);
             Assert.Empty(Start.Exceptions());
         }
     }

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 namespace Player
 {
@@ -12,6 +13,20 @@ namespace Player
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
         public static void Register()
         {
+            // The popups that show no button row have no button layout in the UI scene (PopupBase then skips the
+            // button handling); the engine wires every reference it can, so those are emptied once the scene is up.
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == LevelManager.UI_SCENE && PopupManager.instance != null)
+                {
+                    PopupManager popups = PopupManager.instance;
+                    foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
+                    {
+                        popup.m_buttonLayout = null;
+                    }
+                }
+            };
+
             Engine.AddScene("Bootstrap", () =>
             {
                 new GameObject("GameLoader", typeof(GameLoader));
@@ -35,6 +50,7 @@ namespace Player
                 }
                 new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence)).GetComponent<EndOfRaceSequence>().resultScreenRoom = room;
                 new GameObject("ObjectPool", typeof(ObjectPool));
+                new GameObject("ThreadWorker", typeof(ThreadWorker));
                 new GameObject("AudioManager", typeof(AudioManager));
                 new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>().defaultEnvironment = DefaultEnvironment();
                 new GameObject("WeatherManager", typeof(WeatherManager));
@@ -54,6 +70,7 @@ namespace Player
                 ui.crewScreen = CrewScreen(ui.transform);
                 // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
                 ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
+                ui.popupManager.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", ui.popupManager.transform);
                 ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
                 ui.careerScreen = CareerScreen(ui.transform);
                 ui.resultScreen = ResultScreen(ui.transform);
