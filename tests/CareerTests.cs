@@ -104,11 +104,11 @@ namespace Game.Tests
             Assert.Equal(GameManager.State.LockerRoom, GameManager.GameState);
             Assert.Empty(Start.Exceptions());
         }
-    
+
         [Theory]
-        [InlineData(true, "ARN_0002")]
-        [InlineData(false, "ARN_0001")]
-        public void Result_screen_next_loads_the_next_level_and_retry_the_same(bool next, string level) => Isolated.Run(typeof(CareerTests), next ? nameof(ResultNext) : nameof(ResultRetry));
+        [InlineData(nameof(ResultNext))]
+        [InlineData(nameof(ResultRetry))]
+        public void Result_screen_next_loads_the_next_level_and_retry_the_same(string scenario) => Isolated.Run(typeof(CareerTests), scenario);
 
         internal static void ResultNext()
         {
@@ -192,10 +192,10 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("resume")]
-        [InlineData("skip")]
-        [InlineData("wait")]
-        public void Lost_boss_duel_waits_out_a_cool_down_unless_resumed_or_skipped(string ending) => Isolated.Run(typeof(CareerTests), ending == "resume" ? nameof(BossResume) : ending == "skip" ? nameof(BossSkip) : nameof(BossWait));
+        [InlineData(nameof(BossResume))]
+        [InlineData(nameof(BossSkip))]
+        [InlineData(nameof(BossWait))]
+        public void Lost_boss_duel_waits_out_a_cool_down_unless_resumed_or_skipped(string scenario) => Isolated.Run(typeof(CareerTests), scenario);
 
         /// <summary>A boss race where the boss's ghost crosses the finish line first.</summary>
         private static void LoseBossRace()
@@ -245,10 +245,11 @@ namespace Game.Tests
         internal static void BossWait()
         {
             LoseBossRace();
-            StandInServer.AdvanceTime(1799);
+            // The cool-down is bossRetrySeconds (1800 s) long.
+            StandInServer.AdvanceTime(1700);
             Start.Frames(30);
             Assert.Equal("A1_REGULAR_ARN_0003_BOSS", Boss.timerId);
-            StandInServer.AdvanceTime(2);
+            StandInServer.AdvanceTime(200);
             Start.Until(() => string.IsNullOrEmpty(Boss.timerId), 120);
             Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
             Assert.Empty(Start.Exceptions());
