@@ -684,7 +684,7 @@ namespace UnityEngine.Host
         {
             foreach (var (scene, operation) in pendingUnloads.ToList())
             {
-                pendingUnloads.RemoveAt(0);
+                pendingUnloads.Remove((scene, operation));
                 if (scene.isLoaded)
                 {
                     Unload(scene);
