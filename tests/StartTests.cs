@@ -136,6 +136,8 @@ namespace Game.Tests
 
         internal static void Navigation()
         {
+            // A returning player: a new one is taken to the intro from the locker room.
+            StandInServer.Instance.Player.Flags["watchedIntro"] = true;
             Start.ToLockerRoom();
 
             UIEvents.InvokeShowUIScreenEvent(UIEvents.UIScreen.SettingsScreen);

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 namespace Player
 {
@@ -36,6 +37,20 @@ namespace Player
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
         public static void Register()
         {
+            // The popups that show no button row have no button layout in the UI scene (PopupBase then skips the
+            // button handling); the engine wires every reference it can, so those are emptied once the scene is up.
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == LevelManager.UI_SCENE && PopupManager.instance != null)
+                {
+                    PopupManager popups = PopupManager.instance;
+                    foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
+                    {
+                        popup.m_buttonLayout = null;
+                    }
+                }
+            };
+
             Engine.AddScene("Bootstrap", () =>
             {
                 new GameObject("GameLoader", typeof(GameLoader));
@@ -100,8 +115,13 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
-                // The popup manager, and the continue-endless popup on an object of its own with its own button layout.
+                ui.crewScreen = CrewScreen(ui.transform);
+                ui.careerScreen = CareerScreen(ui.transform);
+                ui.resultScreen = ResultScreen(ui.transform);
+                // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
+                // The popup manager, with the streak-fail popup, and the continue-endless popup on an object of its own with its own button layout.
                 ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
+                ui.popupManager.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
                 // The endless missions panel: a row for each of the three missions of a tier.
@@ -126,11 +146,28 @@ namespace Player
                 bonusRow.speedHolder = UiChild<SpeedHolder>("speedHolder", bonusRow.transform);
                 bonusRow.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
                 ui.tournamentScreen.bonusPopup.adapterParams.rowPrefab = (RectTransform)bonusRow.transform;
+                // The other screens: each an object of its own under the canvas, saved hidden (UIManager shows them).
+                foreach (FieldInfo field in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (typeof(ScreenBase).IsAssignableFrom(field.FieldType) && field.GetValue(ui) == null)
+                    {
+                        var screen = new GameObject(field.Name, typeof(RectTransform), field.FieldType);
+                        screen.transform.SetParent(ui.transform, false);
+                        screen.SetActive(false);
+                        field.SetValue(ui, screen.GetComponent(field.FieldType));
+                    }
+                }
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
             {
-                new GameObject("LockerRoomManager", typeof(LockerRoomManger));
+                var lockerRoom = new GameObject("LockerRoomManager", typeof(LockerRoomManger)).GetComponent<LockerRoomManger>();
+                // The camera sits under a rig of its own: LockerRoomCamera.SetActive toggles its parent too.
+                var cameraRig = new GameObject("LockerRoomCameraRig");
+                lockerRoom.lockerRoomCamera = new GameObject("lockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera)).GetComponent<LockerRoomCamera>();
+                lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
+                // The career map's planets, shown over the locker room while the career screen is up.
+                new GameObject("ArenaSelectRoom", typeof(ArenaSelectRoom));
             });
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
@@ -153,7 +190,7 @@ namespace Player
             Engine.UnknownScene = name => () =>
             {
                 new GameObject("LevelData", typeof(LevelData));
-                new GameObject("CountdownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
+                new GameObject("CountDownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             };
 
             // The endless chunks are scenes of their own bundles.
@@ -204,6 +241,65 @@ namespace Player
             data.collectionIdentifier = collection;
             data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } };
             return data;
+        }
+
+        /// <summary>
+        /// The career screen with its arena and level panels; the level info box holds one background per league
+        /// tier (Regular, Pro, Elite, Master) and its speed bar colours speed levels 0 to 20.
+        /// </summary>
+        private static CareerScreen CareerScreen(Transform canvas)
+        {
+            var screen = UiChild<CareerScreen>("careerScreen", canvas);
+            screen.arenaPanel = UiChild<ArenaPanel>("arenaPanel", screen.transform);
+            screen.levelSelectPanel = UiChild<LevelSelectPanel>("levelSelectPanel", screen.transform);
+            LevelInfoBox infoBox = UiChild<LevelInfoBox>("infoBox", screen.levelSelectPanel.transform);
+            screen.levelSelectPanel.infoBox = infoBox;
+            infoBox.leagueBackgrounds = new[] { BlankSprite(), BlankSprite(), BlankSprite(), BlankSprite() };
+            infoBox.speedHolder = UiChild<SpeedHolder>("speedHolder", infoBox.transform);
+            infoBox.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
+            return screen;
+        }
+
+        /// <summary>
+        /// The result screen with its score page, whose drawers show one after the other; the last has no next
+        /// one, so a plain drawer that shows nothing ends the chain (the fill would give an empty field a drawer).
+        /// </summary>
+        private static ResultScreen ResultScreen(Transform canvas)
+        {
+            var screen = UiChild<ResultScreen>("resultScreen", canvas);
+            ScoreResultSubScreen scores = UiChild<ScoreResultSubScreen>("scoreResultScreen", screen.transform);
+            screen.scoreResultScreen = scores;
+            scores.scoreDrawer = UiChild<ResultScreenScoreResultDrawer>("scoreDrawer", scores.transform);
+            scores.creditsDrawer = UiChild<ResultScreenCreditsDrawer>("creditsDrawer", scores.transform);
+            scores.rewardDrawer = UiChild<ResultScreenRewardDrawer>("rewardDrawer", scores.transform);
+            scores.scoreDrawer.nextDrawer = scores.creditsDrawer;
+            scores.creditsDrawer.nextDrawer = scores.rewardDrawer;
+            scores.rewardDrawer.nextDrawer = UiChild<ResultScreenDrawerBase>("drawerEnd", scores.transform);
+            return screen;
+        }
+
+        /// <summary>The crew screen, saved hidden, with a style asset for each crew member (dialogues look them up by id).</summary>
+        private static CrewScreen CrewScreen(Transform canvas)
+        {
+            var screen = UiChild<CrewScreen>("crewScreen", canvas);
+            screen.gameObject.SetActive(false);
+            var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
+            screen.crewStyleData = new CrewStyleData[members.Length];
+            for (int i = 0; i < members.Length; i++)
+            {
+                CrewStyleData style = ScriptableObject.CreateInstance<CrewStyleData>();
+                style.member = members[i];
+                style.memberID = Backend.Service.CrewService.GetMemberIDFromMember(members[i]);
+                style.name = style.memberID;
+                screen.crewStyleData[i] = style;
+            }
+            return screen;
+        }
+
+        /// <summary>A sprite whose art is missing.</summary>
+        private static Sprite BlankSprite()
+        {
+            return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
         }
     }
 }

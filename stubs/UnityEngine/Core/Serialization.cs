@@ -312,19 +312,19 @@ namespace UnityEngine.Host
             {
                 components.AddRange(root.GetComponentsInChildren<Component>(true));
             }
-            FillAll(components, new Dictionary<Type, Object>(), scene);
+            FillAll(components, new Dictionary<object, Object>(), scene);
         }
 
         /// <summary>Fills a component that a blank placeholder gave.</summary>
         internal static void FillBlank(Component component)
         {
-            FillAll(new List<Component> { component }, new Dictionary<Type, Object>(), null);
+            FillAll(new List<Component> { component }, new Dictionary<object, Object>(), null);
         }
 
         /// <summary>Fills a placeholder prefab's components (Resources loads, prefab fields).</summary>
         internal static void FillPrefab(GameObject prefab)
         {
-            FillAll(prefab.GetComponentsInChildren<Component>(true).ToList(), new Dictionary<Type, Object>(), null);
+            FillAll(prefab.GetComponentsInChildren<Component>(true).ToList(), new Dictionary<object, Object>(), null);
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace UnityEngine.Host
         internal static void FillBuiltPrefab(GameObject prefab)
         {
             List<Component> components = prefab.GetComponentsInChildren<Component>(true).ToList();
-            var shared = new Dictionary<Type, Object>();
+            var shared = new Dictionary<object, Object>();
             foreach (Component c in components)
             {
                 for (Type t = c.GetType(); t != null && t != typeof(Component) && !typeof(Transform).IsAssignableFrom(t); t = t.BaseType)
@@ -348,7 +348,7 @@ namespace UnityEngine.Host
             FillAll(components, shared, null);
         }
 
-        private static void FillAll(List<Component> start, Dictionary<Type, Object> shared, SceneData scene)
+        private static void FillAll(List<Component> start, Dictionary<object, Object> shared, SceneData scene)
         {
             var queue = new Queue<(object target, GameObject owner, int depth)>();
             foreach (Component c in start)
@@ -420,7 +420,7 @@ namespace UnityEngine.Host
         }
 
         /// <summary>An engine component of a scene shows its art: each art reference it exposes is a blank of its type.</summary>
-        private static void FillArt(Component target, Dictionary<Type, Object> shared)
+        private static void FillArt(Component target, Dictionary<object, Object> shared)
         {
             foreach (PropertyInfo p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
@@ -449,7 +449,7 @@ namespace UnityEngine.Host
             }
         }
 
-        private static void FillFields(object target, GameObject owner, int depth, Dictionary<Type, Object> shared, SceneData scene,
+        private static void FillFields(object target, GameObject owner, int depth, Dictionary<object, Object> shared, SceneData scene,
             Queue<(object, GameObject, int)> queue, int nesting)
         {
             if (target is Component engineComponent && target.GetType().Assembly == typeof(Object).Assembly)
@@ -471,7 +471,7 @@ namespace UnityEngine.Host
                         }
                         continue;
                     }
-                    Object placeholder = Placeholder(type, f.Name, owner, shared, scene);
+                    Object placeholder = Placeholder(type, f, owner, shared, scene);
                     if (placeholder == null)
                     {
                         continue;
@@ -499,8 +499,13 @@ namespace UnityEngine.Host
             }
         }
 
-        private static Object Placeholder(Type type, string fieldName, GameObject owner, Dictionary<Type, Object> shared, SceneData scene)
+        /// <summary>
+        /// The blank a field gets: one per field within a scene (art one per type), so the objects a scene
+        /// shares between its scripts stay apart from those it does not.
+        /// </summary>
+        private static Object Placeholder(Type type, FieldInfo field, GameObject owner, Dictionary<object, Object> shared, SceneData scene)
         {
+            string fieldName = field.Name;
             type = ConcreteEngineType(type);
             if (type.IsAbstract || type.IsInterface || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
             {
@@ -508,11 +513,18 @@ namespace UnityEngine.Host
             }
             bool prefab = fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner.isPrefabAsset;
             // A script's reference to a component of its own object is wired to that component.
-            if (!prefab && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) && owner.GetComponent(type) is Component sibling)
+            if (!prefab && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type)
+                && owner.components.FirstOrDefault(c => type.IsInstanceOfType(c) && !Object.IsNull(c)) is Component sibling)
             {
                 return sibling;
             }
-            if (shared.TryGetValue(type, out Object existing) && !Object.IsNull(existing))
+            // A prefab the Player built wires references to its own components (FillBuiltPrefab).
+            if (typeof(Component).IsAssignableFrom(type) && shared.TryGetValue(type, out Object own) && !Object.IsNull(own))
+            {
+                return own;
+            }
+            object key = IsArt(type) ? (object)type : field;
+            if (shared.TryGetValue(key, out Object existing) && !Object.IsNull(existing))
             {
                 return existing;
             }
@@ -567,7 +579,7 @@ namespace UnityEngine.Host
                 made = (Object)SerializedFields.NewInstance(type);
                 made.name = fieldName;
             }
-            shared[type] = made;
+            shared[key] = made;
             return made;
         }
 
