@@ -9,7 +9,8 @@ namespace UnityEngine
     /// <summary>
     /// An asset bundle. The stand-in build has no art, so a bundle holds blank placeholders: an asset
     /// asked for by name and type is made by the engine's placeholder rule (Resources.Placeholder), once
-    /// per name and type, and kept until the bundle is unloaded. The bundle's bytes are not read.
+    /// per name and type, and kept until the bundle is unloaded; a data asset gets the serializer's defaults.
+    /// The bundle's bytes are not read.
     /// </summary>
     public class AssetBundle : Object
     {
@@ -44,6 +45,11 @@ namespace UnityEngine
                 return asset;
             }
             asset = Resources.Placeholder(name, type);
+            if (asset is ScriptableObject data)
+            {
+                // A data asset read from a bundle was deserialized: its arrays and lists are empty, not null.
+                SceneFill.ApplyDefaults(data);
+            }
             if (asset != null)
             {
                 loaded[(name, type)] = asset;
