@@ -21,15 +21,14 @@ namespace Player
             {
                 new GameObject("GameManager", typeof(GameManager));
                 new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater)).tag = "MainCamera";
-                Player();
+                RaceObjects.Player();
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
                 new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence));
-                new GameObject("ObjectPool", typeof(ObjectPool));
-                new GameObject("AudioManager", typeof(AudioManager));
-                var environment = new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>();
-                environment.defaultEnvironment = DefaultEnvironment();
+                RaceObjects.ObjectPool();
+                RaceObjects.AudioManager();
+                RaceObjects.EnvironmentManager();
                 new GameObject("WeatherManager", typeof(WeatherManager));
                 new GameObject("LevelDirectionalLight", typeof(Light), typeof(LevelDirectionalLight));
                 new GameObject("LevelManager", typeof(LevelManager));
@@ -48,12 +47,7 @@ namespace Player
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
             {
-                var lockerRoom = new GameObject("LockerRoomManager", typeof(LockerRoomManger)).GetComponent<LockerRoomManger>();
-                // The locker room camera sits in a rig of its own, which it shows and hides with itself.
-                var cameraRig = new GameObject("LockerRoomCameraRig");
-                var lockerRoomCamera = new GameObject("LockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera));
-                lockerRoomCamera.transform.SetParent(cameraRig.transform);
-                lockerRoom.lockerRoomCamera = lockerRoomCamera.GetComponent<LockerRoomCamera>();
+                RaceObjects.LockerRoomManager();
             });
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
@@ -73,57 +67,6 @@ namespace Player
                 new GameObject("LevelData", typeof(LevelData));
                 new GameObject("CountDownCylinder", typeof(MeshRenderer), typeof(CountDownCylinder));
             };
-        }
-
-        /// <summary>
-        /// The player character as its prefab holds it: the controller on the character, the rig with the body
-        /// in its first level of detail, and the projectile with its mesh; the engine fills in the rest.
-        /// </summary>
-        private static void Player()
-        {
-            var player = new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater), typeof(Lorviro.Core.CharacterController)).GetComponent<MIMPlayer>();
-
-            var rig = new GameObject("Rig", typeof(Animator), typeof(LODGroup), typeof(CharacterCustomization), typeof(CharacterRig));
-            rig.transform.SetParent(player.transform);
-            var body = new GameObject("Body", typeof(SkinnedMeshRenderer));
-            body.transform.SetParent(rig.transform);
-            rig.GetComponent<LODGroup>().SetLODs(new[] { new LOD(0.6f, new Renderer[] { body.GetComponent<SkinnedMeshRenderer>() }), new LOD(0.3f, new Renderer[0]) });
-            player.rig = rig.GetComponent<CharacterRig>();
-            player.rig.lodGroup = rig.GetComponent<LODGroup>();
-
-            var projectile = new GameObject("Projectile", typeof(MIMPlayerProjectile), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater)).GetComponent<MIMPlayerProjectile>();
-            projectile.transform.SetParent(player.transform);
-            var mesh = new GameObject("ProjectileMesh", typeof(MeshRenderer));
-            mesh.transform.SetParent(projectile.transform);
-            projectile.projectileMesh = mesh;
-            projectile.parent = player;
-
-            var ballCatcher = new GameObject("BallCatcher", typeof(SphereCollider));
-            ballCatcher.transform.SetParent(player.transform);
-            player.ballCatcher = ballCatcher.GetComponent<SphereCollider>();
-        }
-
-        /// <summary>The fallback level theme of the main scene: its art is missing, so it holds one empty background and blank materials.</summary>
-        private static EnvironmentData DefaultEnvironment()
-        {
-            var data = ScriptableObject.CreateInstance<EnvironmentData>();
-            data.name = "DefaultEnvironment";
-            data.backgrounds = new[] { new EnvironmentData.BackgroundData() };
-            data.tubeMaterial = BlankMaterial("Tube");
-            data.tubeSplitterMaterial = BlankMaterial("TubeSplitter");
-            data.foregroundFieldMaterial = BlankMaterial("ForegroundField");
-            data.foregroundObjectMaterial = BlankMaterial("ForegroundObject");
-            data.startPlatformMaterial = BlankMaterial("StartPlatform");
-            data.stadiumBleachersMaterial = BlankMaterial("StadiumBleachers");
-            data.billboards = new Texture2D[0];
-            return data;
-        }
-
-        private static Material BlankMaterial(string name)
-        {
-            var material = (Material)System.Activator.CreateInstance(typeof(Material), true);
-            material.name = name;
-            return material;
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>

@@ -1,0 +1,142 @@
+// The start: root objects of the main and locker room scenes that a race needs wired as their prefabs and
+// scene files hold them (the player, audio, level theme, effect pool, locker room camera). Art is missing,
+// so clips are silent and materials blank; the engine fills in every other reference.
+using UnityEngine;
+
+namespace Player
+{
+    internal static class RaceObjects
+    {
+        /// <summary>
+        /// The player character as its prefab holds it: the controller on the character, the rig with the body
+        /// in its first level of detail, the projectile with its mesh, the ball catcher.
+        /// </summary>
+        internal static void Player()
+        {
+            var player = new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater), typeof(Lorviro.Core.CharacterController)).GetComponent<MIMPlayer>();
+
+            var rig = new GameObject("Rig", typeof(Animator), typeof(LODGroup), typeof(CharacterCustomization), typeof(CharacterRig));
+            rig.transform.SetParent(player.transform);
+            var body = new GameObject("Body", typeof(SkinnedMeshRenderer));
+            body.transform.SetParent(rig.transform);
+            rig.GetComponent<LODGroup>().SetLODs(new[] { new LOD(0.6f, new Renderer[] { body.GetComponent<SkinnedMeshRenderer>() }), new LOD(0.3f, new Renderer[0]) });
+            player.rig = rig.GetComponent<CharacterRig>();
+            player.rig.lodGroup = rig.GetComponent<LODGroup>();
+
+            var projectile = new GameObject("Projectile", typeof(MIMPlayerProjectile), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater)).GetComponent<MIMPlayerProjectile>();
+            projectile.transform.SetParent(player.transform);
+            var mesh = new GameObject("ProjectileMesh", typeof(MeshRenderer));
+            mesh.transform.SetParent(projectile.transform);
+            projectile.projectileMesh = mesh;
+            projectile.parent = player;
+
+            var ballCatcher = new GameObject("BallCatcher", typeof(SphereCollider));
+            ballCatcher.transform.SetParent(player.transform);
+            player.ballCatcher = ballCatcher.GetComponent<SphereCollider>();
+        }
+
+        /// <summary>
+        /// The audio manager with a source per channel, a race track, the power-up sounds it plays by id and a
+        /// voice library with a line for each kind of kick.
+        /// </summary>
+        internal static void AudioManager()
+        {
+            var audio = new GameObject("AudioManager", typeof(AudioManager)).GetComponent<AudioManager>();
+            audio.musicPlayer = Source(audio, "MusicPlayer");
+            audio.musicPlayer2 = Source(audio, "MusicPlayer2");
+            audio.sfxPlayer = Source(audio, "SFXPlayer");
+            audio.uiPlayer = Source(audio, "UIPlayer");
+            audio.voicePlayer = Source(audio, "VoicePlayer");
+            audio.musicData = new[] { new global::AudioManager.LevelMusicData { clip = Clip("RaceMusic", 120f), bpm = 128f } };
+            audio.SFXClips = new[] { Sfx("shieldPowerupOn"), Sfx("shieldPowerupOff") };
+
+            var voices = new GameObject("VoiceLibrary", typeof(AudioLibrary)).GetComponent<AudioLibrary>();
+            voices.transform.SetParent(audio.transform);
+            AudioLibrary.Category[] lines =
+            {
+                AudioLibrary.Category.Kick, AudioLibrary.Category.FullChargeKick, AudioLibrary.Category.PerfectChargeKick,
+                AudioLibrary.Category.PerfectStartKick, AudioLibrary.Category.SuperKick
+            };
+            foreach (AudioLibrary.Category line in lines)
+            {
+                voices.entries.Add(new AudioLibrary.LibraryData(Clip("Voice" + line, 1f)) { category = line });
+            }
+            audio.voiceLibrary = voices;
+        }
+
+        /// <summary>The level theme manager with its fallback theme.</summary>
+        internal static void EnvironmentManager()
+        {
+            var environment = new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>();
+            environment.defaultEnvironment = DefaultEnvironment();
+        }
+
+        /// <summary>The effect pool with the character's state effects, made anew when the pool runs out.</summary>
+        internal static void ObjectPool()
+        {
+            var pool = new GameObject("ObjectPool", typeof(ObjectPool)).GetComponent<ObjectPool>();
+            pool.pool = new[] { PoolEntry<EffectBase>("CheckpointEffect"), PoolEntry<EffectBase>("ZKick") };
+        }
+
+        /// <summary>The locker room, whose camera sits in a rig of its own that it shows and hides with itself.</summary>
+        internal static void LockerRoomManager()
+        {
+            var lockerRoom = new GameObject("LockerRoomManager", typeof(LockerRoomManger)).GetComponent<LockerRoomManger>();
+            var cameraRig = new GameObject("LockerRoomCameraRig");
+            var lockerRoomCamera = new GameObject("LockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera));
+            lockerRoomCamera.transform.SetParent(cameraRig.transform);
+            lockerRoom.lockerRoomCamera = lockerRoomCamera.GetComponent<LockerRoomCamera>();
+        }
+
+        /// <summary>
+        /// The fallback level theme: one empty background, blank materials, no billboards and the pickup
+        /// prefabs every theme falls back to.
+        /// </summary>
+        private static EnvironmentData DefaultEnvironment()
+        {
+            var data = ScriptableObject.CreateInstance<EnvironmentData>();
+            data.name = "DefaultEnvironment";
+            data.backgrounds = new[] { new EnvironmentData.BackgroundData() };
+            data.tubeMaterial = BlankMaterial("Tube");
+            data.tubeSplitterMaterial = BlankMaterial("TubeSplitter");
+            data.foregroundFieldMaterial = BlankMaterial("ForegroundField");
+            data.foregroundObjectMaterial = BlankMaterial("ForegroundObject");
+            data.startPlatformMaterial = BlankMaterial("StartPlatform");
+            data.stadiumBleachersMaterial = BlankMaterial("StadiumBleachers");
+            data.billboards = new Texture2D[0];
+            data.standardPickup = Resources.Load<PickupVariant>("StandardPickupVariant");
+            data.specialPickup = Resources.Load<PickupVariant>("SpecialPickupVariant");
+            return data;
+        }
+
+        private static AudioSource Source(Component owner, string name)
+        {
+            var source = new GameObject(name, typeof(AudioSource)).GetComponent<AudioSource>();
+            source.transform.SetParent(owner.transform);
+            return source;
+        }
+
+        /// <summary>A silent clip of the given length.</summary>
+        private static AudioClip Clip(string name, float seconds)
+        {
+            return AudioClip.Create(name, (int)(seconds * 44100), 2, 44100, false);
+        }
+
+        private static global::AudioManager.SFXData Sfx(string id)
+        {
+            return new global::AudioManager.SFXData { id = id, clipData = new global::AudioManager.SFXClipData { clip = Clip(id, 0.5f) } };
+        }
+
+        private static global::ObjectPool.ObjectPoolEntry PoolEntry<T>(string prefab) where T : Component
+        {
+            return new global::ObjectPool.ObjectPoolEntry { prefab = Resources.Load<T>(prefab).gameObject, amount = 1, ifEmpty = global::ObjectPool.EmptyBehaviour.InstantiateNew };
+        }
+
+        private static Material BlankMaterial(string name)
+        {
+            var material = (Material)System.Activator.CreateInstance(typeof(Material), true);
+            material.name = name;
+            return material;
+        }
+    }
+}

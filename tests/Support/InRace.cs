@@ -1,0 +1,57 @@
+using UnityEngine;
+
+namespace Game.Tests.Support
+{
+    /// <summary>
+    /// A career race started as the game starts one, and level objects placed in it as a level's prefabs
+    /// would be. The physics stand-in hits nothing, so a contact is given as the hit its handler gets.
+    /// </summary>
+    public static class InRace
+    {
+        /// <summary>Starts at the locker room, picks the first career level as the level screen does, loads it and plays.</summary>
+        public static MIMPlayer Start()
+        {
+            Support.Start.ToLockerRoom();
+            Backend.Services.CareerService.SetCurrentLevel(0, 0, 0);
+            GameManager.CurrentGameMode = GameManager.GameModes.Career;
+            UIManager.LoadLevel(Backend.Services.CareerService.CurrentLevelId);
+            Support.Start.Until(() => GameManager.GameState == GameManager.State.Playing, 900);
+            return GameManager.Player;
+        }
+
+        /// <summary>An instance of the level object's prefab at a position in the race.</summary>
+        public static T Place<T>(Vector3 position) where T : Component
+        {
+            T placed = Object.Instantiate(Resources.Load<T>(typeof(T).Name));
+            placed.transform.position = position;
+            return placed;
+        }
+
+        /// <summary>The hit a cast would report on the object's collider at a point.</summary>
+        public static RaycastHit Hit(Component target, Vector3 point, Vector3 normal)
+        {
+            Collider collider = target.GetComponent<Collider>() ?? target.gameObject.AddComponent<BoxCollider>();
+            return new RaycastHit { collider = collider, point = point, normal = normal };
+        }
+
+        /// <summary>A touch of finger 0: down at from, dragged to to, held for the frames, then lifted.</summary>
+        public static void Drag(Vector2 from, Vector2 to, int heldFrames)
+        {
+            Input.SimulateTouch(0, TouchPhase.Began, from);
+            Support.Start.Frames(1);
+            Input.SimulateTouch(0, TouchPhase.Moved, to);
+            Support.Start.Frames(heldFrames);
+            Input.SimulateTouch(0, TouchPhase.Ended, to);
+            Support.Start.Frames(2);
+        }
+
+        /// <summary>A tap of finger 0.</summary>
+        public static void Tap(Vector2 at)
+        {
+            Input.SimulateTouch(0, TouchPhase.Began, at);
+            Support.Start.Frames(1);
+            Input.SimulateTouch(0, TouchPhase.Ended, at);
+            Support.Start.Frames(2);
+        }
+    }
+}
