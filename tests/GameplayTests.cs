@@ -45,5 +45,164 @@ namespace Game.Tests
             Assert.Equal(RecordingData.RecordingState.Recording, player.Recording.State);
             Assert.Empty(Start.Exceptions());
         }
+            [Fact]
+        public void Short_drags_stun_checkpoint_and_super_kick_follow_the_state_rules() => Isolated.Run(typeof(GameplayTests), nameof(StateRules));
+
+        /// <summary>J14: a drag shorter than the aim distance does not aim; a laser stuns for the recovery time;
+        /// a checkpoint holds the character in a cutscene, then relaunches the ball; super kick needs a mode with power-ups.</summary>
+        internal static void StateRules()
+        {
+            MIMPlayer player = InRace.Start();
+            MIMCharacterBase.Actions all = MIMCharacterBase.Actions.Aim | MIMCharacterBase.Actions.Shoot | MIMCharacterBase.Actions.Teleport;
+
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 750), 30);
+            Assert.False(player.Projectile.Active);
+            Assert.Equal(0, TrackingManager.CurrentTrackingData.Shots);
+
+            // A laser stuns: no actions until the recovery time has passed, then all come back.
+            Laser laser = InRace.Place<Laser>(player.Position);
+            RaycastHit laserHit = InRace.Hit(laser, player.Position, Vector3.left);
+            Assert.True(player.OnHitLaser(laser, laserHit));
+            Assert.Equal(State.Stunned, (State)player.CurrentState);
+            Assert.Equal(MIMCharacterBase.Actions.None, player.EnabledActions);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.LasersHitPlayer);
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 30);
+            Assert.False(player.Projectile.Active);
+            Start.Until(() => (State)player.CurrentState == State.Idle, 120);
+            Assert.Equal(all, player.EnabledActions);
+            Assert.False(player.OnHitLaser(laser, laserHit));
+
+            // A checkpoint: cutscene, the ball launched up after 0.9 s, play again after 1.2 s; it counts once.
+            Checkpoint checkpoint = InRace.Place<Checkpoint>(player.Position + Vector3.up);
+            RaycastHit checkpointHit = InRace.Hit(checkpoint, player.Position + Vector3.up, Vector3.down);
+            player.OnHitCheckpoint(checkpoint, checkpointHit);
+            Assert.Equal(State.Checkpoint, (State)player.CurrentState);
+            Assert.Equal(GameManager.State.Cutscene, GameManager.GameState);
+            Assert.False(checkpoint.Enabled);
+            Start.Until(() => player.Projectile.Active, 70);
+            Assert.Equal(Vector3.up, player.Projectile.Direction);
+            Start.Until(() => (State)player.CurrentState == State.Idle, 30);
+            Assert.Equal(GameManager.State.Playing, GameManager.GameState);
+            Assert.Equal(all, player.EnabledActions);
+            player.OnHitCheckpoint(checkpoint, checkpointHit);
+            Assert.Equal(State.Idle, (State)player.CurrentState);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.Checkpoint);
+
+            // A career race allows no power-ups: a super kick does not start.
+            player.powerups.TriggerSuperKick();
+            Start.Frames(5);
+            Assert.False(player.powerups.SuperKickEnabled);
+            Assert.NotEqual(State.SuperKick, (State)player.CurrentState);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Level_objects_react_to_the_ball() => Isolated.Run(typeof(GameplayTests), nameof(LevelObjects));
+
+        /// <summary>J15: barriers bounce the ball or break under an overcharged one, boost lanes overcharge it, mines
+        /// blow it up, a chaser takes it, the finish line ends the run.</summary>
+        internal static void LevelObjects()
+        {
+            MIMPlayer player = InRace.Start();
+            MIMPlayerProjectile ball = (MIMPlayerProjectile)player.Projectile;
+            TrackingData tracked = TrackingManager.CurrentTrackingData;
+
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 20);
+            Assert.Equal(Ball.Travelling, (Ball)ball.CurrentState);
+
+            Barrier wall = InRace.Place<Barrier>(ball.Position + Vector3.up);
+            ball.OnHitBarrier(wall, InRace.Hit(wall, ball.Position + Vector3.up, Vector3.down));
+            Assert.Equal(Vector3.down, ball.Direction);
+            Assert.Equal(1, tracked.BarrierBounces);
+            Assert.True(wall.Enabled);
+
+            // The lane's side mesh has a background and a scrolling layer.
+            BoostLane lane = InRace.Place<BoostLane>(ball.Position, prefab => prefab.leftSide.sharedMaterials = new Material[2]);
+            ball.OnHitBoost(lane, InRace.Hit(lane, ball.Position, Vector3.up));
+            Assert.Equal(Ball.Overcharged, (Ball)ball.CurrentState);
+            Assert.Equal(1, tracked.BoostLanes);
+            Assert.False(lane.Enabled);
+
+            ball.OnHitBarrier(wall, InRace.Hit(wall, ball.Position, Vector3.up));
+            Assert.Equal(1, tracked.BarrierBreaks);
+            Assert.False(wall.Enabled);
+            Start.Frames(5);
+            Assert.All(wall.GetComponentsInChildren<Transform>(true).Where(t => t.name.StartsWith("Segment")), t => Assert.False(t.gameObject.activeSelf));
+
+            Mine mine = InRace.Place<Mine>(ball.Position);
+            ball.OnHitMine(mine, InRace.Hit(mine, ball.Position, Vector3.up));
+            Assert.True(mine.activated);
+            Assert.Equal(1, tracked.MinesHit);
+            Assert.Equal(1, tracked.Crashes);
+            Assert.False(ball.Active);
+            Assert.Equal(State.Teleport, (State)player.CurrentState);
+            Start.Until(() => (State)player.CurrentState == State.Idle, 60);
+
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 20);
+            // The chaser itself runs only in endless runs; here its contact handler gets it.
+            player.OnHitChaser(Resources.Load<LevelChaser>(nameof(LevelChaser)));
+            Assert.False(ball.Active);
+            Assert.Equal(1, tracked.ChaserHit);
+            Start.Until(() => (State)player.CurrentState == State.Idle, 60);
+
+            FinishLine finish = InRace.Place<FinishLine>(player.Position);
+            Assert.True(player.OnHitFinish(finish, InRace.Hit(finish, player.Position, Vector3.down)));
+            Assert.Equal(State.Finished, (State)player.CurrentState);
+            Assert.Equal(RecordingData.RecordingState.Stopped, player.Recording.State);
+            Assert.Equal(GameMode.GameModeState.Finished, GameMode.Current.State);
+            Assert.True(tracked.FinishTime > 0);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Scripting_triggers_run_their_events() => Isolated.Run(typeof(GameplayTests), nameof(Scripting));
+
+        /// <summary>J15: a touched trigger runs its events and their chain (after its delay) once; a counter trigger
+        /// fires when the tracked count reaches its target.</summary>
+        internal static void Scripting()
+        {
+            MIMPlayer player = InRace.Start();
+
+            var prefs = InRace.Place<PlayerPrefsScriptingEvent>(Vector3.zero);
+            prefs.key = "scripted";
+            prefs.intValue = 7;
+            prefs.triggerDelay = 0.5f;
+            var flag = InRace.Place<BackendFlagScriptingEvent>(Vector3.zero);
+            flag.key = "mineTutorial";
+            flag.value = true;
+            flag.chainEvents = new ScriptingEvent[] { prefs };
+            var trigger = InRace.Place<CollisionScriptingTrigger>(player.Position);
+            trigger.scriptingEvents = new ScriptingEvent[] { flag };
+            RaycastHit hit = InRace.Hit(trigger, player.Position, Vector3.up);
+
+            player.OnHitScriptingTrigger(trigger, hit);
+            Assert.True(Backend.Services.UserService.User.tutorialModel.mineTutorial);
+            Assert.False(PlayerPrefs.HasKey("scripted"));
+            Assert.False(trigger.Enabled);
+            Assert.True(player.Controller.IsIgnoredCollider(hit.collider));
+            Start.Until(() => PlayerPrefs.GetInt("scripted") == 7, 40);
+            Start.Until(() => GameSparks.StandIn.StandInServer.Instance.Player.Flags.TryGetValue("mineTutorial", out bool set) && set, 10);
+
+            PlayerPrefs.DeleteKey("scripted");
+            player.OnHitScriptingTrigger(trigger, hit);
+            Start.Frames(40);
+            Assert.False(PlayerPrefs.HasKey("scripted"));
+
+            // Two shots reach the counter's target.
+            var counted = InRace.Place<PlayerPrefsScriptingEvent>(Vector3.zero);
+            counted.key = "counted";
+            var counter = InRace.Place<CounterScriptingTrigger>(Vector3.zero);
+            counter.propertyName = nameof(TrackingData.Shots);
+            counter.targetCount = 2;
+            counter.scriptingEvents = new ScriptingEvent[] { counted };
+            Start.Frames(1);
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 20);
+            Assert.False(PlayerPrefs.HasKey("counted"));
+            InRace.Tap(new Vector2(500, 800));
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 20);
+            Assert.Equal(2, TrackingManager.CurrentTrackingData.Shots);
+            Assert.True(PlayerPrefs.HasKey("counted"));
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }

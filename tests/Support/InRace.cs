@@ -19,10 +19,12 @@ namespace Game.Tests.Support
             return GameManager.Player;
         }
 
-        /// <summary>An instance of the level object's prefab at a position in the race.</summary>
-        public static T Place<T>(Vector3 position) where T : Component
+        /// <summary>An instance of the level object's prefab at a position in the race; author sets up the prefab first.</summary>
+        public static T Place<T>(Vector3 position, System.Action<T> author = null) where T : Component
         {
-            T placed = Object.Instantiate(Resources.Load<T>(typeof(T).Name));
+            T prefab = Resources.Load<T>(typeof(T).Name);
+            author?.Invoke(prefab);
+            T placed = Object.Instantiate(prefab);
             placed.transform.position = position;
             return placed;
         }
