@@ -204,5 +204,55 @@ namespace Game.Tests
             Assert.True(PlayerPrefs.HasKey("counted"));
             Assert.Empty(Start.Exceptions());
         }
+            [Fact]
+        public void Pickups_are_collected_counted_and_rewarded() => Isolated.Run(typeof(GameplayTests), nameof(Pickups));
+
+        /// <summary>J16: the character pulls pickups in and collects them once; each is counted and pays a coin;
+        /// a shield pickup credits a shield on the server.</summary>
+        internal static void Pickups()
+        {
+            MIMPlayer player = InRace.Start();
+            TrackingData tracked = TrackingManager.CurrentTrackingData;
+            var server = GameSparks.StandIn.StandInServer.Instance.Player;
+            int shields = server.PowerUps["PU_SHIELD"];
+
+            StandardPickup coin = InRace.Place<StandardPickup>(player.Position + new Vector3(0.5f, 0.5f, 0f));
+            RaycastHit coinHit = InRace.Hit(coin, coin.transform.position, Vector3.down);
+            player.OnHitPickup(coin, coinHit);
+            Start.Until(() => !coin.Enabled, 60);
+            Assert.True(Vector3.Distance(player.Position, coin.transform.position) < 0.5f);
+            Assert.Equal(1, tracked.Pickups);
+            Assert.Equal(1, tracked.CoinPickups);
+            player.OnHitPickup(coin, coinHit);
+            Start.Frames(40);
+            Assert.Equal(1, tracked.Pickups);
+
+            SpecialPickup deluxe = InRace.Place<SpecialPickup>(player.Position + Vector3.up);
+            player.OnHitPickup(deluxe, InRace.Hit(deluxe, deluxe.transform.position, Vector3.down));
+            Start.Until(() => !deluxe.Enabled, 60);
+            Assert.Equal(1, tracked.DeluxePickups);
+            Assert.Equal(2, tracked.CoinPickups);
+
+            // Out of the magnet's reach a pickup stays where it is.
+            StandardPickup far = InRace.Place<StandardPickup>(player.Position + new Vector3(2.5f, 0f, 0f));
+            player.OnHitPickup(far, InRace.Hit(far, far.transform.position, Vector3.left));
+            Start.Frames(60);
+            Assert.True(far.Enabled);
+
+            // With power pickups in every level's settings, the chance grows with each pickup placed without one:
+            // the third is a shield.
+            GameMode.Current.Settings.powerPickupFrequency = 1;
+            GameMode.Current.Settings.shieldFrequency = 1;
+            PowerPickup[] power = Enumerable.Range(0, 3).Select(i => InRace.Place<PowerPickup>(player.Position + Vector3.up * 0.5f)).ToArray();
+            Assert.Equal(new[] { PowerPickup.Type.None, PowerPickup.Type.None, PowerPickup.Type.Shield }, power.Select(p => p.pickupType));
+            Assert.False(power[0].Enabled);
+            int owned = player.powerups.shieldAmount;
+            player.OnHitPickup(power[2], InRace.Hit(power[2], power[2].transform.position, Vector3.down));
+            Assert.Equal(owned + 1, player.powerups.shieldAmount);
+            Start.Until(() => !power[2].Enabled && server.PowerUps["PU_SHIELD"] == shields + 1, 60);
+            Assert.Equal(1, tracked.ShieldPickups);
+            Assert.False(player.powerups.ShieldEnabled);
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }

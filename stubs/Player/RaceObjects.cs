@@ -1,5 +1,5 @@
-// The start: root objects of the main and locker room scenes that a race needs wired as their prefabs and
-// scene files hold them (the player, audio, level theme, effect pool, locker room camera). Art is missing,
+// The start: objects of the main and locker room scenes that a race needs wired as their prefabs and scene files
+// hold them (the player, audio, level theme, effect pool, locker room camera). Art is missing,
 // so clips are silent and materials blank; the engine fills in every other reference.
 using UnityEngine;
 
