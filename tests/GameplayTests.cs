@@ -254,5 +254,79 @@ namespace Game.Tests
             Assert.False(player.powerups.ShieldEnabled);
             Assert.Empty(Start.Exceptions());
         }
+            [Fact]
+        public void Camera_theme_and_sound_follow_the_race() => Isolated.Run(typeof(GameplayTests), nameof(Presentation));
+
+        /// <summary>J18: the level's theme is applied when it loads, the race music starts with the race, the camera
+        /// follows the kicked ball and then the character, a kick is voiced from the voice library.</summary>
+        internal static void Presentation()
+        {
+            MIMPlayer player = InRace.Start();
+            AudioManager audio = UnityEngine.Object.FindObjectOfType<AudioManager>();
+            Camera camera = Lorviro.IBCamera.GetCamera();
+
+            Assert.Equal(System.IO.Path.GetFileName(GameMode.Current.Environment), EnvironmentManager.CurrentLevelEnvironment.name);
+            Assert.True(audio.musicPlayer.isPlaying);
+            Assert.Same(audio.musicData[EnvironmentManager.MusicIndex].clip, audio.musicPlayer.clip);
+
+            float cameraStart = camera.transform.position.y;
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 60);
+            Assert.Equal("VoiceFullChargeKick", audio.voicePlayer.clip.name);
+            Assert.True(audio.voicePlayer.isPlaying);
+            Assert.Equal(new[] { player.Projectile.transform }, Lorviro.IBCamera.GetCurrentTargets());
+            Start.Frames(60);
+            Assert.True(camera.transform.position.y > cameraStart + 2f);
+            Assert.True(Mathf.Abs(camera.transform.position.x - player.Projectile.Position.x) < 0.5f);
+
+            InRace.Tap(new Vector2(500, 800));
+            Assert.Equal(new[] { player.transform }, Lorviro.IBCamera.GetCurrentTargets());
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Themes_fall_back_and_sound_effects_play_by_id() => Isolated.Run(typeof(GameplayTests), nameof(ThemeAndSoundRules));
+
+        /// <summary>J18: a theme's own values win and the clear ones come from its fallback; an effect plays by its
+        /// id unless black-listed or unknown; a voice line without clips stays silent.</summary>
+        internal static void ThemeAndSoundRules()
+        {
+            Start.ToLockerRoom();
+            AudioManager audio = UnityEngine.Object.FindObjectOfType<AudioManager>();
+
+            EnvironmentData fallback = UnityEngine.Object.Instantiate(EnvironmentManager.Instance.defaultEnvironment);
+            fallback.backgrounds = new[] { new EnvironmentData.BackgroundData { backgroundData = Resources.Load<BackgroundModelScroller>("Stadium").gameObject } };
+            fallback.foregroundFieldEmissionColor = Color.blue;
+            fallback.foregroundFieldTextureColor = Color.green;
+            fallback.billboards = new Texture2D[2];
+            var theme = ScriptableObject.CreateInstance<EnvironmentData>();
+            theme.foregroundFieldTextureColor = Color.red;
+            theme.musicIndex = 3;
+            theme.billboards = new Texture2D[0];
+
+            EnvironmentManager.ApplyEnvironment(theme, fallback);
+            Assert.Same(theme, EnvironmentManager.CurrentLevelEnvironment);
+            Assert.Equal(Color.red, EnvironmentManager.ForegroundFieldMaterial.GetColor("_Color"));
+            Assert.Equal(Color.blue, EnvironmentManager.ForegroundFieldMaterial.GetColor("_EmissionColor"));
+            Assert.Equal(3, EnvironmentManager.MusicIndex);
+            Assert.Equal(2, EnvironmentManager.BillboardMaterials.Length);
+            Assert.Contains(EnvironmentManager.Instance.GetComponentsInChildren<BackgroundModelScroller>(), b => b.name == "Stadium");
+
+            // A track the manager does not hold plays nothing.
+            audio.musicPlayer.Stop();
+            AudioManager.PlayMusicTrack(EnvironmentManager.MusicIndex, AudioManager.MusicChannel.Primary);
+            Assert.False(audio.musicPlayer.isPlaying);
+
+            AudioManager.PlaySFXClip("shieldPowerupOn");
+            Assert.Equal("shieldPowerupOn", audio.sfxPlayer.lastOneShot.name);
+            AudioManager.AddSfxToBlackList("shieldPowerupOff");
+            AudioManager.PlaySFXClip("shieldPowerupOff");
+            AudioManager.PlaySFXClip("noSuchSound");
+            Assert.Equal("shieldPowerupOn", audio.sfxPlayer.lastOneShot.name);
+
+            audio.voicePlayer.Stop();
+            AudioManager.PlayVoiceClip(AudioLibrary.Category.OpenLootCrate);
+            Assert.False(audio.voicePlayer.isPlaying);
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }
