@@ -48,7 +48,7 @@ namespace Game.Tests
             [Fact]
         public void Short_drags_stun_checkpoint_and_super_kick_follow_the_state_rules() => Isolated.Run(typeof(GameplayTests), nameof(StateRules));
 
-        /// <summary>J14: a drag shorter than the aim distance does not aim; a laser stuns for the recovery time;
+        /// <summary>J14: a drag shorter than the aim distance or under a blocking panel does not aim; a laser stuns for the recovery time;
         /// a checkpoint holds the character in a cutscene, then relaunches the ball; super kick needs a mode with power-ups.</summary>
         internal static void StateRules()
         {
@@ -57,6 +57,11 @@ namespace Game.Tests
 
             InRace.Drag(new Vector2(500, 800), new Vector2(500, 750), 30);
             Assert.False(player.Projectile.Active);
+            // While a panel blocks input, a touch is no press at all.
+            UIManager.SetInputBlocker("Shop", true);
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 30);
+            Assert.False(player.Projectile.Active);
+            UIManager.SetInputBlocker("Shop", false);
             Assert.Equal(0, TrackingManager.CurrentTrackingData.Shots);
 
             // A laser stuns: no actions until the recovery time has passed, then all come back.
