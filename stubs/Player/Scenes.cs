@@ -59,19 +59,8 @@ namespace Player
             Engine.AddScene(LevelManager.MAIN_SCENE, () =>
             {
                 new GameObject("GameManager", typeof(GameManager));
-                new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform)).tag = "MainCamera";
-                var player = new GameObject("Player", typeof(MIMPlayer), typeof(InterpolatedTransform)).GetComponent<MIMPlayer>();
-                // The player's ball, wired to the player.
-                var ball = new GameObject("Projectile", typeof(MIMPlayerProjectile), typeof(InterpolatedTransform)).GetComponent<MIMPlayerProjectile>();
-                ball.parent = player;
-                typeof(MIMCharacterBase).GetField("projectile", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player, ball);
-                // Its rig's level-of-detail group shows the suit's skinned mesh (slot 0) at each level.
-                player.rig = new GameObject("rig", typeof(CharacterRig), typeof(LODGroup)).GetComponent<CharacterRig>();
-                player.rig.transform.SetParent(player.transform, false);
-                player.rig.lodGroup = player.rig.GetComponent<LODGroup>();
-                var suit = new GameObject("suit", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-                suit.transform.SetParent(player.rig.transform, false);
-                player.rig.lodGroup.SetLODs(new[] { new LOD(0.6f, new Renderer[] { suit }), new LOD(0.3f, new Renderer[] { suit }) });
+                new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater)).tag = "MainCamera";
+                RaceObjects.Player();
                 new GameObject("SimulationManager", typeof(SimulationManager));
                 new GameObject("LoadingSequence", typeof(LoadingSequence));
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
@@ -99,8 +88,8 @@ namespace Player
                     Pooled<EffectBase>("CheckpointEffect")
                 };
                 new GameObject("ThreadWorker", typeof(ThreadWorker));
-                new GameObject("AudioManager", typeof(AudioManager));
-                new GameObject("EnvironmentManager", typeof(EnvironmentManager)).GetComponent<EnvironmentManager>().defaultEnvironment = DefaultEnvironment();
+                RaceObjects.AudioManager();
+                RaceObjects.EnvironmentManager();
                 new GameObject("WeatherManager", typeof(WeatherManager));
                 new GameObject("LevelDirectionalLight", typeof(Light), typeof(LevelDirectionalLight));
                 new GameObject("LevelManager", typeof(LevelManager));
@@ -198,25 +187,6 @@ namespace Player
             Engine.UnknownScene = name => Array.IndexOf(ChunkNames, name) >= 0
                 ? () => new GameObject(name, typeof(Lorviro.Procedural.ChunkData))
                 : levelScene(name);
-        }
-
-        /// <summary>
-        /// The default environment asset, the fallback for whatever a level's environment leaves empty: its art is
-        /// missing, so it holds one blank background and blank materials.
-        /// </summary>
-        private static EnvironmentData DefaultEnvironment()
-        {
-            var data = ScriptableObject.CreateInstance<EnvironmentData>();
-            data.name = "DefaultEnvironment";
-            data.backgrounds = new[] { new EnvironmentData.BackgroundData() };
-            data.tubeMaterial = Resources.Load<Material>("Tube");
-            data.tubeSplitterMaterial = Resources.Load<Material>("TubeSplitter");
-            data.foregroundFieldMaterial = Resources.Load<Material>("ForegroundField");
-            data.foregroundObjectMaterial = Resources.Load<Material>("ForegroundObject");
-            data.startPlatformMaterial = Resources.Load<Material>("StartPlatform");
-            data.stadiumBleachersMaterial = Resources.Load<Material>("StadiumBleachers");
-            data.billboards = new Texture2D[0];
-            return data;
         }
 
         /// <summary>A pool entry: two copies of a (blank) prefab holding the component, named as the game asks for it.</summary>
