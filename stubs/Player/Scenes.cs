@@ -60,6 +60,7 @@ namespace Player
                 var cameraRig = new GameObject("LockerRoomCameraRig");
                 lockerRoom.lockerRoomCamera = new GameObject("lockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera)).GetComponent<LockerRoomCamera>();
                 lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
+                lockerRoom.crewMemberHolder = CrewMemberHolder();
             });
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
@@ -78,6 +79,28 @@ namespace Player
             {
                 new GameObject("LevelData", typeof(LevelData));
             };
+        }
+
+        /// <summary>The crew's elevator with the holder that rides it, and a model prefab for each member the server has.</summary>
+        private static CrewMemberHolder CrewMemberHolder()
+        {
+            var holder = new GameObject("crewMemberHolder", typeof(CrewMemberHolder)).GetComponent<CrewMemberHolder>();
+            holder.elevator = new GameObject("elevator", typeof(CrewElevator)).GetComponent<CrewElevator>();
+            var members = new[] { "trainer", "loot", "boost" };
+            holder.prefabs = new CrewMemberHolder.CrewMemberPrefabData[members.Length];
+            for (int i = 0; i < members.Length; i++)
+            {
+                holder.prefabs[i] = new CrewMemberHolder.CrewMemberPrefabData { memberID = members[i], prefab = Resources.Load<GameObject>("Crew/" + members[i]) };
+            }
+            return holder;
+        }
+
+        /// <summary>A UI object of a scene holding the component, under the parent.</summary>
+        private static T UiChild<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform), typeof(T));
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>();
         }
 
         /// <summary>A customization asset: its art is missing, so it holds its id (and an emote a blank clip).</summary>
@@ -109,9 +132,12 @@ namespace Player
         /// </summary>
         private static CrewScreen CrewScreen(Transform canvas)
         {
-            var screen = new GameObject("crewScreen", typeof(RectTransform), typeof(CrewScreen)).GetComponent<CrewScreen>();
-            screen.transform.SetParent(canvas, false);
+            var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
+            screen.sendOnMissionPanel = UiChild<SendCrewOnMissionPanel>("sendOnMissionPanel", screen.transform);
+            screen.awayOnMissionPanel = UiChild<AwayOnMissionPanel>("awayOnMissionPanel", screen.transform);
+            screen.missionRewardPanel = UiChild<MissionRewardPanel>("missionRewardPanel", screen.transform);
+            screen.shuttlePanel = UiChild<ShuttlePanel>("shuttlePanel", screen.transform);
             var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
             screen.crewStyleData = new CrewStyleData[members.Length];
             for (int i = 0; i < members.Length; i++)
@@ -122,16 +148,13 @@ namespace Player
                 style.name = style.memberID;
                 screen.crewStyleData[i] = style;
             }
-            screen.bottomBar = new GameObject("bottomBar", typeof(RectTransform), typeof(CrewBottomBar)).GetComponent<CrewBottomBar>();
-            screen.bottomBar.transform.SetParent(screen.transform, false);
+            screen.bottomBar = UiChild<CrewBottomBar>("bottomBar", screen.transform);
             var buttons = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Boost };
             screen.bottomBar.crewButtons = new CrewMemberButton[buttons.Length];
             for (int i = 0; i < buttons.Length; i++)
             {
-                CrewMemberButton button = new GameObject(buttons[i] + "Button", typeof(RectTransform), typeof(CrewMemberButton)).GetComponent<CrewMemberButton>();
-                button.transform.SetParent(screen.bottomBar.transform, false);
-                button.member = buttons[i];
-                screen.bottomBar.crewButtons[i] = button;
+                screen.bottomBar.crewButtons[i] = UiChild<CrewMemberButton>(buttons[i] + "Button", screen.bottomBar.transform);
+                screen.bottomBar.crewButtons[i].member = buttons[i];
             }
             return screen;
         }

@@ -1,5 +1,6 @@
 // GameSparks stand-in (stand-in server): the crew (trainer, loot, boost), their timed missions,
-// mission rewards, shuttles and the booster.
+// mission rewards, shuttles and the booster. A member on a mission takes one of the player's
+// shuttles until the mission ends; more shuttles are bought with hard currency, one a crew member.
 using System;
 using System.Collections.Generic;
 using GameSparks.Core;
@@ -108,11 +109,18 @@ namespace GameSparks.StandIn
                 answer.Fail("error", "ID_CREW_MISSION_LOCKED");
                 return;
             }
+            if (Player.ShuttlesAvailable <= 0)
+            {
+                answer.Fail("error", "no-shuttle");
+                return;
+            }
             if (!Player.TryDebit(CrewCurrency(crewId, mission), Int(mission, "cost")))
             {
                 answer.Fail("error", "no-funds");
                 return;
             }
+            Player.ShuttlesAvailable--;
+            PushShuttles();
             double end = Now + Math.Max(1, Int(mission, "timeToComplete", 60));
             member.Set("onMission", true);
             mission.Set("isActive", true);
@@ -122,7 +130,7 @@ namespace GameSparks.StandIn
             answer.Set("crewMember", ClientMember(crewId));
         }
 
-        /// <summary>Ends the member's mission now, with a shuttle or hard currency.</summary>
+        /// <summary>Ends the member's mission now for hard currency, priced by the time left (SkipCost).</summary>
         private void MissionSkip(GSData request, Answer answer)
         {
             string crewId = request.GetString("CREW_ID");
@@ -133,20 +141,11 @@ namespace GameSparks.StandIn
                 answer.Set("error", "ID_CREW_NO_ACTIVE_MISSION");
                 return;
             }
-            if (Player.ShuttlesAvailable > 0)
+            if (!Player.TryDebit("currency1", SkipCost((int)Math.Ceiling(end - Now))))
             {
-                Player.ShuttlesAvailable--;
-            }
-            else
-            {
-                int perMinute = Math.Max(1, Int(Content.Crew, "skipCostPerMinute", 1));
-                int cost = Math.Max(1, (int)Math.Ceiling((end - Now) / 60.0) * perMinute);
-                if (!Player.TryDebit("currency1", cost))
-                {
-                    answer.Set("success", false);
-                    answer.Set("error", "ID_POPUP_OUT_OF_GEMS_MESSAGE");
-                    return;
-                }
+                answer.Set("success", false);
+                answer.Set("error", "ID_POPUP_OUT_OF_GEMS_MESSAGE");
+                return;
             }
             CompleteMission(crewId);
             answer.Set("success", true);
@@ -155,7 +154,45 @@ namespace GameSparks.StandIn
             answer.Set("numShuttles", Player.ShuttleLimit);
         }
 
-        /// <summary>Puts the mission's reward in the member's inventory and tells the client (MSG_CREW mission_complete).</summary>
+        /// <summary>
+        /// The hard-currency price of skipping a timer with that many seconds left: 1 up to the first point of
+        /// the content's skipCost table ({seconds, cost} rising), linear between points and past the last one,
+        /// rounded half to even.
+        /// </summary>
+        internal int SkipCost(int seconds)
+        {
+            List<GSData> points = Content.Crew.GetGSDataList("skipCost") ?? new List<GSData>();
+            if (seconds <= 0 || points.Count == 0)
+            {
+                return seconds <= 0 ? 0 : 1;
+            }
+            if (seconds <= Int(points[0], "seconds"))
+            {
+                return Math.Max(1, Int(points[0], "cost"));
+            }
+            int last = points.Count - 1;
+            int segment = 1;
+            while (segment < last && seconds > Int(points[segment], "seconds"))
+            {
+                segment++;
+            }
+            GSData from = points[Math.Max(0, segment - 1)];
+            GSData to = points[Math.Min(segment, last)];
+            double span = Math.Max(1, Int(to, "seconds") - Int(from, "seconds"));
+            double cost = Int(from, "cost") + (Int(to, "cost") - Int(from, "cost")) * (seconds - Int(from, "seconds")) / span;
+            return (int)Math.Round(cost, MidpointRounding.ToEven);
+        }
+
+        /// <summary>Tells the client the player's shuttles (MSG_USERUPDATE shuttle).</summary>
+        private void PushShuttles()
+        {
+            PushScript("MSG_USERUPDATE", Obj("reason", "shuttle", "numShuttlesAvailable", Player.ShuttlesAvailable, "shuttleCost", Player.ShuttleCost, "numShuttles", Player.ShuttleLimit));
+        }
+
+        /// <summary>
+        /// Puts the mission's reward in the member's inventory, frees its shuttle and tells the client
+        /// (MSG_CREW mission_complete).
+        /// </summary>
         private void CompleteMission(string crewId)
         {
             GSData member = Player.Crew.GetGSData(crewId);
@@ -164,6 +201,8 @@ namespace GameSparks.StandIn
             Player.CrewMissionActive.Remove(crewId);
             Player.CrewMissionEnds.Remove(crewId);
             Player.Timers.Remove(crewId + "Mission");
+            Player.ShuttlesAvailable = Math.Min(Player.ShuttleLimit, Player.ShuttlesAvailable + 1);
+            PushShuttles();
             if (member == null)
             {
                 return;
@@ -211,10 +250,20 @@ namespace GameSparks.StandIn
             switch (crewId)
             {
                 case "trainer":
+                    // A get mission gives power-ups; an upgrade mission raises the power-up to its level.
                     string powerUp = Str(reward, "content");
+                    int value = Math.Max(1, Int(reward, "value", 1));
                     if (Player.PowerUps.ContainsKey(powerUp))
                     {
-                        Player.PowerUps[powerUp] += Math.Max(1, Int(reward, "value", 1));
+                        if (reward.GetBoolean("isGetMission") == true)
+                        {
+                            Player.PowerUps[powerUp] += value;
+                        }
+                        else
+                        {
+                            Player.PowerUpLevels[powerUp] = value;
+                            UpgradeMissionDone(member, powerUp, value);
+                        }
                         PushPowerUps();
                     }
                     break;
@@ -234,9 +283,26 @@ namespace GameSparks.StandIn
             answer.Set("member", ClientMember(crewId));
         }
 
+        /// <summary>The trainer's upgrade mission for the power-up now stands at that level and offers the next one.</summary>
+        private static void UpgradeMissionDone(GSData trainer, string powerUp, int level)
+        {
+            GSData mission = trainer.GetGSData("missions")?.GetGSData(powerUp);
+            if (mission == null)
+            {
+                return;
+            }
+            mission.Set("currentMissionLevel", level);
+            GSData reward = mission.GetGSData("reward");
+            if (reward != null && level < Int(mission, "maxMissionLevel", level))
+            {
+                reward.Set("value", level + 1);
+            }
+        }
+
+        /// <summary>Buys one more shuttle (at most one a crew member).</summary>
         private void BuyShuttle(GSData request, Answer answer)
         {
-            if (Player.ShuttlesAvailable >= Player.ShuttleLimit)
+            if (Player.ShuttleLimit >= CrewIds.Length)
             {
                 answer.Fail("error", "full");
                 return;
@@ -246,6 +312,7 @@ namespace GameSparks.StandIn
                 answer.Fail("error", "no-funds");
                 return;
             }
+            Player.ShuttleLimit++;
             Player.ShuttlesAvailable++;
             GSData shuttles = Obj("numShuttlesAvailable", Player.ShuttlesAvailable, "shuttleCost", Player.ShuttleCost, "numShuttles", Player.ShuttleLimit);
             answer.Set("result", Copy(shuttles));

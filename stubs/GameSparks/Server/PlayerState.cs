@@ -51,6 +51,8 @@ namespace GameSparks.StandIn
         /// <summary>Owned virtual goods (customization items and others) with their counts.</summary>
         public readonly Dictionary<string, int> Goods = new Dictionary<string, int>();
         public readonly Dictionary<string, int> PowerUps = new Dictionary<string, int>();
+        /// <summary>Power-up levels the trainer's upgrade missions raised (else the content's level).</summary>
+        public readonly Dictionary<string, int> PowerUpLevels = new Dictionary<string, int>();
         public GSData Equipped = new GSData();
         public readonly Dictionary<string, bool> Flags = new Dictionary<string, bool>();
         public readonly HashSet<string> RedeemedCodes = new HashSet<string>();

@@ -355,6 +355,11 @@ namespace GameSparks.StandIn
                     int count;
                     Player.PowerUps.TryGetValue(shortCode, out count);
                     copy.Set("count", count);
+                    int level;
+                    if (Player.PowerUpLevels.TryGetValue(shortCode, out level))
+                    {
+                        copy.Set("level", level);
+                    }
                     return copy;
                 }
             }
