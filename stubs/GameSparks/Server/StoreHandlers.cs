@@ -74,12 +74,24 @@ namespace GameSparks.StandIn
                 answer.Fail("currencyType", "INVALID");
                 return;
             }
+            // An offer is sold once.
+            bool offer = ("," + Str(good, "tags") + ",").Contains(",offer,");
+            if (offer && Player.GoodCount(shortCode) + quantity > 1)
+            {
+                answer.Fail("shortCode", "EXCEEDS_MAX_QUANTITY");
+                return;
+            }
             if (!Player.TryDebit("currency" + currencyType, unitCost.Value * quantity))
             {
                 answer.Fail("currency" + currencyType, "INSUFFICIENT_FUNDS");
                 return;
             }
             GrantGood(shortCode, quantity);
+            if (offer)
+            {
+                Player.AddGood(shortCode, quantity);
+                Player.PushInventory();
+            }
             answer.Top("boughtItems", List(Obj("shortCode", shortCode, "quantity", quantity)));
             answer.Top("currencyConsumed", unitCost.Value * quantity);
             answer.Top("currencyType", currencyType);
