@@ -51,6 +51,7 @@ namespace Player
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
                 ui.crewScreen = CrewScreen(ui.transform);
+                ui.shopPanel = ShopPanel(ui.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -81,6 +82,28 @@ namespace Player
             };
         }
 
+        /// <summary>The shop with its four tabs; the loot tab holds a crate card for each rarity the store sells.</summary>
+        private static ShopPanel ShopPanel(Transform canvas)
+        {
+            var shop = UiChild<ShopPanel>("shopPanel", canvas);
+            shop.offersPanel = UiChild<OffersPanel>("offersPanel", shop.transform);
+            shop.offersPanel.storePrefabHC = Prefab("ShopItemOffer");
+            shop.currencyPanel = UiChild<CurrencyPanel>("currencyPanel", shop.transform);
+            shop.currencyPanel.storePrefabHC = Prefab("ShopItemHardCurrency");
+            shop.currencyPanel.storePrefabSC = Prefab("ShopItemSoftCurrency");
+            shop.ticketsPanel = UiChild<LiveTicketsPanel>("ticketsPanel", shop.transform);
+            shop.ticketsPanel.storePrefabHC = Prefab("ShopItemLiveTickets");
+            shop.lootPanel = UiChild<LootBoxPanel>("lootPanel", shop.transform);
+            var rarities = new[] { Backend.Model.Inventory.InventoryItem.ItemRarities.Common, Backend.Model.Inventory.InventoryItem.ItemRarities.Rare, Backend.Model.Inventory.InventoryItem.ItemRarities.Epic };
+            shop.lootPanel.loot = new ShopItemLoot[rarities.Length];
+            for (int i = 0; i < rarities.Length; i++)
+            {
+                shop.lootPanel.loot[i] = UiChild<ShopItemLoot>("loot" + rarities[i], shop.lootPanel.transform);
+                shop.lootPanel.loot[i].rarity = rarities[i];
+            }
+            return shop;
+        }
+
         /// <summary>The crew's elevator with the holder that rides it, and a model prefab for each member the server has.</summary>
         private static CrewMemberHolder CrewMemberHolder()
         {
@@ -93,6 +116,12 @@ namespace Player
                 holder.prefabs[i] = new CrewMemberHolder.CrewMemberPrefabData { memberID = members[i], prefab = Resources.Load<GameObject>("Crew/" + members[i]) };
             }
             return holder;
+        }
+
+        /// <summary>A prefab a scene refers to: its art is missing, so it is blank (it gives any component asked of it).</summary>
+        private static GameObject Prefab(string name)
+        {
+            return Resources.Load<GameObject>(name);
         }
 
         /// <summary>A UI object of a scene holding the component, under the parent.</summary>
@@ -135,9 +164,15 @@ namespace Player
             var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
             screen.sendOnMissionPanel = UiChild<SendCrewOnMissionPanel>("sendOnMissionPanel", screen.transform);
+            screen.sendOnMissionPanel.rowPrefab = Prefab("SendCrewOnMissionRow");
             screen.awayOnMissionPanel = UiChild<AwayOnMissionPanel>("awayOnMissionPanel", screen.transform);
+            screen.awayOnMissionPanel.lootRewardsPrefab = Prefab("LootRewardIcon");
+            screen.awayOnMissionPanel.trainerSkillLevelPrefab = Prefab("TrainerSkillLevel");
+            screen.awayOnMissionPanel.trainerPUCountPrefab = Prefab("TrainerPowerUpCount");
+            screen.awayOnMissionPanel.boostRewardsPrefab = Prefab("BoostRewardIcon");
             screen.missionRewardPanel = UiChild<MissionRewardPanel>("missionRewardPanel", screen.transform);
             screen.shuttlePanel = UiChild<ShuttlePanel>("shuttlePanel", screen.transform);
+            screen.shuttlePanel.shuttleMissionPrefab = Prefab("ShuttleMission");
             var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
             screen.crewStyleData = new CrewStyleData[members.Length];
             for (int i = 0; i < members.Length; i++)
