@@ -124,6 +124,25 @@ namespace Player
             return Resources.Load<GameObject>(name);
         }
 
+        /// <summary>
+        /// A prefab holding the script, with its parts as objects of their own (a crate or booster icon copies its
+        /// level mark into its level holder, so the two must not be the icon's own object).
+        /// </summary>
+        private static GameObject Prefab<T>() where T : Component
+        {
+            return Resources.Load<T>(typeof(T).Name).gameObject;
+        }
+
+        /// <summary>The row of a crew mission: a blank prefab whose reward icons are prefabs with parts of their own.</summary>
+        private static GameObject MissionRowPrefab()
+        {
+            GameObject prefab = Prefab("SendCrewOnMissionRow");
+            var row = prefab.GetComponent<SendCrewOnMissionRow>();
+            row.lootRewardPrefab = Prefab<LootRewardIcon>();
+            row.boostRewardPrefab = Prefab<BoostRewardIcon>();
+            return prefab;
+        }
+
         /// <summary>A UI object of a scene holding the component, under the parent.</summary>
         private static T UiChild<T>(string name, Transform parent) where T : Component
         {
@@ -164,12 +183,12 @@ namespace Player
             var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
             screen.sendOnMissionPanel = UiChild<SendCrewOnMissionPanel>("sendOnMissionPanel", screen.transform);
-            screen.sendOnMissionPanel.rowPrefab = Prefab("SendCrewOnMissionRow");
+            screen.sendOnMissionPanel.rowPrefab = MissionRowPrefab();
             screen.awayOnMissionPanel = UiChild<AwayOnMissionPanel>("awayOnMissionPanel", screen.transform);
-            screen.awayOnMissionPanel.lootRewardsPrefab = Prefab("LootRewardIcon");
-            screen.awayOnMissionPanel.trainerSkillLevelPrefab = Prefab("TrainerSkillLevel");
-            screen.awayOnMissionPanel.trainerPUCountPrefab = Prefab("TrainerPowerUpCount");
-            screen.awayOnMissionPanel.boostRewardsPrefab = Prefab("BoostRewardIcon");
+            screen.awayOnMissionPanel.lootRewardsPrefab = Prefab<LootRewardIcon>();
+            screen.awayOnMissionPanel.trainerSkillLevelPrefab = Prefab("SkillBar");
+            screen.awayOnMissionPanel.trainerPUCountPrefab = Prefab("PickupRewardHolder");
+            screen.awayOnMissionPanel.boostRewardsPrefab = Prefab<BoostRewardIcon>();
             screen.missionRewardPanel = UiChild<MissionRewardPanel>("missionRewardPanel", screen.transform);
             screen.shuttlePanel = UiChild<ShuttlePanel>("shuttlePanel", screen.transform);
             screen.shuttlePanel.shuttleMissionPrefab = Prefab("ShuttleMission");
