@@ -52,6 +52,9 @@ namespace Player
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
                 ui.crewScreen = CrewScreen(ui.transform);
                 ui.shopPanel = ShopPanel(ui.transform);
+                // The crate screen with its reward panel (an object of its own, which hides itself between rewards).
+                ui.lootCrateScreen = UiChild<LootCrateScreen>("lootCrateScreen", ui.transform);
+                ui.lootCrateScreen.engramPanel = UiChild<EngramPanel>("engramPanel", ui.lootCrateScreen.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -61,6 +64,13 @@ namespace Player
                 var cameraRig = new GameObject("LockerRoomCameraRig");
                 lockerRoom.lockerRoomCamera = new GameObject("lockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera)).GetComponent<LockerRoomCamera>();
                 lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
+                // It is the main camera while the race camera is off (the loot crate takes Camera.main).
+                lockerRoom.lockerRoomCamera.tag = "MainCamera";
+                lockerRoom.lootCratePrefab = LootCratePrefab();
+                // The room (where the crate stands) and the share backdrop are objects of their own.
+                lockerRoom.lockerRoomHolder = new GameObject("lockerRoomHolder");
+                lockerRoom.shareBackground = new GameObject("shareBackground", typeof(MeshRenderer));
+                lockerRoom.shareBackground.SetActive(false);
                 lockerRoom.crewMemberHolder = CrewMemberHolder();
             });
 
@@ -131,6 +141,38 @@ namespace Player
         private static GameObject Prefab<T>() where T : Component
         {
             return Resources.Load<T>(typeof(T).Name).gameObject;
+        }
+
+        /// <summary>
+        /// The loot crate: a prefab whose light is one (blank) renderer, whose button and orbs refer to the crate
+        /// itself, and whose orbs take their places at the orb controller (up to six items a crate).
+        /// </summary>
+        private static GameObject LootCratePrefab()
+        {
+            var crate = Resources.Load<LootCrateController>("LootCrate");
+            crate.lightRenderers = new[] { crate.bottomGlow };
+            // Its debug level object is not set in the build (set, the crate opens without the server).
+            crate.TestLevelObject = null;
+            foreach (Component part in new Component[] { crate.button, crate.orbController })
+            {
+                // A blank part was given the scripts its references asked for (a crate of its own and the
+                // other parts); a part holds its own script only and shares the one crate.
+                foreach (MonoBehaviour script in part.GetComponents<MonoBehaviour>())
+                {
+                    if (script != part)
+                    {
+                        Object.DestroyImmediate(script);
+                    }
+                }
+            }
+            crate.button.lootCrateController = crate;
+            crate.orbController.lootcrateController = crate;
+            crate.orbController.orbHolders = new Transform[6];
+            for (int i = 0; i < crate.orbController.orbHolders.Length; i++)
+            {
+                crate.orbController.orbHolders[i] = crate.orbController.transform;
+            }
+            return crate.gameObject;
         }
 
         /// <summary>The row of a crew mission: a blank prefab whose reward icons are prefabs with parts of their own.</summary>
