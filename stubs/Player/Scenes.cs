@@ -111,6 +111,11 @@ namespace Player
                 shop.lootPanel.loot[i] = UiChild<ShopItemLoot>("loot" + rarities[i], shop.lootPanel.transform);
                 shop.lootPanel.loot[i].rarity = rarities[i];
             }
+            // The tabs are saved hidden; the shop shows the one it opens on.
+            foreach (ScreenBase tab in new ScreenBase[] { shop.offersPanel, shop.currencyPanel, shop.ticketsPanel, shop.lootPanel })
+            {
+                tab.gameObject.SetActive(false);
+            }
             return shop;
         }
 
