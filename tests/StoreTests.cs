@@ -278,5 +278,184 @@ namespace Game.Tests
             Assert.True(crate.canShowNewLootCrate);
             Assert.Empty(Start.Exceptions());
         }
+
+        // ------------------------------------------------------------------ J32 shop
+
+        private static ShopPanel Shop => UIManager.instance.shopPanel;
+
+        private static void Tap(UnityEngine.UI.Button button)
+        {
+            button.onClick.Invoke();
+        }
+
+        /// <summary>The starter offer (20 gems: 1000 coins and a rare crate) is sold once; then the shop shows it as bought.</summary>
+        [Fact]
+        public void Shop_offer_bought_once() => Isolated.Run(typeof(StoreTests), nameof(BuyOffer));
+
+        internal static void BuyOffer()
+        {
+            PlayerState player = ToLockerRoom();
+            long gems = Balance(player, "currency1");
+            long coins = Balance(player, "currency2");
+            UIManager.instance.lockerRoomScreen.OnShowShop();
+            Assert.True(Shop.showing);
+            Assert.True(Shop.offersPanel.showing);
+
+            Tap(Ui.All<ShopItemOffer>().Single().purchaseButton.button);
+            Start.Until(() => player.GoodCount("STARTER_OFFER") == 1);
+            Start.Frames(5);
+            Assert.Equal(gems - 20, Balance(player, "currency1"));
+            Assert.Equal(coins + 1000, Balance(player, "currency2"));
+            Assert.Equal(coins + 1000, UserService.User.GetBalance(Backend.Currency.Soft));
+            Assert.Single(player.Crates);
+            Assert.True(StoreService.storeInventory.Single(i => i.shortCode == "STARTER_OFFER").ownedByUser);
+
+            // A second sale is refused by the server.
+            StoreService.PurchaseVirtualGoods("STARTER_OFFER", "storeOffer");
+            Start.Frames(5);
+            Assert.Equal(gems - 20, Balance(player, "currency1"));
+            Assert.Single(player.Crates);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>Each tab's goods are sold for their price: coins and tickets for gems, crates for gems or loot keys.</summary>
+        [Theory]
+        [InlineData(nameof(BuyCoins))]
+        [InlineData(nameof(BuyTicket))]
+        [InlineData(nameof(BuyRareCrate))]
+        [InlineData(nameof(BuyCrateWithKeys))]
+        public void Shop_tab_sells_its_goods_for_their_price(string scenario) => Isolated.Run(typeof(StoreTests), scenario);
+
+        private static void ShopBuy(string tab, System.Action buy, string currency, long price, string goods, long amount, System.Action<PlayerState> before = null)
+        {
+            PlayerState player = ToLockerRoom(before);
+            long paid = Balance(player, currency);
+            long had = goods == "crates" ? player.Crates.Count : Balance(player, goods);
+            UIManager.instance.lockerRoomScreen.OnShowShop();
+            Shop.tabHolder.OnClick(tab);
+            buy();
+            Start.Frames(10);
+            Assert.Equal(paid - price, Balance(player, currency));
+            Assert.Equal(had + amount, goods == "crates" ? player.Crates.Count : Balance(player, goods));
+            Assert.Equal(paid - price, UserService.User.GetBalance(ServiceHelper.GetCurrency(currency == "currency4" ? "lootKeys" : "hardCurrency")));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        internal static void BuyCoins() => ShopBuy("currencies", () => Tap(Ui.All<ShopItemSoftCurrency>(r => Ui.Field<InventoryItem>(r, "data").shortCode == "COINS_1000").Single().purchaseButton.button), "currency1", 10, "currency2", 1000);
+
+        internal static void BuyTicket() => ShopBuy("tickets", () => Tap(Ui.All<ShopItemLiveTickets>(r => Ui.Field<InventoryItem>(r, "data").shortCode == "TICKETS_1_COST").Single().purchaseButton.button), "currency1", 5, "currency3", 1);
+
+        internal static void BuyRareCrate()
+        {
+            ShopBuy("loot", () => Shop.lootPanel.loot[1].PurchaseItem(), "currency1", 30, "crates", 1);
+            // From the locker room the shop then shows the crate screen.
+            Assert.False(Shop.showing);
+            Assert.Equal(UIEvents.UIScreen.LootCrateScreen, UIEvents.currScreen);
+        }
+
+        internal static void BuyCrateWithKeys() => ShopBuy("loot", () => Shop.lootPanel.loot[0].PurchaseItemKeys(), "currency4", 10, "crates", 1, p => p.Currencies["currency4"] = 12);
+
+        /// <summary>Where "not enough X" and the shop buttons lead: the tab of what is missing.</summary>
+        [Theory]
+        [InlineData(nameof(GemsOverlayOpensCurrencies))]
+        [InlineData(nameof(TicketOverlayOpensTickets))]
+        [InlineData(nameof(CustomizationCratesOpenLoot))]
+        [InlineData(nameof(LockerRoomShopOpensOffers))]
+        public void Shop_opens_on_the_tab_of_what_is_missing(string scenario) => Isolated.Run(typeof(StoreTests), scenario);
+
+        private static void OpensTab(System.Action open, System.Func<ScreenBase> tab)
+        {
+            ToLockerRoom();
+            open();
+            Assert.True(Shop.showing);
+            foreach (ScreenBase panel in new ScreenBase[] { Shop.offersPanel, Shop.currencyPanel, Shop.ticketsPanel, Shop.lootPanel })
+            {
+                Assert.Equal(panel == tab(), panel.showing);
+            }
+            Assert.Empty(Start.Exceptions());
+        }
+
+        internal static void GemsOverlayOpensCurrencies() => OpensTab(() => UIManager.instance.topBarScreen.currencyOverlay.OnBuyCurrency(), () => Shop.currencyPanel);
+
+        internal static void TicketOverlayOpensTickets() => OpensTab(() => UIManager.instance.topBarScreen.ticketOverlay.OnBuyTickets(), () => Shop.ticketsPanel);
+
+        internal static void CustomizationCratesOpenLoot() => OpensTab(() => UIManager.instance.customizationScreen.bottomBar.OnOpenLootcrateStore(), () => Shop.lootPanel);
+
+        internal static void LockerRoomShopOpensOffers() => OpensTab(() => UIManager.instance.lockerRoomScreen.OnShowShop(), () => Shop.offersPanel);
+
+        /// <summary>A purchase the server refuses for want of gems grants nothing and offers the store's gem tab.</summary>
+        [Fact]
+        public void Shop_purchase_without_enough_gems_is_refused_and_leads_to_the_gems() => Isolated.Run(typeof(StoreTests), nameof(CoinsWithoutGems));
+
+        internal static void CoinsWithoutGems()
+        {
+            PlayerState player = ToLockerRoom(p => p.Currencies["currency1"] = 5);
+            long coins = Balance(player, "currency2");
+            UIManager.instance.lockerRoomScreen.OnShowShop();
+            Shop.tabHolder.OnClick("currencies");
+            Tap(Ui.All<ShopItemSoftCurrency>(r => Ui.Field<InventoryItem>(r, "data").shortCode == "COINS_1000").Single().purchaseButton.button);
+            Start.Frames(10);
+            Assert.Equal(5, Balance(player, "currency1"));
+            Assert.Equal(coins, Balance(player, "currency2"));
+
+            // The out-of-gems popup offers the store; its button leads to the gem tab.
+            Shop.tabHolder.OnClick("offers");
+            Tap(Ui.All<PopupButton>(b => b.m_label.key == "ID_POPUP_GO_TO_STORE").Single().button);
+            Assert.True(Shop.currencyPanel.showing);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        // ------------------------------------------------------------------ J33 real-money purchases
+
+        private static string PopupMessage()
+        {
+            return Ui.All<DefaultPopup>(p => p.gameObject.activeSelf).Select(p => p.m_message.key).LastOrDefault();
+        }
+
+        /// <summary>The billing stand-in refuses an unpaid purchase and the shop says so; a purchase the test approves is validated by the server and its gems arrive.</summary>
+        [Fact]
+        public void Gem_pack_refused_unpaid_and_credited_once_approved() => Isolated.Run(typeof(StoreTests), nameof(BuyGems));
+
+        internal static void BuyGems()
+        {
+            PlayerState player = ToLockerRoom();
+            Assert.True(IAPManager.IsInitialized());
+            long gems = Balance(player, "currency1");
+            UIManager.instance.topBarScreen.currencyOverlay.OnBuyCurrency();
+            ShopItemHardCurrency pack = Ui.All<ShopItemHardCurrency>(r => Ui.Field<InventoryItem>(r, "data").shortCode == "GEMS_100").Single();
+
+            Tap(pack.purchaseButton.button);
+            Start.Frames(10);
+            Assert.Equal("The payment was declined", PopupMessage());
+            Assert.Equal(gems, Balance(player, "currency1"));
+
+            UnityEngine.Purchasing.StandardPurchasingModule.TestApprovePurchase("GEMS_100");
+            Tap(pack.purchaseButton.button);
+            Start.Until(() => Balance(player, "currency1") == gems + 100);
+            Start.Frames(5);
+            Assert.Equal(gems + 100, UserService.User.GetBalance(Backend.Currency.Hard));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>A paid purchase whose receipt the server cannot match to a good grants nothing and stays pending, so the store refuses to buy it again.</summary>
+        [Fact]
+        public void Purchase_the_server_cannot_verify_grants_nothing_and_stays_pending() => Isolated.Run(typeof(StoreTests), nameof(UnverifiedPurchase));
+
+        internal static void UnverifiedPurchase()
+        {
+            PlayerState player = ToLockerRoom();
+            long gems = Balance(player, "currency1");
+            long coins = Balance(player, "currency2");
+            UnityEngine.Purchasing.StandardPurchasingModule.TestApprovePurchase("SC_1000");
+            IAPManager.BuyProductID("SC_1000");
+            Start.Frames(10);
+            Assert.Equal(gems, Balance(player, "currency1"));
+            Assert.Equal(coins, Balance(player, "currency2"));
+
+            IAPManager.BuyProductID("SC_1000");
+            Start.Frames(2);
+            Assert.Equal("You have an existing purchase pending, contact support if the problem persists", PopupMessage());
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }
