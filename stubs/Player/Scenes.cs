@@ -50,6 +50,12 @@ namespace Player
                     }
                 }
             };
+            // Each customization bundle holds one asset of its slot's type, whose id is its name.
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.SUIT_FOLDER, Customization<SuitCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.HEAD_FOLDER, Customization<HeadCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.EMOTE_FOLDER, Customization<EmoteCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.TRAIL_FOLDER, Customization<TrailCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.PROJECTILE_FOLDER, Customization<ProjectileCustomizationData>);
 
             Engine.AddScene("Bootstrap", () =>
             {
@@ -146,6 +152,10 @@ namespace Player
                         field.SetValue(ui, screen.GetComponent(field.FieldType));
                     }
                 }
+                ui.shopPanel = ShopPanel(ui.transform);
+                // The crate screen with its reward panel (an object of its own, which hides itself between rewards).
+                ui.lootCrateScreen = UiChild<LootCrateScreen>("lootCrateScreen", ui.transform);
+                ui.lootCrateScreen.engramPanel = UiChild<EngramPanel>("engramPanel", ui.lootCrateScreen.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -157,6 +167,14 @@ namespace Player
                 lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
                 // The career map's planets, shown over the locker room while the career screen is up.
                 new GameObject("ArenaSelectRoom", typeof(ArenaSelectRoom));
+                // It is the main camera while the race camera is off (the loot crate takes Camera.main).
+                lockerRoom.lockerRoomCamera.tag = "MainCamera";
+                lockerRoom.lootCratePrefab = LootCratePrefab();
+                // The room (where the crate stands) and the share backdrop are objects of their own.
+                lockerRoom.lockerRoomHolder = new GameObject("lockerRoomHolder");
+                lockerRoom.shareBackground = new GameObject("shareBackground", typeof(MeshRenderer));
+                lockerRoom.shareBackground.SetActive(false);
+                lockerRoom.crewMemberHolder = CrewMemberHolder();
             });
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
@@ -201,6 +219,117 @@ namespace Player
             var go = new GameObject(name, typeof(RectTransform), typeof(T));
             go.transform.SetParent(parent, false);
             return go.GetComponent<T>();
+        }
+
+        /// <summary>The shop with its four tabs; the loot tab holds a crate card for each rarity the store sells.</summary>
+        private static ShopPanel ShopPanel(Transform canvas)
+        {
+            var shop = UiChild<ShopPanel>("shopPanel", canvas);
+            shop.offersPanel = UiChild<OffersPanel>("offersPanel", shop.transform);
+            shop.offersPanel.storePrefabHC = Prefab("ShopItemOffer");
+            shop.currencyPanel = UiChild<CurrencyPanel>("currencyPanel", shop.transform);
+            shop.currencyPanel.storePrefabHC = Prefab("ShopItemHardCurrency");
+            shop.currencyPanel.storePrefabSC = Prefab("ShopItemSoftCurrency");
+            shop.ticketsPanel = UiChild<LiveTicketsPanel>("ticketsPanel", shop.transform);
+            shop.ticketsPanel.storePrefabHC = Prefab("ShopItemLiveTickets");
+            shop.lootPanel = UiChild<LootBoxPanel>("lootPanel", shop.transform);
+            var rarities = new[] { Backend.Model.Inventory.InventoryItem.ItemRarities.Common, Backend.Model.Inventory.InventoryItem.ItemRarities.Rare, Backend.Model.Inventory.InventoryItem.ItemRarities.Epic };
+            shop.lootPanel.loot = new ShopItemLoot[rarities.Length];
+            for (int i = 0; i < rarities.Length; i++)
+            {
+                shop.lootPanel.loot[i] = UiChild<ShopItemLoot>("loot" + rarities[i], shop.lootPanel.transform);
+                shop.lootPanel.loot[i].rarity = rarities[i];
+            }
+            // The tabs are saved hidden; the shop shows the one it opens on.
+            foreach (ScreenBase tab in new ScreenBase[] { shop.offersPanel, shop.currencyPanel, shop.ticketsPanel, shop.lootPanel })
+            {
+                tab.gameObject.SetActive(false);
+            }
+            return shop;
+        }
+
+        /// <summary>The crew's elevator with the holder that rides it, and a model prefab for each member the server has.</summary>
+        private static CrewMemberHolder CrewMemberHolder()
+        {
+            var holder = new GameObject("crewMemberHolder", typeof(CrewMemberHolder)).GetComponent<CrewMemberHolder>();
+            holder.elevator = new GameObject("elevator", typeof(CrewElevator)).GetComponent<CrewElevator>();
+            var members = new[] { "trainer", "loot", "boost" };
+            holder.prefabs = new CrewMemberHolder.CrewMemberPrefabData[members.Length];
+            for (int i = 0; i < members.Length; i++)
+            {
+                holder.prefabs[i] = new CrewMemberHolder.CrewMemberPrefabData { memberID = members[i], prefab = Resources.Load<GameObject>("Crew/" + members[i]) };
+            }
+            return holder;
+        }
+
+        /// <summary>A prefab a scene refers to: its art is missing, so it is blank (it gives any component asked of it).</summary>
+        private static GameObject Prefab(string name)
+        {
+            return Resources.Load<GameObject>(name);
+        }
+
+        /// <summary>
+        /// A prefab holding the script, with its parts as objects of their own (a crate or booster icon copies its
+        /// level mark into its level holder, so the two must not be the icon's own object).
+        /// </summary>
+        private static GameObject Prefab<T>() where T : Component
+        {
+            return Resources.Load<T>(typeof(T).Name).gameObject;
+        }
+
+        /// <summary>
+        /// The loot crate: a prefab whose light is one (blank) renderer, whose button and orbs refer to the crate
+        /// itself, and whose orbs take their places at the orb controller (up to six items a crate).
+        /// </summary>
+        private static GameObject LootCratePrefab()
+        {
+            var crate = Resources.Load<LootCrateController>("LootCrate");
+            crate.lightRenderers = new[] { crate.bottomGlow };
+            // Its debug level object is not set in the build (set, the crate opens without the server).
+            crate.TestLevelObject = null;
+            foreach (Component part in new Component[] { crate.button, crate.orbController })
+            {
+                // A blank part was given the scripts its references asked for (a crate of its own and the
+                // other parts); a part holds its own script only and shares the one crate.
+                foreach (MonoBehaviour script in part.GetComponents<MonoBehaviour>())
+                {
+                    if (script != part)
+                    {
+                        UnityEngine.Object.DestroyImmediate(script);
+                    }
+                }
+            }
+            crate.button.lootCrateController = crate;
+            crate.orbController.lootcrateController = crate;
+            crate.orbController.orbHolders = new Transform[6];
+            for (int i = 0; i < crate.orbController.orbHolders.Length; i++)
+            {
+                crate.orbController.orbHolders[i] = crate.orbController.transform;
+            }
+            return crate.gameObject;
+        }
+
+        /// <summary>The row of a crew mission: a blank prefab whose reward icons are prefabs with parts of their own.</summary>
+        private static GameObject MissionRowPrefab()
+        {
+            GameObject prefab = Prefab("SendCrewOnMissionRow");
+            var row = prefab.GetComponent<SendCrewOnMissionRow>();
+            row.lootRewardPrefab = Prefab<LootRewardIcon>();
+            row.boostRewardPrefab = Prefab<BoostRewardIcon>();
+            return prefab;
+        }
+
+        /// <summary>A customization asset: its art is missing, so it holds its id (and an emote a blank clip).</summary>
+        private static T Customization<T>(string id) where T : CustomizationData
+        {
+            var data = ScriptableObject.CreateInstance<T>();
+            data.name = id;
+            data.id = id;
+            if (data is EmoteCustomizationData emote)
+            {
+                emote.emote = new AnimationClip { name = id };
+            }
+            return data;
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
@@ -248,11 +377,24 @@ namespace Player
             return screen;
         }
 
-        /// <summary>The crew screen, saved hidden, with a style asset for each crew member (dialogues look them up by id).</summary>
+        /// <summary>
+        /// The crew screen, saved hidden: its style assets, one a crew member (dialogues and crew panels look
+        /// them up by id), and its bottom bar's buttons for the members the server has.
+        /// </summary>
         private static CrewScreen CrewScreen(Transform canvas)
         {
             var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
+            screen.sendOnMissionPanel = UiChild<SendCrewOnMissionPanel>("sendOnMissionPanel", screen.transform);
+            screen.sendOnMissionPanel.rowPrefab = MissionRowPrefab();
+            screen.awayOnMissionPanel = UiChild<AwayOnMissionPanel>("awayOnMissionPanel", screen.transform);
+            screen.awayOnMissionPanel.lootRewardsPrefab = Prefab<LootRewardIcon>();
+            screen.awayOnMissionPanel.trainerSkillLevelPrefab = Prefab("SkillBar");
+            screen.awayOnMissionPanel.trainerPUCountPrefab = Prefab("PickupRewardHolder");
+            screen.awayOnMissionPanel.boostRewardsPrefab = Prefab<BoostRewardIcon>();
+            screen.missionRewardPanel = UiChild<MissionRewardPanel>("missionRewardPanel", screen.transform);
+            screen.shuttlePanel = UiChild<ShuttlePanel>("shuttlePanel", screen.transform);
+            screen.shuttlePanel.shuttleMissionPrefab = Prefab("ShuttleMission");
             var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
             screen.crewStyleData = new CrewStyleData[members.Length];
             for (int i = 0; i < members.Length; i++)
@@ -262,6 +404,14 @@ namespace Player
                 style.memberID = Backend.Service.CrewService.GetMemberIDFromMember(members[i]);
                 style.name = style.memberID;
                 screen.crewStyleData[i] = style;
+            }
+            screen.bottomBar = UiChild<CrewBottomBar>("bottomBar", screen.transform);
+            var buttons = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Boost };
+            screen.bottomBar.crewButtons = new CrewMemberButton[buttons.Length];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                screen.bottomBar.crewButtons[i] = UiChild<CrewMemberButton>(buttons[i] + "Button", screen.bottomBar.transform);
+                screen.bottomBar.crewButtons[i].member = buttons[i];
             }
             return screen;
         }

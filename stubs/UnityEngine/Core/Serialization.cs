@@ -512,16 +512,16 @@ namespace UnityEngine.Host
                 return null;
             }
             bool prefab = fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner.isPrefabAsset;
-            // A script's reference to a component of its own object is wired to that component.
+            // A script's reference to a component of its own object or its children is wired to that component.
             if (!prefab && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type)
-                && owner.components.FirstOrDefault(c => type.IsInstanceOfType(c) && !Object.IsNull(c)) is Component sibling)
-            {
-                return sibling;
-            }
-            // A prefab the Player built wires references to its own components (FillBuiltPrefab).
-            if (typeof(Component).IsAssignableFrom(type) && shared.TryGetValue(type, out Object own) && !Object.IsNull(own))
+                && OwnComponent(owner, type) is Component own)
             {
                 return own;
+            }
+            // A prefab the Player built wires references to its own components (FillBuiltPrefab).
+            if (typeof(Component).IsAssignableFrom(type) && shared.TryGetValue(type, out Object built) && !Object.IsNull(built))
+            {
+                return built;
             }
             object key = IsArt(type) ? (object)type : field;
             if (shared.TryGetValue(key, out Object existing) && !Object.IsNull(existing))
@@ -608,27 +608,40 @@ namespace UnityEngine.Host
             return go;
         }
 
-        /// <summary>An object of the scene named as the field that refers to it.</summary>
+        /// <summary>A root object of the scene named as the field that refers to it.</summary>
         private static GameObject FindNamed(SceneData scene, string name)
+        {
+            return scene.roots.FirstOrDefault(root => string.Equals(root.name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>A script on an object the scene names itself (not a blank placeholder): its managers, screens ...</summary>
+        private static Component FindInScene(SceneData scene, Type type)
         {
             foreach (GameObject root in scene.roots.ToArray())
             {
                 foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
                 {
-                    if (string.Equals(t.name, name, StringComparison.OrdinalIgnoreCase))
+                    Component c = t.gameObject.isBlank ? null : t.gameObject.components.FirstOrDefault(x => type.IsInstanceOfType(x) && !Object.IsNull(x));
+                    if (c != null)
                     {
-                        return t.gameObject;
+                        return c;
                     }
                 }
             }
             return null;
         }
 
-        private static Component FindInScene(SceneData scene, Type type)
+        /// <summary>A component of the type on the object or its children, without asking a blank for one.</summary>
+        private static Component OwnComponent(GameObject owner, Type type)
         {
-            foreach (GameObject root in scene.roots.ToArray())
+            Component c = owner.components.FirstOrDefault(x => type.IsInstanceOfType(x) && !Object.IsNull(x));
+            if (c != null)
             {
-                Component c = root.GetComponentInChildren(type, true);
+                return c;
+            }
+            foreach (Transform child in owner.transform.children)
+            {
+                c = OwnComponent(child.gameObject, type);
                 if (c != null)
                 {
                     return c;
