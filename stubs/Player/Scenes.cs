@@ -43,6 +43,11 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
+                ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
+                // The old loading screen is switched off in the scene: the connection screen leads on to the locker room.
+                var oldLoadingScreen = UIObject("pressToStartScreen", ui.transform);
+                oldLoadingScreen.SetActive(false);
+                ui.pressToStartScreen = oldLoadingScreen.AddComponent<PressToStartScreen>();
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -66,6 +71,29 @@ namespace Player
             {
                 new GameObject("LevelData", typeof(LevelData));
             };
+        }
+
+        /// <summary>The daily bonus popup: its panel's two card lists, claim background and card prefab are objects of their own.</summary>
+        private static DailyBonusPopup DailyBonusPopup(Transform canvas)
+        {
+            var popup = new GameObject("dailyBonusPopup", typeof(RectTransform), typeof(DailyBonusPopup)).GetComponent<DailyBonusPopup>();
+            popup.transform.SetParent(canvas, false);
+            var panel = new GameObject("dailyBonusPanel", typeof(RectTransform), typeof(DailyBonusPanel)).GetComponent<DailyBonusPanel>();
+            panel.transform.SetParent(popup.transform, false);
+            popup.dailyBonusPanel = panel;
+            panel.holder = popup;
+            panel.dailyBonusesDaysList = UIObject("dailyBonusesDaysList", panel.transform);
+            panel.dailyBonusesStreakList = UIObject("dailyBonusesStreakList", panel.transform);
+            panel.claimBackground = UIObject("claimBackground", panel.transform);
+            panel.dailyBonusPrefab = Resources.Load<DailyBonusItem>("dailyBonusPrefab").gameObject;
+            return popup;
+        }
+
+        private static GameObject UIObject(string name, Transform parent)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            return go;
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
