@@ -1,3 +1,4 @@
+using System.Linq;
 using Game.Tests.Support;
 using GameSparks.StandIn;
 using UnityEngine.Host;
@@ -100,6 +101,88 @@ namespace Game.Tests
             Assert.Equal(3, DailyBonusesService.daysNumber);
             Assert.Equal(afterDay1 + 200 + 50, ServerSoft);
             Assert.Equal(tickets + 1, StandInServer.Instance.Player.Balance("currency3"));
+            Assert.Empty(Start.Exceptions());
+        }
+    
+        private static AchievementItem[] AchievementRows()
+        {
+            return UIManager.instance.profilePanel.missionsHolder.achievementsPanel.adapterParams.content.GetComponentsInChildren<AchievementItem>(true);
+        }
+
+        [Fact]
+        public void Achievements_and_daily_challenges_show_progress_and_claim_their_rewards() => Isolated.Run(typeof(SocialTests), nameof(AchievementsAndChallenges));
+
+        internal static void AchievementsAndChallenges()
+        {
+            // The player has finished a race and opened a crate before.
+            StandInServer.Instance.Player.Count("races");
+            StandInServer.Instance.Player.Count("cratesOpened");
+            Start.ToLockerRoom();
+            Backend.Model.Achievement races = AchievementsService.achievements.Find(a => a.shortCode == "RACES_TIER_1");
+            Assert.True(races.completed && !races.claimed && races.progressCurrent == 1);
+            Assert.True(AchievementsService.haveNewContent);
+
+            UIManager.instance.topBarScreen.OnShowAchievements();
+            Start.Frames(5);
+            Assert.True(UIManager.instance.profilePanel.missionsHolder.achievementsPanel.showing);
+            Assert.Equal(3, AchievementRows().Length);  // the next tier of each achievement
+            long soft = ServerSoft;
+            foreach (AchievementItem row in AchievementRows())
+            {
+                row.OnClaim();
+            }
+            Start.Frames(10);
+            Assert.Equal(soft + 100 + 100, ServerSoft);  // RACES and CRATES tier 1
+            Assert.Equal(ServerSoft, UserService.User.GetBalance(Backend.Currency.Soft));
+            Assert.True(AchievementsService.achievements.Find(a => a.shortCode == "RACES_TIER_1").claimed);
+            Assert.False(AchievementsService.haveNewContent);
+            Assert.Equal(3, AchievementRows().Length);
+            UIManager.instance.profilePanel.OnClose();
+
+            // Daily challenges: today's crate (5 gems) is done, three races are not.
+            Assert.Equal(2, DailyMissionsService.dailyMissions.Count);
+            UIManager.instance.lockerRoomScreen.OnShowMissions();
+            Start.Frames(5);
+            DailyChallengesPanel challenges = UIManager.instance.lockerRoomScreen.missionsPanel.dailyChallengesPanel;
+            Assert.True(challenges.showing);
+            long hard = StandInServer.Instance.Player.Balance("currency1");
+            foreach (AchievementItem row in challenges.list.GetComponentsInChildren<AchievementItem>(true))
+            {
+                row.OnClaim();
+            }
+            Start.Frames(10);
+            Assert.Equal(hard + 5, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.True(DailyMissionsService.dailyMissions.Find(m => m.shortCode == "DAILY_CRATES_TIER_1").claimed);
+            Assert.False(DailyMissionsService.dailyMissions.Find(m => m.shortCode == "DAILY_RACES_TIER_1").claimed);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void An_achievement_tier_is_claimed_once_and_only_when_completed() => Isolated.Run(typeof(SocialTests), nameof(AchievementClaimOnce));
+
+        internal static void AchievementClaimOnce()
+        {
+            StandInServer.Instance.Player.Count("races");
+            Start.ToLockerRoom();
+            UIManager.instance.topBarScreen.OnShowAchievements();
+            Start.Frames(5);
+            long soft = ServerSoft;
+            long hard = StandInServer.Instance.Player.Balance("currency1");
+            AchievementItem[] rows = AchievementRows();
+            foreach (AchievementItem row in rows.Concat(rows))
+            {
+                row.OnClaim();  // tapped twice; GOLD and CRATES are not completed
+            }
+            Start.Frames(10);
+            foreach (AchievementItem row in AchievementRows())
+            {
+                row.OnClaim();  // RACES_TIER_2 (1/10) is not completed
+            }
+            Start.Frames(10);
+            Assert.Equal(soft + 100, ServerSoft);
+            Assert.Equal(hard, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.Equal(1, StandInServer.Instance.Player.AchievementsClaimed["RACES"]);
+            Assert.False(AchievementsService.achievements.Find(a => a.shortCode == "RACES_TIER_2").claimed);
             Assert.Empty(Start.Exceptions());
         }
     }

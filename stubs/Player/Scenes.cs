@@ -44,10 +44,10 @@ namespace Player
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
                 ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
+                ui.profilePanel = ProfilePanel(ui.transform);
                 // The old loading screen is switched off in the scene: the connection screen leads on to the locker room.
-                var oldLoadingScreen = UIObject("pressToStartScreen", ui.transform);
-                oldLoadingScreen.SetActive(false);
-                ui.pressToStartScreen = oldLoadingScreen.AddComponent<PressToStartScreen>();
+                ui.pressToStartScreen = UIObject<PressToStartScreen>("pressToStartScreen", ui.transform);
+                ui.pressToStartScreen.gameObject.SetActive(false);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -76,17 +76,70 @@ namespace Player
         /// <summary>The daily bonus popup: its panel's two card lists, claim background and card prefab are objects of their own.</summary>
         private static DailyBonusPopup DailyBonusPopup(Transform canvas)
         {
-            var popup = new GameObject("dailyBonusPopup", typeof(RectTransform), typeof(DailyBonusPopup)).GetComponent<DailyBonusPopup>();
-            popup.transform.SetParent(canvas, false);
-            var panel = new GameObject("dailyBonusPanel", typeof(RectTransform), typeof(DailyBonusPanel)).GetComponent<DailyBonusPanel>();
-            panel.transform.SetParent(popup.transform, false);
-            popup.dailyBonusPanel = panel;
-            panel.holder = popup;
+            var popup = UIObject<DailyBonusPopup>("dailyBonusPopup", canvas);
+            popup.dailyBonusPanel = DailyBonusPanel(popup.transform);
+            popup.dailyBonusPanel.holder = popup;
+            return popup;
+        }
+
+        private static DailyBonusPanel DailyBonusPanel(Transform parent)
+        {
+            var panel = UIObject<DailyBonusPanel>("dailyBonusPanel", parent);
             panel.dailyBonusesDaysList = UIObject("dailyBonusesDaysList", panel.transform);
             panel.dailyBonusesStreakList = UIObject("dailyBonusesStreakList", panel.transform);
             panel.claimBackground = UIObject("claimBackground", panel.transform);
-            panel.dailyBonusPrefab = Resources.Load<DailyBonusItem>("dailyBonusPrefab").gameObject;
-            return popup;
+            panel.dailyBonusPrefab = BlankPrefab("dailyBonusPrefab");
+            return panel;
+        }
+
+        /// <summary>The profile panel: its tab bar and its pages (profile, inbox with two tabs, achievements with the daily bonus track) are objects of their own.</summary>
+        private static ProfilePanel ProfilePanel(Transform canvas)
+        {
+            var panel = UIObject<ProfilePanel>("profilePanel", canvas);
+            panel.tabHolder = UIObject<TabHolder>("tabHolder", panel.transform);
+            panel.profileHolder = UIObject<ProfileHolder>("profileHolder", panel.transform);
+            panel.profileHolder.profilePanel = panel;
+
+            var inbox = UIObject<InboxScreen>("inboxScreen", panel.transform);
+            inbox.profilePanel = panel;
+            inbox.tabHolder = UIObject<TabHolder>("tabHolder", inbox.transform);
+            inbox.inboxPanel = UIObject<InboxPanel>("inboxPanel", inbox.transform);
+            inbox.inboxPanel.inboxScreen = inbox;
+            ListOf(inbox.inboxPanel.adapterParams, inbox.inboxPanel.transform, out inbox.inboxPanel.adapterParams.rowPrefab);
+            inbox.messagesPanel = UIObject<MessagesPanel>("messagesPanel", inbox.transform);
+            inbox.messagesPanel.inboxScreen = inbox;
+            ListOf(inbox.messagesPanel.adapterParams, inbox.messagesPanel.transform, out inbox.messagesPanel.adapterParams.rowPrefab);
+            panel.inboxScreen = inbox;
+
+            var missions = UIObject<MissionsHolder>("missionsHolder", panel.transform);
+            missions.profilePanel = panel;
+            missions.tabHolder = UIObject<TabHolder>("tabHolder", missions.transform);
+            missions.achievementsPanel = UIObject<AchievementsPanel>("achievementsPanel", missions.transform);
+            ListOf(missions.achievementsPanel.adapterParams, missions.achievementsPanel.transform, out missions.achievementsPanel.adapterParams.rowPrefab);
+            missions.dailyBonusPanel = DailyBonusPanel(missions.transform);
+            missions.dailyBonusPanel.isInProfile = true;
+            panel.missionsHolder = missions;
+            return panel;
+        }
+
+        /// <summary>A prefab the build holds but whose content is missing: a blank prefab asset.</summary>
+        private static GameObject BlankPrefab(string name)
+        {
+            return Resources.Load<GameObject>(name);
+        }
+
+        /// <summary>A list view of a screen: its scroll view with its own content, and its row prefab (a blank prefab).</summary>
+        private static void ListOf(frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.BaseParams list, Transform screen, out RectTransform rowPrefab)
+        {
+            list.scrollRect = UIObject<ScrollRect>("scrollRect", screen);
+            list.content = UIObject("content", list.scrollRect.transform).GetComponent<RectTransform>();
+            list.scrollRect.content = list.content;
+            rowPrefab = BlankPrefab("rowPrefab").GetComponent<RectTransform>();
+        }
+
+        private static T UIObject<T>(string name, Transform parent) where T : Component
+        {
+            return UIObject(name, parent).AddComponent<T>();
         }
 
         private static GameObject UIObject(string name, Transform parent)

@@ -19,13 +19,7 @@ namespace Backend.Service {
 
 		public override void OnConnect (Action<bool> onComplete) {
 
-			// Nothing is fetched on connect, so the service reports ready at once and missions
-			// arrive through a load or a claim.
-			IsReady = true;
-            if (onComplete!=null)
-            {
-                onComplete(true);
-            }
+			LoadDailyMissions(onComplete);
 		}
 
 		public override void OnDisconnect () {

@@ -13,11 +13,11 @@ namespace GameSparks.StandIn
         private void RegisterProgressHandlers()
         {
             eventHandlers["LOAD_ACHIEVEMENTS"] = (r, a) => a.Set("Achievements", AchievementsList());
-            eventHandlers["ACHIEVEMENT_CLAIM"] = (r, a) => { CheckAchievements(); a.Set("Achievements", AchievementsList()); };
+            eventHandlers["ACHIEVEMENT_CLAIM"] = AchievementClaim;
             eventHandlers["DAILY_BONUSES_LOAD"] = DailyBonusesLoad;
             eventHandlers["DAILY_BONUSES_CLAIM"] = (r, a) => a.Set("DailyBonuses", DailyBonusesData());
             eventHandlers["DAILY_MISSION_LOAD"] = (r, a) => a.Set("DailyMissions", DailyMissionsList());
-            eventHandlers["DAILY_MISSION_CLAIM"] = (r, a) => a.Set("DailyMissions", DailyMissionsList());
+            eventHandlers["DAILY_MISSION_CLAIM"] = DailyMissionClaim;
             eventHandlers["PLAYER_MISSION_UPDATE"] = MissionUpdate;
             eventHandlers["PLAYER_MISSION_SKIP"] = MissionSkipPlayer;
             eventHandlers["PLAYER_SET_LETTER"] = SetLetter;
@@ -39,81 +39,122 @@ namespace GameSparks.StandIn
             }
         }
 
-        /// <summary>One entry per achievement at its current tier.</summary>
+        /// <summary>One entry per tier of each achievement, claimed or not (the client shows the next one to claim).</summary>
         private List<object> AchievementsList()
         {
             var list = new List<object>();
             foreach (GSData def in Content.Achievements)
             {
-                list.Add(AchievementEntry(def));
+                list.AddRange(AchievementEntries(def));
             }
             return list;
         }
 
-        private GSData AchievementEntry(GSData def)
+        private List<GSData> AchievementEntries(GSData def)
         {
             string baseCode = Str(def, "base");
             List<GSData> tiers = def.GetGSDataList("tiers") ?? new List<GSData>();
             int claimed;
             Player.AchievementsClaimed.TryGetValue(baseCode, out claimed);
-            int tierIndex = Math.Min(claimed, Math.Max(0, tiers.Count - 1));
-            GSData tier = tiers.Count > 0 ? tiers[tierIndex] : new GSData();
-            int max = Math.Max(1, Int(tier, "max", 1));
             int value = AchievementValue(Str(def, "tracker"));
-            GSData achievement = Obj("shortCode", baseCode + "_TIER_" + (tierIndex + 1), "name", Str(def, "name"), "description", Str(def, "description"));
-            foreach (string award in new[] { "currency1Award", "currency2Award", "currency6Award" })
+            var entries = new List<GSData>();
+            for (int tierIndex = 0; tierIndex < tiers.Count; tierIndex++)
             {
-                if (tier.ContainsKey(award))
+                GSData tier = tiers[tierIndex];
+                int max = Math.Max(1, Int(tier, "max", 1));
+                string shortCode = baseCode + "_TIER_" + (tierIndex + 1);
+                GSData achievement = Obj("shortCode", shortCode, "name", Str(def, "name"), "description", Str(def, "description"));
+                foreach (string award in new[] { "currency1Award", "currency2Award", "currency6Award" })
                 {
-                    achievement.Set(award, Int(tier, award));
+                    if (tier.ContainsKey(award))
+                    {
+                        achievement.Set(award, Int(tier, award));
+                    }
                 }
+                if (tier.GetGSData("virtualGoodAward") != null)
+                {
+                    achievement.Set("virtualGoodAward", Copy(tier.GetGSData("virtualGoodAward")));
+                }
+                entries.Add(Obj(
+                    "shortCode", shortCode,
+                    "achievement", achievement,
+                    "progress", Obj("current", Math.Min(value, max), "max", max, "level", tierIndex + 1,
+                        "completed", value >= max, "claimed", claimed > tierIndex, "currentUncapped", value)));
             }
-            if (tier.GetGSData("virtualGoodAward") != null)
-            {
-                achievement.Set("virtualGoodAward", Copy(tier.GetGSData("virtualGoodAward")));
-            }
-            return Obj(
-                "shortCode", baseCode + "_TIER_" + (tierIndex + 1),
-                "achievement", achievement,
-                "progress", Obj("current", Math.Min(value, max), "max", max, "level", tierIndex + 1,
-                    "completed", value >= max, "claimed", claimed > tierIndex, "currentUncapped", value));
+            return entries;
         }
 
-        /// <summary>Grants every newly completed tier and asks the client to reload (MSG_ACHIEVEMENTS).</summary>
+        /// <summary>The tiers the player was already told about (a trail each), so each completion is announced once.</summary>
+        private readonly HashSet<string> announcedAchievements = new HashSet<string>();
+
+        /// <summary>
+        /// Announces every newly completed tier: a highlight trail, and MSG_ACHIEVEMENTS so the client reloads.
+        /// The reward waits for the player's claim (ACHIEVEMENT_CLAIM).
+        /// </summary>
         internal void CheckAchievements()
         {
-            bool changed = false;
             foreach (GSData def in Content.Achievements)
             {
-                string baseCode = Str(def, "base");
-                List<GSData> tiers = def.GetGSDataList("tiers") ?? new List<GSData>();
-                int claimed;
-                Player.AchievementsClaimed.TryGetValue(baseCode, out claimed);
-                int value = AchievementValue(Str(def, "tracker"));
-                while (claimed < tiers.Count && value >= Int(tiers[claimed], "max", 1))
+                foreach (GSData entry in AchievementEntries(def))
                 {
-                    GSData tier = tiers[claimed];
-                    Player.Credit("currency1", Int(tier, "currency1Award"));
-                    Player.Credit("currency2", Int(tier, "currency2Award"));
-                    if (Int(tier, "currency6Award") > 0)
+                    string shortCode = Str(entry, "shortCode");
+                    GSData progress = entry.GetGSData("progress");
+                    if (progress.GetBoolean("completed") == true && progress.GetBoolean("claimed") != true && announcedAchievements.Add(shortCode))
                     {
-                        Player.AddXp(Int(tier, "currency6Award"));
-                        PushScript("MSG_USERUPDATE", Obj("reason", "XP", "newXP", Player.Xp));
+                        AddTrail("achievement", Obj("shortCode", shortCode));
+                        PushScript("MSG_ACHIEVEMENTS", Obj("reason", "achievements_reload", "trail", Copy(Player.Trails[Player.Trails.Count - 1])));
                     }
-                    string good = tier.GetGSData("virtualGoodAward")?.GetString("shortCode");
-                    if (!string.IsNullOrEmpty(good))
-                    {
-                        GrantReward(Obj("shortCode", good));
-                    }
-                    claimed++;
-                    changed = true;
                 }
-                Player.AchievementsClaimed[baseCode] = claimed;
             }
-            if (changed)
+        }
+
+        /// <summary>Credits a completed tier once, the tiers of an achievement in their order.</summary>
+        private void AchievementClaim(GSData request, Answer answer)
+        {
+            string shortCode = request.GetString("shortCode");
+            GSData def = Content.Achievements.Find(d => AchievementEntries(d).Exists(e => Str(e, "shortCode") == shortCode));
+            if (def == null)
             {
-                PushScript("MSG_ACHIEVEMENTS", Obj("reason", "achievements_reload"));
+                answer.Fail("shortCode", "NOT_FOUND");
+                answer.Set("Achievements", AchievementsList());
+                return;
             }
+            string baseCode = Str(def, "base");
+            int claimed;
+            Player.AchievementsClaimed.TryGetValue(baseCode, out claimed);
+            List<GSData> entries = AchievementEntries(def);
+            int tierIndex = entries.FindIndex(e => Str(e, "shortCode") == shortCode);
+            if (tierIndex < claimed)
+            {
+                answer.Fail("shortCode", "ALREADY_CLAIMED");
+            }
+            else if (tierIndex > claimed)
+            {
+                answer.Fail("shortCode", "LOCKED");
+            }
+            else if (entries[tierIndex].GetGSData("progress").GetBoolean("completed") != true)
+            {
+                answer.Fail("shortCode", "NOT_COMPLETED");
+            }
+            else
+            {
+                GSData tier = def.GetGSDataList("tiers")[tierIndex];
+                Player.Credit("currency1", Int(tier, "currency1Award"));
+                Player.Credit("currency2", Int(tier, "currency2Award"));
+                if (Int(tier, "currency6Award") > 0)
+                {
+                    Player.AddXp(Int(tier, "currency6Award"));
+                    PushScript("MSG_USERUPDATE", Obj("reason", "XP", "newXP", Player.Xp));
+                }
+                string good = tier.GetGSData("virtualGoodAward")?.GetString("shortCode");
+                if (!string.IsNullOrEmpty(good))
+                {
+                    GrantReward(Obj("shortCode", good));
+                }
+                Player.AchievementsClaimed[baseCode] = claimed + 1;
+                CheckAchievements();
+            }
+            answer.Set("Achievements", AchievementsList());
         }
 
         internal int AchievementsCompleted()
@@ -202,10 +243,70 @@ namespace GameSparks.StandIn
             return list;
         }
 
-        /// <summary>Daily missions: the content has none, so the list is empty.</summary>
+        // The day the daily missions run for, the counters when it began, and the missions claimed that day.
+        private int dailyMissionDay;
+        private readonly Dictionary<string, int> dailyMissionBase = new Dictionary<string, int>();
+        private readonly HashSet<string> dailyMissionsClaimed = new HashSet<string>();
+
+        /// <summary>On a new day the missions start again from the player's counters of that moment.</summary>
+        private void RollDailyMissions()
+        {
+            if (DayIndex <= dailyMissionDay)
+            {
+                return;
+            }
+            dailyMissionDay = DayIndex;
+            dailyMissionsClaimed.Clear();
+            dailyMissionBase.Clear();
+            foreach (var pair in Player.Counters)
+            {
+                dailyMissionBase[pair.Key] = pair.Value;
+            }
+        }
+
+        /// <summary>One entry per daily mission of the content, with today's progress on its tracker.</summary>
         private List<object> DailyMissionsList()
         {
-            return new List<object>();
+            RollDailyMissions();
+            var list = new List<object>();
+            foreach (GSData def in Content.DailyMissions)
+            {
+                string shortCode = Str(def, "base") + "_TIER_1";
+                string tracker = Str(def, "tracker");
+                int start;
+                dailyMissionBase.TryGetValue(tracker, out start);
+                int max = Math.Max(1, Int(def, "max", 1));
+                int current = Math.Max(0, Player.Counter(tracker) - start);
+                list.Add(Obj("shortCode", shortCode, "current", Math.Min(current, max), "max", max, "level", 1,
+                    "completed", current >= max, "claimed", dailyMissionsClaimed.Contains(shortCode),
+                    "rewardCurrency", Str(def, "rewardCurrency"), "rewardAmount", Int(def, "rewardAmount")));
+            }
+            return list;
+        }
+
+        /// <summary>Credits a completed daily mission once a day.</summary>
+        private void DailyMissionClaim(GSData request, Answer answer)
+        {
+            string shortCode = request.GetString("shortCode");
+            GSData mission = DailyMissionsList().ConvertAll(m => (GSData)m).Find(m => Str(m, "shortCode") == shortCode);
+            if (mission == null)
+            {
+                answer.Fail("shortCode", "NOT_FOUND");
+            }
+            else if (mission.GetBoolean("claimed") == true)
+            {
+                answer.Fail("shortCode", "ALREADY_CLAIMED");
+            }
+            else if (mission.GetBoolean("completed") != true)
+            {
+                answer.Fail("shortCode", "NOT_COMPLETED");
+            }
+            else
+            {
+                dailyMissionsClaimed.Add(shortCode);
+                Player.Credit(Str(mission, "rewardCurrency") == "HC" ? "currency1" : "currency2", Int(mission, "rewardAmount"));
+            }
+            answer.Set("DailyMissions", DailyMissionsList());
         }
 
         // ------------------------------------------------------------------ player missions

@@ -33,6 +33,7 @@ namespace GameSparks.StandIn
         public GSData LootCrates => Section("lootCrates");
         public List<GSData> Achievements => Root.GetGSDataList("achievements") ?? new List<GSData>();
         public GSData DailyBonuses => Section("dailyBonuses");
+        public List<GSData> DailyMissions => Root.GetGSDataList("dailyMissions") ?? new List<GSData>();
         public List<GSData> Events => Root.GetGSDataList("events") ?? new List<GSData>();
         public GSData League => Section("league");
         public List<GSData> Bots => Root.GetGSDataList("bots") ?? new List<GSData>();
