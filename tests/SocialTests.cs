@@ -185,5 +185,88 @@ namespace Game.Tests
             Assert.False(AchievementsService.achievements.Find(a => a.shortCode == "RACES_TIER_2").claimed);
             Assert.Empty(Start.Exceptions());
         }
+    
+        private static MessageItem[] Rows(frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.BaseParams list)
+        {
+            return list.content.GetComponentsInChildren<MessageItem>(true);
+        }
+
+        [Fact]
+        public void Inbox_opens_flagged_messages_at_start_and_claims_attached_rewards() => Isolated.Run(typeof(SocialTests), nameof(Inbox));
+
+        internal static void Inbox()
+        {
+            ReturningPlayer();
+            Start.ToLockerRoom();
+            Assert.Equal(1, MessagesService.UnreadMessageCount);
+            Assert.Equal(1, MessagesService.UnreadInboxCount);
+            Assert.True(MessagesService.showAtStartUp);
+
+            // The unread message opens on its own once the daily bonus is claimed.
+            DailyBonusPopup popup = UIManager.instance.dailyBonusPopup;
+            Start.Until(() => popup.showing, 60);
+            popup.dailyBonusPanel.Claim();
+            InboxScreen inbox = UIManager.instance.profilePanel.inboxScreen;
+            Start.Until(() => inbox.messagesPanel.showing, 60);
+            Assert.False(MessagesService.showAtStartUp);
+
+            long soft = ServerSoft;
+            MessageItem message = Assert.Single(Rows(inbox.messagesPanel.adapterParams));
+            message.ShowMessage();
+            MixedContentScreen screen = UIManager.instance.mixedContentScreen;
+            Start.Until(() => screen.showing && MessagesService.HaveMessageImage("MSG_SEASON_IMAGE"), 120);
+            Assert.Equal(2, MessagesService.GetMessageImage("MSG_SEASON_IMAGE").texture.width);
+            screen.ClaimButtonCallback();
+            Start.Until(() => !screen.showing, 60);
+            Assert.Equal(soft + 250, ServerSoft);
+            Assert.Equal(ServerSoft, UserService.User.GetBalance(Backend.Currency.Soft));
+            Assert.Equal(0, MessagesService.UnreadMessageCount);
+
+            // The inbox tab: the gift is claimed from its row.
+            UIManager.instance.profilePanel.OnClose();
+            Start.Frames(5);
+            UIManager.instance.topBarScreen.OnShowInbox();
+            Start.Until(() => inbox.inboxPanel.showing, 30);
+            long hard = StandInServer.Instance.Player.Balance("currency1");
+            Assert.Single(Rows(inbox.inboxPanel.adapterParams)).ShowMessage();
+            Start.Frames(10);
+            Assert.Equal(hard + 10, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.Single(StandInServer.Instance.Player.Crates);
+            Assert.Equal(0, MessagesService.UnreadInboxCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void A_claimed_message_gives_nothing_more() => Isolated.Run(typeof(SocialTests), nameof(MessageClaimedOnce));
+
+        internal static void MessageClaimedOnce()
+        {
+            Start.ToLockerRoom();
+            UIManager.instance.topBarScreen.OnShowInbox();
+            InboxScreen inbox = UIManager.instance.profilePanel.inboxScreen;
+            Start.Until(() => inbox.inboxPanel.showing, 30);
+            Rows(inbox.inboxPanel.adapterParams)[0].ShowMessage();
+            Start.Frames(10);
+            long hard = StandInServer.Instance.Player.Balance("currency1");
+            Rows(inbox.inboxPanel.adapterParams)[0].ShowMessage();
+            Start.Frames(10);
+            Assert.True(Rows(inbox.inboxPanel.adapterParams)[0].openButton.disabled);
+
+            inbox.tabHolder.OnClick("messages");
+            Start.Until(() => inbox.messagesPanel.showing, 30);
+            MixedContentScreen screen = UIManager.instance.mixedContentScreen;
+            for (int i = 0; i < 2; i++)
+            {
+                Rows(inbox.messagesPanel.adapterParams)[0].ShowMessage();
+                Start.Until(() => screen.showing, 120);
+                long soft = ServerSoft;
+                screen.ClaimButtonCallback();
+                Start.Until(() => !screen.showing, 60);
+                Assert.Equal(i == 0 ? soft + 250 : soft, ServerSoft);
+            }
+            Assert.Equal(hard, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.Single(StandInServer.Instance.Player.Crates);
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }

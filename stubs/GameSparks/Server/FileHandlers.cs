@@ -369,16 +369,26 @@ namespace GameSparks.StandIn
             answer.Top("size", Long(uploads[uploadId], "fileSize"));
         }
 
+        /// <summary>A stored file, or a downloadable of the content (written to the storage folder on first use).</summary>
         private void GetDownloadable(GSData request, Answer answer)
         {
-            string url = FileUrl(request.GetString("shortCode"));
+            string shortCode = request.GetString("shortCode") ?? string.Empty;
+            string content = Content.Downloadables.GetString(shortCode);
+            if (!uploads.ContainsKey(shortCode) && content != null)
+            {
+                string path = Path.Combine(StorageRoot, "uploads", shortCode);
+                byte[] bytes = Convert.FromBase64String(content);
+                File.WriteAllBytes(path, bytes);
+                uploads[shortCode] = Obj("origFileName", shortCode, "fileSize", (long)bytes.Length, "path", path);
+            }
+            string url = FileUrl(shortCode);
             if (url == null)
             {
                 answer.Fail("shortCode", "INVALID");
                 return;
             }
             answer.Top("url", url);
-            answer.Top("size", Long(uploads[request.GetString("shortCode")], "fileSize"));
+            answer.Top("size", Long(uploads[shortCode], "fileSize"));
         }
 
         // ------------------------------------------------------------------ ghosts

@@ -41,6 +41,7 @@ namespace GameSparks.StandIn
         public GSData Missions => Section("missions");
         public GSData DailyLetters => Section("dailyLetters");
         public List<GSData> Inbox => Root.GetGSDataList("inbox") ?? new List<GSData>();
+        public GSData Downloadables => Section("downloadables");
         public GSData RedeemCodes => Section("redeemCodes");
         public GSData Energizer => Section("energizer");
         public GSData Booster => Section("booster");
