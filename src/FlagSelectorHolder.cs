@@ -77,6 +77,7 @@ public class FlagSelectorHolder : ScreenBase
     void SelectFlag(string id)
     {
         UserModelMapper.UpdateUserDetails(Backend.Services.UserService.User, new GSData(new Dictionary<string, object>()), id);
+        UIEvents.InvokeFlagChangedEvent(id);
         UpdateSelection();
     }
 

@@ -268,5 +268,76 @@ namespace Game.Tests
             Assert.Single(StandInServer.Instance.Player.Crates);
             Assert.Empty(Start.Exceptions());
         }
+    
+        [Fact]
+        public void Profile_shows_the_player_and_edits_name_and_flag() => Isolated.Run(typeof(SocialTests), nameof(Profile));
+
+        internal static void Profile()
+        {
+            StandInServer.Instance.Player.Count("races", 7);
+            StandInServer.Instance.Player.AchievementsClaimed["RACES"] = 1;
+            Start.ToLockerRoom();
+            UIManager.instance.topBarScreen.OnShowProfile();
+            ProfileHolder page = UIManager.instance.profilePanel.profileHolder;
+            Start.Until(() => page.showing && page.playerNameLabel.text == UserService.User.displayName, 30);
+            Assert.Equal("1", page.playerLevelLabel.text);
+            Assert.Equal("7", page.racesWonLabel.text);
+            Assert.Equal("1", page.achievementsLabel.text);
+            Assert.Equal("ID_SOLRALIO_DIVISION_0", page.currentDivisionLabel.key);
+            Assert.Same(IconData.GetSprite(IconData.UiIconCollections.Flags, "GB"), page.playerFlag.sprite);
+
+            // Edit: a new name from the game's own name row, then the Swedish flag.
+            page.OnChangeDisplayName();
+            EditUserPopup edit = PopupManager.instance.editUserPopup;
+            Start.Until(() => edit.nameHolder.showing, 10);
+            NameSelectRow ownName = edit.nameHolder.rowHolder.GetComponentsInChildren<NameSelectRow>(true)[0];
+            string newName = ownName.nameLabel.text;
+            Assert.NotEqual(UserService.User.displayName, newName);
+            ownName.OnChangeName();
+            Start.Until(() => UserService.User.displayName == newName, 30);
+            Assert.Equal(newName, StandInServer.Instance.Player.DisplayName);
+            Assert.Equal(newName, page.playerNameLabel.text);
+
+            edit.tabHolder.OnClick("flags");
+            Start.Frames(2);
+            UnityEngine.UI.Button[] flags = edit.flagsHolder.flagHolder.GetComponentsInChildren<UnityEngine.UI.Button>(true);
+            Assert.Equal(5, flags.Length);
+            flags[3].onClick.Invoke();  // DE, FR, GB, SE, US
+            Assert.Equal("SE", UserService.User.nationality);
+            Assert.Same(IconData.GetSprite(IconData.UiIconCollections.Flags, "SE"), page.playerFlag.sprite);
+            Assert.False(flags[3].interactable);
+            edit.OnClose();
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Level_up_popup_shows_the_rewards_of_the_new_level() => Isolated.Run(typeof(SocialTests), nameof(LevelUp));
+
+        internal static void LevelUp()
+        {
+            Start.ToLockerRoom();
+            MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
+            long shown = topBar.currencyOverlay.softCurrency;
+
+            // A race's XP as the server answers it (150 XP: level 2, 200 coins and a ticket), handed to the
+            // level bar the way the result screen does while it holds the top bar's currency display.
+            topBar.disableCurrencyEvents = true;
+            var xpData = StandInServer.Instance.Player.AddXp(150).ConvertAll(e => new ScoreManager.ResultScoreData.XpData((GameSparks.Core.GSData)e));
+            Start.Frames(2);
+            topBar.levelbarOverlay.SetXpData(xpData);
+            topBar.levelbarOverlay.TallyXP();
+            LevelUpPopup popup = PopupManager.instance.levelUpPopup;
+            Start.Until(() => popup.showing, 120);
+            Assert.Equal(2, popup.rewardList.GetComponentsInChildren<LvlUpRewardRow>(true).Length);
+            Assert.Equal(2, UserService.User.GetStats().level);
+
+            // Collect: the popup closes and the top bar counts the coins up to the new balance.
+            popup.m_buttonLayout.GetComponentsInChildren<PopupButton>(true)[0].button.onClick.Invoke();
+            Start.Frames(200);
+            Assert.False(popup.showing);
+            Assert.Equal(shown + 200, topBar.currencyOverlay.softCurrency);
+            Assert.Equal(StandInServer.Instance.Player.Balance("currency2"), topBar.currencyOverlay.softCurrency);
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }

@@ -43,8 +43,12 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
+                ui.topBarScreen = TopBar(ui.transform);
                 ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
+                ui.dailyBonusPopup.dailyBonusPanel.currencyOverlay = ui.topBarScreen.currencyOverlay;
                 ui.profilePanel = ProfilePanel(ui.transform);
+                ui.popupManager = Popups(ui.transform);
+                ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
                 // The old loading screen is switched off in the scene: the connection screen leads on to the locker room.
                 ui.pressToStartScreen = UIObject<PressToStartScreen>("pressToStartScreen", ui.transform);
                 ui.pressToStartScreen.gameObject.SetActive(false);
@@ -73,6 +77,18 @@ namespace Player
             };
         }
 
+        /// <summary>The top bar: its currency, ticket and level overlays, its endless stats and its energizer button are objects of their own.</summary>
+        private static MenuTopBarScreen TopBar(Transform canvas)
+        {
+            var topBar = UIObject<MenuTopBarScreen>("topBarScreen", canvas);
+            topBar.currencyOverlay = UIObject<CurrencyOverlay>("currencyOverlay", topBar.transform);
+            topBar.ticketOverlay = UIObject<TicketOverlay>("ticketOverlay", topBar.transform);
+            topBar.levelbarOverlay = UIObject<LevelBarOverlay>("levelbarOverlay", topBar.transform);
+            topBar.endlessStatsHolder = UIObject<EndlessStatsHolder>("endlessStatsHolder", topBar.transform);
+            topBar.energizerButton = UIObject<TextButton>("energizerButton", topBar.transform);
+            return topBar;
+        }
+
         /// <summary>The daily bonus popup: its panel's two card lists, claim background and card prefab are objects of their own.</summary>
         private static DailyBonusPopup DailyBonusPopup(Transform canvas)
         {
@@ -97,7 +113,7 @@ namespace Player
         {
             var panel = UIObject<ProfilePanel>("profilePanel", canvas);
             panel.tabHolder = UIObject<TabHolder>("tabHolder", panel.transform);
-            panel.profileHolder = UIObject<ProfileHolder>("profileHolder", panel.transform);
+            panel.profileHolder = ProfileHolder(panel.transform);
             panel.profileHolder.profilePanel = panel;
 
             var inbox = UIObject<InboxScreen>("inboxScreen", panel.transform);
@@ -137,6 +153,57 @@ namespace Player
             rowPrefab = BlankPrefab("rowPrefab").GetComponent<RectTransform>();
         }
 
+        /// <summary>
+        /// The popup manager: the level-up popup (its bar with its callout, its reward list, its row and button prefabs)
+        /// and the edit user popup (its tabs and its name and flag pages with their lists) are objects of their own.
+        /// </summary>
+        private static PopupManager Popups(Transform canvas)
+        {
+            var popups = UIObject<PopupManager>("popupManager", canvas);
+
+            var levelUp = UIObject<LevelUpPopup>("levelUpPopup", popups.transform);
+            levelUp.bar = UIObject<LevelUpPupBar>("bar", levelUp.transform);
+            levelUp.bar.levelUpPopup = levelUp;
+            levelUp.bar.calloutHolder = UIObject<CalloutHolder>("calloutHolder", levelUp.bar.transform);
+            levelUp.rewardList = (RectTransform)UIObject("rewardList", levelUp.transform).transform;
+            levelUp.rewardRowPrefab = BlankPrefab("rewardRowPrefab");
+            levelUp.m_buttonLayout = UIObject<ButtonLayout>("buttonLayout", levelUp.transform);
+            levelUp.m_buttonLayout.popupButtonPrefab = BlankPrefab("popupButtonPrefab");
+            levelUp.m_buttonLayout.hSpacedPopupButtonPrefab = BlankPrefab("hSpacedPopupButtonPrefab");
+            popups.levelUpPopup = levelUp;
+
+            var editUser = UIObject<EditUserPopup>("editUserPopup", popups.transform);
+            editUser.tabHolder = UIObject<TabHolder>("tabHolder", editUser.transform);
+            editUser.nameHolder = UIObject<NameSelectorHolder>("nameHolder", editUser.transform);
+            editUser.nameHolder.rowHolder = (RectTransform)UIObject("rowHolder", editUser.nameHolder.transform).transform;
+            editUser.flagsHolder = UIObject<FlagSelectorHolder>("flagsHolder", editUser.transform);
+            editUser.flagsHolder.flagHolder = (RectTransform)UIObject("flagHolder", editUser.flagsHolder.transform).transform;
+            popups.editUserPopup = editUser;
+            return popups;
+        }
+
+        /// <summary>The profile page: each of its labels and pictures is an object of its own.</summary>
+        private static ProfileHolder ProfileHolder(Transform parent)
+        {
+            var holder = UIObject<ProfileHolder>("profileHolder", parent);
+            Transform t = holder.transform;
+            holder.playerImage = UIObject<Image>("playerImage", t);
+            holder.playerFlag = UIObject<Image>("playerFlag", t);
+            holder.playerNameLabel = UIObject<Text>("playerNameLabel", t);
+            holder.playerLevelLabel = UIObject<Text>("playerLevelLabel", t);
+            holder.endlessHighscoreLabel = UIObject<Text>("endlessHighscoreLabel", t);
+            holder.currentDivisionLabel = UIObject<LocalizedText>("currentDivisionLabel", t);
+            holder.racesWonLabel = UIObject<LocalizedText>("racesWonLabel", t);
+            holder.dailyLettersLabel = UIObject<LocalizedText>("dailyLettersLabel", t);
+            holder.careerGoldMedalsLabel = UIObject<LocalizedText>("careerGoldMedalsLabel", t);
+            holder.eventStagesLabel = UIObject<LocalizedText>("eventStagesLabel", t);
+            holder.leagueTrophiesLabel = UIObject<LocalizedText>("leagueTrophiesLabel", t);
+            holder.topDivisionLabel = UIObject<LocalizedText>("topDivisionLabel", t);
+            holder.achievementsLabel = UIObject<LocalizedText>("achievementsLabel", t);
+            holder.crewMissionsLabel = UIObject<LocalizedText>("crewMissionsLabel", t);
+            return holder;
+        }
+
         private static T UIObject<T>(string name, Transform parent) where T : Component
         {
             return UIObject(name, parent).AddComponent<T>();
@@ -147,6 +214,17 @@ namespace Player
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent, false);
             return go;
+        }
+
+        /// <summary>The flag collection holds a flag for each country of the content (the edit user popup offers them).</summary>
+        private static IconData.iconInfo[] WithFlags(IconData.iconInfo[] icons, params string[] countries)
+        {
+            var all = new System.Collections.Generic.List<IconData.iconInfo>(icons);
+            foreach (string country in countries)
+            {
+                all.Add(new IconData.iconInfo { imageID = country, image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+            }
+            return all.ToArray();
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>

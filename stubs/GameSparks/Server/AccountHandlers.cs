@@ -261,7 +261,7 @@ namespace GameSparks.StandIn
                 answer.Set("playerNameText", Player.DisplayName);
                 answer.Set("suitId", Str(Player.Equipped, "suit", "SM001_V001"));
                 answer.Set("nationality", string.IsNullOrEmpty(Player.CountryFlag) ? Player.Country : Player.CountryFlag);
-                answer.Set("playerLevel", Player.Level);
+                answer.Set("playerLevel", Player.Level + 1);  // the level as the player sees it (stats are 0-based)
                 answer.Set("endlessHighScore", Player.EndlessHighScore);
                 answer.Set("tournamentDivision", LeagueDivision());
                 answer.Set("racesCompleted", Player.Counter("races"));

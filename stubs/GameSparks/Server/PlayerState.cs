@@ -311,11 +311,9 @@ namespace GameSparks.StandIn
         {
             var entries = new List<object>();
             Xp += Math.Max(0, amount);
-            bool leveled = false;
             while (Level < MaxLevel && Xp >= LevelLimit(Level + 1))
             {
                 Level++;
-                leveled = true;
                 GSData levelData = server.Content.XpLevels[Level];
                 List<GSData> rewards = levelData.GetGSDataList("rewards") ?? new List<GSData>();
                 foreach (GSData reward in rewards)
@@ -327,11 +325,9 @@ namespace GameSparks.StandIn
                     "levelUp", true, "rewards", rewards));
                 server.OnLevelUp(Level);
             }
-            if (!leveled)
-            {
-                entries.Add(StandInServer.Obj(
-                    "xp", Xp, "level", Level, "curr_level_limit", LevelLimit(Level), "next_level_limit", LevelLimit(Level + 1), "levelUp", false));
-            }
+            // The last entry is the state reached (the client tallies to it after a level-up's popup).
+            entries.Add(StandInServer.Obj(
+                "xp", Xp, "level", Level, "curr_level_limit", LevelLimit(Level), "next_level_limit", LevelLimit(Level + 1), "levelUp", false));
             return entries;
         }
 
