@@ -339,5 +339,64 @@ namespace Game.Tests
             Assert.Equal(StandInServer.Instance.Player.Balance("currency2"), topBar.currencyOverlay.softCurrency);
             Assert.Empty(Start.Exceptions());
         }
+    
+        private static Backend.Service.LeaderboardService.LeaderboardItem[] Board(LeaderboardListView list)
+        {
+            Assert.Equal(list.adapterParams.data.Length, list.adapterParams.content.GetComponentsInChildren<LeaderboardRow>(true).Length);
+            return list.adapterParams.data;
+        }
+
+        [Fact]
+        public void Leaderboards_rank_career_event_and_endless_boards_with_the_players_endless_best() => Isolated.Run(typeof(SocialTests), nameof(Leaderboards));
+
+        internal static void Leaderboards()
+        {
+            StandInServer.Instance.Player.EndlessHighScore = 5000;
+            StandInServer.Instance.Player.EndlessRaceCount = 3;
+            StandInServer.Instance.Player.Flags["eventsTutorialViewed_v2"] = true;
+            Start.ToLockerRoom();
+            EndlessStatsHolder endless = UIManager.instance.topBarScreen.endlessStatsHolder;
+            Assert.Equal(5000, EndlessService.EndlessModel.highScore);
+            Assert.Equal(5000L.ToString("N0", System.Globalization.CultureInfo.InstalledUICulture), endless.highscoreHolder.valueLabel.text);
+
+            // Endless: friends need Facebook; the national board is the player's country; the global board by score.
+            endless.OnShowEndlessLeaderboards();
+            EndlessLeaderboardsPopup popup = endless.endlessLeaderboardsPopup;
+            Start.Frames(5);
+            Assert.True(popup.showing && popup.notConnectedPage.showing);
+            popup.tabHolder.OnClick("local");
+            Start.Frames(5);
+            var local = Board(popup.listView);
+            Assert.True(Assert.Single(local).isPlayer);
+            Assert.Equal("GB", local[0].country);
+            popup.tabHolder.OnClick("global");
+            Start.Frames(5);
+            var global = Board(popup.listView);
+            Assert.Equal(new long[] { 6100, 5000, 4200, 3300, 2500 }, global.Select(r => r.value).ToArray());
+            Assert.Equal(2, global.Single(r => r.isPlayer).rank);
+            popup.OnClose();
+
+            // Career: the current level's board by finish time, then the next level's.
+            LevelSelectPanel levels = UIManager.instance.careerScreen.levelSelectPanel;
+            levels.OnShowLeaderBoards();
+            Start.Frames(5);
+            var career = Board(levels.leaderboard.listView);
+            Assert.Equal(4, career.Length);
+            Assert.True(career.Zip(career.Skip(1), (a, b) => a.finishTime < b.finishTime).All(x => x));
+            levels.leaderboard.OnStepForwards();
+            Start.Frames(5);
+            Assert.True(Board(levels.leaderboard.listView)[0].finishTime > career[0].finishTime);
+            levels.leaderboard.OnClose();
+
+            // The running event's board.
+            EventsScreen events = UIManager.instance.eventsScreen;
+            UIEvents.InvokeShowUIScreenEvent(UIEvents.UIScreen.EventsScreen, true);
+            Start.Until(() => EventsService.MetaDataLoaded, 120);
+            events.OnShowLeaderboards();
+            Start.Frames(5);
+            Assert.True(events.leaderboardsPopup.showing);
+            Assert.Equal(4, Board(events.leaderboardsPopup.listView).Length);
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }

@@ -10,12 +10,13 @@ namespace GameSparks.StandIn
     {
         private void RegisterLeaderboardHandlers()
         {
-            requestHandlers["LeaderboardDataRequest"] = LeaderboardData;
-            requestHandlers["SocialLeaderboardDataRequest"] = LeaderboardData;
-            requestHandlers["AroundMeLeaderboardRequest"] = LeaderboardData;
+            requestHandlers["LeaderboardDataRequest"] = (r, a) => LeaderboardData(r, a, false);
+            requestHandlers["SocialLeaderboardDataRequest"] = (r, a) => LeaderboardData(r, a, true);
+            requestHandlers["AroundMeLeaderboardRequest"] = (r, a) => LeaderboardData(r, a, false);
         }
 
-        private void LeaderboardData(GSData request, Answer answer)
+        /// <summary>A board's top entries; the social board holds the player's friends who play (none here) and the player.</summary>
+        private void LeaderboardData(GSData request, Answer answer, bool social)
         {
             string shortCode = request.GetString("leaderboardShortCode");
             if (string.IsNullOrEmpty(shortCode))
@@ -23,7 +24,6 @@ namespace GameSparks.StandIn
                 answer.Fail("leaderboardShortCode", "REQUIRED");
                 return;
             }
-            bool social = Flag(request, "social");
             int count = Math.Max(1, Int(request, "entryCount", 100));
             List<object> rows = LeaderboardRows(shortCode, social);
             answer.Top("leaderboardShortCode", shortCode);
@@ -111,7 +111,7 @@ namespace GameSparks.StandIn
             if (own.HasValue && (country == null || country == ownCountry))
             {
                 rows.Add(Obj("userId", Player.UserId, "userName", Player.DisplayName, "country", ownCountry,
-                    tracker, own.Value, "USER_LEVEL", Player.Level, "COUNTRY_FLAG", ownCountry));
+                    tracker, own.Value, "USER_LEVEL", Player.Level + 1, "COUNTRY_FLAG", ownCountry));
             }
             rows.Sort((a, b) => lowerIsBetter ? Long(a, tracker).CompareTo(Long(b, tracker)) : Long(b, tracker).CompareTo(Long(a, tracker)));
             var result = new List<object>();
