@@ -398,5 +398,66 @@ namespace Game.Tests
             Assert.Equal(4, Board(events.leaderboardsPopup.listView).Length);
             Assert.Empty(Start.Exceptions());
         }
+    
+        private static long ServerHard => StandInServer.Instance.Player.Balance("currency1");
+
+        [Fact]
+        public void Connecting_Facebook_rewards_once_and_lists_friends() => Isolated.Run(typeof(SocialTests), nameof(Friends));
+
+        internal static void Friends()
+        {
+            StandInServer.Instance.Player.EndlessHighScore = 5000;
+            StandInServer.Instance.Player.EndlessRaceCount = 3;
+            Start.ToLockerRoom();
+            UIManager.instance.topBarScreen.OnShowFriends();
+            PlayWithFriendsPanel panel = UIManager.instance.playWithFriendsPanel;
+            Start.Frames(5);
+            Assert.True(panel.showing && panel.notConnectedPage.showing && !panel.friendsPage.showing);
+            Assert.True(panel.notConnectedPage.rewardHolder.activeSelf);
+
+            long hard = ServerHard;
+            panel.notConnectedPage.ConnectToFacebook();
+            Start.Until(() => panel.friendsPage.showing, 60);
+            Start.Frames(5);
+            Assert.True(AuthService.HasFacebookAuthentication);
+            Assert.True(StandInServer.Instance.Player.ExternalIds.ContainsKey("FB"));
+            Assert.Equal(hard + 20, ServerHard);
+            Assert.Equal(ServerHard, UserService.User.GetBalance(Backend.Currency.Hard));
+            Assert.True(UserService.User.tutorialModel.facebookrewardDelivered);
+            // No friend plays or can be invited here: the list is empty (its header row alone).
+            Assert.Empty(panel.friendsPage.listView.adapterParams.data);
+            Assert.Contains("[Log] Listing invitable friends...", Start.Log);
+
+            // The endless friends board now holds the player alone.
+            panel.OnClose();
+            Start.Frames(5);
+            EndlessLeaderboardsPopup board = UIManager.instance.topBarScreen.endlessStatsHolder.endlessLeaderboardsPopup;
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessLeaderboards();
+            Start.Frames(5);
+            Assert.False(board.notConnectedPage.showing);
+            Assert.True(Assert.Single(Board(board.listView)).isPlayer);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void The_Facebook_reward_is_not_given_a_second_time() => Isolated.Run(typeof(SocialTests), nameof(FacebookRewardOnce));
+
+        internal static void FacebookRewardOnce()
+        {
+            // Rewarded on an earlier connection, since disconnected.
+            StandInServer.Instance.Player.Flags["facebookrewardDelivered"] = true;
+            Start.ToLockerRoom();
+            UIManager.instance.topBarScreen.OnShowFriends();
+            PlayWithFriendsPanel panel = UIManager.instance.playWithFriendsPanel;
+            Start.Frames(5);
+            Assert.False(panel.notConnectedPage.rewardHolder.activeSelf);
+            long hard = ServerHard;
+            panel.notConnectedPage.ConnectToFacebook();
+            Start.Until(() => panel.friendsPage.showing, 60);
+            Start.Frames(5);
+            Assert.True(AuthService.HasFacebookAuthentication);
+            Assert.Equal(hard, ServerHard);
+            Assert.Empty(Start.Exceptions());
+        }
     }
 }

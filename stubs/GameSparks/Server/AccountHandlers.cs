@@ -237,8 +237,10 @@ namespace GameSparks.StandIn
                 return;
             }
             bool value = Flag(request, "VALUE");
+            bool was = Player.Flag(flag);
             Player.Flags[flag] = value;
-            if (flag == "facebookrewardDelivered" && value)
+            // The Facebook connect reward is given once, when the flag is first set.
+            if (flag == "facebookrewardDelivered" && value && !was)
             {
                 Player.Credit("currency1", Int(Content.PropertySet.GetGSData("CONF_GLOBAL"), "facebookConnectRewardAmount"));
             }
