@@ -19,6 +19,12 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>A player who has seen the intro (a new player's start plays it first).</summary>
+        private static void WatchedIntro()
+        {
+            StandInServer.Instance.Player.Flags["watchedIntro"] = true;
+        }
+
         /// <summary>The app goes to the background and comes back (services reload on resume).</summary>
         private static void SuspendAndResume(double secondsAway)
         {
@@ -44,8 +50,10 @@ namespace Game.Tests
             Start.Until(() => popup.showing, 60);
 
             Assert.False(DailyBonusesService.claimedToday);
-            Assert.Equal(7, panel.dailyBonusesDaysList.transform.childCount);
-            Assert.Equal(3, panel.dailyBonusesStreakList.transform.childCount);
+            Assert.Equal(7, DailyBonusesService.dailyBonusesDays.Count);
+            Assert.Equal(3, DailyBonusesService.dailyBonusesStreak.Count);
+            DailyBonusItem today = panel.dailyBonusesDaysList.GetComponentsInChildren<DailyBonusItem>(true)[0];
+            Assert.True(today.today);
             // Day 1 (100 coins) and streak day 1 (50 coins) are credited by the day's first load.
             Assert.Equal(before + 150, ServerSoft);
             Assert.Equal(before + 150, UserService.User.GetBalance(Backend.Currency.Soft));
@@ -117,6 +125,7 @@ namespace Game.Tests
             // The player has finished a race and opened a crate before.
             StandInServer.Instance.Player.Count("races");
             StandInServer.Instance.Player.Count("cratesOpened");
+            WatchedIntro();
             Start.ToLockerRoom();
             Backend.Model.Achievement races = AchievementsService.achievements.Find(a => a.shortCode == "RACES_TIER_1");
             Assert.True(races.completed && !races.claimed && races.progressCurrent == 1);
@@ -163,6 +172,7 @@ namespace Game.Tests
         internal static void AchievementClaimOnce()
         {
             StandInServer.Instance.Player.Count("races");
+            WatchedIntro();
             Start.ToLockerRoom();
             UIManager.instance.topBarScreen.OnShowAchievements();
             Start.Frames(5);
@@ -241,6 +251,7 @@ namespace Game.Tests
 
         internal static void MessageClaimedOnce()
         {
+            WatchedIntro();
             Start.ToLockerRoom();
             UIManager.instance.topBarScreen.OnShowInbox();
             InboxScreen inbox = UIManager.instance.profilePanel.inboxScreen;
@@ -276,6 +287,7 @@ namespace Game.Tests
         {
             StandInServer.Instance.Player.Count("races", 7);
             StandInServer.Instance.Player.AchievementsClaimed["RACES"] = 1;
+            WatchedIntro();
             Start.ToLockerRoom();
             UIManager.instance.topBarScreen.OnShowProfile();
             ProfileHolder page = UIManager.instance.profilePanel.profileHolder;
@@ -315,6 +327,7 @@ namespace Game.Tests
 
         internal static void LevelUp()
         {
+            WatchedIntro();
             Start.ToLockerRoom();
             MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
             long shown = topBar.currencyOverlay.softCurrency;
@@ -354,6 +367,7 @@ namespace Game.Tests
             StandInServer.Instance.Player.EndlessHighScore = 5000;
             StandInServer.Instance.Player.EndlessRaceCount = 3;
             StandInServer.Instance.Player.Flags["eventsTutorialViewed_v2"] = true;
+            WatchedIntro();
             Start.ToLockerRoom();
             EndlessStatsHolder endless = UIManager.instance.topBarScreen.endlessStatsHolder;
             Assert.Equal(5000, EndlessService.EndlessModel.highScore);
@@ -408,6 +422,7 @@ namespace Game.Tests
         {
             StandInServer.Instance.Player.EndlessHighScore = 5000;
             StandInServer.Instance.Player.EndlessRaceCount = 3;
+            WatchedIntro();
             Start.ToLockerRoom();
             UIManager.instance.topBarScreen.OnShowFriends();
             PlayWithFriendsPanel panel = UIManager.instance.playWithFriendsPanel;
@@ -446,6 +461,7 @@ namespace Game.Tests
         {
             // Rewarded on an earlier connection, since disconnected.
             StandInServer.Instance.Player.Flags["facebookrewardDelivered"] = true;
+            WatchedIntro();
             Start.ToLockerRoom();
             UIManager.instance.topBarScreen.OnShowFriends();
             PlayWithFriendsPanel panel = UIManager.instance.playWithFriendsPanel;
@@ -457,6 +473,73 @@ namespace Game.Tests
             Start.Frames(5);
             Assert.True(AuthService.HasFacebookAuthentication);
             Assert.Equal(hard, ServerHard);
+            Assert.Empty(Start.Exceptions());
+        }
+    
+        [Fact]
+        public void Share_screen_poses_the_character_and_shares_a_screenshot_with_text() => Isolated.Run(typeof(SocialTests), nameof(Share));
+
+        internal static void Share()
+        {
+            StandInServer.Instance.Player.EndlessHighScore = 5000;
+            StandInServer.Instance.Player.EndlessRaceCount = 3;
+            WatchedIntro();
+            Start.ToLockerRoom();
+            ShareScreen share = UIManager.instance.shareScreen;
+            UIManager.instance.topBarScreen.OnShowShareScreen();
+            Start.Frames(2);
+            Assert.True(share.showing);
+            Assert.True(GameManager.Player.rig.GetComponent<UnityEngine.Animator>().GetBool("SharePose"));
+            Assert.Equal(5000L.ToString("N0", System.Globalization.CultureInfo.InstalledUICulture), share.highScoreLabel.text);
+
+            // Once the camera reaches the pose, the screenshot and the text go to the share sheet. The locker room
+            // manager that moves the camera no longer hears screen events in this scene (its camera's holder is the
+            // manager itself, switched off at start), so the camera's arrival is the screen's own callback here.
+            share.CamAtShareMenu();
+            Start.Until(() => NativeShare.LastShare != null, 10);
+            NativeShare.ShareRequest shared = NativeShare.LastShare;
+            Assert.Equal(Localization.GetLocalizedString("ID_SHARE_TEXT"), shared.Text);
+            Assert.Equal(SettingsService.Settings.androidAppStoreLink, shared.Url);
+            Assert.Equal(UnityEngine.Screen.width, LoadPng(shared.ImagePath).width);
+            Assert.True(share.backButton.activeSelf);
+
+            share.OnClose();
+            Start.Frames(5);
+            Assert.False(share.showing);
+            Assert.False(System.IO.File.Exists(shared.ImagePath));
+            Assert.False(GameManager.Player.rig.GetComponent<UnityEngine.Animator>().GetBool("SharePose"));
+            Assert.Equal(UIEvents.UIScreen.LockerRoomScreen, UIEvents.currScreen);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        private static UnityEngine.Texture2D LoadPng(string path)
+        {
+            var texture = new UnityEngine.Texture2D(2, 2);
+            Assert.True(texture.LoadImage(System.IO.File.ReadAllBytes(path)));
+            return texture;
+        }
+
+        [Fact]
+        public void Everyplay_records_then_replays_and_shares_the_last_recording() => Isolated.Run(typeof(SocialTests), nameof(Video));
+
+        internal static void Video()
+        {
+            WatchedIntro();
+            Start.ToLockerRoom();
+            MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
+            topBar.OnPlayLastRecording();
+            Assert.Equal("[Log] Everyplay: no recording to play", Start.Log[Start.Log.Count - 1]);
+
+            bool started = false, stopped = false;
+            Everyplay.RecordingStarted += () => started = true;
+            Everyplay.RecordingStopped += () => stopped = true;
+            topBar.OnStartRecording();
+            topBar.OnStopRecording();
+            Assert.True(started && stopped);
+            topBar.OnPlayLastRecording();
+            Assert.Equal("[Log] Everyplay: playing the last recording", Start.Log[Start.Log.Count - 1]);
+            topBar.OnShowSharingModal();
+            Assert.Equal("[Log] Everyplay: sharing the last recording", Start.Log[Start.Log.Count - 1]);
             Assert.Empty(Start.Exceptions());
         }
     }

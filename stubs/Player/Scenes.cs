@@ -49,9 +49,6 @@ namespace Player
                 ui.profilePanel = ProfilePanel(ui.transform);
                 ui.popupManager = Popups(ui.transform);
                 ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
-                // The old loading screen is switched off in the scene: the connection screen leads on to the locker room.
-                ui.pressToStartScreen = UIObject<PressToStartScreen>("pressToStartScreen", ui.transform);
-                ui.pressToStartScreen.gameObject.SetActive(false);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
