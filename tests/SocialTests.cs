@@ -297,6 +297,7 @@ namespace Game.Tests
             Assert.Equal("1", page.achievementsLabel.text);
             Assert.Equal("ID_SOLRALIO_DIVISION_0", page.currentDivisionLabel.key);
             Assert.Same(IconData.GetSprite(IconData.UiIconCollections.Flags, "GB"), page.playerFlag.sprite);
+            Start.Until(() => page.playerImage.sprite != null, 60);  // the equipped suit's icon
 
             // Edit: a new name from the game's own name row, then the Swedish flag.
             page.OnChangeDisplayName();
