@@ -115,7 +115,7 @@ namespace Player
                 ui.resultScreen = ResultScreen(ui.transform);
                 // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
                 // The popup manager, with the streak-fail popup, and the continue-endless popup on an object of its own with its own button layout.
-                ui.popupManager = UiChild<PopupManager>("popupManager", ui.transform);
+                ui.popupManager = Popups(ui.transform);
                 ui.popupManager.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
@@ -128,8 +128,7 @@ namespace Player
                     ui.endlessMissionsPanel.missionsHolder.rows[i] = UiChild<EndlessMissionRow>("row" + (i + 1), ui.endlessMissionsPanel.missionsHolder.transform);
                 }
                 // The top bar's endless stats open that panel.
-                ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
-                ui.topBarScreen.endlessStatsHolder = UiChild<EndlessStatsHolder>("endlessStatsHolder", ui.topBarScreen.transform);
+                ui.topBarScreen = TopBar(ui.transform);
                 ui.topBarScreen.endlessStatsHolder.endlessMissionsPanel = ui.endlessMissionsPanel;
                 // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
                 ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
@@ -156,6 +155,10 @@ namespace Player
                 // The crate screen with its reward panel (an object of its own, which hides itself between rewards).
                 ui.lootCrateScreen = UiChild<LootCrateScreen>("lootCrateScreen", ui.transform);
                 ui.lootCrateScreen.engramPanel = UiChild<EngramPanel>("engramPanel", ui.lootCrateScreen.transform);
+                ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
+                ui.dailyBonusPopup.dailyBonusPanel.currencyOverlay = ui.topBarScreen.currencyOverlay;
+                ui.profilePanel = ProfilePanel(ui.transform);
+                ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -330,6 +333,152 @@ namespace Player
                 emote.emote = new AnimationClip { name = id };
             }
             return data;
+        }
+
+        /// <summary>The top bar: its currency, ticket and level overlays, its endless stats and its energizer button are objects of their own.</summary>
+        private static MenuTopBarScreen TopBar(Transform canvas)
+        {
+            var topBar = UiChild<MenuTopBarScreen>("topBarScreen", canvas);
+            topBar.currencyOverlay = UiChild<CurrencyOverlay>("currencyOverlay", topBar.transform);
+            topBar.ticketOverlay = UiChild<TicketOverlay>("ticketOverlay", topBar.transform);
+            topBar.levelbarOverlay = UiChild<LevelBarOverlay>("levelbarOverlay", topBar.transform);
+            topBar.endlessStatsHolder = UiChild<EndlessStatsHolder>("endlessStatsHolder", topBar.transform);
+            topBar.energizerButton = UiChild<TextButton>("energizerButton", topBar.transform);
+            return topBar;
+        }
+
+        /// <summary>The daily bonus popup: its panel's two card lists, claim background and card prefab are objects of their own.</summary>
+        private static DailyBonusPopup DailyBonusPopup(Transform canvas)
+        {
+            var popup = UiChild<DailyBonusPopup>("dailyBonusPopup", canvas);
+            popup.dailyBonusPanel = DailyBonusPanel(popup.transform);
+            popup.dailyBonusPanel.holder = popup;
+            return popup;
+        }
+
+        private static DailyBonusPanel DailyBonusPanel(Transform parent)
+        {
+            var panel = UiChild<DailyBonusPanel>("dailyBonusPanel", parent);
+            panel.dailyBonusesDaysList = UiChild("dailyBonusesDaysList", panel.transform);
+            panel.dailyBonusesStreakList = UiChild("dailyBonusesStreakList", panel.transform);
+            panel.claimBackground = UiChild("claimBackground", panel.transform);
+            panel.dailyBonusPrefab = BlankPrefab("dailyBonusPrefab");
+            return panel;
+        }
+
+        /// <summary>The profile panel: its tab bar and its pages (profile, inbox with two tabs, achievements with the daily bonus track) are objects of their own.</summary>
+        private static ProfilePanel ProfilePanel(Transform canvas)
+        {
+            var panel = UiChild<ProfilePanel>("profilePanel", canvas);
+            panel.tabHolder = UiChild<TabHolder>("tabHolder", panel.transform);
+            panel.profileHolder = ProfileHolder(panel.transform);
+            panel.profileHolder.profilePanel = panel;
+
+            var inbox = UiChild<InboxScreen>("inboxScreen", panel.transform);
+            inbox.profilePanel = panel;
+            inbox.tabHolder = UiChild<TabHolder>("tabHolder", inbox.transform);
+            inbox.inboxPanel = UiChild<InboxPanel>("inboxPanel", inbox.transform);
+            inbox.inboxPanel.inboxScreen = inbox;
+            ListOf(inbox.inboxPanel.adapterParams, inbox.inboxPanel.transform, out inbox.inboxPanel.adapterParams.rowPrefab);
+            inbox.messagesPanel = UiChild<MessagesPanel>("messagesPanel", inbox.transform);
+            inbox.messagesPanel.inboxScreen = inbox;
+            ListOf(inbox.messagesPanel.adapterParams, inbox.messagesPanel.transform, out inbox.messagesPanel.adapterParams.rowPrefab);
+            panel.inboxScreen = inbox;
+
+            var missions = UiChild<MissionsHolder>("missionsHolder", panel.transform);
+            missions.profilePanel = panel;
+            missions.tabHolder = UiChild<TabHolder>("tabHolder", missions.transform);
+            missions.achievementsPanel = UiChild<AchievementsPanel>("achievementsPanel", missions.transform);
+            ListOf(missions.achievementsPanel.adapterParams, missions.achievementsPanel.transform, out missions.achievementsPanel.adapterParams.rowPrefab);
+            missions.dailyBonusPanel = DailyBonusPanel(missions.transform);
+            missions.dailyBonusPanel.isInProfile = true;
+            panel.missionsHolder = missions;
+            return panel;
+        }
+
+        /// <summary>A prefab the build holds but whose content is missing: a blank prefab asset.</summary>
+        private static GameObject BlankPrefab(string name)
+        {
+            return Resources.Load<GameObject>(name);
+        }
+
+        /// <summary>A list view of a screen: its scroll view with its own content, and its row prefab (a blank prefab).</summary>
+        private static void ListOf(frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.BaseParams list, Transform screen, out RectTransform rowPrefab)
+        {
+            list.scrollRect = UiChild<ScrollRect>("scrollRect", screen);
+            list.content = UiChild("content", list.scrollRect.transform).GetComponent<RectTransform>();
+            list.scrollRect.content = list.content;
+            rowPrefab = BlankPrefab("rowPrefab").GetComponent<RectTransform>();
+        }
+
+        /// <summary>
+        /// The popup manager: the level-up popup (its bar with its callout, its reward list, its row and button prefabs)
+        /// and the edit user popup (its tabs and its name and flag pages with their lists) are objects of their own.
+        /// </summary>
+        private static PopupManager Popups(Transform canvas)
+        {
+            var popups = UiChild<PopupManager>("popupManager", canvas);
+
+            var levelUp = UiChild<LevelUpPopup>("levelUpPopup", popups.transform);
+            levelUp.bar = UiChild<LevelUpPupBar>("bar", levelUp.transform);
+            levelUp.bar.levelUpPopup = levelUp;
+            levelUp.bar.calloutHolder = UiChild<CalloutHolder>("calloutHolder", levelUp.bar.transform);
+            levelUp.rewardList = (RectTransform)UiChild("rewardList", levelUp.transform).transform;
+            levelUp.rewardRowPrefab = BlankPrefab("rewardRowPrefab");
+            levelUp.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", levelUp.transform);
+            levelUp.m_buttonLayout.popupButtonPrefab = BlankPrefab("popupButtonPrefab");
+            levelUp.m_buttonLayout.hSpacedPopupButtonPrefab = BlankPrefab("hSpacedPopupButtonPrefab");
+            popups.levelUpPopup = levelUp;
+
+            var editUser = UiChild<EditUserPopup>("editUserPopup", popups.transform);
+            editUser.tabHolder = UiChild<TabHolder>("tabHolder", editUser.transform);
+            editUser.nameHolder = UiChild<NameSelectorHolder>("nameHolder", editUser.transform);
+            editUser.nameHolder.rowHolder = (RectTransform)UiChild("rowHolder", editUser.nameHolder.transform).transform;
+            editUser.flagsHolder = UiChild<FlagSelectorHolder>("flagsHolder", editUser.transform);
+            editUser.flagsHolder.flagHolder = (RectTransform)UiChild("flagHolder", editUser.flagsHolder.transform).transform;
+            popups.editUserPopup = editUser;
+            return popups;
+        }
+
+        /// <summary>The profile page: each of its labels and pictures is an object of its own.</summary>
+        private static ProfileHolder ProfileHolder(Transform parent)
+        {
+            var holder = UiChild<ProfileHolder>("profileHolder", parent);
+            Transform t = holder.transform;
+            holder.playerImage = UiChild<Image>("playerImage", t);
+            holder.playerFlag = UiChild<Image>("playerFlag", t);
+            holder.playerNameLabel = UiChild<Text>("playerNameLabel", t);
+            holder.playerLevelLabel = UiChild<Text>("playerLevelLabel", t);
+            holder.endlessHighscoreLabel = UiChild<Text>("endlessHighscoreLabel", t);
+            holder.currentDivisionLabel = UiChild<LocalizedText>("currentDivisionLabel", t);
+            holder.racesWonLabel = UiChild<LocalizedText>("racesWonLabel", t);
+            holder.dailyLettersLabel = UiChild<LocalizedText>("dailyLettersLabel", t);
+            holder.careerGoldMedalsLabel = UiChild<LocalizedText>("careerGoldMedalsLabel", t);
+            holder.eventStagesLabel = UiChild<LocalizedText>("eventStagesLabel", t);
+            holder.leagueTrophiesLabel = UiChild<LocalizedText>("leagueTrophiesLabel", t);
+            holder.topDivisionLabel = UiChild<LocalizedText>("topDivisionLabel", t);
+            holder.achievementsLabel = UiChild<LocalizedText>("achievementsLabel", t);
+            holder.crewMissionsLabel = UiChild<LocalizedText>("crewMissionsLabel", t);
+            return holder;
+        }
+
+        /// <summary>A UI object of a scene, under the parent.</summary>
+        private static GameObject UiChild(string name, Transform parent)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>The flag collection holds a flag for each country of the content (the edit user popup offers them).</summary>
+        private static IconData.iconInfo[] WithFlags(IconData.iconInfo[] icons, params string[] countries)
+        {
+            var all = new System.Collections.Generic.List<IconData.iconInfo>(icons);
+            foreach (string country in countries)
+            {
+                all.Add(new IconData.iconInfo { imageID = country, image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+            }
+            return all.ToArray();
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>

@@ -237,8 +237,10 @@ namespace GameSparks.StandIn
                 return;
             }
             bool value = Flag(request, "VALUE");
+            bool was = Player.Flag(flag);
             Player.Flags[flag] = value;
-            if (flag == "facebookrewardDelivered" && value)
+            // The Facebook connect reward is given once, when the flag is first set.
+            if (flag == "facebookrewardDelivered" && value && !was)
             {
                 Player.Credit("currency1", Int(Content.PropertySet.GetGSData("CONF_GLOBAL"), "facebookConnectRewardAmount"));
             }
@@ -261,7 +263,7 @@ namespace GameSparks.StandIn
                 answer.Set("playerNameText", Player.DisplayName);
                 answer.Set("suitId", Str(Player.Equipped, "suit", "SM001_V001"));
                 answer.Set("nationality", string.IsNullOrEmpty(Player.CountryFlag) ? Player.Country : Player.CountryFlag);
-                answer.Set("playerLevel", Player.Level);
+                answer.Set("playerLevel", Player.Level + 1);  // the level as the player sees it (stats are 0-based)
                 answer.Set("endlessHighScore", Player.EndlessHighScore);
                 answer.Set("tournamentDivision", LeagueDivision());
                 answer.Set("racesCompleted", Player.Counter("races"));
