@@ -12,6 +12,13 @@ namespace Player
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
         public static void Register()
         {
+            // Each customization bundle holds one asset of its slot's type, whose id is its name.
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.SUIT_FOLDER, Customization<SuitCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.HEAD_FOLDER, Customization<HeadCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.EMOTE_FOLDER, Customization<EmoteCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.TRAIL_FOLDER, Customization<TrailCustomizationData>);
+            BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.PROJECTILE_FOLDER, Customization<ProjectileCustomizationData>);
+
             Engine.AddScene("Bootstrap", () =>
             {
                 new GameObject("GameLoader", typeof(GameLoader));
@@ -43,11 +50,16 @@ namespace Player
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
+                ui.crewScreen = CrewScreen(ui.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
             {
-                new GameObject("LockerRoomManager", typeof(LockerRoomManger));
+                var lockerRoom = new GameObject("LockerRoomManager", typeof(LockerRoomManger)).GetComponent<LockerRoomManger>();
+                // The camera sits under a rig of its own: LockerRoomCamera.SetActive toggles its parent too.
+                var cameraRig = new GameObject("LockerRoomCameraRig");
+                lockerRoom.lockerRoomCamera = new GameObject("lockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera)).GetComponent<LockerRoomCamera>();
+                lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
             });
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
@@ -68,6 +80,19 @@ namespace Player
             };
         }
 
+        /// <summary>A customization asset: its art is missing, so it holds its id (and an emote a blank clip).</summary>
+        private static T Customization<T>(string id) where T : CustomizationData
+        {
+            var data = ScriptableObject.CreateInstance<T>();
+            data.name = id;
+            data.id = id;
+            if (data is EmoteCustomizationData emote)
+            {
+                emote.emote = new AnimationClip { name = id };
+            }
+            return data;
+        }
+
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
         private static IconData Icons(IconData.UiIconCollections collection)
         {
@@ -76,6 +101,39 @@ namespace Player
             data.collectionIdentifier = collection;
             data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } };
             return data;
+        }
+
+        /// <summary>
+        /// The crew screen, saved hidden: its style assets, one a crew member (dialogues and crew panels look
+        /// them up by id), and its bottom bar's buttons for the members the server has.
+        /// </summary>
+        private static CrewScreen CrewScreen(Transform canvas)
+        {
+            var screen = new GameObject("crewScreen", typeof(RectTransform), typeof(CrewScreen)).GetComponent<CrewScreen>();
+            screen.transform.SetParent(canvas, false);
+            screen.gameObject.SetActive(false);
+            var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
+            screen.crewStyleData = new CrewStyleData[members.Length];
+            for (int i = 0; i < members.Length; i++)
+            {
+                CrewStyleData style = ScriptableObject.CreateInstance<CrewStyleData>();
+                style.member = members[i];
+                style.memberID = Backend.Service.CrewService.GetMemberIDFromMember(members[i]);
+                style.name = style.memberID;
+                screen.crewStyleData[i] = style;
+            }
+            screen.bottomBar = new GameObject("bottomBar", typeof(RectTransform), typeof(CrewBottomBar)).GetComponent<CrewBottomBar>();
+            screen.bottomBar.transform.SetParent(screen.transform, false);
+            var buttons = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Boost };
+            screen.bottomBar.crewButtons = new CrewMemberButton[buttons.Length];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                CrewMemberButton button = new GameObject(buttons[i] + "Button", typeof(RectTransform), typeof(CrewMemberButton)).GetComponent<CrewMemberButton>();
+                button.transform.SetParent(screen.bottomBar.transform, false);
+                button.member = buttons[i];
+                screen.bottomBar.crewButtons[i] = button;
+            }
+            return screen;
         }
     }
 }

@@ -8,13 +8,15 @@ namespace UnityEngine
 {
     /// <summary>
     /// An asset bundle. The stand-in build has no art, so a bundle holds blank placeholders: an asset
-    /// asked for by name and type is made by the engine's placeholder rule (Resources.Placeholder), once
-    /// per name and type, and kept until the bundle is unloaded. The bundle's bytes are not read.
+    /// asked for by name and type is made by the engine's placeholder rule (Resources.Placeholder), or as the
+    /// build names the bundle's content (BundleContent), once per name and type, and kept until the bundle
+    /// is unloaded. The bundle's bytes are not read.
     /// </summary>
     public class AssetBundle : Object
     {
         private Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
         private bool unloaded;
+        private string path;
 
         internal AssetBundle()
         {
@@ -29,7 +31,7 @@ namespace UnityEngine
             {
                 name = name.Substring(0, query);
             }
-            return new AssetBundle { name = Path.GetFileName(name.TrimEnd('/')) };
+            return new AssetBundle { name = Path.GetFileName(name.TrimEnd('/')), path = name };
         }
 
         public Object LoadAsset(string name, Type type)
@@ -43,7 +45,7 @@ namespace UnityEngine
             {
                 return asset;
             }
-            asset = Resources.Placeholder(name, type);
+            asset = BundleContent.Make(path, name, type) ?? Resources.Placeholder(name, type);
             if (asset != null)
             {
                 loaded[(name, type)] = asset;
