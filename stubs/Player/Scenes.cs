@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 namespace Player
 {
@@ -18,6 +19,20 @@ namespace Player
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.EMOTE_FOLDER, Customization<EmoteCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.TRAIL_FOLDER, Customization<TrailCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.PROJECTILE_FOLDER, Customization<ProjectileCustomizationData>);
+
+            // The popups that show no button row have no button layout in the UI scene (PopupBase then skips the
+            // button handling); the engine wires every reference it can, so those are emptied once the scene is up.
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == LevelManager.UI_SCENE && PopupManager.instance != null)
+                {
+                    PopupManager popups = PopupManager.instance;
+                    foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
+                    {
+                        popup.m_buttonLayout = null;
+                    }
+                }
+            };
 
             Engine.AddScene("Bootstrap", () =>
             {
@@ -51,6 +66,9 @@ namespace Player
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
                 ui.crewScreen = CrewScreen(ui.transform);
+                ui.settingsScreen = SettingsScreen(ui.transform);
+                ui.popupManager = ui.popupManager ?? UiObject<PopupManager>("popupManager", ui.transform);
+                TypedPopups(ui.popupManager);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -64,7 +82,25 @@ namespace Player
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
             {
-                new GameObject("StoryManager", typeof(StoryManager));
+                // The intro story: two frames, each with an image (its art is missing, so it loads blank)
+                // and one caption.
+                var story = new GameObject("StoryManager", typeof(StoryManager)).GetComponent<StoryManager>();
+                story.storyFrames = new StoryFrameBase[2];
+                for (int i = 0; i < story.storyFrames.Length; i++)
+                {
+                    var frame = new GameObject("Frame" + (i + 1), typeof(RectTransform), typeof(StoryFrameBase)).GetComponent<StoryFrameBase>();
+                    frame.transform.SetParent(story.transform, false);
+                    var image = new GameObject("Image", typeof(RectTransform), typeof(Image), typeof(StoryImageLoader)).GetComponent<StoryImageLoader>();
+                    image.transform.SetParent(frame.transform, false);
+                    image.imageId = "Image";
+                    frame.imageLoaders = new[] { image };
+                    var caption = new GameObject("Caption", typeof(RectTransform), typeof(StoryCaption)).GetComponent<StoryCaption>();
+                    caption.transform.SetParent(frame.transform, false);
+                    caption.sid = "ID_INTRO_CAPTION_" + (i + 1);
+                    frame.storyElements = new StoryElement[] { caption };
+                    frame.showWithStoryElement = true;
+                    story.storyFrames[i] = frame;
+                }
             });
 
             Engine.AddScene(LevelManager.PROCEDURAL, () =>
@@ -91,6 +127,58 @@ namespace Player
                 emote.emote = new AnimationClip { name = id };
             }
             return data;
+        }
+
+        /// <summary>A UI object of the scene holding the component, under the parent.</summary>
+        private static T UiObject<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform), typeof(T));
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>();
+        }
+
+        /// <summary>
+        /// The settings screen, saved hidden, with each tab panel on an object of its own (a panel hides its
+        /// object), and the language popup in the settings tab.
+        /// </summary>
+        private static SettingsScreen SettingsScreen(Transform canvas)
+        {
+            var screen = UiObject<SettingsScreen>("settingsScreen", canvas);
+            screen.gameObject.SetActive(false);
+            screen.settingsPanel = UiObject<SettingsTabPanel>("settingsPanel", screen.transform);
+            screen.settingsPanel.languagePopup = UiObject<LanguagePopup>("languagePopup", screen.settingsPanel.transform);
+            screen.codexPanel = UiObject<CodexPanel>("codexPanel", screen.transform);
+            screen.aboutPanel = UiObject<AboutTabPanel>("aboutPanel", screen.transform);
+            screen.creditsPanel = UiObject<CreditsPanel>("creditsPanel", screen.transform);
+            screen.testPanel = UiObject<SettingsTestPanel>("testPanel", screen.transform);
+            screen.tabHolder = UiObject<TabHolder>("tabHolder", screen.transform);
+            return screen;
+        }
+
+        /// <summary>
+        /// The popup manager's typed popups, each on an object of its own (a popup hides its object); the
+        /// tutorial popup has an image for each tutorial type.
+        /// </summary>
+        private static void TypedPopups(PopupManager popups)
+        {
+            popups.editUserPopup = UiObject<EditUserPopup>("editUserPopup", popups.transform);
+            popups.editUserPopup.tabHolder = UiObject<TabHolder>("tabHolder", popups.editUserPopup.transform);
+            popups.pushPopup = UiObject<PushNotificationPopup>("pushPopup", popups.transform);
+            popups.redeemCodePopup = UiObject<RedeemCodePopup>("redeemCodePopup", popups.transform);
+            popups.redeemCodeRewardPopup = UiObject<RedeemCodeRewardPopup>("redeemCodeRewardPopup", popups.transform);
+            popups.streakFailPopup = UiObject<StreakFailPopup>("streakFailPopup", popups.transform);
+            popups.tutorialPopup = UiObject<TutorialPopup>("tutorialPopup", popups.transform);
+            var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
+            popups.tutorialPopup.data = new TutorialPopup.TutorialPopupData[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                popups.tutorialPopup.data[i] = new TutorialPopup.TutorialPopupData
+                {
+                    type = types[i],
+                    headerSid = "ID_TUTORIAL_" + types[i].ToString().ToUpperInvariant() + "_HEADER",
+                    imagePrefab = Resources.Load<GameObject>("Tutorial/" + types[i])
+                };
+            }
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>

@@ -322,7 +322,7 @@ namespace GameSparks.StandIn
             PushScript("MSG_BONUS", Obj("bonuses", BonusesList()));
         }
 
-        /// <summary>The Bonus list (the energizer, active or not).</summary>
+        /// <summary>The Bonus list (the energizer, active or not; an inactive bonus counts 0, as the client sums them).</summary>
         internal List<object> BonusesList()
         {
             GSData def = Content.Energizer;
@@ -330,7 +330,7 @@ namespace GameSparks.StandIn
             GSData bonus = Obj(
                 "shortCode", Str(def, "shortCode", "ENERGIZER"),
                 "active", active,
-                "bonus", Int(def, "bonus", 2),
+                "bonus", active ? Int(def, "bonus", 2) : 0,
                 "icon", Str(def, "icon"),
                 "markerColor", Str(def, "markerColor", "#FFFFFF"),
                 "descriptionKey", Str(def, "descriptionKey"),
