@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Analytics.Experimental;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -47,26 +48,46 @@ namespace Game.Tests
             TraceExceptions();
             ReturningPlayer();
             SettingsScreen settings = OpenSettings();
-            Assert.True(settings.settingsPanel.showing);
-
             SettingsTabPanel panel = settings.settingsPanel;
+            Assert.True(panel.showing);
+
+            // Sound, music and inverted navigation: saved, and applied to the mixer and the player's aim.
             panel.OnToggleSoundMuted();
             panel.OnToggleMusicMuted();
             panel.OnSetInvertedNav(true);
             Assert.Equal(1, PlayerPrefs.GetInt("soundMuted"));
             Assert.Equal(1, PlayerPrefs.GetInt("musicMuted"));
             Assert.Equal(1, PlayerPrefs.GetInt("invertedControls"));
+            Object.FindObjectOfType<AudioManager>().mixer.GetFloat("SFXVolume", out float sfx);
+            Object.FindObjectOfType<AudioManager>().mixer.GetFloat("MusicVolume", out float music);
+            Assert.Equal(-80f, sfx);
+            Assert.Equal(-80f, music);
             Assert.False(GameManager.Player.settings.invertAim);
 
+            // Facebook connect, then the name change the name popup offers.
+            panel.ToggleFacebookConnection();
+            Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
+            Assert.True(Server.ExternalIds.ContainsKey("FB"));
+            string oldName = Server.DisplayName;
+            panel.OnOpenNameSelectorPopup();
+            NameSelectRow row = Object.FindObjectsOfType<NameSelectRow>().First();
+            row.OnChangeName();
+            Start.Until(() => Server.DisplayName != oldName);
+            Start.Frames(2);
+            Assert.Equal(Server.DisplayName, Backend.Services.UserService.User.displayName);
+            Assert.Equal(Server.DisplayName, panel.playerNameLabel.text);
+
+            // Support and legal links, then the credits rows.
             settings.tabHolder.OnClick("about");
             settings.aboutPanel.OnOpenSupport();
             settings.aboutPanel.OnOpenPrivacyPolicy();
             settings.aboutPanel.OnOpenTerms();
-            Assert.Equal(3, Application.OpenedUrls.Count);
-
+            SettingsModel model = Backend.Services.SettingsService.Settings;
+            Assert.Equal(new[] { model.contactLink, model.privacyLink, model.termsLink }, Application.OpenedUrls);
             settings.tabHolder.OnClick("credits");
             Start.Frames(5);
             Assert.True(settings.creditsPanel.showing);
+            Assert.NotEmpty(settings.creditsPanel.adapterParams.credits);
             NoExceptions();
         }
 
@@ -92,21 +113,96 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J42_cached_translations_and_timers_follow_the_language() => Isolated.Run(typeof(SystemTests), nameof(LanguageCache));
+
+        private static int Downloads() => Start.Log.Count(l => l.Contains("Localization: Successfully updated localization"));
+
+        internal static void LanguageCache()
+        {
+            Start.Boot();
+            Server.Flags["watchedIntro"] = true;
+            Server.Currencies["currency3"] = 4;
+            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            // The ticket refill timer shows its time in the language's format.
+            Assert.Matches(@"^\d+m \d+s$", UIManager.instance.topBarScreen.ticketOverlay.ticketTimer.text);
+
+            // Saving the language already in use closes the popup without a download.
+            LanguagePopup popup = OpenSettings().settingsPanel.languagePopup;
+            int downloads = Downloads();
+            popup.Show();
+            popup.OnLanguageChanged("en");
+            popup.OnSaveLanguage();
+            Start.Frames(5);
+            Assert.False(popup.showing);
+            Assert.Equal(downloads, Downloads());
+
+            // A language the server has no translations for gets the default one, and the game stays in English.
+            popup.Show();
+            popup.OnLanguageChanged("it");
+            popup.OnSaveLanguage();
+            Start.Until(() => !popup.showing);
+            Assert.Equal(downloads + 1, Downloads());
+            Assert.Equal("English", Localization.language);
+            Assert.Equal("{0}m {1}s", Localization.GetLocalizedString("ID_TIME_M_S"));
+            NoExceptions();
+        }
+
+        [Fact]
         public void J43_a_valid_code_shows_its_rewards() => Isolated.Run(typeof(SystemTests), nameof(RedeemCode));
+
+        /// <summary>Types the code into the redeem popup as the player does, then ends the input.</summary>
+        private static void TypeCode(string code)
+        {
+            RedeemCodePopup popup = PopupManager.instance.redeemCodePopup;
+            popup.inputField.text = code;
+            popup.OnInputChanged(code);
+            popup.OnInputComplete(code);
+        }
+
+        private static bool PopupShown(string messageKey) => Object.FindObjectsOfType<DefaultPopup>().Any(p => p.m_message.key == messageKey);
 
         internal static void RedeemCode()
         {
-            TraceExceptions();
             ReturningPlayer();
             long coins = Server.Balance("currency2");
             OpenSettings().settingsPanel.OnRedeemCode();
-            RedeemCodePopup popup = PopupManager.instance.redeemCodePopup;
-            Assert.True(popup.showing);
-            popup.inputField.text = "coins1";
-            popup.OnInputChanged(popup.inputField.text);
-            popup.OnInputComplete(popup.inputField.text);
+            Assert.True(PopupManager.instance.redeemCodePopup.showing);
+            TypeCode("coins1");
             Start.Until(() => PopupManager.instance.redeemCodeRewardPopup.showing);
+            Assert.False(PopupManager.instance.redeemCodePopup.showing);
             Assert.Equal(coins + 1000, Server.Balance("currency2"));
+            Assert.Equal("You got 1000 coins!", PopupManager.instance.redeemCodeRewardPopup.description.text);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void J43_short_unknown_and_used_codes_show_their_errors() => Isolated.Run(typeof(SystemTests), nameof(RedeemCodeErrors));
+
+        internal static void RedeemCodeErrors()
+        {
+            ReturningPlayer();
+            OpenSettings().settingsPanel.OnRedeemCode();
+            RedeemCodePopup popup = PopupManager.instance.redeemCodePopup;
+
+            // Fewer than six letters: submit stays off and the popup shows the error without asking the server.
+            TypeCode("gift");
+            Assert.True(popup.submitButton.disabled);
+            Assert.True(popup.errorMessage.gameObject.activeSelf);
+            Assert.Equal("ID_REDEEM_CODE_INVALID", popup.errorMessage.key);
+
+            TypeCode("nope12");
+            Start.Until(() => PopupShown("ID_REDEEM_CODE_INVALID"));
+            Assert.True(popup.showing);
+
+            int crates = Server.Crates.Count;
+            TypeCode("gift25");
+            Start.Until(() => PopupManager.instance.redeemCodeRewardPopup.showing);
+            Assert.Equal(crates + 1, Server.Crates.Count);
+            PopupManager.instance.redeemCodeRewardPopup.OnClose();
+            OpenSettings().settingsPanel.OnRedeemCode();
+            TypeCode("GIFT25");
+            Start.Until(() => PopupShown("ID_REDEEM_CODE_USED"));
+            Assert.Equal(crates + 1, Server.Crates.Count);
             NoExceptions();
         }
 
@@ -208,4 +304,5 @@ namespace Game.Tests
         }
     }
 }
+
 

@@ -147,6 +147,7 @@ namespace Player
             screen.gameObject.SetActive(false);
             screen.settingsPanel = UiObject<SettingsTabPanel>("settingsPanel", screen.transform);
             screen.settingsPanel.languagePopup = UiObject<LanguagePopup>("languagePopup", screen.settingsPanel.transform);
+            screen.settingsPanel.gameServiceDescription = UiObject<LocalizedText>("gameServiceDescription", screen.settingsPanel.transform);
             screen.codexPanel = UiObject<CodexPanel>("codexPanel", screen.transform);
             screen.aboutPanel = UiObject<AboutTabPanel>("aboutPanel", screen.transform);
             screen.creditsPanel = UiObject<CreditsPanel>("creditsPanel", screen.transform);
@@ -163,9 +164,13 @@ namespace Player
         {
             popups.editUserPopup = UiObject<EditUserPopup>("editUserPopup", popups.transform);
             popups.editUserPopup.tabHolder = UiObject<TabHolder>("tabHolder", popups.editUserPopup.transform);
+            popups.editUserPopup.nameHolder = UiObject<NameSelectorHolder>("nameHolder", popups.editUserPopup.transform);
+            popups.editUserPopup.nameHolder.rowHolder = UiObject<RectTransform>("rowHolder", popups.editUserPopup.nameHolder.transform);
             popups.pushPopup = UiObject<PushNotificationPopup>("pushPopup", popups.transform);
             popups.redeemCodePopup = UiObject<RedeemCodePopup>("redeemCodePopup", popups.transform);
+            popups.redeemCodePopup.errorMessage = UiObject<LocalizedText>("errorMessage", popups.redeemCodePopup.transform);
             popups.redeemCodeRewardPopup = UiObject<RedeemCodeRewardPopup>("redeemCodeRewardPopup", popups.transform);
+            popups.redeemCodeRewardPopup.description = UiObject<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
             popups.streakFailPopup = UiObject<StreakFailPopup>("streakFailPopup", popups.transform);
             popups.tutorialPopup = UiObject<TutorialPopup>("tutorialPopup", popups.transform);
             var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
