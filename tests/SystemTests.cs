@@ -21,6 +21,8 @@ namespace Game.Tests
         {
             UIManager.instance.topBarScreen.OnShowSettings();
             Start.Frames(5);
+            // The locker room screen's Hide clip ends in this animation event (the stand-in animator plays no clips).
+            UIManager.instance.lockerRoomScreen.HideAnimComplete();
             return UIManager.instance.settingsScreen;
         }
 
@@ -218,6 +220,10 @@ namespace Game.Tests
             Start.Frames(60);
             UIManager.instance.introScreen.OnFullScreenClicked();
             Start.Until(() => story.storyFrames[0].showing && story.storyFrames[0].storyElements[0].showing);
+            StoryFrameBase first = story.storyFrames[0];
+            Start.Until(() => first.imageLoaders[0].GetComponent<Image>().sprite != null);
+            Start.Frames(1);
+            Assert.Equal("Far out in the launch bay...", first.storyElements[0].GetComponent<StoryCaption>().label.text);
             for (int i = 0; i < 20 && UIEvents.currScreen == UIEvents.UIScreen.Intro; i++)
             {
                 Start.Frames(90);
@@ -228,23 +234,79 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J44_intro_skipped_then_replayed_and_tutorial_restarted_from_the_codex() => Isolated.Run(typeof(SystemTests), nameof(IntroSkipAndCodex));
+
+        private static bool IntroShowing() => UIEvents.currScreen == UIEvents.UIScreen.Intro && SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded;
+
+        private static bool BackInLockerRoom() => !SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen;
+
+        internal static void IntroSkipAndCodex()
+        {
+            TraceExceptions();
+            Start.ToLockerRoom();
+            Start.Until(IntroShowing);
+            Start.Frames(30);
+            UIManager.instance.introScreen.OnClose();
+            Start.Until(BackInLockerRoom);
+            RecordedAnalyticsEvent skip = AnalyticsEvent.RecordedEvents.Single(e => e.Name == "cutscene_skip");
+            Assert.Equal("intro", skip.Parameters["scene_name"]);
+            Assert.Equal(0, skip.Parameters["step"]);
+
+            SettingsScreen settings = OpenSettings();
+            settings.tabHolder.OnClick("codex");
+            settings.codexPanel.OnPlayIntro();
+            Start.Until(IntroShowing);
+            UIManager.instance.introScreen.OnClose();
+            Start.Until(BackInLockerRoom);
+
+            // Replaying the tutorial clears its flag and starts an endless run.
+            Backend.Services.UserService.User.tutorialModel.endlessTutorial = true;
+            settings = OpenSettings();
+            settings.tabHolder.OnClick("codex");
+            settings.codexPanel.OnPlayTutorial();
+            Assert.False(Backend.Services.UserService.User.tutorialModel.endlessTutorial);
+            Assert.Equal(GameManager.GameModes.Endless, GameManager.CurrentGameMode);
+            Start.Until(() => GameData.currLevelID == LevelManager.PROCEDURAL);
+            NoExceptions();
+        }
+
+        [Fact]
         public void J45_first_loot_crate_visit_shows_trainer_dialogue_and_blocks_buttons() => Isolated.Run(typeof(SystemTests), nameof(MenuTutorial));
 
         internal static void MenuTutorial()
         {
-            TraceExceptions();
             ReturningPlayer();
+            // Before the first race the endless button flashes; the crew button flashes for the unseen trainer; the shop waits for level 2.
+            UIButtonBase endless = UiButtonHelper.GetRegisteredButton("PlayEndlessButton");
+            UIButtonBase crew = UiButtonHelper.GetRegisteredButton("crewButton");
+            Assert.True(endless.Flashing);
+            Assert.True(crew.Flashing && crew.gameObject.activeSelf);
+            Assert.False(UiButtonHelper.GetRegisteredButton("shopButton").gameObject.activeSelf);
+
+            // The first visit to the play menu opens the trainer's dialogue, and no button takes a press until it is read.
             UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
             Start.Frames(5);
             Assert.Equal(UIEvents.UIScreen.PlayMenu, UIEvents.currScreen);
             Assert.True(UIManager.instance.dialogueManager.showing);
-            Assert.True(UIManager.IsButtonBlocked("crewButton"));
-            Start.Frames(60);
-            Assert.True(Server.Flags.TryGetValue("playMenuTutorialViewed_v2", out bool viewed) && viewed);
+            Assert.True(UIManager.blocked);
+            crew.OnPointerDown(null);
+            Assert.False(crew.button.interactable);
+            Start.Until(() => Server.Flag("playMenuTutorialViewed_v2"));
+
             UIManager.instance.dialogueManager.OnClick();
             Start.Frames(60);
             Assert.False(UIManager.instance.dialogueManager.showing);
-            Assert.False(UIManager.IsButtonBlocked("crewButton"));
+            Assert.False(UIManager.blocked);
+            crew.OnPointerDown(null);
+            Assert.True(crew.button.interactable);
+
+            // A second visit shows no dialogue.
+            UIManager.instance.playMenu.OnClose();
+            Start.Frames(5);
+            UIManager.instance.lockerRoomScreen.HideAnimComplete();
+            UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
+            Start.Frames(5);
+            Assert.False(UIManager.instance.dialogueManager.showing);
             NoExceptions();
         }
 
@@ -304,5 +366,6 @@ namespace Game.Tests
         }
     }
 }
+
 
 

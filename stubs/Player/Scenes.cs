@@ -20,17 +20,11 @@ namespace Player
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.TRAIL_FOLDER, Customization<TrailCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.PROJECTILE_FOLDER, Customization<ProjectileCustomizationData>);
 
-            // The popups that show no button row have no button layout in the UI scene (PopupBase then skips the
-            // button handling); the engine wires every reference it can, so those are emptied once the scene is up.
             SceneManager.sceneLoaded += (scene, mode) =>
             {
-                if (scene.name == LevelManager.UI_SCENE && PopupManager.instance != null)
+                if (scene.name == LevelManager.UI_SCENE && UIManager.instance != null)
                 {
-                    PopupManager popups = PopupManager.instance;
-                    foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
-                    {
-                        popup.m_buttonLayout = null;
-                    }
+                    UiWidgets(UIManager.instance);
                 }
             };
 
@@ -67,7 +61,7 @@ namespace Player
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
                 ui.crewScreen = CrewScreen(ui.transform);
                 ui.settingsScreen = SettingsScreen(ui.transform);
-                ui.popupManager = ui.popupManager ?? UiObject<PopupManager>("popupManager", ui.transform);
+                ui.popupManager = UiObject<PopupManager>("popupManager", ui.transform);
                 TypedPopups(ui.popupManager);
             });
 
@@ -147,7 +141,6 @@ namespace Player
             screen.gameObject.SetActive(false);
             screen.settingsPanel = UiObject<SettingsTabPanel>("settingsPanel", screen.transform);
             screen.settingsPanel.languagePopup = UiObject<LanguagePopup>("languagePopup", screen.settingsPanel.transform);
-            screen.settingsPanel.gameServiceDescription = UiObject<LocalizedText>("gameServiceDescription", screen.settingsPanel.transform);
             screen.codexPanel = UiObject<CodexPanel>("codexPanel", screen.transform);
             screen.aboutPanel = UiObject<AboutTabPanel>("aboutPanel", screen.transform);
             screen.creditsPanel = UiObject<CreditsPanel>("creditsPanel", screen.transform);
@@ -168,9 +161,7 @@ namespace Player
             popups.editUserPopup.nameHolder.rowHolder = UiObject<RectTransform>("rowHolder", popups.editUserPopup.nameHolder.transform);
             popups.pushPopup = UiObject<PushNotificationPopup>("pushPopup", popups.transform);
             popups.redeemCodePopup = UiObject<RedeemCodePopup>("redeemCodePopup", popups.transform);
-            popups.redeemCodePopup.errorMessage = UiObject<LocalizedText>("errorMessage", popups.redeemCodePopup.transform);
             popups.redeemCodeRewardPopup = UiObject<RedeemCodeRewardPopup>("redeemCodeRewardPopup", popups.transform);
-            popups.redeemCodeRewardPopup.description = UiObject<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
             popups.streakFailPopup = UiObject<StreakFailPopup>("streakFailPopup", popups.transform);
             popups.tutorialPopup = UiObject<TutorialPopup>("tutorialPopup", popups.transform);
             var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
@@ -183,6 +174,36 @@ namespace Player
                     headerSid = "ID_TUTORIAL_" + types[i].ToString().ToUpperInvariant() + "_HEADER",
                     imagePrefab = Resources.Load<GameObject>("Tutorial/" + types[i])
                 };
+            }
+        }
+
+        /// <summary>
+        /// The UI scene's widgets that no other script refers to, added once the engine has wired the scene (so no
+        /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
+        /// read back, and the locker room's menu buttons, by the ids the menu tutorials flash, show and block. The
+        /// popups that show no button row have no button layout (PopupBase then skips the button handling).
+        /// </summary>
+        private static void UiWidgets(UIManager ui)
+        {
+            PopupManager popups = ui.popupManager;
+            foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
+            {
+                popup.m_buttonLayout = null;
+            }
+            ui.settingsScreen.settingsPanel.gameServiceDescription = UiObject<LocalizedText>("gameServiceDescription", ui.settingsScreen.settingsPanel.transform);
+            popups.redeemCodePopup.errorMessage = UiObject<LocalizedText>("errorMessage", popups.redeemCodePopup.transform);
+            popups.redeemCodeRewardPopup.description = UiObject<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
+
+            var lockerRoomButtons = UiObject<RectTransform>("lockerRoomButtons", ui.transform);
+            foreach (string id in new[] { "PlayEndlessButton", "crewButton", "shopButton", "lootCrateButton", "customizeButton" })
+            {
+                // Made inactive, so the button has its id when it wakes and registers.
+                var go = new GameObject(id, typeof(RectTransform));
+                go.SetActive(false);
+                go.transform.SetParent(lockerRoomButtons, false);
+                go.AddComponent<Button>();
+                go.AddComponent<TextButton>().buttonID = id;
+                go.SetActive(true);
             }
         }
 
