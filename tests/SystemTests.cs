@@ -311,6 +311,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J45_codex_tutorial_popup_closes_at_once_a_race_one_after_its_delay() => Isolated.Run(typeof(SystemTests), nameof(TutorialPopupDelay));
+
+        internal static void TutorialPopupDelay()
+        {
+            Defines.DebugMode = true;
+            ReturningPlayer();
+            SettingsScreen settings = OpenSettings();
+            settings.tabHolder.OnClick("codex");
+            settings.codexPanel.OnShowChargingInfo();
+            TutorialPopup popup = PopupManager.instance.tutorialPopup;
+            Assert.True(popup.showing);
+            Assert.Equal("ID_TUTORIAL_CHARGING_HEADER", popup.header.key);
+            Assert.True(popup.okButton.gameObject.activeSelf);
+            popup.OnContinue();
+            Assert.False(popup.showing);
+
+            // Shown outside the codex (the debug build's popup test panel shows it as a race does), continue waits for its delay.
+            settings.tabHolder.OnClick("settings");
+            PopupTestPanel tests = Object.FindObjectOfType<PopupTestPanel>();
+            tests.OnTestChargeTutorialPopup();
+            Assert.False(tests.holder.activeSelf);
+            Assert.True(popup.continueButton.disabled);
+            Start.Frames(70);
+            Assert.False(popup.continueButton.disabled);
+            popup.OnContinue();
+            Assert.False(popup.showing);
+            Assert.True(tests.holder.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
         public void J46_watched_ads_grant_a_ticket_and_the_energizer() => Isolated.Run(typeof(SystemTests), nameof(Ads));
 
         internal static void Ads()
@@ -353,19 +384,68 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J50_debug_panel_lists_the_debug_rows() => Isolated.Run(typeof(SystemTests), nameof(DebugPanelRows));
+        public void J50_debug_build_panel_rows_shortcuts_log_and_test_panels() => Isolated.Run(typeof(SystemTests), nameof(DebugTools));
 
-        internal static void DebugPanelRows()
+        private static string DebugOverlayText()
         {
+            Object overlay = Object.FindObjectOfType(typeof(DebugDraw).GetNestedType("Overlay", System.Reflection.BindingFlags.NonPublic));
+            return (string)overlay.GetType().GetField("text").GetValue(overlay);
+        }
+
+        internal static void DebugTools()
+        {
+            TraceExceptions();
+            Defines.DebugMode = true;
             ReturningPlayer();
-            OpenSettings().testPanel.OnOpenDebugPanel();
+            Start.Frames(1);
+            Assert.Contains("Version: " + Defines.FullVersion, DebugOverlayText());
+            Assert.Contains("GameState: LockerRoom", DebugOverlayText());
+
+            // The settings tab shows the debug holder; its test panel opens the debug panel with a row per debug setting.
+            SettingsScreen settings = OpenSettings();
+            Assert.True(settings.settingsPanel.debugHolder.activeInHierarchy);
+            Object.FindObjectOfType<PopupTestPanel>().OnTestDefaultPopupWithOneButton();
+            Assert.True(PopupShown("ID_POPUP_RATE_GAME_MESSAGE"));
+            settings.testPanel.OnOpenDebugPanel();
             Start.Frames(5);
-            Assert.True(UIManager.instance.debugPanel.showing);
-            Assert.True(UIManager.instance.debugPanel.rowHolder.childCount > 0);
+            DebugPanel panel = UIManager.instance.debugPanel;
+            Assert.True(panel.showing);
+            ToggleRow stealth = panel.rowHolder.GetComponentsInChildren<ToggleRow>().Single();
+            stealth.ToggleValue();
+            Assert.True(Defines.stealthMode);
+            stealth.ToggleValue();
+            Assert.False(Defines.stealthMode);
+            // Rows come in group order: the debug settings' button clears the custom presets.
+            panel.rowHolder.GetComponentsInChildren<ButtonRow>().First().ButtonClick();
+            Assert.Contains("[Log] Deleting all settings data", Start.Log);
+
+            // Shortcuts of debug builds: C toggles the cutscene state.
+            Input.SimulateKeyDown(KeyCode.C);
+            Start.Frames(1);
+            Input.SimulateKeyUp(KeyCode.C);
+            Assert.Equal(GameManager.State.Cutscene, GameManager.GameState);
+            Input.SimulateKeyDown(KeyCode.C);
+            Start.Frames(1);
+            Input.SimulateKeyUp(KeyCode.C);
+            Assert.NotEqual(GameManager.State.Cutscene, GameManager.GameState);
+
+            // Back to the settings, replay the intro: its debug panel tunes the story camera.
+            panel.OnClose();
+            Start.Frames(2);
+            settings.tabHolder.OnClick("codex");
+            settings.codexPanel.OnPlayIntro();
+            Start.Until(IntroShowing);
+            StoryDebugPanel storyPanel = Object.FindObjectOfType<StoryDebugPanel>();
+            float x = storyPanel.storyCam.xMultiplier;
+            storyPanel.OnToggleDebugButtons();
+            storyPanel.OnIncreaseXMultipler();
+            Assert.Equal(x + 10, Object.FindObjectOfType<StoryManager>().storyCam.xMultiplier);
+            Assert.Equal((x + 10).ToString(), storyPanel.xMultiplierLabel.text);
             NoExceptions();
         }
     }
 }
+
 
 
 

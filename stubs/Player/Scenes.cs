@@ -63,6 +63,9 @@ namespace Player
                 ui.settingsScreen = SettingsScreen(ui.transform);
                 ui.popupManager = UiObject<PopupManager>("popupManager", ui.transform);
                 TypedPopups(ui.popupManager);
+                // The debug panel lists its rows in a holder of its own.
+                ui.debugPanel = UiObject<DebugPanel>("debugPanel", ui.transform);
+                ui.debugPanel.rowHolder = UiObject<RectTransform>("rowHolder", ui.debugPanel.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -95,6 +98,8 @@ namespace Player
                     frame.showWithStoryElement = true;
                     story.storyFrames[i] = frame;
                 }
+                // The camera tuning panel of debug builds.
+                new GameObject("StoryDebugPanel", typeof(RectTransform), typeof(StoryDebugPanel));
             });
 
             Engine.AddScene(LevelManager.PROCEDURAL, () =>
@@ -146,6 +151,10 @@ namespace Player
             screen.creditsPanel = UiObject<CreditsPanel>("creditsPanel", screen.transform);
             screen.testPanel = UiObject<SettingsTestPanel>("testPanel", screen.transform);
             screen.tabHolder = UiObject<TabHolder>("tabHolder", screen.transform);
+            // The settings tab's debug holder (shown in debug builds) with the ads/share/rate buttons and the popup test panel.
+            screen.settingsPanel.debugHolder = UiObject<DebugHolder>("debugHolder", screen.settingsPanel.transform).gameObject;
+            var popupTests = UiObject<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
+            popupTests.holder = UiObject<RectTransform>("popupTestButtons", popupTests.transform).gameObject;
             return screen;
         }
 
@@ -180,7 +189,7 @@ namespace Player
         /// <summary>
         /// The UI scene's widgets that no other script refers to, added once the engine has wired the scene (so no
         /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
-        /// read back, and the locker room's menu buttons, by the ids the menu tutorials flash, show and block. The
+        /// read back, the tutorial popup's two buttons, and the locker room's menu buttons, by the ids the menu tutorials flash, show and block. The
         /// popups that show no button row have no button layout (PopupBase then skips the button handling).
         /// </summary>
         private static void UiWidgets(UIManager ui)
@@ -193,6 +202,8 @@ namespace Player
             ui.settingsScreen.settingsPanel.gameServiceDescription = UiObject<LocalizedText>("gameServiceDescription", ui.settingsScreen.settingsPanel.transform);
             popups.redeemCodePopup.errorMessage = UiObject<LocalizedText>("errorMessage", popups.redeemCodePopup.transform);
             popups.redeemCodeRewardPopup.description = UiObject<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
+            popups.tutorialPopup.okButton = UiObject<TextButton>("okButton", popups.tutorialPopup.transform);
+            popups.tutorialPopup.continueButton = UiObject<TextButton>("continueButton", popups.tutorialPopup.transform);
 
             var lockerRoomButtons = UiObject<RectTransform>("lockerRoomButtons", ui.transform);
             foreach (string id in new[] { "PlayEndlessButton", "crewButton", "shopButton", "lootCrateButton", "customizeButton" })
