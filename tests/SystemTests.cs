@@ -344,25 +344,85 @@ namespace Game.Tests
         [Fact]
         public void J46_watched_ads_grant_a_ticket_and_the_energizer() => Isolated.Run(typeof(SystemTests), nameof(Ads));
 
+        /// <summary>Presses a button of the default popup that shows the message, as the player taps it.</summary>
+        private static void PressPopupButton(string messageKey, int index)
+        {
+            DefaultPopup popup = Object.FindObjectsOfType<DefaultPopup>().Single(p => p.m_message.key == messageKey);
+            popup.m_buttonLayout.GetComponentsInChildren<PopupButton>(true)[index].button.onClick.Invoke();
+        }
+
         internal static void Ads()
         {
             TraceExceptions();
-            ReturningPlayer();
-            Backend.Services.BonusesService.ShowEnergizerAd();
-            Start.Until(() => Backend.Services.BonusesService.bonuses.Any(b => b.active));
+            Start.Boot();
+            Server.Flags["watchedIntro"] = true;
+            Server.Currencies["currency3"] = 0;
+            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+
+            // Out of tickets, the endless button offers a video: watched to the end, it gives a ticket.
+            UIManager.instance.lockerRoomScreen.OnPlayEndless();
+            PressPopupButton("ID_POPUP_OUT_OF_LIVETICKETS_MESSAGE_V2", 0);
+            Start.Until(() => Server.Balance("currency3") == 1 && Backend.Services.UserService.User.GetEnergy() == 1);
+            Assert.True(Recorded("ad_start") && Recorded("ad_complete"));
+            Start.Until(() => PopupShown("ID_POPUP_PURCHASE_CONFIRM_DESCRIPTION"));
+
+            // The energizer video turns the energizer bonus on for its time.
+            UIManager.instance.playMenu.OnWatchEnergizerAd();
+            Start.Until(() => Backend.Services.BonusesService.bonuses.Any(b => b.active && b.bonus == 2));
             Assert.True(Server.EnergizerEnd > StandInServer.Instance.Now);
-            Assert.True(Recorded("ad_complete"));
             NoExceptions();
         }
 
         [Fact]
         public void J47_device_registered_for_push_and_rate_prompt_once() => Isolated.Run(typeof(SystemTests), nameof(Push));
 
+        /// <summary>Starts a player of the level who has watched the intro, and runs to the locker room.</summary>
+        private static void PlayerOfLevel(int level)
+        {
+            Start.Boot();
+            Server.Flags["watchedIntro"] = true;
+            // The server counts levels from 0, the game from 1.
+            Server.Level = level - 1;
+            Server.Xp = Server.LevelLimit(level - 1);
+            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+        }
+
+        private static int RatePrompts() => Start.Log.Count(l => l.StartsWith("[Log] Request Rate popup"));
+
         internal static void Push()
         {
-            ReturningPlayer();
+            PlayerOfLevel(3);
+            // The device's id is registered for pushes once services are up.
             Start.Until(() => Server.PushIds.Contains(SystemInfo.deviceUniqueIdentifier));
+            Start.Frames(2);
             Assert.True(Backend.Services.UserService.User.PushKeyRegistered(SystemInfo.deviceUniqueIdentifier));
+
+            // A level 3 player is asked for a rating on the locker room, once.
+            Assert.Equal(1, RatePrompts());
+            Assert.Equal(1, PlayerPrefs.GetInt("ratePopupShown"));
+            OpenSettings();
+            UIManager.instance.settingsScreen.OnClose();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen);
+            Assert.Equal(1, RatePrompts());
+
+            // Notifications are on, so the about tab's push button unregisters: the push asks are reset.
+            PlayerPrefs.SetInt("ticketsPushAsked", 1);
+            SettingsScreen settings = OpenSettings();
+            settings.tabHolder.OnClick("about");
+            settings.aboutPanel.OnStartPushNotifications();
+            Assert.Equal(0, PlayerPrefs.GetInt("ticketsPushAsked"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void J47_no_rate_prompt_before_level_3() => Isolated.Run(typeof(SystemTests), nameof(NoRatePrompt));
+
+        internal static void NoRatePrompt()
+        {
+            PlayerOfLevel(2);
+            Start.Frames(30);
+            Assert.Equal(0, RatePrompts());
+            Assert.Equal(0, PlayerPrefs.GetInt("ratePopupShown"));
             NoExceptions();
         }
 
@@ -445,6 +505,9 @@ namespace Game.Tests
         }
     }
 }
+
+
+
 
 
 
