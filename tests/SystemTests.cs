@@ -437,10 +437,39 @@ namespace Game.Tests
             UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
             Assert.Contains(AnalyticsEvent.RecordedEvents, e => e.Name == "screen_visit" && (string)e.Parameters["screen_name"] == "PlayMenu");
             NoExceptions();
+            // An unpaid purchase fails in the store and reaches no attribution; a paid one does.
+            long gems = Server.Balance("currency1");
+            IAPManager.BuyProductID("GEMS_100");
+            Start.Frames(30);
+            Assert.Empty(Adjust.TrackedEvents);
+            Assert.Equal(gems, Server.Balance("currency1"));
             StandardPurchasingModule.TestApprovePurchase("GEMS_100");
             IAPManager.BuyProductID("GEMS_100");
             Start.Until(() => Adjust.TrackedEvents.Count > 0);
             Assert.True(Recorded("iap_transaction"));
+            AdjustEvent purchase = Adjust.TrackedEvents.Single();
+            Assert.Equal("ADJUST_IAP_EVENT_TOKEN", purchase.eventToken);
+            Assert.True(purchase.revenue > 0 && purchase.transactionId != null, purchase.ToString());
+        }
+
+        [Fact]
+        public void J49_manifest_and_equipped_customization_come_from_asset_bundles() => Isolated.Run(typeof(SystemTests), nameof(AssetBundles));
+
+        internal static void AssetBundles()
+        {
+            ReturningPlayer();
+            Lorviro.AssetBundles.AssetBundleLoader loader = Backend.Service.AssetBundleService.Loader;
+            Assert.True(Backend.Services.AssetBundleService.IsReady);
+            Assert.True(loader.HasManifest);
+            // The player wears the items the server has equipped, each loaded from its own bundle.
+            CharacterCustomization worn = GameManager.Player.rig.customization;
+            foreach (string id in new[] { "SM001_V001", "HM001_V001", "TM001_V001", "EM001_V001", "PM001_V001" })
+            {
+                Assert.True(loader.IsLoaded(CustomizationHelper.GetBundleForId(id).ToLower() + id.ToLower()), id);
+                Assert.True(worn.IsEquipped(id), id);
+            }
+            Assert.IsType<SuitCustomizationData>(worn.Suit);
+            NoExceptions();
         }
 
         [Fact]
