@@ -93,6 +93,43 @@ namespace Game.Tests
             NoExceptions();
         }
 
+        [Theory]
+        [InlineData(nameof(FacebookUnlinkRefused))]
+        [InlineData(nameof(FacebookUnlinkAllowed))]
+        public void J41_facebook_unlinks_only_while_another_login_stays(string scenario) => Isolated.Run(typeof(SystemTests), scenario);
+
+        internal static void FacebookUnlinkRefused()
+        {
+            ReturningPlayer();
+            SettingsTabPanel panel = OpenSettings().settingsPanel;
+            panel.ToggleFacebookConnection();
+            Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
+
+            // Facebook is the only social login: unlinking it is refused with a warning.
+            panel.ToggleFacebookConnection();
+            Assert.True(PopupShown("ID_POPUP_SERVICE_DISCONNECT_DESCRIPTION"));
+            Start.Frames(10);
+            Assert.True(Server.ExternalIds.ContainsKey("FB"));
+            NoExceptions();
+        }
+
+        /// <summary>A player linked to Google Play: unlinking Facebook is offered, and done once confirmed.</summary>
+        internal static void FacebookUnlinkAllowed()
+        {
+            Start.Boot();
+            Server.Flags["watchedIntro"] = true;
+            Server.ExternalIds["GY"] = "local-GY-" + Server.UserId;
+            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            SettingsTabPanel panel = OpenSettings().settingsPanel;
+            panel.ToggleFacebookConnection();
+            Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
+            panel.ToggleFacebookConnection();
+            PressPopupButton("ID_POPUP_DISCONNECT_FACEBOOK_DESCRIPTION", 0);
+            Start.Until(() => !Server.ExternalIds.ContainsKey("FB") && !Backend.Services.AuthService.HasFacebookAuthentication);
+            Assert.True(Server.ExternalIds.ContainsKey("GY"));
+            NoExceptions();
+        }
+
         [Fact]
         public void J42_language_switch_downloads_and_relocalizes() => Isolated.Run(typeof(SystemTests), nameof(Language));
 
