@@ -1,5 +1,4 @@
 using System.Linq;
-using Backend;
 using com.adjust.sdk;
 using Game.Tests.Support;
 using GameSparks.StandIn;
@@ -26,19 +25,19 @@ namespace Game.Tests
             return UIManager.instance.settingsScreen;
         }
 
-        /// <summary>Starts a player who has watched the intro already, and runs to the locker room.</summary>
-        private static void ReturningPlayer()
+        /// <summary>
+        /// Starts a player who has watched the intro already (the server's state set up first, before the game
+        /// connects), and runs to the locker room.
+        /// </summary>
+        private static void ReturningPlayer(System.Action<PlayerState> setup = null)
         {
             Start.Boot();
             Server.Flags["watchedIntro"] = true;
+            setup?.Invoke(Server);
             Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
         }
 
-        private static void TraceExceptions() => Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.IO.File.AppendAllText("/tmp/w17/exc.log", c + "\n" + st + "\n----\n"); };
-
         private static void NoExceptions() => Assert.True(Start.Exceptions().Count == 0, string.Join("\n", Start.Exceptions()));
-
-        static string Path(Transform t) => t == null ? "" : Path(t.parent) + "/" + t.name + (t.gameObject.activeSelf ? "" : "(off)");
 
         private static bool Recorded(string name) => AnalyticsEvent.RecordedEvents.Any(e => e.Name == name);
 
@@ -47,7 +46,6 @@ namespace Game.Tests
 
         internal static void Settings()
         {
-            TraceExceptions();
             ReturningPlayer();
             SettingsScreen settings = OpenSettings();
             SettingsTabPanel panel = settings.settingsPanel;
@@ -116,10 +114,7 @@ namespace Game.Tests
         /// <summary>A player linked to Google Play: unlinking Facebook is offered, and done once confirmed.</summary>
         internal static void FacebookUnlinkAllowed()
         {
-            Start.Boot();
-            Server.Flags["watchedIntro"] = true;
-            Server.ExternalIds["GY"] = "local-GY-" + Server.UserId;
-            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            ReturningPlayer(server => server.ExternalIds["GY"] = "local-GY-" + server.UserId);
             SettingsTabPanel panel = OpenSettings().settingsPanel;
             panel.ToggleFacebookConnection();
             Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
@@ -158,10 +153,7 @@ namespace Game.Tests
 
         internal static void LanguageCache()
         {
-            Start.Boot();
-            Server.Flags["watchedIntro"] = true;
-            Server.Currencies["currency3"] = 4;
-            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            ReturningPlayer(server => server.Currencies["currency3"] = 4);
             // The ticket refill timer shows its time in the language's format.
             Assert.Matches(@"^\d+m \d+s$", UIManager.instance.topBarScreen.ticketOverlay.ticketTimer.text);
 
@@ -248,10 +240,14 @@ namespace Game.Tests
         [Fact]
         public void J44_first_launch_plays_the_intro_then_the_locker_room() => Isolated.Run(typeof(SystemTests), nameof(Intro));
 
+        private static bool IntroShowing() => UIEvents.currScreen == UIEvents.UIScreen.Intro && SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded;
+
+        private static bool BackInLockerRoom() => !SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen;
+
         internal static void Intro()
         {
             Start.ToLockerRoom();
-            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.Intro && SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded);
+            Start.Until(IntroShowing);
             Assert.True(Server.Flags.TryGetValue("watchedIntro", out bool watched) && watched);
             StoryManager story = Object.FindObjectOfType<StoryManager>();
             Start.Frames(60);
@@ -266,20 +262,18 @@ namespace Game.Tests
                 Start.Frames(90);
                 UIManager.instance.introScreen.OnFullScreenClicked();
             }
-            Start.Until(() => !SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen);
+            Start.Until(BackInLockerRoom);
+            // Next comes the endless tutorial: its button flashes.
+            Assert.False(Backend.Services.UserService.User.tutorialModel.endlessTutorial);
+            Assert.True(UiButtonHelper.GetRegisteredButton("PlayEndlessButton").Flashing);
             NoExceptions();
         }
 
         [Fact]
         public void J44_intro_skipped_then_replayed_and_tutorial_restarted_from_the_codex() => Isolated.Run(typeof(SystemTests), nameof(IntroSkipAndCodex));
 
-        private static bool IntroShowing() => UIEvents.currScreen == UIEvents.UIScreen.Intro && SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded;
-
-        private static bool BackInLockerRoom() => !SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen;
-
         internal static void IntroSkipAndCodex()
         {
-            TraceExceptions();
             Start.ToLockerRoom();
             Start.Until(IntroShowing);
             Start.Frames(30);
@@ -308,7 +302,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J45_first_loot_crate_visit_shows_trainer_dialogue_and_blocks_buttons() => Isolated.Run(typeof(SystemTests), nameof(MenuTutorial));
+        public void J45_menu_tutorial_flashes_the_next_button_and_trainer_dialogue_blocks_the_others() => Isolated.Run(typeof(SystemTests), nameof(MenuTutorial));
 
         internal static void MenuTutorial()
         {
@@ -390,11 +384,7 @@ namespace Game.Tests
 
         internal static void Ads()
         {
-            TraceExceptions();
-            Start.Boot();
-            Server.Flags["watchedIntro"] = true;
-            Server.Currencies["currency3"] = 0;
-            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            ReturningPlayer(server => server.Currencies["currency3"] = 0);
 
             // Out of tickets, the endless button offers a video: watched to the end, it gives a ticket.
             UIManager.instance.lockerRoomScreen.OnPlayEndless();
@@ -404,7 +394,7 @@ namespace Game.Tests
             Start.Until(() => PopupShown("ID_POPUP_PURCHASE_CONFIRM_DESCRIPTION"));
 
             // The energizer video turns the energizer bonus on for its time.
-            UIManager.instance.playMenu.OnWatchEnergizerAd();
+            UIManager.instance.topBarScreen.OnWatchEnergizerAd();
             Start.Until(() => Backend.Services.BonusesService.bonuses.Any(b => b.active && b.bonus == 2));
             Assert.True(Server.EnergizerEnd > StandInServer.Instance.Now);
             NoExceptions();
@@ -413,16 +403,12 @@ namespace Game.Tests
         [Fact]
         public void J47_device_registered_for_push_and_rate_prompt_once() => Isolated.Run(typeof(SystemTests), nameof(Push));
 
-        /// <summary>Starts a player of the level who has watched the intro, and runs to the locker room.</summary>
-        private static void PlayerOfLevel(int level)
+        /// <summary>A returning player of the level (the server counts levels from 0, the game from 1).</summary>
+        private static void PlayerOfLevel(int level) => ReturningPlayer(server =>
         {
-            Start.Boot();
-            Server.Flags["watchedIntro"] = true;
-            // The server counts levels from 0, the game from 1.
-            Server.Level = level - 1;
-            Server.Xp = Server.LevelLimit(level - 1);
-            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
-        }
+            server.Level = level - 1;
+            server.Xp = server.LevelLimit(level - 1);
+        });
 
         private static int RatePrompts() => Start.Log.Count(l => l.StartsWith("[Log] Request Rate popup"));
 
@@ -468,7 +454,6 @@ namespace Game.Tests
 
         internal static void Analytics()
         {
-            TraceExceptions();
             ReturningPlayer();
             Assert.True(Recorded("game_start"));
             UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
@@ -520,7 +505,6 @@ namespace Game.Tests
 
         internal static void DebugTools()
         {
-            TraceExceptions();
             Defines.DebugMode = true;
             ReturningPlayer();
             Start.Frames(1);

@@ -189,8 +189,9 @@ namespace Player
         /// <summary>
         /// The UI scene's widgets that no other script refers to, added once the engine has wired the scene (so no
         /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
-        /// read back, the tutorial popup's two buttons, and the locker room's menu buttons, by the ids the menu tutorials flash, show and block. The
-        /// popups that show no button row have no button layout (PopupBase then skips the button handling).
+        /// read back, the tutorial popup's two buttons, and the locker room's menu buttons, by the ids the menu
+        /// tutorials flash, show and block. The popups that show no button row have no button layout (PopupBase
+        /// then skips the button handling).
         /// </summary>
         private static void UiWidgets(UIManager ui)
         {
