@@ -37,25 +37,20 @@ namespace Player
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
         public static void Register()
         {
-            // The popups that show no button row have no button layout in the UI scene (PopupBase then skips the
-            // button handling); the engine wires every reference it can, so those are emptied once the scene is up.
-            SceneManager.sceneLoaded += (scene, mode) =>
-            {
-                if (scene.name == LevelManager.UI_SCENE && PopupManager.instance != null)
-                {
-                    PopupManager popups = PopupManager.instance;
-                    foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
-                    {
-                        popup.m_buttonLayout = null;
-                    }
-                }
-            };
             // Each customization bundle holds one asset of its slot's type, whose id is its name.
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.SUIT_FOLDER, Customization<SuitCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.HEAD_FOLDER, Customization<HeadCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.EMOTE_FOLDER, Customization<EmoteCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.TRAIL_FOLDER, Customization<TrailCustomizationData>);
             BundleContent.Add(CustomizationHelper.CUSTOMIZATION_FOLDER + CustomizationHelper.PROJECTILE_FOLDER, Customization<ProjectileCustomizationData>);
+
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == LevelManager.UI_SCENE && UIManager.instance != null)
+                {
+                    UiWidgets(UIManager.instance);
+                }
+            };
 
             Engine.AddScene("Bootstrap", () =>
             {
@@ -116,6 +111,7 @@ namespace Player
                 // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
                 // The popup manager, with the streak-fail popup, and the continue-endless popup on an object of its own with its own button layout.
                 ui.popupManager = Popups(ui.transform);
+                TypedPopups(ui.popupManager);
                 ui.popupManager.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
@@ -159,6 +155,10 @@ namespace Player
                 ui.dailyBonusPopup.dailyBonusPanel.currencyOverlay = ui.topBarScreen.currencyOverlay;
                 ui.profilePanel = ProfilePanel(ui.transform);
                 ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
+                ui.settingsScreen = SettingsScreen(ui.transform);
+                // The debug panel lists its rows in a holder of its own.
+                ui.debugPanel = UiChild<DebugPanel>("debugPanel", ui.transform);
+                ui.debugPanel.rowHolder = UiChild<RectTransform>("rowHolder", ui.debugPanel.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
@@ -182,7 +182,27 @@ namespace Player
 
             Engine.AddScene(LevelManager.INTRO_SCENE, () =>
             {
-                new GameObject("StoryManager", typeof(StoryManager));
+                // The intro story: two frames, each with an image (its art is missing, so it loads blank)
+                // and one caption.
+                var story = new GameObject("StoryManager", typeof(StoryManager)).GetComponent<StoryManager>();
+                story.storyFrames = new StoryFrameBase[2];
+                for (int i = 0; i < story.storyFrames.Length; i++)
+                {
+                    var frame = new GameObject("Frame" + (i + 1), typeof(RectTransform), typeof(StoryFrameBase)).GetComponent<StoryFrameBase>();
+                    frame.transform.SetParent(story.transform, false);
+                    var image = new GameObject("Image", typeof(RectTransform), typeof(Image), typeof(StoryImageLoader)).GetComponent<StoryImageLoader>();
+                    image.transform.SetParent(frame.transform, false);
+                    image.imageId = "Image";
+                    frame.imageLoaders = new[] { image };
+                    var caption = new GameObject("Caption", typeof(RectTransform), typeof(StoryCaption)).GetComponent<StoryCaption>();
+                    caption.transform.SetParent(frame.transform, false);
+                    caption.sid = "ID_INTRO_CAPTION_" + (i + 1);
+                    frame.storyElements = new StoryElement[] { caption };
+                    frame.showWithStoryElement = true;
+                    story.storyFrames[i] = frame;
+                }
+                // The camera tuning panel of debug builds.
+                new GameObject("StoryDebugPanel", typeof(RectTransform), typeof(StoryDebugPanel));
             });
 
             Engine.AddScene(LevelManager.PROCEDURAL, () =>
@@ -479,6 +499,89 @@ namespace Player
                 all.Add(new IconData.iconInfo { imageID = country, image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
             }
             return all.ToArray();
+        }
+
+        /// <summary>
+        /// The settings screen, saved hidden, with each tab panel on an object of its own (a panel hides its
+        /// object), and the language popup in the settings tab.
+        /// </summary>
+        private static SettingsScreen SettingsScreen(Transform canvas)
+        {
+            var screen = UiChild<SettingsScreen>("settingsScreen", canvas);
+            screen.gameObject.SetActive(false);
+            screen.settingsPanel = UiChild<SettingsTabPanel>("settingsPanel", screen.transform);
+            screen.settingsPanel.languagePopup = UiChild<LanguagePopup>("languagePopup", screen.settingsPanel.transform);
+            screen.codexPanel = UiChild<CodexPanel>("codexPanel", screen.transform);
+            screen.aboutPanel = UiChild<AboutTabPanel>("aboutPanel", screen.transform);
+            screen.creditsPanel = UiChild<CreditsPanel>("creditsPanel", screen.transform);
+            screen.testPanel = UiChild<SettingsTestPanel>("testPanel", screen.transform);
+            screen.tabHolder = UiChild<TabHolder>("tabHolder", screen.transform);
+            // The settings tab's debug holder (shown in debug builds) with the ads/share/rate buttons and the popup test panel.
+            screen.settingsPanel.debugHolder = UiChild<DebugHolder>("debugHolder", screen.settingsPanel.transform).gameObject;
+            var popupTests = UiChild<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
+            popupTests.holder = UiChild<RectTransform>("popupTestButtons", popupTests.transform).gameObject;
+            return screen;
+        }
+
+        /// <summary>
+        /// The popup manager's typed popups, each on an object of its own (a popup hides its object); the
+        /// tutorial popup has an image for each tutorial type.
+        /// </summary>
+        private static void TypedPopups(PopupManager popups)
+        {
+            popups.editUserPopup = UiChild<EditUserPopup>("editUserPopup", popups.transform);
+            popups.editUserPopup.tabHolder = UiChild<TabHolder>("tabHolder", popups.editUserPopup.transform);
+            popups.editUserPopup.nameHolder = UiChild<NameSelectorHolder>("nameHolder", popups.editUserPopup.transform);
+            popups.editUserPopup.nameHolder.rowHolder = UiChild<RectTransform>("rowHolder", popups.editUserPopup.nameHolder.transform);
+            popups.pushPopup = UiChild<PushNotificationPopup>("pushPopup", popups.transform);
+            popups.redeemCodePopup = UiChild<RedeemCodePopup>("redeemCodePopup", popups.transform);
+            popups.redeemCodeRewardPopup = UiChild<RedeemCodeRewardPopup>("redeemCodeRewardPopup", popups.transform);
+            popups.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", popups.transform);
+            popups.tutorialPopup = UiChild<TutorialPopup>("tutorialPopup", popups.transform);
+            var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
+            popups.tutorialPopup.data = new TutorialPopup.TutorialPopupData[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                popups.tutorialPopup.data[i] = new TutorialPopup.TutorialPopupData
+                {
+                    type = types[i],
+                    headerSid = "ID_TUTORIAL_" + types[i].ToString().ToUpperInvariant() + "_HEADER",
+                    imagePrefab = Resources.Load<GameObject>("Tutorial/" + types[i])
+                };
+            }
+        }
+
+        /// <summary>
+        /// The UI scene's widgets that no other script refers to, added once the engine has wired the scene (so no
+        /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
+        /// read back, the tutorial popup's two buttons, and the locker room's menu buttons, by the ids the menu
+        /// tutorials flash, show and block. The popups that show no button row have no button layout (PopupBase
+        /// then skips the button handling).
+        /// </summary>
+        private static void UiWidgets(UIManager ui)
+        {
+            PopupManager popups = ui.popupManager;
+            foreach (PopupBase popup in new PopupBase[] { popups.editUserPopup, popups.redeemCodePopup, popups.redeemCodeRewardPopup, popups.streakFailPopup, popups.tutorialPopup })
+            {
+                popup.m_buttonLayout = null;
+            }
+            ui.settingsScreen.settingsPanel.gameServiceDescription = UiChild<LocalizedText>("gameServiceDescription", ui.settingsScreen.settingsPanel.transform);
+            popups.redeemCodePopup.errorMessage = UiChild<LocalizedText>("errorMessage", popups.redeemCodePopup.transform);
+            popups.redeemCodeRewardPopup.description = UiChild<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
+            popups.tutorialPopup.okButton = UiChild<TextButton>("okButton", popups.tutorialPopup.transform);
+            popups.tutorialPopup.continueButton = UiChild<TextButton>("continueButton", popups.tutorialPopup.transform);
+
+            var lockerRoomButtons = UiChild<RectTransform>("lockerRoomButtons", ui.transform);
+            foreach (string id in new[] { "PlayEndlessButton", "crewButton", "shopButton", "lootCrateButton", "customizeButton" })
+            {
+                // Made inactive, so the button has its id when it wakes and registers.
+                var go = new GameObject(id, typeof(RectTransform));
+                go.SetActive(false);
+                go.transform.SetParent(lockerRoomButtons, false);
+                go.AddComponent<Button>();
+                go.AddComponent<TextButton>().buttonID = id;
+                go.SetActive(true);
+            }
         }
 
         /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
