@@ -420,8 +420,22 @@ public class ScoreManager {
         return 0;
     }
 
+    /// <summary>
+    /// Scores an action: its value with the chain bonus plus additionalScore, times the combo multiplier for
+    /// the types that use it, goes to the type's record and the total, and the type to the history.
+    /// </summary>
     public static int AddScore(ScoreType type, int additionalScore = 0) {
-        return 0;
+        if (disableScoring)
+            return 0;
+
+        int multi;
+        ScoringData.ScoreTrackingData record;
+        int score = (GetScoreValue(type, out multi, out record) + additionalScore) * multi;
+        scoreHistory.Enqueue(type);
+        record.AddScore(score);
+        currentScoringData.totalScore += score;
+        UIEvents.InvokeScoreAddedEvent(type, score, currentScoringData.totalScore);
+        return score;
     }
 
     /// <summary>

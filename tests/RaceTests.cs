@@ -110,6 +110,8 @@ namespace Game.Tests
             Assert.Equal(3, tracked.Pickups);
             Assert.Equal(3, tracked.CoinPickups);
             Assert.Equal(250, tracked.Score);
+            Assert.Equal(3, ScoreManager.currentScoringData.pickups.count);
+            Assert.Equal(150, ScoreManager.currentScoringData.pickups.score);
             Assert.True(ScoreManager.currentScoringData.maxMultipliers.haveValue);
 
             // RACE_END carried them: 3 coins plus first place's 100, and 1% of the score as XP.
@@ -119,6 +121,34 @@ namespace Game.Tests
             Assert.Equal(2, reward.fame);
             Assert.Equal(103L, CareerRace.Server.LastRaceReward.GetLong("coins"));
             Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Score_chains_repeats_multiplies_and_caps_repeated_actions() => Isolated.Run(typeof(RaceTests), nameof(ScoreRules));
+
+        internal static void ScoreRules()
+        {
+            Start.ToLockerRoom();
+            ScoreManager.ClearScore();
+            var added = new System.Collections.Generic.List<int>();
+            UIEvents.scoreAdded += (type, score, total) => added.Add(score);
+
+            // A chain of the same action adds its bonus once per earlier repeat; six repeats in the
+            // history are allowed, the next one scores nothing.
+            for (int i = 0; i < 8; i++)
+            {
+                ScoreManager.AddScore(ScoreManager.ScoreType.Bounces);
+            }
+            Assert.Equal(new[] { 100, 125, 150, 175, 200, 225, 250, 0 }, added);
+
+            // The combo multiplier applies to actions, not to fixed values such as the start shot.
+            ScoreManager.multiplier = 2;
+            Assert.Equal(100, ScoreManager.AddScore(ScoreManager.ScoreType.ChargeShots));
+            Assert.Equal(5000, ScoreManager.AddScore(ScoreManager.ScoreType.PerfectStartShot));
+            Assert.Equal(1225 + 100 + 5000, ScoreManager.totalScore);
+
+            ScoreManager.disableScoring = true;
+            Assert.Equal(0, ScoreManager.AddScore(ScoreManager.ScoreType.Pickups));
         }
     }
 }
