@@ -22,7 +22,7 @@ namespace Game.Tests
             var pipe = new List<LoadingPipeStatus>();
             levelLoadEvent += (id, status) => { if (id == "ARN_0001") loads.Add(status); };
             loadingPipeEvent += status => pipe.Add(status);
-            long tickets = CareerRace.Server.Balance("currency3");
+            long tickets = CareerRace.Server.Balance("currency5");
             CareerRace.OpenLevels();
             CareerRace.Screen.PlayButtonClicked();
             Start.Until(() => pipe.Contains(LoadingPipeStatus.Exited), 1200);
@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.Equal("ARN_0001", session.GetString("level"));
             Assert.Equal("REGULAR", session.GetString("tier"));
             Assert.False(GameData.trainingMode);
-            Assert.Equal(tickets - 1, CareerRace.Server.Balance("currency3"));
+            Assert.Equal(tickets - 1, CareerRace.Server.Balance("currency5"));
 
             Start.Frames(5);
             Assert.False(SceneManager.GetSceneByName(LevelManager.LOCKER_ROOM).isLoaded);

@@ -37,6 +37,9 @@ namespace GameSparks.StandIn
             switch (mode)
             {
                 case "career":
+                    // A career race takes one of the (purple) race tickets the client checks before it starts.
+                    training = !Player.TryDebit("currency5", 1);
+                    break;
                 case "endless":
                     training = !Player.TryDebit("currency3", 1);
                     break;
