@@ -244,6 +244,7 @@ namespace Game.Tests
             UIManager.instance.lockerRoomScreen.OnShowLootCrate();
             Start.Until(() => UIManager.instance.lootCrateScreen.showing);
             LootCrateController crate = Ui.Field<LootCrateController>(LockerRoomManger.instance, "lootCrateController");
+            Start.Until(() => Ui.Field<LootCrateModel>(crate, "data") != null);
             LootCrateModel shown = Ui.Field<LootCrateModel>(crate, "data");
             Assert.Equal(player.Crates[0].GetString("id"), shown.id);
             Assert.Equal(LootCrateModel.Rarity.Rare, shown.rarity);
@@ -265,7 +266,7 @@ namespace Game.Tests
             crate.orbController.OrbAnimationComplete();
             EngramPanel panel = UIManager.instance.lootCrateScreen.engramPanel;
             var revealed = new System.Collections.Generic.List<LootCrateItemModel>();
-            foreach (ItemOrb orb in crate.GetComponentsInChildren<ItemOrb>().ToArray())
+            foreach (ItemOrb orb in Ui.Field<System.Collections.Generic.List<ItemOrb>>(crate.orbController, "activeOrbs").ToArray())
             {
                 orb.OnClicked();
                 Start.Until(() => panel.showing);

@@ -108,6 +108,7 @@ namespace Player
                 ui.crewScreen = CrewScreen(ui.transform);
                 ui.careerScreen = CareerScreen(ui.transform);
                 ui.resultScreen = ResultScreen(ui.transform);
+                ui.customizationScreen = CustomizationScreen(ui.transform);
                 // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
                 // The popup manager, with the streak-fail popup, and the continue-endless popup on an object of its own with its own button layout.
                 ui.popupManager = Popups(ui.transform);
@@ -301,35 +302,27 @@ namespace Player
         }
 
         /// <summary>
-        /// The loot crate: a prefab whose light is one (blank) renderer, whose button and orbs refer to the crate
-        /// itself, and whose orbs take their places at the orb controller (up to six items a crate).
+        /// The loot crate: a prefab whose button (with its collider) and orb controller are parts of its own (they refer to the crate),
+        /// whose light is its bottom glow, and whose orbs take their places at the orb controller (up to six items a crate).
         /// </summary>
         private static GameObject LootCratePrefab()
         {
-            var crate = Resources.Load<LootCrateController>("LootCrate");
+            GameObject prefab = Engine.MakePrefab("LootCrate", root =>
+            {
+                root.AddComponent<LootCrateController>();
+                new GameObject("button", typeof(BoxCollider), typeof(LootCrateButton)).transform.SetParent(root.transform, false);
+                new GameObject("orbController", typeof(OrbController)).transform.SetParent(root.transform, false);
+            });
+            var crate = prefab.GetComponent<LootCrateController>();
             crate.lightRenderers = new[] { crate.bottomGlow };
             // Its debug level object is not set in the build (set, the crate opens without the server).
             crate.TestLevelObject = null;
-            foreach (Component part in new Component[] { crate.button, crate.orbController })
-            {
-                // A blank part was given the scripts its references asked for (a crate of its own and the
-                // other parts); a part holds its own script only and shares the one crate.
-                foreach (MonoBehaviour script in part.GetComponents<MonoBehaviour>())
-                {
-                    if (script != part)
-                    {
-                        UnityEngine.Object.DestroyImmediate(script);
-                    }
-                }
-            }
-            crate.button.lootCrateController = crate;
-            crate.orbController.lootcrateController = crate;
             crate.orbController.orbHolders = new Transform[6];
             for (int i = 0; i < crate.orbController.orbHolders.Length; i++)
             {
                 crate.orbController.orbHolders[i] = crate.orbController.transform;
             }
-            return crate.gameObject;
+            return prefab;
         }
 
         /// <summary>The row of a crew mission: a blank prefab whose reward icons are prefabs with parts of their own.</summary>
@@ -665,6 +658,32 @@ namespace Player
                 screen.bottomBar.crewButtons[i] = UiChild<CrewMemberButton>(buttons[i] + "Button", screen.bottomBar.transform);
                 screen.bottomBar.crewButtons[i].member = buttons[i];
             }
+            return screen;
+        }
+
+        /// <summary>
+        /// The customization screen, saved hidden: its bottom bar holds a tab for each item type, told apart by the
+        /// name of its icon; it opens on the suits.
+        /// </summary>
+        private static CustomizationScreen CustomizationScreen(Transform canvas)
+        {
+            var screen = UiChild<CustomizationScreen>("customizationScreen", canvas);
+            screen.gameObject.SetActive(false);
+            screen.bottomBar = UiChild<CustomizationBottomBar>("bottomBar", screen.transform);
+            var types = new[] { Backend.Model.Inventory.InventoryItem.ItemTypes.Suit, Backend.Model.Inventory.InventoryItem.ItemTypes.Ball, Backend.Model.Inventory.InventoryItem.ItemTypes.Trail, Backend.Model.Inventory.InventoryItem.ItemTypes.Emote };
+            var icons = new[] { "Suit", "Ball", "Trail", "Emotes" };
+            for (int i = 0; i < types.Length; i++)
+            {
+                var tab = UiChild<CustomizationBarButton>(icons[i] + "Tab", screen.bottomBar.transform);
+                tab.type = types[i];
+                tab.bottomBar = screen.bottomBar;
+                tab.selection = UiChild<Image>("selection", tab.transform);
+                tab.iconImage = UiChild<Image>("icon", tab.transform);
+                tab.iconImage.sprite = BlankSprite();
+                tab.iconImage.sprite.name = icons[i];
+                tab.button = UiChild<UIButtonBase>("button", tab.transform);
+            }
+            screen.bottomBar.initialPanelOpen = screen.bottomBar.GetComponentInChildren<CustomizationBarButton>();
             return screen;
         }
 
