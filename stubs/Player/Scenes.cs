@@ -149,9 +149,6 @@ namespace Player
                     }
                 }
                 ui.shopPanel = ShopPanel(ui.transform);
-                // The crate screen with its reward panel (an object of its own, which hides itself between rewards).
-                ui.lootCrateScreen = UiChild<LootCrateScreen>("lootCrateScreen", ui.transform);
-                ui.lootCrateScreen.engramPanel = UiChild<EngramPanel>("engramPanel", ui.lootCrateScreen.transform);
                 ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
                 ui.dailyBonusPopup.dailyBonusPanel.currencyOverlay = ui.topBarScreen.currencyOverlay;
                 ui.profilePanel = ProfilePanel(ui.transform);
@@ -174,8 +171,7 @@ namespace Player
                 // It is the main camera while the race camera is off (the loot crate takes Camera.main).
                 lockerRoom.lockerRoomCamera.tag = "MainCamera";
                 lockerRoom.lootCratePrefab = LootCratePrefab();
-                // The room (where the crate stands) and the share backdrop are objects of their own.
-                lockerRoom.lockerRoomHolder = new GameObject("lockerRoomHolder");
+                // The share backdrop is saved hidden.
                 lockerRoom.shareBackground = new GameObject("shareBackground", typeof(MeshRenderer));
                 lockerRoom.shareBackground.SetActive(false);
                 lockerRoom.crewMemberHolder = CrewMemberHolder();
@@ -250,12 +246,8 @@ namespace Player
         {
             var shop = UiChild<ShopPanel>("shopPanel", canvas);
             shop.offersPanel = UiChild<OffersPanel>("offersPanel", shop.transform);
-            shop.offersPanel.storePrefabHC = Prefab("ShopItemOffer");
             shop.currencyPanel = UiChild<CurrencyPanel>("currencyPanel", shop.transform);
-            shop.currencyPanel.storePrefabHC = Prefab("ShopItemHardCurrency");
-            shop.currencyPanel.storePrefabSC = Prefab("ShopItemSoftCurrency");
             shop.ticketsPanel = UiChild<LiveTicketsPanel>("ticketsPanel", shop.transform);
-            shop.ticketsPanel.storePrefabHC = Prefab("ShopItemLiveTickets");
             shop.lootPanel = UiChild<LootBoxPanel>("lootPanel", shop.transform);
             var rarities = new[] { Backend.Model.Inventory.InventoryItem.ItemRarities.Common, Backend.Model.Inventory.InventoryItem.ItemRarities.Rare, Backend.Model.Inventory.InventoryItem.ItemRarities.Epic };
             shop.lootPanel.loot = new ShopItemLoot[rarities.Length];
@@ -286,24 +278,10 @@ namespace Player
             return holder;
         }
 
-        /// <summary>A prefab a scene refers to: its art is missing, so it is blank (it gives any component asked of it).</summary>
-        private static GameObject Prefab(string name)
-        {
-            return Resources.Load<GameObject>(name);
-        }
-
         /// <summary>
-        /// A prefab holding the script, with its parts as objects of their own (a crate or booster icon copies its
-        /// level mark into its level holder, so the two must not be the icon's own object).
-        /// </summary>
-        private static GameObject Prefab<T>() where T : Component
-        {
-            return Resources.Load<T>(typeof(T).Name).gameObject;
-        }
-
-        /// <summary>
-        /// The loot crate: a prefab whose button (with its collider) and orb controller are parts of its own (they refer to the crate),
-        /// whose light is its bottom glow, and whose orbs take their places at the orb controller (up to six items a crate).
+        /// The loot crate: a prefab whose button (with its collider) and orb controller are parts of its own (they
+        /// refer to the crate), whose light is its bottom glow, and whose orbs take their places at the orb controller
+        /// (up to six items a crate).
         /// </summary>
         private static GameObject LootCratePrefab()
         {
@@ -322,16 +300,6 @@ namespace Player
             {
                 crate.orbController.orbHolders[i] = crate.orbController.transform;
             }
-            return prefab;
-        }
-
-        /// <summary>The row of a crew mission: a blank prefab whose reward icons are prefabs with parts of their own.</summary>
-        private static GameObject MissionRowPrefab()
-        {
-            GameObject prefab = Prefab("SendCrewOnMissionRow");
-            var row = prefab.GetComponent<SendCrewOnMissionRow>();
-            row.lootRewardPrefab = Prefab<LootRewardIcon>();
-            row.boostRewardPrefab = Prefab<BoostRewardIcon>();
             return prefab;
         }
 
@@ -630,16 +598,6 @@ namespace Player
         {
             var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
-            screen.sendOnMissionPanel = UiChild<SendCrewOnMissionPanel>("sendOnMissionPanel", screen.transform);
-            screen.sendOnMissionPanel.rowPrefab = MissionRowPrefab();
-            screen.awayOnMissionPanel = UiChild<AwayOnMissionPanel>("awayOnMissionPanel", screen.transform);
-            screen.awayOnMissionPanel.lootRewardsPrefab = Prefab<LootRewardIcon>();
-            screen.awayOnMissionPanel.trainerSkillLevelPrefab = Prefab("SkillBar");
-            screen.awayOnMissionPanel.trainerPUCountPrefab = Prefab("PickupRewardHolder");
-            screen.awayOnMissionPanel.boostRewardsPrefab = Prefab<BoostRewardIcon>();
-            screen.missionRewardPanel = UiChild<MissionRewardPanel>("missionRewardPanel", screen.transform);
-            screen.shuttlePanel = UiChild<ShuttlePanel>("shuttlePanel", screen.transform);
-            screen.shuttlePanel.shuttleMissionPrefab = Prefab("ShuttleMission");
             var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
             screen.crewStyleData = new CrewStyleData[members.Length];
             for (int i = 0; i < members.Length; i++)
@@ -663,7 +621,7 @@ namespace Player
 
         /// <summary>
         /// The customization screen, saved hidden: its bottom bar holds a tab for each item type, told apart by the
-        /// name of its icon; it opens on the suits.
+        /// name of its icon, each with its own highlight and button; it opens on the first (suits).
         /// </summary>
         private static CustomizationScreen CustomizationScreen(Transform canvas)
         {
@@ -676,14 +634,12 @@ namespace Player
             {
                 var tab = UiChild<CustomizationBarButton>(icons[i] + "Tab", screen.bottomBar.transform);
                 tab.type = types[i];
-                tab.bottomBar = screen.bottomBar;
                 tab.selection = UiChild<Image>("selection", tab.transform);
                 tab.iconImage = UiChild<Image>("icon", tab.transform);
                 tab.iconImage.sprite = BlankSprite();
                 tab.iconImage.sprite.name = icons[i];
                 tab.button = UiChild<UIButtonBase>("button", tab.transform);
             }
-            screen.bottomBar.initialPanelOpen = screen.bottomBar.GetComponentInChildren<CustomizationBarButton>();
             return screen;
         }
 
