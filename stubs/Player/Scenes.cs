@@ -108,6 +108,7 @@ namespace Player
                 ui.crewScreen = CrewScreen(ui.transform);
                 ui.careerScreen = CareerScreen(ui.transform);
                 ui.resultScreen = ResultScreen(ui.transform);
+                ui.customizationScreen = CustomizationScreen(ui.transform);
                 // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
                 // The popup manager, with the streak-fail popup, and the continue-endless popup on an object of its own with its own button layout.
                 ui.popupManager = Popups(ui.transform);
@@ -148,9 +149,6 @@ namespace Player
                     }
                 }
                 ui.shopPanel = ShopPanel(ui.transform);
-                // The crate screen with its reward panel (an object of its own, which hides itself between rewards).
-                ui.lootCrateScreen = UiChild<LootCrateScreen>("lootCrateScreen", ui.transform);
-                ui.lootCrateScreen.engramPanel = UiChild<EngramPanel>("engramPanel", ui.lootCrateScreen.transform);
                 ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
                 ui.dailyBonusPopup.dailyBonusPanel.currencyOverlay = ui.topBarScreen.currencyOverlay;
                 ui.profilePanel = ProfilePanel(ui.transform);
@@ -173,8 +171,7 @@ namespace Player
                 // It is the main camera while the race camera is off (the loot crate takes Camera.main).
                 lockerRoom.lockerRoomCamera.tag = "MainCamera";
                 lockerRoom.lootCratePrefab = LootCratePrefab();
-                // The room (where the crate stands) and the share backdrop are objects of their own.
-                lockerRoom.lockerRoomHolder = new GameObject("lockerRoomHolder");
+                // The share backdrop is saved hidden.
                 lockerRoom.shareBackground = new GameObject("shareBackground", typeof(MeshRenderer));
                 lockerRoom.shareBackground.SetActive(false);
                 lockerRoom.crewMemberHolder = CrewMemberHolder();
@@ -249,12 +246,8 @@ namespace Player
         {
             var shop = UiChild<ShopPanel>("shopPanel", canvas);
             shop.offersPanel = UiChild<OffersPanel>("offersPanel", shop.transform);
-            shop.offersPanel.storePrefabHC = Prefab("ShopItemOffer");
             shop.currencyPanel = UiChild<CurrencyPanel>("currencyPanel", shop.transform);
-            shop.currencyPanel.storePrefabHC = Prefab("ShopItemHardCurrency");
-            shop.currencyPanel.storePrefabSC = Prefab("ShopItemSoftCurrency");
             shop.ticketsPanel = UiChild<LiveTicketsPanel>("ticketsPanel", shop.transform);
-            shop.ticketsPanel.storePrefabHC = Prefab("ShopItemLiveTickets");
             shop.lootPanel = UiChild<LootBoxPanel>("lootPanel", shop.transform);
             var rarities = new[] { Backend.Model.Inventory.InventoryItem.ItemRarities.Common, Backend.Model.Inventory.InventoryItem.ItemRarities.Rare, Backend.Model.Inventory.InventoryItem.ItemRarities.Epic };
             shop.lootPanel.loot = new ShopItemLoot[rarities.Length];
@@ -285,60 +278,28 @@ namespace Player
             return holder;
         }
 
-        /// <summary>A prefab a scene refers to: its art is missing, so it is blank (it gives any component asked of it).</summary>
-        private static GameObject Prefab(string name)
-        {
-            return Resources.Load<GameObject>(name);
-        }
-
         /// <summary>
-        /// A prefab holding the script, with its parts as objects of their own (a crate or booster icon copies its
-        /// level mark into its level holder, so the two must not be the icon's own object).
-        /// </summary>
-        private static GameObject Prefab<T>() where T : Component
-        {
-            return Resources.Load<T>(typeof(T).Name).gameObject;
-        }
-
-        /// <summary>
-        /// The loot crate: a prefab whose light is one (blank) renderer, whose button and orbs refer to the crate
-        /// itself, and whose orbs take their places at the orb controller (up to six items a crate).
+        /// The loot crate: a prefab whose button (with its collider) and orb controller are parts of its own (they
+        /// refer to the crate), whose light is its bottom glow, and whose orbs take their places at the orb controller
+        /// (up to six items a crate).
         /// </summary>
         private static GameObject LootCratePrefab()
         {
-            var crate = Resources.Load<LootCrateController>("LootCrate");
+            GameObject prefab = Engine.MakePrefab("LootCrate", root =>
+            {
+                root.AddComponent<LootCrateController>();
+                new GameObject("button", typeof(BoxCollider), typeof(LootCrateButton)).transform.SetParent(root.transform, false);
+                new GameObject("orbController", typeof(OrbController)).transform.SetParent(root.transform, false);
+            });
+            var crate = prefab.GetComponent<LootCrateController>();
             crate.lightRenderers = new[] { crate.bottomGlow };
             // Its debug level object is not set in the build (set, the crate opens without the server).
             crate.TestLevelObject = null;
-            foreach (Component part in new Component[] { crate.button, crate.orbController })
-            {
-                // A blank part was given the scripts its references asked for (a crate of its own and the
-                // other parts); a part holds its own script only and shares the one crate.
-                foreach (MonoBehaviour script in part.GetComponents<MonoBehaviour>())
-                {
-                    if (script != part)
-                    {
-                        UnityEngine.Object.DestroyImmediate(script);
-                    }
-                }
-            }
-            crate.button.lootCrateController = crate;
-            crate.orbController.lootcrateController = crate;
             crate.orbController.orbHolders = new Transform[6];
             for (int i = 0; i < crate.orbController.orbHolders.Length; i++)
             {
                 crate.orbController.orbHolders[i] = crate.orbController.transform;
             }
-            return crate.gameObject;
-        }
-
-        /// <summary>The row of a crew mission: a blank prefab whose reward icons are prefabs with parts of their own.</summary>
-        private static GameObject MissionRowPrefab()
-        {
-            GameObject prefab = Prefab("SendCrewOnMissionRow");
-            var row = prefab.GetComponent<SendCrewOnMissionRow>();
-            row.lootRewardPrefab = Prefab<LootRewardIcon>();
-            row.boostRewardPrefab = Prefab<BoostRewardIcon>();
             return prefab;
         }
 
@@ -637,16 +598,6 @@ namespace Player
         {
             var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
-            screen.sendOnMissionPanel = UiChild<SendCrewOnMissionPanel>("sendOnMissionPanel", screen.transform);
-            screen.sendOnMissionPanel.rowPrefab = MissionRowPrefab();
-            screen.awayOnMissionPanel = UiChild<AwayOnMissionPanel>("awayOnMissionPanel", screen.transform);
-            screen.awayOnMissionPanel.lootRewardsPrefab = Prefab<LootRewardIcon>();
-            screen.awayOnMissionPanel.trainerSkillLevelPrefab = Prefab("SkillBar");
-            screen.awayOnMissionPanel.trainerPUCountPrefab = Prefab("PickupRewardHolder");
-            screen.awayOnMissionPanel.boostRewardsPrefab = Prefab<BoostRewardIcon>();
-            screen.missionRewardPanel = UiChild<MissionRewardPanel>("missionRewardPanel", screen.transform);
-            screen.shuttlePanel = UiChild<ShuttlePanel>("shuttlePanel", screen.transform);
-            screen.shuttlePanel.shuttleMissionPrefab = Prefab("ShuttleMission");
             var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
             screen.crewStyleData = new CrewStyleData[members.Length];
             for (int i = 0; i < members.Length; i++)
@@ -664,6 +615,30 @@ namespace Player
             {
                 screen.bottomBar.crewButtons[i] = UiChild<CrewMemberButton>(buttons[i] + "Button", screen.bottomBar.transform);
                 screen.bottomBar.crewButtons[i].member = buttons[i];
+            }
+            return screen;
+        }
+
+        /// <summary>
+        /// The customization screen, saved hidden: its bottom bar holds a tab for each item type, told apart by the
+        /// name of its icon, each with its own highlight and button; it opens on the first (suits).
+        /// </summary>
+        private static CustomizationScreen CustomizationScreen(Transform canvas)
+        {
+            var screen = UiChild<CustomizationScreen>("customizationScreen", canvas);
+            screen.gameObject.SetActive(false);
+            screen.bottomBar = UiChild<CustomizationBottomBar>("bottomBar", screen.transform);
+            var types = new[] { Backend.Model.Inventory.InventoryItem.ItemTypes.Suit, Backend.Model.Inventory.InventoryItem.ItemTypes.Ball, Backend.Model.Inventory.InventoryItem.ItemTypes.Trail, Backend.Model.Inventory.InventoryItem.ItemTypes.Emote };
+            var icons = new[] { "Suit", "Ball", "Trail", "Emotes" };
+            for (int i = 0; i < types.Length; i++)
+            {
+                var tab = UiChild<CustomizationBarButton>(icons[i] + "Tab", screen.bottomBar.transform);
+                tab.type = types[i];
+                tab.selection = UiChild<Image>("selection", tab.transform);
+                tab.iconImage = UiChild<Image>("icon", tab.transform);
+                tab.iconImage.sprite = BlankSprite();
+                tab.iconImage.sprite.name = icons[i];
+                tab.button = UiChild<UIButtonBase>("button", tab.transform);
             }
             return screen;
         }
