@@ -113,6 +113,8 @@ namespace Player
                 ui.popupManager = Popups(ui.transform);
                 TypedPopups(ui.popupManager);
                 ui.popupManager.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", ui.popupManager.transform);
+                // Its cost label is apart from its streak label (a LocalizedText is a Text too).
+                ui.popupManager.streakFailPopup.costLabel = UiChild<Text>("costLabel", ui.popupManager.streakFailPopup.transform);
                 ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
                 ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
                 // The endless missions panel: a row for each of the three missions of a tier.
@@ -123,9 +125,10 @@ namespace Player
                 {
                     ui.endlessMissionsPanel.missionsHolder.rows[i] = UiChild<EndlessMissionRow>("row" + (i + 1), ui.endlessMissionsPanel.missionsHolder.transform);
                 }
-                // The top bar's endless stats open that panel.
-                ui.topBarScreen = TopBar(ui.transform);
-                ui.topBarScreen.endlessStatsHolder.endlessMissionsPanel = ui.endlessMissionsPanel;
+                // The top bar's currency display, which the daily bonus panels count down and up too.
+                ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
+                ui.topBarScreen.currencyOverlay = UiChild<CurrencyOverlay>("currencyOverlay", ui.topBarScreen.transform);
+                ui.profilePanel = ProfilePanel(ui.transform);
                 // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
                 ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
                 ui.tournamentScreen.bottomBar = UiChild<TournamentBottomBar>("bottomBar", ui.tournamentScreen.transform);
@@ -151,9 +154,6 @@ namespace Player
                 // The crate screen with its reward panel (an object of its own, which hides itself between rewards).
                 ui.lootCrateScreen = UiChild<LootCrateScreen>("lootCrateScreen", ui.transform);
                 ui.lootCrateScreen.engramPanel = UiChild<EngramPanel>("engramPanel", ui.lootCrateScreen.transform);
-                ui.dailyBonusPopup = DailyBonusPopup(ui.transform);
-                ui.dailyBonusPopup.dailyBonusPanel.currencyOverlay = ui.topBarScreen.currencyOverlay;
-                ui.profilePanel = ProfilePanel(ui.transform);
                 ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
                 ui.settingsScreen = SettingsScreen(ui.transform);
                 // The debug panel lists its rows in a holder of its own.
@@ -355,63 +355,20 @@ namespace Player
             return data;
         }
 
-        /// <summary>The top bar: its currency, ticket and level overlays, its endless stats and its energizer button are objects of their own.</summary>
-        private static MenuTopBarScreen TopBar(Transform canvas)
-        {
-            var topBar = UiChild<MenuTopBarScreen>("topBarScreen", canvas);
-            topBar.currencyOverlay = UiChild<CurrencyOverlay>("currencyOverlay", topBar.transform);
-            topBar.ticketOverlay = UiChild<TicketOverlay>("ticketOverlay", topBar.transform);
-            topBar.levelbarOverlay = UiChild<LevelBarOverlay>("levelbarOverlay", topBar.transform);
-            topBar.endlessStatsHolder = UiChild<EndlessStatsHolder>("endlessStatsHolder", topBar.transform);
-            topBar.energizerButton = UiChild<TextButton>("energizerButton", topBar.transform);
-            return topBar;
-        }
-
-        /// <summary>The daily bonus popup: its panel's two card lists, claim background and card prefab are objects of their own.</summary>
-        private static DailyBonusPopup DailyBonusPopup(Transform canvas)
-        {
-            var popup = UiChild<DailyBonusPopup>("dailyBonusPopup", canvas);
-            popup.dailyBonusPanel = DailyBonusPanel(popup.transform);
-            popup.dailyBonusPanel.holder = popup;
-            return popup;
-        }
-
-        private static DailyBonusPanel DailyBonusPanel(Transform parent)
-        {
-            var panel = UiChild<DailyBonusPanel>("dailyBonusPanel", parent);
-            panel.dailyBonusesDaysList = UiChild("dailyBonusesDaysList", panel.transform);
-            panel.dailyBonusesStreakList = UiChild("dailyBonusesStreakList", panel.transform);
-            panel.claimBackground = UiChild("claimBackground", panel.transform);
-            panel.dailyBonusPrefab = BlankPrefab("dailyBonusPrefab");
-            return panel;
-        }
-
-        /// <summary>The profile panel: its tab bar and its pages (profile, inbox with two tabs, achievements with the daily bonus track) are objects of their own.</summary>
+        /// <summary>The profile panel: the lists of its inbox and achievements pages each have their own content (list views share one otherwise).</summary>
         private static ProfilePanel ProfilePanel(Transform canvas)
         {
             var panel = UiChild<ProfilePanel>("profilePanel", canvas);
-            panel.tabHolder = UiChild<TabHolder>("tabHolder", panel.transform);
-            panel.profileHolder = ProfileHolder(panel.transform);
-            panel.profileHolder.profilePanel = panel;
-
             var inbox = UiChild<InboxScreen>("inboxScreen", panel.transform);
-            inbox.profilePanel = panel;
-            inbox.tabHolder = UiChild<TabHolder>("tabHolder", inbox.transform);
             inbox.inboxPanel = UiChild<InboxPanel>("inboxPanel", inbox.transform);
-            inbox.inboxPanel.inboxScreen = inbox;
             ListOf(inbox.inboxPanel.adapterParams, inbox.inboxPanel.transform, out inbox.inboxPanel.adapterParams.rowPrefab);
             inbox.messagesPanel = UiChild<MessagesPanel>("messagesPanel", inbox.transform);
-            inbox.messagesPanel.inboxScreen = inbox;
             ListOf(inbox.messagesPanel.adapterParams, inbox.messagesPanel.transform, out inbox.messagesPanel.adapterParams.rowPrefab);
             panel.inboxScreen = inbox;
 
             var missions = UiChild<MissionsHolder>("missionsHolder", panel.transform);
-            missions.profilePanel = panel;
-            missions.tabHolder = UiChild<TabHolder>("tabHolder", missions.transform);
             missions.achievementsPanel = UiChild<AchievementsPanel>("achievementsPanel", missions.transform);
             ListOf(missions.achievementsPanel.adapterParams, missions.achievementsPanel.transform, out missions.achievementsPanel.adapterParams.rowPrefab);
-            missions.dailyBonusPanel = DailyBonusPanel(missions.transform);
-            missions.dailyBonusPanel.isInProfile = true;
             panel.missionsHolder = missions;
             return panel;
         }
@@ -431,39 +388,20 @@ namespace Player
             rowPrefab = BlankPrefab("rowPrefab").GetComponent<RectTransform>();
         }
 
-        /// <summary>
-        /// The popup manager: the level-up popup (its bar with its callout, its reward list, its row and button prefabs)
-        /// and the edit user popup (its tabs and its name and flag pages with their lists) are objects of their own.
-        /// </summary>
+        /// <summary>The popup manager, with the level-up popup and its own button layout (popups share one otherwise).</summary>
         private static PopupManager Popups(Transform canvas)
         {
             var popups = UiChild<PopupManager>("popupManager", canvas);
 
             var levelUp = UiChild<LevelUpPopup>("levelUpPopup", popups.transform);
-            levelUp.bar = UiChild<LevelUpPupBar>("bar", levelUp.transform);
-            levelUp.bar.levelUpPopup = levelUp;
-            levelUp.bar.calloutHolder = UiChild<CalloutHolder>("calloutHolder", levelUp.bar.transform);
-            levelUp.rewardList = (RectTransform)UiChild("rewardList", levelUp.transform).transform;
-            levelUp.rewardRowPrefab = BlankPrefab("rewardRowPrefab");
             levelUp.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", levelUp.transform);
-            levelUp.m_buttonLayout.popupButtonPrefab = BlankPrefab("popupButtonPrefab");
-            levelUp.m_buttonLayout.hSpacedPopupButtonPrefab = BlankPrefab("hSpacedPopupButtonPrefab");
             popups.levelUpPopup = levelUp;
-
-            var editUser = UiChild<EditUserPopup>("editUserPopup", popups.transform);
-            editUser.tabHolder = UiChild<TabHolder>("tabHolder", editUser.transform);
-            editUser.nameHolder = UiChild<NameSelectorHolder>("nameHolder", editUser.transform);
-            editUser.nameHolder.rowHolder = (RectTransform)UiChild("rowHolder", editUser.nameHolder.transform).transform;
-            editUser.flagsHolder = UiChild<FlagSelectorHolder>("flagsHolder", editUser.transform);
-            editUser.flagsHolder.flagHolder = (RectTransform)UiChild("flagHolder", editUser.flagsHolder.transform).transform;
-            popups.editUserPopup = editUser;
             return popups;
         }
 
-        /// <summary>The profile page: each of its labels and pictures is an object of its own.</summary>
-        private static ProfileHolder ProfileHolder(Transform parent)
+        /// <summary>The profile page: each of its labels and pictures is an object of its own (a script's references of one type share one child otherwise).</summary>
+        private static void ProfileHolder(ProfileHolder holder)
         {
-            var holder = UiChild<ProfileHolder>("profileHolder", parent);
             Transform t = holder.transform;
             holder.playerImage = UiChild<Image>("playerImage", t);
             holder.playerFlag = UiChild<Image>("playerFlag", t);
@@ -479,7 +417,6 @@ namespace Player
             holder.topDivisionLabel = UiChild<LocalizedText>("topDivisionLabel", t);
             holder.achievementsLabel = UiChild<LocalizedText>("achievementsLabel", t);
             holder.crewMissionsLabel = UiChild<LocalizedText>("crewMissionsLabel", t);
-            return holder;
         }
 
         /// <summary>A UI object of a scene, under the parent.</summary>
@@ -515,7 +452,6 @@ namespace Player
             screen.aboutPanel = UiChild<AboutTabPanel>("aboutPanel", screen.transform);
             screen.creditsPanel = UiChild<CreditsPanel>("creditsPanel", screen.transform);
             screen.testPanel = UiChild<SettingsTestPanel>("testPanel", screen.transform);
-            screen.tabHolder = UiChild<TabHolder>("tabHolder", screen.transform);
             // The settings tab's debug holder (shown in debug builds) with the ads/share/rate buttons and the popup test panel.
             screen.settingsPanel.debugHolder = UiChild<DebugHolder>("debugHolder", screen.settingsPanel.transform).gameObject;
             var popupTests = UiChild<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
@@ -529,14 +465,9 @@ namespace Player
         /// </summary>
         private static void TypedPopups(PopupManager popups)
         {
-            popups.editUserPopup = UiChild<EditUserPopup>("editUserPopup", popups.transform);
-            popups.editUserPopup.tabHolder = UiChild<TabHolder>("tabHolder", popups.editUserPopup.transform);
-            popups.editUserPopup.nameHolder = UiChild<NameSelectorHolder>("nameHolder", popups.editUserPopup.transform);
-            popups.editUserPopup.nameHolder.rowHolder = UiChild<RectTransform>("rowHolder", popups.editUserPopup.nameHolder.transform);
             popups.pushPopup = UiChild<PushNotificationPopup>("pushPopup", popups.transform);
             popups.redeemCodePopup = UiChild<RedeemCodePopup>("redeemCodePopup", popups.transform);
             popups.redeemCodeRewardPopup = UiChild<RedeemCodeRewardPopup>("redeemCodeRewardPopup", popups.transform);
-            popups.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", popups.transform);
             popups.tutorialPopup = UiChild<TutorialPopup>("tutorialPopup", popups.transform);
             var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
             popups.tutorialPopup.data = new TutorialPopup.TutorialPopupData[types.Length];
@@ -554,7 +485,8 @@ namespace Player
         /// <summary>
         /// The UI scene's widgets that no other script refers to, added once the engine has wired the scene (so no
         /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
-        /// read back, the tutorial popup's two buttons, and the locker room's menu buttons, by the ids the menu
+        /// read back, the tutorial popup's two buttons, the profile page's labels (and the profile's daily bonus
+        /// track, which only shows), and the locker room's menu buttons, by the ids the menu
         /// tutorials flash, show and block. The popups that show no button row have no button layout (PopupBase
         /// then skips the button handling).
         /// </summary>
@@ -570,6 +502,8 @@ namespace Player
             popups.redeemCodeRewardPopup.description = UiChild<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
             popups.tutorialPopup.okButton = UiChild<TextButton>("okButton", popups.tutorialPopup.transform);
             popups.tutorialPopup.continueButton = UiChild<TextButton>("continueButton", popups.tutorialPopup.transform);
+            ProfileHolder(ui.profilePanel.profileHolder);
+            ui.profilePanel.missionsHolder.dailyBonusPanel.isInProfile = true;
 
             var lockerRoomButtons = UiChild<RectTransform>("lockerRoomButtons", ui.transform);
             foreach (string id in new[] { "PlayEndlessButton", "crewButton", "shopButton", "lootCrateButton", "customizeButton" })
