@@ -201,6 +201,8 @@ namespace Player
                     frame.showWithStoryElement = true;
                     story.storyFrames[i] = frame;
                 }
+                // The story camera the story moves and the camera tuning panel of debug builds tunes.
+                new GameObject("StoryCamera", typeof(StoryCamera));
                 // The camera tuning panel of debug builds.
                 new GameObject("StoryDebugPanel", typeof(RectTransform), typeof(StoryDebugPanel));
             });
