@@ -504,41 +504,28 @@ namespace Player
         }
 
         /// <summary>
-        /// The settings screen, saved hidden, with each tab panel on an object of its own (a panel hides its
-        /// object), and the language popup in the settings tab.
+        /// The settings screen, saved hidden, with its own tab bar (a tab holder is found by type otherwise); its
+        /// settings tab holds the debug holder (shown in debug builds) with the ads/share/rate buttons and the popup
+        /// test panel.
         /// </summary>
         private static SettingsScreen SettingsScreen(Transform canvas)
         {
             var screen = UiChild<SettingsScreen>("settingsScreen", canvas);
             screen.gameObject.SetActive(false);
             screen.settingsPanel = UiChild<SettingsTabPanel>("settingsPanel", screen.transform);
-            screen.settingsPanel.languagePopup = UiChild<LanguagePopup>("languagePopup", screen.settingsPanel.transform);
-            screen.codexPanel = UiChild<CodexPanel>("codexPanel", screen.transform);
-            screen.aboutPanel = UiChild<AboutTabPanel>("aboutPanel", screen.transform);
-            screen.creditsPanel = UiChild<CreditsPanel>("creditsPanel", screen.transform);
-            screen.testPanel = UiChild<SettingsTestPanel>("testPanel", screen.transform);
             screen.tabHolder = UiChild<TabHolder>("tabHolder", screen.transform);
-            // The settings tab's debug holder (shown in debug builds) with the ads/share/rate buttons and the popup test panel.
             screen.settingsPanel.debugHolder = UiChild<DebugHolder>("debugHolder", screen.settingsPanel.transform).gameObject;
-            var popupTests = UiChild<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
-            popupTests.holder = UiChild<RectTransform>("popupTestButtons", popupTests.transform).gameObject;
+            UiChild<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
             return screen;
         }
 
-        /// <summary>
-        /// The popup manager's typed popups, each on an object of its own (a popup hides its object); the
-        /// tutorial popup has an image for each tutorial type.
-        /// </summary>
+        /// <summary>The popup manager's edit user popup, and its tutorial popup with an image for each tutorial type.</summary>
         private static void TypedPopups(PopupManager popups)
         {
             popups.editUserPopup = UiChild<EditUserPopup>("editUserPopup", popups.transform);
             popups.editUserPopup.tabHolder = UiChild<TabHolder>("tabHolder", popups.editUserPopup.transform);
             popups.editUserPopup.nameHolder = UiChild<NameSelectorHolder>("nameHolder", popups.editUserPopup.transform);
             popups.editUserPopup.nameHolder.rowHolder = UiChild<RectTransform>("rowHolder", popups.editUserPopup.nameHolder.transform);
-            popups.pushPopup = UiChild<PushNotificationPopup>("pushPopup", popups.transform);
-            popups.redeemCodePopup = UiChild<RedeemCodePopup>("redeemCodePopup", popups.transform);
-            popups.redeemCodeRewardPopup = UiChild<RedeemCodeRewardPopup>("redeemCodeRewardPopup", popups.transform);
-            popups.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", popups.transform);
             popups.tutorialPopup = UiChild<TutorialPopup>("tutorialPopup", popups.transform);
             var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
             popups.tutorialPopup.data = new TutorialPopup.TutorialPopupData[types.Length];
