@@ -140,6 +140,12 @@ namespace Player
                 bonusRow.speedHolder = UiChild<SpeedHolder>("speedHolder", bonusRow.transform);
                 bonusRow.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
                 ui.tournamentScreen.bonusPopup.adapterParams.rowPrefab = (RectTransform)bonusRow.transform;
+                ui.shopPanel = ShopPanel(ui.transform);
+                ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
+                ui.settingsScreen = SettingsScreen(ui.transform);
+                // The debug panel lists its rows in a holder of its own.
+                ui.debugPanel = UiChild<DebugPanel>("debugPanel", ui.transform);
+                ui.debugPanel.rowHolder = UiChild<RectTransform>("rowHolder", ui.debugPanel.transform);
                 // The other screens: each an object of its own under the canvas, saved hidden (UIManager shows them).
                 foreach (FieldInfo field in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
@@ -151,12 +157,6 @@ namespace Player
                         field.SetValue(ui, screen.GetComponent(field.FieldType));
                     }
                 }
-                ui.shopPanel = ShopPanel(ui.transform);
-                ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
-                ui.settingsScreen = SettingsScreen(ui.transform);
-                // The debug panel lists its rows in a holder of its own.
-                ui.debugPanel = UiChild<DebugPanel>("debugPanel", ui.transform);
-                ui.debugPanel.rowHolder = UiChild<RectTransform>("rowHolder", ui.debugPanel.transform);
             });
 
             Engine.AddScene(LevelManager.LOCKER_ROOM, () =>
