@@ -471,7 +471,7 @@ namespace UnityEngine.Host
                         }
                         continue;
                     }
-                    Object placeholder = Placeholder(type, f, owner, shared, scene);
+                    Object placeholder = Placeholder(type, f, target, owner, shared, scene);
                     if (placeholder == null)
                     {
                         continue;
@@ -500,10 +500,10 @@ namespace UnityEngine.Host
         }
 
         /// <summary>
-        /// The blank a field gets: one per field within a scene (art one per type), so the objects a scene
-        /// shares between its scripts stay apart from those it does not.
+        /// The blank a field gets: one per field of a kind of script within a scene (art one per type), so the
+        /// objects a scene shares between its scripts stay apart from those it does not.
         /// </summary>
-        private static Object Placeholder(Type type, FieldInfo field, GameObject owner, Dictionary<object, Object> shared, SceneData scene)
+        private static Object Placeholder(Type type, FieldInfo field, object target, GameObject owner, Dictionary<object, Object> shared, SceneData scene)
         {
             string fieldName = field.Name;
             type = ConcreteEngineType(type);
@@ -523,7 +523,7 @@ namespace UnityEngine.Host
             {
                 return built;
             }
-            object key = IsArt(type) ? (object)type : field;
+            object key = IsArt(type) ? (object)type : (object)(target.GetType(), field);
             if (shared.TryGetValue(key, out Object existing) && !Object.IsNull(existing))
             {
                 return existing;
@@ -631,7 +631,10 @@ namespace UnityEngine.Host
             return null;
         }
 
-        /// <summary>A component of the type on the object or its children, without asking a blank for one.</summary>
+        /// <summary>
+        /// A component of the type on the object or its children, without asking a blank for one; blank children
+        /// (the placeholders of the script's other fields) are not its parts.
+        /// </summary>
         private static Component OwnComponent(GameObject owner, Type type)
         {
             Component c = owner.components.FirstOrDefault(x => type.IsInstanceOfType(x) && !Object.IsNull(x));
@@ -641,6 +644,10 @@ namespace UnityEngine.Host
             }
             foreach (Transform child in owner.transform.children)
             {
+                if (child.gameObject.isBlank)
+                {
+                    continue;
+                }
                 c = OwnComponent(child.gameObject, type);
                 if (c != null)
                 {
