@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Game.Tests.Support;
+using Backend.Model;
 using Lorviro.Recording;
 using UnityEngine;
 using Xunit;
@@ -9,7 +10,7 @@ using Ball = MIMProjectileBase.ProjectileState;
 
 namespace Game.Tests
 {
-    /// <summary>J14-J16, J18: in-race gameplay, in a career race started from the locker room.</summary>
+    /// <summary>J14-J16, J18: in-race gameplay, in a career race or an endless run started from the locker room.</summary>
     public class GameplayTests
     {
         [Fact]
@@ -259,6 +260,123 @@ namespace Game.Tests
             Assert.False(player.powerups.ShieldEnabled);
             Assert.Empty(Start.Exceptions());
         }
+
+        [Fact]
+        public void Power_ups_bought_before_an_endless_run_apply_in_it() => Isolated.Run(typeof(GameplayTests), nameof(StorePowerUps));
+
+        /// <summary>J16, J14: the endless loading screen's store shows the power-ups the race start told; an owned super kick
+        /// is equipped, a score multiplier bought (and equipped), a shield bought. The run opens in the super kick: a cutscene,
+        /// a landing chunk queued, the ball launched after 1.52 s; its landing zone ends the kick and the ball lands; the score
+        /// counts double for the multiplier's 10 s of play.</summary>
+        internal static void StorePowerUps()
+        {
+            LSPowerUpStoreHolder store = InRace.ToEndlessStore();
+            var server = GameSparks.StandIn.StandInServer.Instance.Player;
+            PowerUpModel owned = Backend.Services.UserService.User.powerUps;
+            long coins = server.Balance("currency2");
+            int scoreMultiplier = Backend.Services.UserService.User.GetScoreMultiplier();
+            Assert.Equal(new[] { 2, 1, 0 }, new[] { owned.shieldAmount, owned.superKickAmount, owned.scoreMultiplierAmount });
+
+            store.superKickItem.OnActivatePowerUp();
+            store.doubleScoreItem.OnBuyPowerUp();
+            Start.Until(() => owned.ScoreMultiplierEnabled, 30);
+            store.shieldItem.OnBuyPowerUp();
+            Start.Until(() => owned.shieldAmount == 3, 30);
+            Assert.Equal(coins - 250 - 150, server.Balance("currency2"));
+            Assert.Equal(new[] { 3, 0, 0 }, new[] { server.PowerUps["PU_SHIELD"], server.PowerUps["PU_SUPER_KICK"], server.PowerUps["PU_SCORE_MULTIPLIER"] });
+            Assert.Equal(2 * scoreMultiplier, Backend.Services.UserService.User.GetScoreMultiplier());
+
+            MIMPlayer player = InRace.UntilRunning();
+            Assert.Same(owned, player.powerups);
+            Start.Until(() => (State)player.CurrentState == State.SuperKick, 5);
+            Assert.Equal(GameManager.State.Cutscene, GameManager.GameState);
+            Assert.Equal(MIMCharacterBase.Actions.None, player.EnabledActions);
+            Start.Until(() => player.Projectile.Active, 100);
+            Assert.Equal(Vector3.up, player.Projectile.Direction);
+            // The level builder streams the landing chunk ahead of the flying ball; the kick lasts until the ball lands.
+            Start.Until(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("A_A_LA01").isLoaded, 120);
+            Assert.Equal(State.SuperKick, (State)player.CurrentState);
+
+            MIMPlayerProjectile ball = (MIMPlayerProjectile)player.Projectile;
+            LandingZone zone = InRace.Place<LandingZone>(ball.Position + Vector3.up);
+            ball.OnHitLandingZone(zone, InRace.Hit(zone, ball.Position + Vector3.up, Vector3.down));
+            Assert.False(owned.SuperKickEnabled);
+            Start.Until(() => GameManager.GameState == GameManager.State.Playing, 90);
+            Assert.Equal(State.Idle, (State)player.CurrentState);
+            Assert.True(Vector3.Distance(zone.landingPoint.position, ball.Position) < 1f);
+            Assert.Equal(MIMCharacterBase.Actions.Aim | MIMCharacterBase.Actions.Shoot | MIMCharacterBase.Actions.Teleport, player.EnabledActions);
+
+            Start.Frames(540);
+            Assert.True(owned.ScoreMultiplierEnabled);
+            Start.Until(() => !owned.ScoreMultiplierEnabled, 90);
+            Assert.Equal(scoreMultiplier, Backend.Services.UserService.User.GetScoreMultiplier());
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
+        public void Shield_magnet_and_coin_multiplier_work_in_an_endless_run() => Isolated.Run(typeof(GameplayTests), nameof(PowerUpRules));
+
+        /// <summary>J16: the HUD's shield button spends a shield (debited on the server), which keeps a laser from stunning
+        /// for its 5 s; a super magnet pickup makes pickups out of the usual reach come in; a coin multiplier pickup makes a pickup
+        /// pay two coins.</summary>
+        internal static void PowerUpRules()
+        {
+            InRace.ToEndlessStore();
+            MIMPlayer player = InRace.UntilRunning();
+            Start.Until(() => GameManager.GameState == GameManager.State.Playing, 5);
+            var server = GameSparks.StandIn.StandInServer.Instance.Player;
+            PowerUpModel powerups = player.powerups;
+            TrackingData tracked = TrackingManager.CurrentTrackingData;
+            // The kicked ball keeps ahead of the chaser.
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 20);
+
+            ShieldButton shield = UIManager.instance.hudScreen.endlessHud.shieldButton;
+            Assert.True(shield.gameObject.activeSelf);
+            shield.shieldButton.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            Assert.True(powerups.ShieldEnabled);
+            Assert.Equal(1, powerups.shieldAmount);
+            Start.Until(() => server.PowerUps["PU_SHIELD"] == 1, 30);
+            Laser laser = InRace.Place<Laser>(player.Position);
+            Assert.True(player.OnHitLaser(laser, InRace.Hit(laser, player.Position, Vector3.left)));
+            Assert.NotEqual(State.Stunned, (State)player.CurrentState);
+            Start.Until(() => !powerups.ShieldEnabled, 300);
+            laser = InRace.Place<Laser>(player.Position);
+            player.OnHitLaser(laser, InRace.Hit(laser, player.Position, Vector3.left));
+            Assert.Equal(State.Stunned, (State)player.CurrentState);
+
+            int coins = tracked.CoinPickups;
+            player.OnHitPickup(PowerPickupOf(PowerPickup.Type.SuperMagnet, player.Position), default);
+            Assert.True(powerups.SuperMagnetEnabled);
+            StandardPickup far = InRace.Place<StandardPickup>(player.Position + new Vector3(3.5f, 0f, 0f));
+            player.OnHitPickup(far, InRace.Hit(far, far.transform.position, Vector3.left));
+            Start.Until(() => !far.Enabled, 60);
+
+            player.OnHitPickup(PowerPickupOf(PowerPickup.Type.CoinMultiplier, player.Position), default);
+            Assert.True(powerups.CoinMultiplierEnabled);
+            StandardPickup coin = InRace.Place<StandardPickup>(player.Position);
+            player.OnHitPickup(coin, InRace.Hit(coin, coin.transform.position, Vector3.down));
+            Start.Until(() => !coin.Enabled, 60);
+            // Each pickup pays a coin: the magnet and the one it pulled in one each, the multiplier and the coin two each.
+            Assert.Equal(coins + 2 + 2 * 2, tracked.CoinPickups);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>A power pickup of the kind, placed (at most five times) with only that kind in the run's settings.</summary>
+        private static PowerPickup PowerPickupOf(PowerPickup.Type type, Vector3 at)
+        {
+            GameModeSettings settings = GameMode.Current.Settings;
+            settings.powerPickupFrequency = 1;
+            settings.superMagnetFrequency = type == PowerPickup.Type.SuperMagnet ? 1 : 0;
+            settings.coinMultiplierFrequency = type == PowerPickup.Type.CoinMultiplier ? 1 : 0;
+            PowerPickup pickup = InRace.Place<PowerPickup>(at);
+            for (int i = 0; i < 4 && pickup.pickupType == PowerPickup.Type.None; i++)
+            {
+                pickup = InRace.Place<PowerPickup>(at);
+            }
+            Assert.Equal(type, pickup.pickupType);
+            return pickup;
+        }
+
             [Fact]
         public void Camera_theme_and_sound_follow_the_race() => Isolated.Run(typeof(GameplayTests), nameof(Presentation));
 

@@ -439,8 +439,8 @@ namespace Player
         /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
         /// read back, the tutorial popup's two buttons, the profile page's labels (and the profile's daily bonus
         /// track, which only shows), and the locker room's menu buttons, by the ids the menu
-        /// tutorials flash, show and block. The popups that show no button row have no button layout (PopupBase
-        /// then skips the button handling).
+        /// tutorials flash, show and block; and the kind of power-up each row of the level loading screen's store
+        /// sells. The popups that show no button row have no button layout (PopupBase then skips the button handling).
         /// </summary>
         private static void UiWidgets(UIManager ui)
         {
@@ -456,6 +456,11 @@ namespace Player
             popups.tutorialPopup.continueButton = UiChild<TextButton>("continueButton", popups.tutorialPopup.transform);
             ProfileHolder(ui.profilePanel.profileHolder);
             ui.profilePanel.missionsHolder.dailyBonusPanel.isInProfile = true;
+            // The level loading screen's power-up store: a row for the shield, the super kick and the score multiplier.
+            LSPowerUpStoreHolder store = ui.levelLoadingScreen.powerUpStoreHolder;
+            store.shieldItem.powerUpType = Backend.Model.PowerUpModel.Powerups.Shield;
+            store.superKickItem.powerUpType = Backend.Model.PowerUpModel.Powerups.SuperKick;
+            store.doubleScoreItem.powerUpType = Backend.Model.PowerUpModel.Powerups.ScoreMultiplier;
 
             var lockerRoomButtons = UiChild<RectTransform>("lockerRoomButtons", ui.transform);
             foreach (string id in new[] { "PlayEndlessButton", "crewButton", "shopButton", "lootCrateButton", "customizeButton" })

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Game.Tests.Support
 {
     /// <summary>
-    /// A career race started as the game starts one, and level objects placed in it as a level's prefabs
-    /// would be. The physics stand-in hits nothing, so a contact is given as the hit its handler gets.
+    /// A career race or an endless run started as the game starts one, and level objects placed in it as a level's
+    /// prefabs would be. The physics stand-in hits nothing, so a contact is given as the hit its handler gets.
     /// </summary>
     public static class InRace
     {
@@ -16,6 +16,24 @@ namespace Game.Tests.Support
             GameManager.CurrentGameMode = GameManager.GameModes.Career;
             UIManager.LoadLevel(Backend.Services.CareerService.CurrentLevelId);
             Support.Start.Until(() => GameManager.GameState == GameManager.State.Playing, 900);
+            return GameManager.Player;
+        }
+
+        /// <summary>Starts an endless run from the play menu (its tutorial done) and runs until the loading screen's power-up store shows.</summary>
+        public static LSPowerUpStoreHolder ToEndlessStore()
+        {
+            Support.Start.ToLockerRoom();
+            Backend.Services.UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            UIManager.instance.playMenu.OnLoadEndless();
+            LSPowerUpStoreHolder store = UIManager.instance.levelLoadingScreen.powerUpStoreHolder;
+            Support.Start.Until(() => store.showing, 900);
+            return store;
+        }
+
+        /// <summary>Runs until the loading run is on.</summary>
+        public static MIMPlayer UntilRunning()
+        {
+            Support.Start.Until(() => GameMode.Current.State == GameMode.GameModeState.Running, 900);
             return GameManager.Player;
         }
 
