@@ -167,7 +167,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Boss_duel_is_raced_level_by_level_through_its_streak() => Isolated.Run(typeof(CareerTests), nameof(BossStreak));
+        public void Boss_duel_raced_level_by_level_to_its_end_gives_its_reward_and_opens_the_next_tier() => Isolated.Run(typeof(CareerTests), nameof(BossStreak));
 
         internal static void BossStreak()
         {
@@ -188,6 +188,21 @@ namespace Game.Tests
             Assert.Equal("ARN_0003", Boss.currentLevelId);
             Assert.True(string.IsNullOrEmpty(Boss.timerId));
             Assert.Null(CareerService.GetTierProgression("A1", "Pro"));
+
+            // Back on the map, the boss card plays the streak's last race; won, the duel gives its reward.
+            UIManager.instance.resultScreen.OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.CareerScreen && CareerRace.Screen.levelSelectPanel.showing, 300);
+            CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
+            CareerRace.Play();
+            Assert.Equal("ARN_0003", LevelManager.ActiveLevelId);
+            CareerRace.Finish();
+            Assert.Equal(2, Boss.currentStreak);
+            Assert.Equal(1, ServerBoss.GetInt("position"));
+            Assert.Equal(1, CareerRace.Server.Goods["SM012_V003"]);
+            Assert.NotNull(CareerService.GetTierProgression("A1", "Pro"));
+            CareerRace.ShowScores();
+            EngramPanel reward = Assert.Single(Ui.All<EngramPanel>(p => p.showing));
+            Assert.Equal("SM012_V003", Ui.Field<LootCrateItemModel>(reward, "item").shortCode);
             Assert.Empty(Start.Exceptions());
         }
 

@@ -268,9 +268,10 @@ namespace GameSparks.StandIn
             if (finishPos == 1)
             {
                 int current = Int(boss, "currentStreak") + 1;
+                boss.Set("currentStreak", current);
                 if (current >= streak)
                 {
-                    boss.Set("currentStreak", 0);
+                    // A beaten boss keeps its full streak: the client shows it completed (currentStreak == streak).
                     RecordResult(boss, 1, finishTime);
                     string reward = bossDef.GetString("reward");
                     if (!string.IsNullOrEmpty(reward))
@@ -278,10 +279,6 @@ namespace GameSparks.StandIn
                         GrantReward(Obj("shortCode", reward, "amount", 1));
                     }
                     AfterMedal(arena, tierIndex, bossId);
-                }
-                else
-                {
-                    boss.Set("currentStreak", current);
                 }
                 return;
             }
