@@ -212,8 +212,8 @@ namespace Game.Tests
         [InlineData(nameof(BossWait))]
         public void Lost_boss_duel_waits_out_a_cool_down_unless_resumed_or_skipped(string scenario) => Isolated.Run(typeof(CareerTests), scenario);
 
-        /// <summary>A boss race where the boss's ghost crosses the finish line first.</summary>
-        private static void LoseBossRace()
+        /// <summary>A boss race where the boss's ghost crosses the finish line first (also J46's boss resume by ad).</summary>
+        internal static void LoseBossRace()
         {
             StartAtBossDuel(0);
             CareerRace.Play();

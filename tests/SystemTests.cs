@@ -400,6 +400,69 @@ namespace Game.Tests
             NoExceptions();
         }
 
+        [Theory]
+        [InlineData(nameof(EndlessAds))]
+        [InlineData(nameof(BossResumeByAd))]
+        public void J46_race_ads_continue_endless_double_the_rewards_and_resume_a_boss_duel(string scenario) => Isolated.Run(typeof(SystemTests), scenario);
+
+        /// <summary>
+        /// An endless run: caught, the first continue is a video (free, the same race goes on); at the result
+        /// screen the double-rewards video credits the race's coins and XP once more on the server.
+        /// </summary>
+        internal static void EndlessAds()
+        {
+            ReturningPlayer(server => server.Flags["endlessTutorial"] = true);
+            long gems = Server.Balance("currency1");
+            UIManager.instance.playMenu.OnLoadEndless();
+            ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
+            Start.Until(() => popup.showing, 4000);
+            Taps.Click(Taps.PopupButtons(popup)[0]);
+            Start.Until(() => GameMode.Current.State == GameMode.GameModeState.Running && !popup.showing, 60);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.Continues);
+
+            UIManager.HUDScreen.OnShowPauseMenu();
+            UIManager.instance.pauseScreen.OnBackToMainMenu();
+            ResultScreen results = UIManager.instance.resultScreen;
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.ResultScreen && !results.positionResultScreen.continueButton.disabled, 600);
+            results.OnClosePositionResultScreen();
+            Start.Frames(300);
+            Assert.Equal(1, Server.EndlessRaceCount);
+            Assert.Equal(gems, Server.Balance("currency1"));
+
+            ScoreResultSubScreen scores = results.scoreResultScreen;
+            long coins = Server.Balance("currency2"), xp = Server.Xp, shown = UIManager.instance.topBarScreen.currencyOverlay.softCurrency;
+            int raceCoins = scores.rewardDrawer.sc, raceXp = scores.rewardDrawer.fame;
+            Assert.True(raceCoins > 0 && raceXp > 0);
+            Assert.True(scores.rewardDrawer.doubleRewardCnvsGrp.gameObject.activeSelf);
+            scores.OnWatchAd();
+            Start.Until(() => Server.Balance("currency2") == coins + raceCoins, 60);
+            Start.Frames(120);
+            Assert.Equal(xp + raceXp, Server.Xp);
+            Assert.Equal(2 * raceCoins, scores.rewardDrawer.sc);
+            Assert.Equal(2 * raceXp, scores.rewardDrawer.fame);
+            Assert.Equal(shown + raceCoins, UIManager.instance.topBarScreen.currencyOverlay.softCurrency);
+            Assert.False(scores.doubleRewardButton.gameObject.activeSelf);
+            Assert.True(Recorded("ad_complete"));
+            NoExceptions();
+        }
+
+        /// <summary>A lost boss race: the streak-fail popup's video resumes the duel for free (the server clears its cool-down).</summary>
+        internal static void BossResumeByAd()
+        {
+            CareerTests.LoseBossRace();
+            CareerRace.ShowScores();
+            StreakFailPopup popup = PopupManager.instance.streakFailPopup;
+            Assert.True(popup.showing);
+            long gems = Server.Balance("currency1");
+            popup.OnWatchAd();
+            Start.Until(() => UIManager.instance.resultScreen.scoreResultScreen.restartLevel, 60);
+            Assert.False(popup.showing);
+            Assert.False(Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
+            Assert.Equal(gems, Server.Balance("currency1"));
+            Assert.Equal(gems, Backend.Services.UserService.User.GetBalance(Backend.Currency.Hard));
+            NoExceptions();
+        }
+
         [Fact]
         public void J47_device_registered_for_push_and_rate_prompt_once() => Isolated.Run(typeof(SystemTests), nameof(Push));
 

@@ -233,7 +233,7 @@ namespace GameSparks.StandIn
             CheckAchievements();
         }
 
-        /// <summary>Credits the last race's coins once more (after a rewarded ad).</summary>
+        /// <summary>Credits the last race's coins and XP once more (after a rewarded ad).</summary>
         private void DoubleRaceRewards(GSData request, Answer answer)
         {
             GSData last = Player.LastRaceReward;
@@ -249,6 +249,7 @@ namespace GameSparks.StandIn
             answer.Set("latestCoinReward", coins);
             answer.Set("newBalance", Player.Balance("currency2"));
             answer.Set("latestFameReward", Long(last, "xp"));
+            answer.Set("XpData", Player.AddXp(Long(last, "xp")));
         }
 
         /// <summary>Charges CONF_GLOBAL.endlessContinueCost[min(TRIES, n-1)].</summary>
