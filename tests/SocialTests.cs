@@ -328,22 +328,21 @@ namespace Game.Tests
 
         internal static void LevelUp()
         {
+            // One XP short of level 2 (200 coins and a ticket): a won career race's XP (RACE_END) levels the player up.
+            StandInServer.Instance.Player.Xp = StandInServer.Instance.Player.LevelLimit(1) - 1;
             WatchedIntro();
             Start.ToLockerRoom();
             MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
-            long shown = topBar.currencyOverlay.softCurrency;
-
-            // A race's XP as the server answers it (150 XP: level 2, 200 coins and a ticket), handed to the
-            // level bar the way the result screen does while it holds the top bar's currency display.
-            topBar.disableCurrencyEvents = true;
-            var xpData = StandInServer.Instance.Player.AddXp(150).ConvertAll(e => new ScoreManager.ResultScoreData.XpData((GameSparks.Core.GSData)e));
-            Start.Frames(2);
-            topBar.levelbarOverlay.SetXpData(xpData);
-            topBar.levelbarOverlay.TallyXP();
+            CareerRace.OpenLevels();
+            CareerRace.Play();
+            CareerRace.Finish();
+            Assert.Equal(1, StandInServer.Instance.Player.Level);
+            CareerRace.ShowScores();
             LevelUpPopup popup = PopupManager.instance.levelUpPopup;
             Start.Until(() => popup.showing, 120);
             Assert.Equal(2, popup.rewardList.GetComponentsInChildren<LvlUpRewardRow>(true).Length);
             Assert.Equal(2, UserService.User.GetStats().level);
+            long shown = topBar.currencyOverlay.softCurrency;
 
             // Collect: the popup closes and the top bar counts the coins up to the new balance.
             popup.m_buttonLayout.GetComponentsInChildren<PopupButton>(true)[0].button.onClick.Invoke();
