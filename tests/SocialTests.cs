@@ -492,11 +492,10 @@ namespace Game.Tests
             Assert.True(GameManager.Player.rig.GetComponent<UnityEngine.Animator>().GetBool("SharePose"));
             Assert.Equal(5000L.ToString("N0", System.Globalization.CultureInfo.InstalledUICulture), share.highScoreLabel.text);
 
-            // Once the camera reaches the pose, the screenshot and the text go to the share sheet. The locker room
-            // manager that moves the camera no longer hears screen events in this scene (its camera's holder is the
-            // manager itself, switched off at start), so the camera's arrival is the screen's own callback here.
-            share.CamAtShareMenu();
-            Start.Until(() => NativeShare.LastShare != null, 10);
+            // The locker room's camera moves to the share pose (1.5 s); on arrival the screenshot and the text go to the share sheet.
+            Assert.Null(NativeShare.LastShare);
+            Assert.True(LockerRoomManger.instance.shareBackground.activeSelf);
+            Start.Until(() => NativeShare.LastShare != null, 120);
             NativeShare.ShareRequest shared = NativeShare.LastShare;
             Assert.Equal(Localization.GetLocalizedString("ID_SHARE_TEXT"), shared.Text);
             Assert.Equal(SettingsService.Settings.androidAppStoreLink, shared.Url);
