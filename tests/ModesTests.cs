@@ -16,13 +16,13 @@ namespace Game.Tests
         public void Endless_run_streams_chunks_continues_by_ad_and_stores_the_result() => Isolated.Run(typeof(ModesTests), nameof(EndlessRun));
 
         [Fact]
-        public void Endless_missions_keep_a_run_s_progress_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
+        public void Endless_missions_carry_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
 
         [Fact]
         public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
         [Fact]
-        public void Event_countdown_fails_the_race_at_zero_and_the_race_counts_for_the_stages() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
+        public void Event_countdown_fails_the_race_at_zero_and_back_from_the_results_the_event_shows_the_stage_reached() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
 
         [Fact]
         public void Event_that_ends_on_a_crash_fails_at_the_first_crash() => Isolated.Run(typeof(ModesTests), nameof(EventCrash));
@@ -43,10 +43,10 @@ namespace Game.Tests
         public void League_hub_shows_the_season_the_division_board_the_rank_and_the_season_timer() => Isolated.Run(typeof(ModesTests), nameof(LeagueHub));
 
         [Fact]
-        public void League_qualification_is_free_for_a_new_player_and_opens_a_division_instance() => Isolated.Run(typeof(ModesTests), nameof(LeagueQualification));
+        public void League_qualification_is_free_for_a_new_player_opens_a_division_instance_and_enters_the_ghost() => Isolated.Run(typeof(ModesTests), nameof(LeagueQualification));
 
         [Fact]
-        public void League_race_against_a_board_opponent_costs_a_ticket_and_wins_trophies() => Isolated.Run(typeof(ModesTests), nameof(LeagueOpponentRace));
+        public void League_race_against_a_board_opponent_wins_trophies_and_its_results_replace_the_ghost_for_gems() => Isolated.Run(typeof(ModesTests), nameof(LeagueOpponentRace));
 
         [Fact]
         public void League_requalification_costs_gems_once_the_free_ones_are_used() => Isolated.Run(typeof(ModesTests), nameof(LeaguePaidQualification));
@@ -55,7 +55,7 @@ namespace Game.Tests
         public void League_season_end_keeps_the_lower_ranks_in_their_division_with_coins() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEndLowerRank));
 
         [Fact]
-        public void League_season_end_promotes_the_top_ranks_and_pays_the_division_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
+        public void League_season_ending_in_a_race_shows_in_its_results_promotes_the_top_ranks_and_pays_the_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
 
         /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
         private static ContinueEndlessPopup EndlessUntilCaught()
@@ -211,10 +211,21 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
+        /// <summary>The result screen after a race, until RACE_END's answer: the player taps past the positions; the drawers play out.</summary>
+        private static ResultScreen PastPositions()
+        {
+            ResultScreen results = UIManager.instance.resultScreen;
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.ResultScreen && !results.positionResultScreen.continueButton.disabled, 600);
+            results.OnClosePositionResultScreen();
+            Start.Frames(300);
+            return results;
+        }
+
         /// <summary>
         /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
-        /// endless" mission counts the run's continue at the race end and keeps it for the next run; skipping the
-        /// rest completes the tier, which grants its loot crate and brings the next tier.
+        /// endless" mission counts the first run's continue at the race end; the player goes back to the menu
+        /// through the result screen and plays again: the second run's continue completes the mission; skipping
+        /// the last one completes the tier, which grants its loot crate and brings the next tier.
         /// </summary>
         internal static void EndlessMissions()
         {
@@ -234,17 +245,23 @@ namespace Game.Tests
             Assert.Equal(coins - 300, server.Balance("currency2"));
             Assert.Equal(1, missions.CompletedMissionCount);
 
+            GSData continues = server.MissionTier.GetGSData("missions").GetGSData("TIER_1_1");
             ContinueByAdAndQuit(EndlessUntilCaught());
-            Start.Frames(10);
-            Assert.Equal(1, server.MissionTier.GetGSData("missions").GetGSData("TIER_1_1").GetInt("count"));
+            PastPositions().OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen && GameManager.GameState == GameManager.State.LockerRoom, 600);
+            Assert.Equal(1, continues.GetInt("count"));
             Assert.Equal(1, missions.GetMission("TIER_1_1").count);
             Assert.Equal(0, missions.GetMission("TIER_1_1").increment);
             Assert.False(missions.GetMission("TIER_1_1").completed);
 
+            ContinueByAdAndQuit(EndlessUntilCaught());
+            Start.Until(() => continues.GetBoolean("completed") == true, 60);
+            Assert.Equal(2, continues.GetInt("count"));
+            Assert.True(missions.GetMission("TIER_1_1").completed);
+            Assert.Equal(2, missions.CompletedMissionCount);
+
             int crates = server.Crates.Count;
             SkipMission(rows[1]);
-            Start.Until(() => missions.GetMission("TIER_1_2").completed, 60);
-            SkipMission(rows[0]);
             Start.Until(() => missions.id == "TIER_2", 60);
             Assert.Equal(crates + 1, server.Crates.Count);
             Assert.Equal(0, missions.CompletedMissionCount);
@@ -318,7 +335,9 @@ namespace Game.Tests
         /// <summary>
         /// J22: the live event's countdown modifier turns the race clock into a 60 s countdown; the idle player runs
         /// out of time and the race fails with "TIME"; the race still counts: the server reaches the first stage,
-        /// pays its coins and tells the client, which reports the stage.
+        /// pays its coins and tells the client, which reports the stage. The event's time runs out during the race:
+        /// the result screen's back shows the events result screen once, then the events screen shows the ended
+        /// event at the stage reached.
         /// </summary>
         internal static void EventCountdown()
         {
@@ -330,6 +349,7 @@ namespace Game.Tests
             Start.Frames(600);
             Assert.InRange(mode.LevelTimerMilliseconds, 40000, 51000);
             long coins = server.Balance("currency2");
+            StandInServer.AdvanceTime(604800);
 
             Start.Until(() => mode.State == GameMode.GameModeState.Failed, 60 * 60);
             Assert.Equal("TIME", mode.FailId);
@@ -338,6 +358,18 @@ namespace Game.Tests
             Assert.Equal(0, server.EventProgress[eventId].GetInt("stage"));
             Start.Until(() => Start.Log.Exists(l => l.Contains("event_stage_increased")), 60);
             Assert.True(server.Balance("currency2") >= coins + 200);
+            Assert.True(EventsService.MetaData.GetEventById(eventId).ended);
+
+            ResultScreen results = PastPositions();
+            results.OnBackToMenu();
+            Assert.True(results.eventsResultScreen.showing);
+            Assert.True(results.eventsResultScreen.buttonHolder.activeSelf);
+            results.OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 600);
+            EventsInfoPanel info = UIManager.instance.eventsScreen.infoPanel;
+            Assert.Equal("ID_EVENTS_EOR_EVENT_HAS_ENDED_HEADER", info.timerHeader.key);
+            Assert.Equal(new object[] { 1, 1 }, info.progressBar.label.parameters);
+            Assert.Equal(1, info.progressionInfoLabel.parameters[0]);
             Assert.Empty(Start.Exceptions());
         }
 
@@ -355,7 +387,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        /// <summary>The server state a qualification race leaves: this season's division 0 instance, with trophies.</summary>
+        /// <summary>The server state a qualification race leaves: this season's division 0 instance, with trophies and the entered ghost (a minute).</summary>
         private static void Qualified(int trophies)
         {
             GSData league = StandInServer.Instance.Player.League;
@@ -363,6 +395,8 @@ namespace Game.Tests
             league.Set("instanceId", "INSTANCE_1");
             league.Set("qualifications", 0);
             league.Set("trophies", trophies);
+            league.Set("ghostId", "GHOST_1");
+            league.Set("ghostTime", 60000);
         }
 
         /// <summary>Opens the league from the play menu and waits until the screen has picked its state.</summary>
@@ -385,6 +419,35 @@ namespace Game.Tests
         private static void Finish()
         {
             GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
+        }
+
+        /// <summary>Races the top row of the league board until the race runs.</summary>
+        private static void RaceTopOfBoard(TournamentScreen screen)
+        {
+            BoardRows(screen)[0].OnRace();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Start.Frames(60);
+        }
+
+        /// <summary>The league results after the finish: past the positions (and after a board race, the scores) until the drawers are done.</summary>
+        private static TournamentResultScreen LeagueResults()
+        {
+            Finish();
+            ResultScreen results = PastPositions();
+            if (!TournamentService.IsQualifying)
+            {
+                results.OnBackToMenu();
+            }
+            TournamentResultScreen league = results.tournamentResultScreen;
+            Start.Until(() => league.showing && league.buttonHolder.activeSelf, 600);
+            return league;
+        }
+
+        /// <summary>The result screen's back button, until the league screen shows the state.</summary>
+        private static void BackToLeague(TournamentScreen screen, TournamentScreen.TournamentState expected)
+        {
+            UIManager.instance.resultScreen.OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.TournamentScreen && screen.state == expected, 600);
         }
 
         /// <summary>
@@ -416,7 +479,8 @@ namespace Game.Tests
         /// <summary>
         /// J24: a new player's league shows the qualification; its free entry starts the qualification race on
         /// the season's level; finishing it qualifies: the server opens a division instance and the client's
-        /// progression follows from the race end; the run is uploaded as the player's ghost.
+        /// progression follows from the race end; the league results show the first qualification and enter the
+        /// run's uploaded ghost for free; back, the league shows the board.
         /// </summary>
         internal static void LeagueQualification()
         {
@@ -432,19 +496,26 @@ namespace Game.Tests
             Assert.True(TournamentService.IsQualifying);
             Assert.True(SceneManager.GetSceneByName("ARN_0001").isLoaded);
             Start.Frames(60);
-            Finish();
-            Start.Until(() => !string.IsNullOrEmpty(TournamentService.progression.instanceID), 600);
+            TournamentResultScreen results = LeagueResults();
             Assert.Equal(server.League.GetString("instanceId"), TournamentService.progression.instanceID);
             Assert.Equal(0, TournamentService.progression.qualificationsLeft);
+            Assert.True(results.qualificationDrawer.showing);
+            Assert.Equal("ID_SOLRALIO_EOR_FIRST_QUALIFICATION_DESCRIPTION", results.qualificationDrawer.description.key);
+            Assert.Single(server.Ghosts);
+            Assert.Equal(server.Ghosts[0].GetGSData("_id").GetString("$oid"), server.League.GetString("ghostId"));
             Assert.Equal(tickets, server.Balance("currency5"));
             Assert.Equal(gems, server.Balance("currency1"));
-            Start.Until(() => server.Ghosts.Count == 1, 600);
+
+            BackToLeague(screen, TournamentScreen.TournamentState.InSeason);
+            Assert.Equal(server.Ghosts[0].GetLong("finishTime"), TournamentService.progression.ghostTime);
             Assert.Empty(Start.Exceptions());
         }
 
         /// <summary>
-        /// League race: the top row of the board is raced; the race takes a league ticket; beating the opponent
-        /// adds the win trophies, records the race in the history and marks the opponent defeated.
+        /// J24 league race: the top row of the board is raced; the race takes a league ticket; beating the
+        /// opponent adds the win trophies, records the race in the history and marks the opponent defeated; the
+        /// league results show the win and the new trophy count, and the run beat the entered ghost: replacing
+        /// it costs the replace price in gems and enters the run's ghost.
         /// </summary>
         internal static void LeagueOpponentRace()
         {
@@ -456,16 +527,27 @@ namespace Game.Tests
             Assert.False(top.isUser);
             long tickets = server.Balance("currency5");
 
-            BoardRows(screen)[0].OnRace();
-            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            RaceTopOfBoard(screen);
             Assert.False(TournamentService.IsQualifying);
             Assert.Equal(top.playerId, TournamentService.CurrentOpponentId);
             Assert.Equal(tickets - 1, server.Balance("currency5"));
-            Start.Frames(60);
-            Finish();
-            Start.Until(() => TournamentService.progression.trophies == 7, 600);
+            TournamentResultScreen results = LeagueResults();
+            Assert.Equal(7, TournamentService.progression.trophies);
             Assert.Contains(top.playerId, TournamentService.progression.defeatedPlayerIds);
             Assert.True(TournamentService.progression.history.Exists(h => h.opponentId == top.playerId && h.won && h.trophiesWon == 3));
+            Assert.Equal("ID_SOLRALIO_WON", results.raceDrawer.wonLostLabel.key);
+            Assert.Equal("7", results.seasonRewardDrawer.tropiesLabel.text);
+
+            SOLRALIOGhoztsDrawer ghosts = results.ghostDrawer;
+            Assert.Equal("ID_SOLRALIO_EOR_BETTER_GHOZT_HEADER", ghosts.subHeader.key);
+            Start.Until(() => server.Ghosts.Count == 1, 600);
+            long gems = server.Balance("currency1");
+            ghosts.OnReplaceGhozt();
+            Confirm();
+            Start.Until(() => !ghosts.replaceGhostButton.gameObject.activeSelf, 120);
+            Assert.Equal(gems - 5, server.Balance("currency1"));
+            Assert.Equal(server.Ghosts[0].GetGSData("_id").GetString("$oid"), server.League.GetString("ghostId"));
+            Assert.True(results.buttonHolder.activeSelf);
             Assert.Empty(Start.Exceptions());
         }
 
@@ -496,8 +578,9 @@ namespace Game.Tests
 
         /// <summary>
         /// J25: the top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
-        /// MSG_LEAGUE); the season rewards and division bonuses tables open; when the season ends the screen turns
-        /// to the next-season wait, the player is promoted to division 1 and gets the division's top-tier reward.
+        /// MSG_LEAGUE); the season rewards and division bonuses tables open; the season ends during a board race:
+        /// the race wins no trophies, the league results say the season ended, and back, the league waits for the
+        /// next season, the player promoted to division 1 with the division's top-tier reward.
         /// </summary>
         internal static void LeagueSeasonEnd()
         {
@@ -523,10 +606,16 @@ namespace Game.Tests
 
             int crates = server.Crates.Count;
             gems = server.Balance("currency1");
+            RaceTopOfBoard(screen);
             StandInServer.AdvanceTime(1209600);
-            screen.OnRefreshProgressData();
-            Start.Until(() => screen.state == TournamentScreen.TournamentState.WaitingForQualification, 300);
+            TournamentResultScreen results = LeagueResults();
             Assert.Equal(Backend.Service.TournamentService.TournamentState.InCoolDown, TournamentService.tournamentState);
+            Assert.Equal(40, TournamentService.progression.trophies);
+            Assert.True(results.seasonRewardDrawer.seasonEndedLabel.activeSelf);
+            Assert.Equal("40", results.seasonRewardDrawer.tropiesLabel.text);
+            Assert.False(results.ghostDrawer.showing);
+
+            BackToLeague(screen, TournamentScreen.TournamentState.WaitingForQualification);
             Assert.Equal(1, TournamentService.progression.division);
             Assert.Equal(0, TournamentService.progression.previousDivision);
             Assert.Equal(crates + 1, server.Crates.Count);
@@ -559,6 +648,12 @@ namespace Game.Tests
         private static void SkipMission(EndlessMissionRow row)
         {
             row.OnSkipMission();
+            Confirm();
+        }
+
+        /// <summary>The first button of the popup that shows (the price confirmed).</summary>
+        private static void Confirm()
+        {
             DefaultPopup popup = System.Array.Find(UnityEngine.Object.FindObjectsOfType<DefaultPopup>(), p => p.showing);
             Taps.Click(Taps.PopupButtons(popup)[0]);
         }

@@ -1,4 +1,4 @@
-// GameSparks stand-in (stand-in server): special events: their list and progress, entry fees, and
+// GameSparks stand-in (stand-in server): special events: their list, progress and end, entry fees, and
 // the stages (with rewards) a player reaches by racing in them.
 using System;
 using System.Collections.Generic;
@@ -30,6 +30,18 @@ namespace GameSparks.StandIn
         private bool EventActive(GSData meta)
         {
             return meta.GetBoolean("active") != false && Now < EventEnd(meta);
+        }
+
+        /// <summary>Tells the player once of each live event whose time has run out (MSG_EVENTS event_end).</summary>
+        private void RefreshEvents()
+        {
+            foreach (GSData e in Content.Events)
+            {
+                if (e.GetBoolean("active") != false && Now >= EventEnd(e) && Player.EndedEvents.Add(EventId(e)))
+                {
+                    PushScript("MSG_EVENTS", Obj("reason", "event_end", "eventId", EventId(e)));
+                }
+            }
         }
 
         private GSData EventProgressFor(string eventId)

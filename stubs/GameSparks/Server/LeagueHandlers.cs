@@ -39,7 +39,6 @@ namespace GameSparks.StandIn
                 "trophies", 0,
                 "ranking", -1,
                 "previousRanking", -1,
-                "ghostTime", 0,
                 "advancementTier", 0,
                 "maxAdvancementTier", Int(rules, "maxAdvancementTier", 10),
                 "costToAdvance", Int(rules, "costToAdvance", 15),
@@ -274,8 +273,9 @@ namespace GameSparks.StandIn
                     }
                 }
             }
-            else
+            else if (Str(league, "state", "season") == "season")
             {
+                // A race against an opponent counts while the season runs; one ending after it wins nothing.
                 bool won = finishPos == 1;
                 int gained = won ? Int(league, "winIncrement", 3) : Int(league, "loseIncrement", 1);
                 int trophies = Math.Max(0, Int(league, "trophies") + gained);
@@ -299,11 +299,6 @@ namespace GameSparks.StandIn
                     league.Set("defeatedPlayerIds", defeated);
                 }
                 Player.Count("leagueTrophies", Math.Max(0, gained));
-            }
-            long best = Long(league, "ghostTime");
-            if (finishTime > 0 && (best == 0 || finishTime < best))
-            {
-                league.Set("ghostTime", finishTime);
             }
             if (LeagueDivision() + 1 > Player.Counter("topDivision"))
             {

@@ -96,6 +96,8 @@ namespace GameSparks.StandIn
 
         public GSData League;
         public readonly Dictionary<string, GSData> EventProgress = new Dictionary<string, GSData>();
+        /// <summary>Live events whose end the player was told of (MSG_EVENTS event_end).</summary>
+        public readonly HashSet<string> EndedEvents = new HashSet<string>();
         public readonly List<GSData> Ghosts = new List<GSData>();
         public readonly Dictionary<string, GSData> Sessions = new Dictionary<string, GSData>();
         public GSData LastRaceReward;

@@ -229,6 +229,7 @@ namespace GameSparks.StandIn
             Player.Refresh();
             TickCrew();
             RefreshLeague();
+            RefreshEvents();
             TickFiles();
         }
 
