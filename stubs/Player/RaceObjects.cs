@@ -20,19 +20,14 @@ namespace Player
             var body = new GameObject("Body", typeof(SkinnedMeshRenderer));
             body.transform.SetParent(rig.transform);
             rig.GetComponent<LODGroup>().SetLODs(new[] { new LOD(0.6f, new Renderer[] { body.GetComponent<SkinnedMeshRenderer>() }), new LOD(0.3f, new Renderer[0]) });
-            player.rig = rig.GetComponent<CharacterRig>();
-            player.rig.lodGroup = rig.GetComponent<LODGroup>();
 
             var projectile = new GameObject("Projectile", typeof(MIMPlayerProjectile), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater)).GetComponent<MIMPlayerProjectile>();
             projectile.transform.SetParent(player.transform);
             var mesh = new GameObject("ProjectileMesh", typeof(MeshRenderer));
             mesh.transform.SetParent(projectile.transform);
             projectile.projectileMesh = mesh;
-            projectile.parent = player;
 
-            var ballCatcher = new GameObject("BallCatcher", typeof(SphereCollider));
-            ballCatcher.transform.SetParent(player.transform);
-            player.ballCatcher = ballCatcher.GetComponent<SphereCollider>();
+            new GameObject("BallCatcher", typeof(SphereCollider)).transform.SetParent(player.transform);
         }
 
         /// <summary>
@@ -61,7 +56,6 @@ namespace Player
             {
                 voices.entries.Add(new AudioLibrary.LibraryData(Clip("Voice" + line, 1f)) { category = line });
             }
-            audio.voiceLibrary = voices;
         }
 
         /// <summary>The level theme manager with its fallback theme.</summary>

@@ -73,7 +73,7 @@ namespace Player
                     room.pedestals[i] = new GameObject("Pedestal" + (i + 1)).transform;
                     room.pedestals[i].SetParent(room.transform, false);
                 }
-                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence)).GetComponent<EndOfRaceSequence>().resultScreenRoom = room;
+                new GameObject("EndOfRaceSequence", typeof(EndOfRaceSequence));
                 // The pool of ghost racers: a character that replays a recording, with its ball; one per opponent.
                 GameObject ghost = Engine.MakePrefab("Ghost", root =>
                 {
@@ -133,7 +133,6 @@ namespace Player
                 // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
                 ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
                 ui.tournamentScreen.bottomBar = UiChild<TournamentBottomBar>("bottomBar", ui.tournamentScreen.transform);
-                ui.tournamentScreen.bottomBar.tournamentScreen = ui.tournamentScreen;
                 ui.tournamentScreen.bonusPopup = UiChild<SOLRALIODivBonusesPopup>("bonusPopup", ui.tournamentScreen.transform);
                 var bonusRow = UiChild<SOLRALIODivBonusRow>("divBonusRow", ui.tournamentScreen.bonusPopup.transform);
                 bonusRow.gameObject.SetActive(false);
@@ -336,19 +335,13 @@ namespace Player
             return panel;
         }
 
-        /// <summary>A prefab the build holds but whose content is missing: a blank prefab asset.</summary>
-        private static GameObject BlankPrefab(string name)
-        {
-            return Resources.Load<GameObject>(name);
-        }
-
         /// <summary>A list view of a screen: its scroll view with its own content, and its row prefab (a blank prefab).</summary>
         private static void ListOf(frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.BaseParams list, Transform screen, out RectTransform rowPrefab)
         {
             list.scrollRect = UiChild<ScrollRect>("scrollRect", screen);
-            list.content = UiChild("content", list.scrollRect.transform).GetComponent<RectTransform>();
+            list.content = UiChild<RectTransform>("content", list.scrollRect.transform);
             list.scrollRect.content = list.content;
-            rowPrefab = BlankPrefab("rowPrefab").GetComponent<RectTransform>();
+            rowPrefab = Resources.Load<GameObject>("rowPrefab").GetComponent<RectTransform>();
         }
 
         /// <summary>The popup manager, with the level-up popup and its own button layout (popups share one otherwise).</summary>
@@ -382,21 +375,13 @@ namespace Player
             holder.crewMissionsLabel = UiChild<LocalizedText>("crewMissionsLabel", t);
         }
 
-        /// <summary>A UI object of a scene, under the parent.</summary>
-        private static GameObject UiChild(string name, Transform parent)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
         /// <summary>The flag collection holds a flag for each country of the content (the edit user popup offers them).</summary>
         private static IconData.iconInfo[] WithFlags(IconData.iconInfo[] icons, params string[] countries)
         {
             var all = new System.Collections.Generic.List<IconData.iconInfo>(icons);
             foreach (string country in countries)
             {
-                all.Add(new IconData.iconInfo { imageID = country, image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+                all.Add(new IconData.iconInfo { imageID = country, image = BlankSprite() });
             }
             return all.ToArray();
         }
@@ -481,7 +466,7 @@ namespace Player
             var data = ScriptableObject.CreateInstance<IconData>();
             data.name = collection.ToString();
             data.collectionIdentifier = collection;
-            data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) } };
+            data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = BlankSprite() } };
             return data;
         }
 
