@@ -110,14 +110,7 @@ namespace Player
                 ui.resultScreen = ResultScreen(ui.transform);
                 ui.customizationScreen = CustomizationScreen(ui.transform);
                 // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
-                // The popup manager, with the streak-fail popup, and the continue-endless popup on an object of its own with its own button layout.
                 ui.popupManager = Popups(ui.transform);
-                TypedPopups(ui.popupManager);
-                ui.popupManager.streakFailPopup = UiChild<StreakFailPopup>("streakFailPopup", ui.popupManager.transform);
-                // Its cost label is apart from its streak label (a LocalizedText is a Text too).
-                ui.popupManager.streakFailPopup.costLabel = UiChild<Text>("costLabel", ui.popupManager.streakFailPopup.transform);
-                ui.popupManager.continueEndlessPopup = UiChild<ContinueEndlessPopup>("continueEndlessPopup", ui.popupManager.transform);
-                ui.popupManager.continueEndlessPopup.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", ui.popupManager.continueEndlessPopup.transform);
                 // The endless missions panel: a row for each of the three missions of a tier.
                 ui.endlessMissionsPanel = UiChild<EndlessMissionsPanel>("endlessMissionsPanel", ui.transform);
                 ui.endlessMissionsPanel.missionsHolder = UiChild<EndlessMissionsHolder>("missionsHolder", ui.endlessMissionsPanel.transform);
@@ -344,14 +337,26 @@ namespace Player
             rowPrefab = Resources.Load<GameObject>("rowPrefab").GetComponent<RectTransform>();
         }
 
-        /// <summary>The popup manager, with the level-up popup and its own button layout (popups share one otherwise).</summary>
+        /// <summary>
+        /// The popup manager with the level-up popup (the scene's own object: its progress bar refers to it) and the
+        /// tutorial popup with an image for each tutorial type.
+        /// </summary>
         private static PopupManager Popups(Transform canvas)
         {
             var popups = UiChild<PopupManager>("popupManager", canvas);
-
-            var levelUp = UiChild<LevelUpPopup>("levelUpPopup", popups.transform);
-            levelUp.m_buttonLayout = UiChild<ButtonLayout>("buttonLayout", levelUp.transform);
-            popups.levelUpPopup = levelUp;
+            popups.levelUpPopup = UiChild<LevelUpPopup>("levelUpPopup", popups.transform);
+            popups.tutorialPopup = UiChild<TutorialPopup>("tutorialPopup", popups.transform);
+            var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
+            popups.tutorialPopup.data = new TutorialPopup.TutorialPopupData[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                popups.tutorialPopup.data[i] = new TutorialPopup.TutorialPopupData
+                {
+                    type = types[i],
+                    headerSid = "ID_TUTORIAL_" + types[i].ToString().ToUpperInvariant() + "_HEADER",
+                    imagePrefab = Resources.Load<GameObject>("Tutorial/" + types[i])
+                };
+            }
             return popups;
         }
 
@@ -400,23 +405,6 @@ namespace Player
             screen.settingsPanel.debugHolder = UiChild<DebugHolder>("debugHolder", screen.settingsPanel.transform).gameObject;
             UiChild<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
             return screen;
-        }
-
-        /// <summary>The popup manager's edit user popup, and its tutorial popup with an image for each tutorial type.</summary>
-        private static void TypedPopups(PopupManager popups)
-        {
-            popups.tutorialPopup = UiChild<TutorialPopup>("tutorialPopup", popups.transform);
-            var types = new[] { TutorialPopup.TutorialPopupTypes.Charging, TutorialPopup.TutorialPopupTypes.Teleporting };
-            popups.tutorialPopup.data = new TutorialPopup.TutorialPopupData[types.Length];
-            for (int i = 0; i < types.Length; i++)
-            {
-                popups.tutorialPopup.data[i] = new TutorialPopup.TutorialPopupData
-                {
-                    type = types[i],
-                    headerSid = "ID_TUTORIAL_" + types[i].ToString().ToUpperInvariant() + "_HEADER",
-                    imagePrefab = Resources.Load<GameObject>("Tutorial/" + types[i])
-                };
-            }
         }
 
         /// <summary>
