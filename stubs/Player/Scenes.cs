@@ -360,26 +360,6 @@ namespace Player
             return popups;
         }
 
-        /// <summary>The profile page: each of its labels and pictures is an object of its own (a script's references of one type share one child otherwise).</summary>
-        private static void ProfileHolder(ProfileHolder holder)
-        {
-            Transform t = holder.transform;
-            holder.playerImage = UiChild<Image>("playerImage", t);
-            holder.playerFlag = UiChild<Image>("playerFlag", t);
-            holder.playerNameLabel = UiChild<Text>("playerNameLabel", t);
-            holder.playerLevelLabel = UiChild<Text>("playerLevelLabel", t);
-            holder.endlessHighscoreLabel = UiChild<Text>("endlessHighscoreLabel", t);
-            holder.currentDivisionLabel = UiChild<LocalizedText>("currentDivisionLabel", t);
-            holder.racesWonLabel = UiChild<LocalizedText>("racesWonLabel", t);
-            holder.dailyLettersLabel = UiChild<LocalizedText>("dailyLettersLabel", t);
-            holder.careerGoldMedalsLabel = UiChild<LocalizedText>("careerGoldMedalsLabel", t);
-            holder.eventStagesLabel = UiChild<LocalizedText>("eventStagesLabel", t);
-            holder.leagueTrophiesLabel = UiChild<LocalizedText>("leagueTrophiesLabel", t);
-            holder.topDivisionLabel = UiChild<LocalizedText>("topDivisionLabel", t);
-            holder.achievementsLabel = UiChild<LocalizedText>("achievementsLabel", t);
-            holder.crewMissionsLabel = UiChild<LocalizedText>("crewMissionsLabel", t);
-        }
-
         /// <summary>The flag collection holds a flag for each country of the content (the edit user popup offers them).</summary>
         private static IconData.iconInfo[] WithFlags(IconData.iconInfo[] icons, params string[] countries)
         {
@@ -408,12 +388,11 @@ namespace Player
         }
 
         /// <summary>
-        /// The UI scene's widgets that no other script refers to, added once the engine has wired the scene (so no
-        /// blank reference of another script is wired to them): the labels the settings tab and the redeem popups
-        /// read back, the tutorial popup's two buttons, the profile page's labels (and the profile's daily bonus
-        /// track, which only shows), and the locker room's menu buttons, by the ids the menu
-        /// tutorials flash, show and block; and the kind of power-up each row of the level loading screen's store
-        /// sells. The popups that show no button row have no button layout (PopupBase then skips the button handling).
+        /// What the UI scene holds in the parts the engine has wired: the popups that show no button row have no
+        /// button layout (PopupBase then skips the button handling), the profile's daily bonus track only shows, and
+        /// the level loading screen's store rows each sell a kind of power-up. Then the locker room's menu buttons,
+        /// which no other script refers to (added after the wiring, so no blank reference is wired to them), by the
+        /// ids the menu tutorials flash, show and block.
         /// </summary>
         private static void UiWidgets(UIManager ui)
         {
@@ -422,12 +401,6 @@ namespace Player
             {
                 popup.m_buttonLayout = null;
             }
-            ui.settingsScreen.settingsPanel.gameServiceDescription = UiChild<LocalizedText>("gameServiceDescription", ui.settingsScreen.settingsPanel.transform);
-            popups.redeemCodePopup.errorMessage = UiChild<LocalizedText>("errorMessage", popups.redeemCodePopup.transform);
-            popups.redeemCodeRewardPopup.description = UiChild<LocalizedText>("description", popups.redeemCodeRewardPopup.transform);
-            popups.tutorialPopup.okButton = UiChild<TextButton>("okButton", popups.tutorialPopup.transform);
-            popups.tutorialPopup.continueButton = UiChild<TextButton>("continueButton", popups.tutorialPopup.transform);
-            ProfileHolder(ui.profilePanel.profileHolder);
             ui.profilePanel.missionsHolder.dailyBonusPanel.isInProfile = true;
             // The level loading screen's power-up store: a row for the shield, the super kick and the score multiplier.
             LSPowerUpStoreHolder store = ui.levelLoadingScreen.powerUpStoreHolder;
