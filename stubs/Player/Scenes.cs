@@ -122,7 +122,6 @@ namespace Player
                 // The top bar's currency display, which the daily bonus panels count down and up too.
                 ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
                 ui.topBarScreen.currencyOverlay = UiChild<CurrencyOverlay>("currencyOverlay", ui.topBarScreen.transform);
-                ui.profilePanel = ProfilePanel(ui.transform);
                 // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
                 ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
                 ui.tournamentScreen.bottomBar = UiChild<TournamentBottomBar>("bottomBar", ui.tournamentScreen.transform);
@@ -308,33 +307,6 @@ namespace Player
                 emote.emote = new AnimationClip { name = id };
             }
             return data;
-        }
-
-        /// <summary>The profile panel: the lists of its inbox and achievements pages each have their own content (list views share one otherwise).</summary>
-        private static ProfilePanel ProfilePanel(Transform canvas)
-        {
-            var panel = UiChild<ProfilePanel>("profilePanel", canvas);
-            var inbox = UiChild<InboxScreen>("inboxScreen", panel.transform);
-            inbox.inboxPanel = UiChild<InboxPanel>("inboxPanel", inbox.transform);
-            ListOf(inbox.inboxPanel.adapterParams, inbox.inboxPanel.transform, out inbox.inboxPanel.adapterParams.rowPrefab);
-            inbox.messagesPanel = UiChild<MessagesPanel>("messagesPanel", inbox.transform);
-            ListOf(inbox.messagesPanel.adapterParams, inbox.messagesPanel.transform, out inbox.messagesPanel.adapterParams.rowPrefab);
-            panel.inboxScreen = inbox;
-
-            var missions = UiChild<MissionsHolder>("missionsHolder", panel.transform);
-            missions.achievementsPanel = UiChild<AchievementsPanel>("achievementsPanel", missions.transform);
-            ListOf(missions.achievementsPanel.adapterParams, missions.achievementsPanel.transform, out missions.achievementsPanel.adapterParams.rowPrefab);
-            panel.missionsHolder = missions;
-            return panel;
-        }
-
-        /// <summary>A list view of a screen: its scroll view with its own content, and its row prefab (a blank prefab).</summary>
-        private static void ListOf(frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter.BaseParams list, Transform screen, out RectTransform rowPrefab)
-        {
-            list.scrollRect = UiChild<ScrollRect>("scrollRect", screen);
-            list.content = UiChild<RectTransform>("content", list.scrollRect.transform);
-            list.scrollRect.content = list.content;
-            rowPrefab = Resources.Load<GameObject>("rowPrefab").GetComponent<RectTransform>();
         }
 
         /// <summary>
