@@ -134,9 +134,6 @@ namespace Player
                 ui.shopPanel = ShopPanel(ui.transform);
                 ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
                 ui.settingsScreen = SettingsScreen(ui.transform);
-                // The debug panel lists its rows in a holder of its own.
-                ui.debugPanel = UiChild<DebugPanel>("debugPanel", ui.transform);
-                ui.debugPanel.rowHolder = UiChild<RectTransform>("rowHolder", ui.debugPanel.transform);
                 // The other screens: each an object of its own under the canvas, saved hidden (UIManager shows them).
                 foreach (FieldInfo field in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
@@ -344,16 +341,14 @@ namespace Player
         }
 
         /// <summary>
-        /// The settings screen, saved hidden, with its own tab bar (a tab holder is found by type otherwise); its
-        /// settings tab holds the debug holder (shown in debug builds) with the ads/share/rate buttons and the popup
-        /// test panel.
+        /// The settings screen, saved hidden: its settings tab holds the debug holder (shown in debug builds) with
+        /// the ads/share/rate buttons and the popup test panel.
         /// </summary>
         private static SettingsScreen SettingsScreen(Transform canvas)
         {
             var screen = UiChild<SettingsScreen>("settingsScreen", canvas);
             screen.gameObject.SetActive(false);
             screen.settingsPanel = UiChild<SettingsTabPanel>("settingsPanel", screen.transform);
-            // The settings tab's debug holder (shown in debug builds) with the ads/share/rate buttons and the popup test panel.
             screen.settingsPanel.debugHolder = UiChild<DebugHolder>("debugHolder", screen.settingsPanel.transform).gameObject;
             UiChild<PopupTestPanel>("popupTestPanel", screen.settingsPanel.debugHolder.transform);
             return screen;
