@@ -122,9 +122,8 @@ namespace Player
                 // The top bar's currency display, which the daily bonus panels count down and up too.
                 ui.topBarScreen = UiChild<MenuTopBarScreen>("topBarScreen", ui.transform);
                 ui.topBarScreen.currencyOverlay = UiChild<CurrencyOverlay>("currencyOverlay", ui.topBarScreen.transform);
-                // The league screen, its bottom bar, and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
+                // The league screen and its division bonuses popup: its row shows a division's speed level, coloured for levels 0 to 20.
                 ui.tournamentScreen = UiChild<TournamentScreen>("tournamentScreen", ui.transform);
-                ui.tournamentScreen.bottomBar = UiChild<TournamentBottomBar>("bottomBar", ui.tournamentScreen.transform);
                 ui.tournamentScreen.bonusPopup = UiChild<SOLRALIODivBonusesPopup>("bonusPopup", ui.tournamentScreen.transform);
                 var bonusRow = UiChild<SOLRALIODivBonusRow>("divBonusRow", ui.tournamentScreen.bonusPopup.transform);
                 bonusRow.gameObject.SetActive(false);
@@ -399,16 +398,14 @@ namespace Player
         }
 
         /// <summary>
-        /// The career screen with its arena and level panels; the level info box holds one background per league
+        /// The career screen with its level panel; the level info box holds one background per league
         /// tier (Regular, Pro, Elite, Master) and its speed bar colours speed levels 0 to 20.
         /// </summary>
         private static CareerScreen CareerScreen(Transform canvas)
         {
             var screen = UiChild<CareerScreen>("careerScreen", canvas);
-            screen.arenaPanel = UiChild<ArenaPanel>("arenaPanel", screen.transform);
             screen.levelSelectPanel = UiChild<LevelSelectPanel>("levelSelectPanel", screen.transform);
             LevelInfoBox infoBox = UiChild<LevelInfoBox>("infoBox", screen.levelSelectPanel.transform);
-            screen.levelSelectPanel.infoBox = infoBox;
             infoBox.leagueBackgrounds = new[] { BlankSprite(), BlankSprite(), BlankSprite(), BlankSprite() };
             infoBox.speedHolder = UiChild<SpeedHolder>("speedHolder", infoBox.transform);
             infoBox.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
