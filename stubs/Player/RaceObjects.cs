@@ -31,17 +31,12 @@ namespace Player
         }
 
         /// <summary>
-        /// The audio manager with a source per channel, a race track, the power-up sounds it plays by id and a
-        /// voice library with a line for each kind of kick.
+        /// The audio manager with a race track, the power-up sounds it plays by id and a voice library with a line
+        /// for each kind of kick (each channel's source is a blank of its own).
         /// </summary>
         internal static void AudioManager()
         {
             var audio = new GameObject("AudioManager", typeof(AudioManager)).GetComponent<AudioManager>();
-            audio.musicPlayer = Source(audio, "MusicPlayer");
-            audio.musicPlayer2 = Source(audio, "MusicPlayer2");
-            audio.sfxPlayer = Source(audio, "SFXPlayer");
-            audio.uiPlayer = Source(audio, "UIPlayer");
-            audio.voicePlayer = Source(audio, "VoicePlayer");
             audio.musicData = new[] { new global::AudioManager.LevelMusicData { clip = Clip("RaceMusic", 120f), bpm = 128f } };
             audio.SFXClips = new[] { Sfx("shieldPowerupOn"), Sfx("shieldPowerupOff") };
 
@@ -66,31 +61,17 @@ namespace Player
         }
 
         /// <summary>
-        /// The fallback level theme: one empty background, blank materials, no billboards and the pickup
-        /// prefabs every theme falls back to.
+        /// The fallback level theme: one empty background and the pickup prefabs every theme falls back to (its
+        /// materials are blanks, its billboards none).
         /// </summary>
         private static EnvironmentData DefaultEnvironment()
         {
             var data = ScriptableObject.CreateInstance<EnvironmentData>();
             data.name = "DefaultEnvironment";
             data.backgrounds = new[] { new EnvironmentData.BackgroundData() };
-            data.tubeMaterial = BlankMaterial("Tube");
-            data.tubeSplitterMaterial = BlankMaterial("TubeSplitter");
-            data.foregroundFieldMaterial = BlankMaterial("ForegroundField");
-            data.foregroundObjectMaterial = BlankMaterial("ForegroundObject");
-            data.startPlatformMaterial = BlankMaterial("StartPlatform");
-            data.stadiumBleachersMaterial = BlankMaterial("StadiumBleachers");
-            data.billboards = new Texture2D[0];
             data.standardPickup = Resources.Load<PickupVariant>("StandardPickupVariant");
             data.specialPickup = Resources.Load<PickupVariant>("SpecialPickupVariant");
             return data;
-        }
-
-        private static AudioSource Source(Component owner, string name)
-        {
-            var source = new GameObject(name, typeof(AudioSource)).GetComponent<AudioSource>();
-            source.transform.SetParent(owner.transform);
-            return source;
         }
 
         /// <summary>A silent clip of the given length.</summary>
@@ -102,13 +83,6 @@ namespace Player
         private static global::AudioManager.SFXData Sfx(string id)
         {
             return new global::AudioManager.SFXData { id = id, clipData = new global::AudioManager.SFXClipData { clip = Clip(id, 0.5f) } };
-        }
-
-        private static Material BlankMaterial(string name)
-        {
-            var material = (Material)System.Activator.CreateInstance(typeof(Material), true);
-            material.name = name;
-            return material;
         }
     }
 }
