@@ -101,7 +101,8 @@ namespace Player
                 new GameObject("EventSystem", typeof(EventSystem));
                 var ui = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(UIManager)).GetComponent<UIManager>();
                 ui.icons = Icons(IconData.UiIconCollections.Icons);
-                ui.flags = Icons(IconData.UiIconCollections.Flags);
+                // The flag collection holds a flag for each country of the content (the edit user popup offers them).
+                ui.flags = Icons(IconData.UiIconCollections.Flags, "DE", "FR", "GB", "SE", "US");
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
                 ui.currencies = Icons(IconData.UiIconCollections.Currencies);
                 ui.popupImages = Icons(IconData.UiIconCollections.popupImages);
@@ -109,7 +110,7 @@ namespace Player
                 ui.careerScreen = CareerScreen(ui.transform);
                 ui.resultScreen = ResultScreen(ui.transform);
                 ui.customizationScreen = CustomizationScreen(ui.transform);
-                // Screens whose parts (sub-screens, panels, popups) are objects of their own, shown and hidden on their own.
+                // The popup manager with the popups the scene sets up itself.
                 ui.popupManager = Popups(ui.transform);
                 // The endless missions panel: a row for each of the three missions of a tier.
                 ui.endlessMissionsPanel = UiChild<EndlessMissionsPanel>("endlessMissionsPanel", ui.transform);
@@ -131,7 +132,6 @@ namespace Player
                 bonusRow.speedHolder.colorRanges = new[] { new SpeedHolder.SpeedColorRange { from = 0, to = 20 } };
                 ui.tournamentScreen.bonusPopup.adapterParams.rowPrefab = (RectTransform)bonusRow.transform;
                 ui.shopPanel = ShopPanel(ui.transform);
-                ui.flags.icons = WithFlags(ui.flags.icons, "DE", "FR", "GB", "SE", "US");
                 ui.settingsScreen = SettingsScreen(ui.transform);
                 // The other screens: each an object of its own under the canvas, saved hidden (UIManager shows them).
                 foreach (FieldInfo field in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -328,17 +328,6 @@ namespace Player
             return popups;
         }
 
-        /// <summary>The flag collection holds a flag for each country of the content (the edit user popup offers them).</summary>
-        private static IconData.iconInfo[] WithFlags(IconData.iconInfo[] icons, params string[] countries)
-        {
-            var all = new System.Collections.Generic.List<IconData.iconInfo>(icons);
-            foreach (string country in countries)
-            {
-                all.Add(new IconData.iconInfo { imageID = country, image = BlankSprite() });
-            }
-            return all.ToArray();
-        }
-
         /// <summary>
         /// The settings screen, saved hidden: its settings tab holds the debug holder (shown in debug builds) with
         /// the ads/share/rate buttons and the popup test panel.
@@ -387,13 +376,17 @@ namespace Player
             }
         }
 
-        /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry.</summary>
-        private static IconData Icons(IconData.UiIconCollections collection)
+        /// <summary>An icon collection asset of the UI scene: its art is missing, so it holds its Default entry and the given ids, each a blank sprite.</summary>
+        private static IconData Icons(IconData.UiIconCollections collection, params string[] ids)
         {
             var data = ScriptableObject.CreateInstance<IconData>();
             data.name = collection.ToString();
             data.collectionIdentifier = collection;
-            data.icons = new[] { new IconData.iconInfo { imageID = "Default", image = BlankSprite() } };
+            data.icons = new IconData.iconInfo[ids.Length + 1];
+            for (int i = 0; i < data.icons.Length; i++)
+            {
+                data.icons[i] = new IconData.iconInfo { imageID = i == 0 ? "Default" : ids[i - 1], image = BlankSprite() };
+            }
             return data;
         }
 
@@ -414,7 +407,8 @@ namespace Player
 
         /// <summary>
         /// The result screen with its score page, whose drawers show one after the other; the last has no next
-        /// one, so a plain drawer that shows nothing ends the chain (the fill would give an empty field a drawer).
+        /// one, so a plain drawer that shows nothing ends the chain (the wiring would give an empty field the
+        /// drawer itself).
         /// </summary>
         private static ResultScreen ResultScreen(Transform canvas)
         {
