@@ -76,6 +76,26 @@ namespace UnityEngine.Host
             return null;
         }
 
+        /// <summary>An array or List of the sequence type holding the items.</summary>
+        internal static object MakeSequence(Type type, Type element, List<object> items)
+        {
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(element, items.Count);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    array.SetValue(items[i], i);
+                }
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (object item in items)
+            {
+                list.Add(item);
+            }
+            return list;
+        }
+
         internal static bool IsSerializableType(Type t, bool allowList = true)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
@@ -138,24 +158,7 @@ namespace UnityEngine.Host
                     TryCopy(item, element, map, depth + 1, out object itemCopy);
                     items.Add(itemCopy);
                 }
-                if (t.IsArray)
-                {
-                    Array array = Array.CreateInstance(element, items.Count);
-                    for (int i = 0; i < items.Count; i++)
-                    {
-                        array.SetValue(items[i], i);
-                    }
-                    copy = array;
-                }
-                else
-                {
-                    var list = (IList)Activator.CreateInstance(t);
-                    foreach (object item in items)
-                    {
-                        list.Add(item);
-                    }
-                    copy = list;
-                }
+                copy = MakeSequence(t, element, items);
                 return true;
             }
             object instance = NewInstance(t);

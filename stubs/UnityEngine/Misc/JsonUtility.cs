@@ -83,15 +83,7 @@ namespace UnityEngine
 
         private static Type ElementType(Type t)
         {
-            if (t.IsArray && t.GetArrayRank() == 1)
-            {
-                return t.GetElementType();
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return t.GetGenericArguments()[0];
-            }
-            return null;
+            return Host.SerializedFields.ListElement(t);
         }
 
         private static bool IsSupported(Type t)
@@ -345,24 +337,7 @@ namespace UnityEngine
                         TryConvert(item, element, depth + 1, out object itemValue);
                         converted.Add(itemValue ?? (element.IsValueType ? Activator.CreateInstance(element) : null));
                     }
-                    if (type.IsArray)
-                    {
-                        Array array = Array.CreateInstance(element, converted.Count);
-                        for (int i = 0; i < converted.Count; i++)
-                        {
-                            array.SetValue(converted[i], i);
-                        }
-                        value = array;
-                    }
-                    else
-                    {
-                        var list = (IList)Activator.CreateInstance(type);
-                        foreach (object item in converted)
-                        {
-                            list.Add(item);
-                        }
-                        value = list;
-                    }
+                    value = Host.SerializedFields.MakeSequence(type, element, converted);
                     return true;
                 }
                 if (raw is Dictionary<string, object> nested && depth <= MaxDepth)
