@@ -42,27 +42,6 @@ namespace GameSparks.Core
             Enqueue(new Pending { Connect = true });
         }
 
-        /// <summary>Drops everything waiting (used by StandInServer.Reset).</summary>
-        public static void Clear()
-        {
-            lock (gate)
-            {
-                queue.Clear();
-            }
-        }
-
-        /// <summary>Number of requests, connects and messages still waiting.</summary>
-        public static int PendingCount
-        {
-            get
-            {
-                lock (gate)
-                {
-                    return queue.Count;
-                }
-            }
-        }
-
         private static void Enqueue(Pending item)
         {
             lock (gate)

@@ -96,33 +96,6 @@ namespace GameSparks.StandIn
             }
         }
 
-        /// <summary>Stops the upload endpoint and deletes the stored files (used by Reset).</summary>
-        internal void StopFileServer()
-        {
-            HttpListener running = listener;
-            listener = null;
-            if (running != null)
-            {
-                try
-                {
-                    running.Close();
-                }
-                catch (Exception)
-                {
-                }
-            }
-            if (storageRoot != null)
-            {
-                try
-                {
-                    Directory.Delete(storageRoot, true);
-                }
-                catch (Exception)
-                {
-                }
-            }
-        }
-
         private void ListenLoop(HttpListener running)
         {
             while (running.IsListening)

@@ -91,10 +91,10 @@ namespace GameSparks.StandIn
             return null;
         }
 
-        /// <summary>Loads the embedded ServerData.json; failing that, a file beside the assembly.</summary>
+        /// <summary>Loads the embedded ServerData.json.</summary>
         internal static ServerContent Load()
         {
-            string json = ReadEmbedded() ?? ReadBesideAssembly();
+            string json = ReadEmbedded();
             if (json == null)
             {
                 throw new InvalidOperationException("GameSparks stand-in: ServerData.json not found");
@@ -117,13 +117,6 @@ namespace GameSparks.StandIn
                 }
             }
             return null;
-        }
-
-        private static string ReadBesideAssembly()
-        {
-            string folder = Path.GetDirectoryName(typeof(ServerContent).Assembly.Location) ?? ".";
-            string path = Path.Combine(folder, "ServerData.json");
-            return File.Exists(path) ? File.ReadAllText(path) : null;
         }
     }
 }

@@ -4,14 +4,13 @@
 // the request dispatch and the shared helpers; the handlers are split by area in the other files.
 using System;
 using System.Collections.Generic;
-using GameSparks.Api.Messages;
 using GameSparks.Core;
 
 namespace GameSparks.StandIn
 {
     /// <summary>
-    /// The in-process GameSparks stand-in. DefaultPlatform starts it; tests may call Reset, Pump,
-    /// PushScriptMessage, AdvanceTime and read Player and Content.
+    /// The in-process GameSparks stand-in. DefaultPlatform starts it; tests may call PushScriptMessage
+    /// and AdvanceTime and read Player and Content.
     /// </summary>
     public sealed partial class StandInServer
     {
@@ -21,7 +20,6 @@ namespace GameSparks.StandIn
 
         private readonly Dictionary<string, Action<GSData, Answer>> eventHandlers = new Dictionary<string, Action<GSData, Answer>>();
         private readonly Dictionary<string, Action<GSData, Answer>> requestHandlers = new Dictionary<string, Action<GSData, Answer>>();
-        private readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         private List<GSData> outbox;
         private int idCounter;
 
@@ -60,13 +58,13 @@ namespace GameSparks.StandIn
         public ServerContent Content { get; }
 
         /// <summary>The one player's state.</summary>
-        public PlayerState Player { get; private set; }
+        public PlayerState Player { get; }
 
         /// <summary>The random source for loot rolls and ghost times (fixed seed, so runs repeat).</summary>
         internal Random Random { get; }
 
         /// <summary>Server time in seconds since 1970: a fixed start plus the frame time plus AdvanceTime.</summary>
-        public double Now => ClockStart + FrameSeconds() + timeOffset;
+        public double Now => ClockStart + UnityEngine.Time.realtimeSinceStartup + timeOffset;
 
         /// <summary>Starts the server once per process; later calls keep its state.</summary>
         public static void EnsureStarted()
@@ -81,40 +79,6 @@ namespace GameSparks.StandIn
             }
         }
 
-        /// <summary>
-        /// Forgets everything: the player state, queued answers and messages, the connection flags and
-        /// the SDK callbacks and listeners. The next use starts a fresh server.
-        /// </summary>
-        public static void Reset()
-        {
-            lock (startGate)
-            {
-                if (instance != null)
-                {
-                    instance.StopFileServer();
-                }
-                instance = null;
-                timeOffset = 0;
-            }
-            GSTransport.Clear();
-            GS.Available = false;
-            GS.Authenticated = false;
-            GS.GameSparksAvailable = null;
-            GS.GameSparksAuthenticated = null;
-            ScriptMessage.Listener = null;
-            NewHighScoreMessage.Listener = null;
-            UploadCompleteMessage.Listener = null;
-        }
-
-        /// <summary>Delivers queued answers and messages now (what DefaultPlatform.Update does each frame).</summary>
-        public static void Pump()
-        {
-            GSTransport.Pump();
-        }
-
-        /// <summary>Number of answers, connects and messages waiting for the next Pump.</summary>
-        public static int PendingCount => GSTransport.PendingCount;
-
         /// <summary>Moves the server clock forward (timers, refills, missions).</summary>
         public static void AdvanceTime(double seconds)
         {
@@ -125,24 +89,6 @@ namespace GameSparks.StandIn
         public static void PushScriptMessage(string extCode, GSData data)
         {
             Instance.PushScript(extCode, data ?? new GSData());
-        }
-
-        /// <summary>Queues any message object (its "@class" picks the listener) for the next Pump.</summary>
-        public static void PushMessage(GSData message)
-        {
-            GSTransport.Push(message);
-        }
-
-        private double FrameSeconds()
-        {
-            try
-            {
-                return UnityEngine.Time.realtimeSinceStartup;
-            }
-            catch (Exception)
-            {
-                return clock.Elapsed.TotalSeconds;
-            }
         }
 
         // ------------------------------------------------------------------ dispatch
