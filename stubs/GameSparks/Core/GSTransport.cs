@@ -12,7 +12,6 @@ namespace GameSparks.Core
     {
         private sealed class Pending
         {
-            public int Stamp;
             public string RequestJson;
             public Action<GSObject> Callback;
             public string PushJson;
@@ -21,10 +20,9 @@ namespace GameSparks.Core
 
         private static readonly object gate = new object();
         private static List<Pending> queue = new List<Pending>();
-        private static int pumpCount;
 
         /// <summary>Queues a request; its answer is handed to callback on a later Pump.</summary>
-        public static void Send(GSData request, bool durable, Action<GSObject> callback)
+        public static void Send(GSData request, Action<GSObject> callback)
         {
             Enqueue(new Pending { RequestJson = request.JSON, Callback = callback });
         }
@@ -46,7 +44,6 @@ namespace GameSparks.Core
         {
             lock (gate)
             {
-                item.Stamp = pumpCount;
                 queue.Add(item);
             }
         }
@@ -57,24 +54,11 @@ namespace GameSparks.Core
         /// </summary>
         public static void Pump()
         {
-            List<Pending> due = new List<Pending>();
+            List<Pending> due;
             lock (gate)
             {
-                int current = pumpCount;
-                pumpCount++;
-                var rest = new List<Pending>();
-                foreach (Pending item in queue)
-                {
-                    if (item.Stamp <= current)
-                    {
-                        due.Add(item);
-                    }
-                    else
-                    {
-                        rest.Add(item);
-                    }
-                }
-                queue = rest;
+                due = queue;
+                queue = new List<Pending>();
             }
 
             StandInServer server = StandInServer.Instance;

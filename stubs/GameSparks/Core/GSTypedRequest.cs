@@ -13,8 +13,6 @@ namespace GameSparks.Core
         /// <summary>The request object; "@class" is "." + the request type.</summary>
         protected GSRequestData request;
 
-        private bool durable;
-
         protected GSTypedRequest(string requestType)
         {
             request = new GSObject("." + requestType);
@@ -23,10 +21,9 @@ namespace GameSparks.Core
         /// <summary>Wraps the raw answer in the typed response.</summary>
         protected abstract GSTypedResponse BuildResponse(GSObject response);
 
-        /// <summary>Durable requests are kept until answered; the in-process server always answers.</summary>
+        /// <summary>Durable requests are kept until answered; the in-process server always answers, so nothing is kept.</summary>
         public TReq SetDurable(bool durable)
         {
-            this.durable = durable;
             return (TReq)this;
         }
 
@@ -43,7 +40,7 @@ namespace GameSparks.Core
         /// </summary>
         public void Send(Action<TResp> callback)
         {
-            GSTransport.Send(request, durable, (GSObject answer) =>
+            GSTransport.Send(request, (GSObject answer) =>
             {
                 if (callback != null)
                 {
