@@ -18,7 +18,7 @@ namespace GameSparks.StandIn
 
         private static string EventId(GSData meta)
         {
-            return meta.GetGSData("_id")?.GetString("$oid") ?? string.Empty;
+            return IdOf(meta) ?? string.Empty;
         }
 
         /// <summary>Events run from the server clock's start for their durationSeconds.</summary>

@@ -456,7 +456,7 @@ namespace GameSparks.StandIn
             {
                 return data;
             }
-            GSData ghost = Player.Ghosts.Find(g => g.GetGSData("_id")?.GetString("$oid") == ghostId);
+            GSData ghost = Player.Ghosts.Find(g => IdOf(g) == ghostId);
             if (ghost != null && uploads.ContainsKey(Str(ghost, "uploadId")))
             {
                 data.Add(GhostData(ghost, null));

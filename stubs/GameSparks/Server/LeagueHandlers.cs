@@ -311,7 +311,7 @@ namespace GameSparks.StandIn
         private void LeagueReplaceGhost(GSData request, Answer answer)
         {
             string ghostId = request.GetString("GHOST_ID");
-            GSData ghost = Player.Ghosts.Find(g => g.GetGSData("_id")?.GetString("$oid") == ghostId);
+            GSData ghost = Player.Ghosts.Find(g => IdOf(g) == ghostId);
             if (ghost == null)
             {
                 answer.Set("result", Obj("success", false));

@@ -478,7 +478,7 @@ namespace GameSparks.StandIn
         private void MessageClaim(GSData request, Answer answer)
         {
             string id = request.GetString("id");
-            GSData message = Player.Messages.Find(m => m.GetGSData("_id")?.GetString("$oid") == id);
+            GSData message = Player.Messages.Find(m => IdOf(m) == id);
             if (message == null)
             {
                 answer.Fail("id", "NOT_FOUND");
@@ -519,7 +519,7 @@ namespace GameSparks.StandIn
         private void TrailsRemove(GSData request, Answer answer)
         {
             string id = request.GetString("TRAIL_ID");
-            int removed = Player.Trails.RemoveAll(t => t.GetGSData("_id")?.GetString("$oid") == id);
+            int removed = Player.Trails.RemoveAll(t => IdOf(t) == id);
             if (removed == 0)
             {
                 answer.Fail("TRAIL_ID", "NOT_FOUND");

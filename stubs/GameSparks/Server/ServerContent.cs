@@ -80,15 +80,7 @@ namespace GameSparks.StandIn
         /// <summary>The event with this id (its _id.$oid), or null.</summary>
         public GSData FindEvent(string eventId)
         {
-            foreach (GSData e in Events)
-            {
-                GSData id = e.GetGSData("_id");
-                if (id != null && id.GetString("$oid") == eventId)
-                {
-                    return e;
-                }
-            }
-            return null;
+            return Events.Find(e => StandInServer.IdOf(e) == eventId);
         }
 
         /// <summary>Loads the embedded ServerData.json.</summary>

@@ -244,6 +244,12 @@ namespace GameSparks.StandIn
             return Obj("$oid", id);
         }
 
+        /// <summary>The id of an object stored with "_id": { "$oid": id }, or null.</summary>
+        internal static string IdOf(GSData data)
+        {
+            return data.GetGSData("_id")?.GetString("$oid");
+        }
+
         internal static int Int(GSData data, string key, int fallback = 0)
         {
             int? value = data == null ? null : data.GetInt(key);
