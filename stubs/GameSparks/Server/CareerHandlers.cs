@@ -21,7 +21,7 @@ namespace GameSparks.StandIn
         /// <summary>Opens the first level of every arena the starting level allows.</summary>
         internal void InitCareer(PlayerState player)
         {
-            foreach (GSData arena in Content.Career.GetGSDataList("arenas") ?? new List<GSData>())
+            foreach (GSData arena in Items(Content.Career, "arenas"))
             {
                 if (Int(arena, "levelRequired") <= player.Level)
                 {
@@ -42,7 +42,7 @@ namespace GameSparks.StandIn
 
         internal GSData FindArena(string arenaId)
         {
-            foreach (GSData arena in Content.Career.GetGSDataList("arenas") ?? new List<GSData>())
+            foreach (GSData arena in Items(Content.Career, "arenas"))
             {
                 if (arena.GetString("id") == arenaId)
                 {
@@ -52,26 +52,22 @@ namespace GameSparks.StandIn
             return null;
         }
 
+        /// <summary>The arena's tier at that index, or null.</summary>
+        private static GSData Tier(GSData arena, int tierIndex)
+        {
+            List<GSData> tiers = Items(arena, "tiers");
+            return tierIndex >= 0 && tierIndex < tiers.Count ? tiers[tierIndex] : null;
+        }
+
         internal List<GSData> TierLevels(GSData arena, int tierIndex)
         {
-            List<GSData> tiers = arena == null ? null : arena.GetGSDataList("tiers");
-            if (tiers == null || tierIndex < 0 || tierIndex >= tiers.Count)
-            {
-                return new List<GSData>();
-            }
-            return tiers[tierIndex].GetGSDataList("levels") ?? new List<GSData>();
+            return Items(Tier(arena, tierIndex), "levels");
         }
 
         /// <summary>The tier's bonusMultiplier (1 when absent).</summary>
         internal float TierMultiplier(string arenaId, int tierIndex)
         {
-            GSData arena = FindArena(arenaId);
-            List<GSData> tiers = arena == null ? null : arena.GetGSDataList("tiers");
-            if (tiers == null || tierIndex < 0 || tierIndex >= tiers.Count)
-            {
-                return 1f;
-            }
-            return tiers[tierIndex].GetFloat("bonusMultiplier") ?? 1f;
+            return Tier(FindArena(arenaId), tierIndex)?.GetFloat("bonusMultiplier") ?? 1f;
         }
 
         /// <summary>The level's progression entry (creating the arena and tier nodes when asked).</summary>
@@ -155,7 +151,7 @@ namespace GameSparks.StandIn
         private void LoadCareer(GSData request, Answer answer)
         {
             var arenas = new List<object>();
-            foreach (GSData arena in Content.Career.GetGSDataList("arenas") ?? new List<GSData>())
+            foreach (GSData arena in Items(Content.Career, "arenas"))
             {
                 arenas.Add(Copy(arena));
             }
@@ -433,7 +429,7 @@ namespace GameSparks.StandIn
         /// <summary>Arenas the new level opens (MSG_UNLOCK arena_unlocked).</summary>
         private void UnlockArenasForLevel(int level)
         {
-            foreach (GSData arena in Content.Career.GetGSDataList("arenas") ?? new List<GSData>())
+            foreach (GSData arena in Items(Content.Career, "arenas"))
             {
                 string arenaId = arena.GetString("id");
                 if (Int(arena, "levelRequired") <= level && Player.Career.GetGSData(arenaId) == null)

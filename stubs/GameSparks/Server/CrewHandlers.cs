@@ -161,7 +161,7 @@ namespace GameSparks.StandIn
         /// </summary>
         internal int SkipCost(int seconds)
         {
-            List<GSData> points = Content.Crew.GetGSDataList("skipCost") ?? new List<GSData>();
+            List<GSData> points = Items(Content.Crew, "skipCost");
             if (seconds <= 0 || points.Count == 0)
             {
                 return seconds <= 0 ? 0 : 1;

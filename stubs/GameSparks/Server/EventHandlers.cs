@@ -93,7 +93,7 @@ namespace GameSparks.StandIn
         {
             string id = EventId(meta);
             GSData state = EventProgressFor(id);
-            List<GSData> tiers = meta.GetGSData("playerProgression")?.GetGSDataList("tiers") ?? new List<GSData>();
+            List<GSData> tiers = Items(meta.GetGSData("playerProgression"), "tiers");
             int maxCount = tiers.Count > 0 ? Int(tiers[tiers.Count - 1], "target") : 0;
             GSData data = Obj(
                 "eventId", id,
@@ -146,7 +146,7 @@ namespace GameSparks.StandIn
         /// <summary>Checks that every entry fee can be paid, then pays them.</summary>
         internal bool PayEventFee(GSData meta)
         {
-            List<GSData> fees = meta.GetGSDataList("entryFee") ?? new List<GSData>();
+            List<GSData> fees = Items(meta, "entryFee");
             foreach (GSData fee in fees)
             {
                 if (Player.Balance(Str(fee, "type")) < Int(fee, "amount"))
@@ -179,12 +179,12 @@ namespace GameSparks.StandIn
             {
                 state.Set("bestTime", finishTime);
             }
-            List<GSData> tiers = meta.GetGSData("playerProgression")?.GetGSDataList("tiers") ?? new List<GSData>();
+            List<GSData> tiers = Items(meta.GetGSData("playerProgression"), "tiers");
             int stage = Int(state, "stage", -1);
             while (stage + 1 < tiers.Count && Int(state, "count") >= Int(tiers[stage + 1], "target"))
             {
                 stage++;
-                foreach (GSData reward in tiers[stage].GetGSDataList("rewards") ?? new List<GSData>())
+                foreach (GSData reward in Items(tiers[stage], "rewards"))
                 {
                     GrantReward(reward);
                 }

@@ -465,7 +465,7 @@ namespace GameSparks.StandIn
             if (ghostId.StartsWith("bot-ghost-"))
             {
                 GSData bot = FindBot(ghostId.Substring("bot-ghost-".Length));
-                List<GSData> levels = Content.League.GetGSDataList("levels") ?? new List<GSData>();
+                List<GSData> levels = Items(Content.League, "levels");
                 if (bot != null && levels.Count > 0)
                 {
                     string levelId = levels[Math.Min(LeagueDivision(), levels.Count - 1)].GetString("levelId");

@@ -82,7 +82,7 @@ namespace GameSparks.StandIn
                 {
                     GrantLeagueRewards(tier.GetGSData("rewards"));
                 }
-                int divisionCount = (Content.League.GetGSDataList("divisions") ?? new List<GSData>()).Count;
+                int divisionCount = Items(Content.League, "divisions").Count;
                 int promotion = tier == null ? 0 : Int(tier, "promotion");
                 league.Set("previousDivision", division);
                 league.Set("division", Math.Max(0, Math.Min(divisionCount - 1, division + promotion)));
@@ -118,13 +118,13 @@ namespace GameSparks.StandIn
 
         private GSData DivisionTierFor(int division, int rank)
         {
-            foreach (GSData d in Content.League.GetGSDataList("divisions") ?? new List<GSData>())
+            foreach (GSData d in Items(Content.League, "divisions"))
             {
                 if (Int(d, "number") != division)
                 {
                     continue;
                 }
-                foreach (GSData tier in d.GetGSDataList("tiers") ?? new List<GSData>())
+                foreach (GSData tier in Items(d, "tiers"))
                 {
                     if (rank >= Int(tier, "startRank") && rank <= Int(tier, "endRank"))
                     {
@@ -220,7 +220,7 @@ namespace GameSparks.StandIn
             string state = LeagueState();
             if (Flag(request, "DIVISIONS"))
             {
-                var divisions = new List<GSData>(Content.League.GetGSDataList("divisions") ?? new List<GSData>());
+                List<GSData> divisions = Items(Content.League, "divisions");
                 divisions.Sort((a, b) => Int(a, "number").CompareTo(Int(b, "number")));
                 var list = new List<object>();
                 foreach (GSData d in divisions)
@@ -233,7 +233,7 @@ namespace GameSparks.StandIn
             if (Flag(request, "SEASON"))
             {
                 var levels = new List<object>();
-                foreach (GSData level in rules.GetGSDataList("levels") ?? new List<GSData>())
+                foreach (GSData level in Items(rules, "levels"))
                 {
                     levels.Add(Copy(level));
                 }

@@ -74,7 +74,7 @@ namespace GameSparks.StandIn
         {
             var items = new List<object>();
             GSData table = Content.LootCrates;
-            List<GSData> entries = table.GetGSDataList(rarity.ToString()) ?? table.GetGSDataList("0") ?? new List<GSData>();
+            List<GSData> entries = table.GetGSDataList(rarity.ToString()) ?? Items(table, "0");
             foreach (GSData entry in entries)
             {
                 string type = Str(entry, "type");
@@ -104,7 +104,7 @@ namespace GameSparks.StandIn
         {
             var lacking = new List<GSData>();
             var all = new List<GSData>();
-            foreach (GSData item in Content.Customization.GetGSDataList("items") ?? new List<GSData>())
+            foreach (GSData item in Items(Content.Customization, "items"))
             {
                 if (!string.Equals(item.GetString("rarity"), rarity, StringComparison.OrdinalIgnoreCase) || item.GetBoolean("rewardItem") != true)
                 {
@@ -131,7 +131,7 @@ namespace GameSparks.StandIn
         {
             GSData item = Content.FindItem(shortCode);
             string category = item == null ? null : item.GetString("category");
-            foreach (GSData c in Content.Customization.GetGSDataList("categories") ?? new List<GSData>())
+            foreach (GSData c in Items(Content.Customization, "categories"))
             {
                 if (c.GetString("shortCode") == category)
                 {
@@ -153,7 +153,7 @@ namespace GameSparks.StandIn
             }
             Player.Crates.Remove(crate);
             Player.Count("cratesOpened");
-            foreach (GSData item in crate.GetGSDataList("items") ?? new List<GSData>())
+            foreach (GSData item in Items(crate, "items"))
             {
                 GrantCrateItem(item);
             }

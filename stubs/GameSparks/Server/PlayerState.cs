@@ -319,7 +319,7 @@ namespace GameSparks.StandIn
             {
                 Level++;
                 GSData levelData = server.Content.XpLevels[Level];
-                List<GSData> rewards = levelData.GetGSDataList("rewards") ?? new List<GSData>();
+                List<GSData> rewards = StandInServer.Items(levelData, "rewards");
                 foreach (GSData reward in rewards)
                 {
                     server.GrantLevelReward(reward);

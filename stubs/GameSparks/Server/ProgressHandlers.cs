@@ -53,7 +53,7 @@ namespace GameSparks.StandIn
         private List<GSData> AchievementEntries(GSData def)
         {
             string baseCode = Str(def, "base");
-            List<GSData> tiers = def.GetGSDataList("tiers") ?? new List<GSData>();
+            List<GSData> tiers = Items(def, "tiers");
             int claimed;
             Player.AchievementsClaimed.TryGetValue(baseCode, out claimed);
             int value = AchievementValue(Str(def, "tracker"));
@@ -138,7 +138,7 @@ namespace GameSparks.StandIn
             }
             else
             {
-                GSData tier = def.GetGSDataList("tiers")[tierIndex];
+                GSData tier = Items(def, "tiers")[tierIndex];
                 Player.Credit("currency1", Int(tier, "currency1Award"));
                 Player.Credit("currency2", Int(tier, "currency2Award"));
                 if (Int(tier, "currency6Award") > 0)
@@ -177,7 +177,7 @@ namespace GameSparks.StandIn
             int today = DayIndex;
             if (Player.LastBonusDay < today)
             {
-                List<GSData> days = Content.DailyBonuses.GetGSDataList("days") ?? new List<GSData>();
+                List<GSData> days = Items(Content.DailyBonuses, "days");
                 Player.BonusStreakNumber = Player.LastBonusDay == today - 1 ? Player.BonusStreakNumber + 1 : 1;
                 Player.BonusDaysNumber = days.Count == 0 ? 0 : Player.BonusDaysNumber % days.Count + 1;
                 Player.LastBonusDay = today;
@@ -185,7 +185,7 @@ namespace GameSparks.StandIn
                 {
                     GrantDailyBonus(days[Player.BonusDaysNumber - 1]);
                 }
-                foreach (GSData streak in Content.DailyBonuses.GetGSDataList("streak") ?? new List<GSData>())
+                foreach (GSData streak in Items(Content.DailyBonuses, "streak"))
                 {
                     if (Int(streak, "day") == Player.BonusStreakNumber)
                     {
@@ -224,7 +224,7 @@ namespace GameSparks.StandIn
         private List<object> BonusList(string section, int current)
         {
             var list = new List<object>();
-            List<GSData> entries = Content.DailyBonuses.GetGSDataList(section) ?? new List<GSData>();
+            List<GSData> entries = Items(Content.DailyBonuses, section);
             int todayIndex = -1;
             for (int i = 0; i < entries.Count; i++)
             {
@@ -320,7 +320,7 @@ namespace GameSparks.StandIn
 
         private GSData NewMissionTier(int index)
         {
-            List<GSData> tiers = Content.Missions.GetGSDataList("tiers") ?? new List<GSData>();
+            List<GSData> tiers = Items(Content.Missions, "tiers");
             if (index < 0 || index >= tiers.Count)
             {
                 return null;
@@ -401,7 +401,7 @@ namespace GameSparks.StandIn
                     return;
                 }
             }
-            foreach (GSData reward in Player.MissionTier.GetGSData("nextTier")?.GetGSDataList("rewards") ?? new List<GSData>())
+            foreach (GSData reward in Items(Player.MissionTier.GetGSData("nextTier"), "rewards"))
             {
                 GrantReward(reward);
             }
@@ -454,7 +454,7 @@ namespace GameSparks.StandIn
                 {
                     Player.LetterCompleted = true;
                     Player.Count("dailyLetters");
-                    foreach (GSData reward in Content.DailyLetters.GetGSDataList("rewards") ?? new List<GSData>())
+                    foreach (GSData reward in Items(Content.DailyLetters, "rewards"))
                     {
                         GrantReward(reward);
                     }
@@ -490,7 +490,7 @@ namespace GameSparks.StandIn
             else
             {
                 message.Set("claimed", true);
-                foreach (GSData reward in message.GetGSDataList("rewards") ?? new List<GSData>())
+                foreach (GSData reward in Items(message, "rewards"))
                 {
                     GrantReward(reward);
                 }

@@ -255,7 +255,7 @@ namespace GameSparks.StandIn
         /// <summary>Charges CONF_GLOBAL.endlessContinueCost[min(TRIES, n-1)].</summary>
         private void EndlessContinue(GSData request, Answer answer)
         {
-            List<GSData> costs = Content.PropertySet.GetGSData("CONF_GLOBAL")?.GetGSDataList("endlessContinueCost") ?? new List<GSData>();
+            List<GSData> costs = Items(Content.PropertySet.GetGSData("CONF_GLOBAL"), "endlessContinueCost");
             if (costs.Count == 0)
             {
                 return;

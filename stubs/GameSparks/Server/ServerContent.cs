@@ -20,27 +20,27 @@ namespace GameSparks.StandIn
         public GSData Root { get; }
 
         public GSData PlayerDefaults => Section("player");
-        public List<GSData> XpLevels => Root.GetGSDataList("xpLevels") ?? new List<GSData>();
+        public List<GSData> XpLevels => StandInServer.Items(Root, "xpLevels");
         public GSData Race => Section("race");
         public GSData Career => Section("career");
-        public List<GSData> VirtualGoods => Root.GetGSDataList("virtualGoods") ?? new List<GSData>();
+        public List<GSData> VirtualGoods => StandInServer.Items(Root, "virtualGoods");
         public GSData Customization => Section("customization");
-        public List<GSData> PowerUps => Root.GetGSDataList("powerUps") ?? new List<GSData>();
+        public List<GSData> PowerUps => StandInServer.Items(Root, "powerUps");
         public GSData PropertySet => Section("propertySet");
-        public List<GSData> Maintenance => Root.GetGSDataList("maintenance") ?? new List<GSData>();
+        public List<GSData> Maintenance => StandInServer.Items(Root, "maintenance");
         public GSData Translations => Section("translations");
         public GSData Crew => Section("crew");
         public GSData LootCrates => Section("lootCrates");
-        public List<GSData> Achievements => Root.GetGSDataList("achievements") ?? new List<GSData>();
+        public List<GSData> Achievements => StandInServer.Items(Root, "achievements");
         public GSData DailyBonuses => Section("dailyBonuses");
-        public List<GSData> DailyMissions => Root.GetGSDataList("dailyMissions") ?? new List<GSData>();
-        public List<GSData> Events => Root.GetGSDataList("events") ?? new List<GSData>();
+        public List<GSData> DailyMissions => StandInServer.Items(Root, "dailyMissions");
+        public List<GSData> Events => StandInServer.Items(Root, "events");
         public GSData League => Section("league");
-        public List<GSData> Bots => Root.GetGSDataList("bots") ?? new List<GSData>();
+        public List<GSData> Bots => StandInServer.Items(Root, "bots");
         public GSData LevelParTimes => Section("levelParTimes");
         public GSData Missions => Section("missions");
         public GSData DailyLetters => Section("dailyLetters");
-        public List<GSData> Inbox => Root.GetGSDataList("inbox") ?? new List<GSData>();
+        public List<GSData> Inbox => StandInServer.Items(Root, "inbox");
         public GSData Downloadables => Section("downloadables");
         public GSData RedeemCodes => Section("redeemCodes");
         public GSData Energizer => Section("energizer");
@@ -67,7 +67,7 @@ namespace GameSparks.StandIn
         /// <summary>The customization item entry (rarity, category ...) with this shortCode, or null.</summary>
         public GSData FindItem(string shortCode)
         {
-            foreach (GSData item in Customization.GetGSDataList("items") ?? new List<GSData>())
+            foreach (GSData item in StandInServer.Items(Customization, "items"))
             {
                 if (item.GetString("shortCode") == shortCode)
                 {

@@ -238,6 +238,12 @@ namespace GameSparks.StandIn
             return data == null ? null : new GSData(GSJson.From(data.JSON) as Dictionary<string, object>);
         }
 
+        /// <summary>The objects of a list (empty when the list or the object holding it is missing).</summary>
+        internal static List<GSData> Items(GSData data, string key)
+        {
+            return (data == null ? null : data.GetGSDataList(key)) ?? new List<GSData>();
+        }
+
         /// <summary>{ "$oid": id }</summary>
         internal static GSData Oid(string id)
         {

@@ -193,7 +193,7 @@ namespace GameSparks.StandIn
                 {
                     GiveCrate(Int(good, "crateRarity"));
                 }
-                foreach (GSData bundled in good.GetGSDataList("bundledGoods") ?? new List<GSData>())
+                foreach (GSData bundled in Items(good, "bundledGoods"))
                 {
                     GrantGood(bundled.GetString("shortCode"), Math.Max(1, Int(bundled, "qty", 1)));
                 }
@@ -282,7 +282,7 @@ namespace GameSparks.StandIn
             }
             Player.RedeemedCodes.Add(code);
             var rewards = new List<object>();
-            foreach (GSData reward in entry.GetGSDataList("rewards") ?? new List<GSData>())
+            foreach (GSData reward in Items(entry, "rewards"))
             {
                 string type = Str(reward, "type");
                 int quantity = Int(reward, "quantity", 1);
