@@ -277,7 +277,7 @@ namespace GameSparks.StandIn
                 answer.Set("crewMissionsCompleted", Player.Counter("crewMissions"));
                 return;
             }
-            GSData bot = FindBot(id);
+            GSData bot = Content.FindBot(id);
             if (bot == null)
             {
                 answer.Fail("PLAYER_ID", "NOT_FOUND");
@@ -298,18 +298,6 @@ namespace GameSparks.StandIn
             answer.Set("topDivision", 0);
             answer.Set("achievementsCompleted", Int(bot, "level"));
             answer.Set("crewMissionsCompleted", Int(bot, "level") * 2);
-        }
-
-        internal GSData FindBot(string id)
-        {
-            foreach (GSData bot in Content.Bots)
-            {
-                if (bot.GetString("id") == id)
-                {
-                    return bot;
-                }
-            }
-            return null;
         }
 
         /// <summary>The translations of a language (by name or alias); version and availLangs come last.</summary>

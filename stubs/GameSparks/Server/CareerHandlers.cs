@@ -21,7 +21,7 @@ namespace GameSparks.StandIn
         /// <summary>Opens the first level of every arena the starting level allows.</summary>
         internal void InitCareer(PlayerState player)
         {
-            foreach (GSData arena in Items(Content.Career, "arenas"))
+            foreach (GSData arena in Content.Arenas)
             {
                 if (Int(arena, "levelRequired") <= player.Level)
                 {
@@ -40,18 +40,6 @@ namespace GameSparks.StandIn
             return Array.IndexOf(TierNames, (tier ?? string.Empty).ToUpperInvariant());
         }
 
-        internal GSData FindArena(string arenaId)
-        {
-            foreach (GSData arena in Items(Content.Career, "arenas"))
-            {
-                if (arena.GetString("id") == arenaId)
-                {
-                    return arena;
-                }
-            }
-            return null;
-        }
-
         /// <summary>The arena's tier at that index, or null.</summary>
         private static GSData Tier(GSData arena, int tierIndex)
         {
@@ -67,7 +55,7 @@ namespace GameSparks.StandIn
         /// <summary>The tier's bonusMultiplier (1 when absent).</summary>
         internal float TierMultiplier(string arenaId, int tierIndex)
         {
-            return Tier(FindArena(arenaId), tierIndex)?.GetFloat("bonusMultiplier") ?? 1f;
+            return Tier(Content.FindArena(arenaId), tierIndex)?.GetFloat("bonusMultiplier") ?? 1f;
         }
 
         /// <summary>The level's progression entry (creating the arena and tier nodes when asked).</summary>
@@ -151,7 +139,7 @@ namespace GameSparks.StandIn
         private void LoadCareer(GSData request, Answer answer)
         {
             var arenas = new List<object>();
-            foreach (GSData arena in Items(Content.Career, "arenas"))
+            foreach (GSData arena in Content.Arenas)
             {
                 arenas.Add(Copy(arena));
             }
@@ -173,7 +161,7 @@ namespace GameSparks.StandIn
             string arenaId = Str(session, "arena");
             int tierIndex = Math.Max(0, TierIndex(Str(session, "tier", "REGULAR")));
             string tier = TierNames[tierIndex];
-            GSData arena = FindArena(arenaId);
+            GSData arena = Content.FindArena(arenaId);
             if (arena == null)
             {
                 return Copy(Player.Career);
@@ -382,7 +370,7 @@ namespace GameSparks.StandIn
             if (sessionId != null && Player.Sessions.TryGetValue(sessionId, out session) && Flag(session, "boss"))
             {
                 Player.Sessions.Remove(sessionId);
-                GSData arena = FindArena(Str(session, "arena"));
+                GSData arena = Content.FindArena(Str(session, "arena"));
                 int tierIndex = Math.Max(0, TierIndex(Str(session, "tier")));
                 GSData boss = LevelProgress(Player, Str(session, "arena"), TierNames[tierIndex], Str(session, "bossLevel"), false);
                 if (arena != null && boss != null)
@@ -429,7 +417,7 @@ namespace GameSparks.StandIn
         /// <summary>Arenas the new level opens (MSG_UNLOCK arena_unlocked).</summary>
         private void UnlockArenasForLevel(int level)
         {
-            foreach (GSData arena in Items(Content.Career, "arenas"))
+            foreach (GSData arena in Content.Arenas)
             {
                 string arenaId = arena.GetString("id");
                 if (Int(arena, "levelRequired") <= level && Player.Career.GetGSData(arenaId) == null)

@@ -464,7 +464,7 @@ namespace GameSparks.StandIn
             }
             if (ghostId.StartsWith("bot-ghost-"))
             {
-                GSData bot = FindBot(ghostId.Substring("bot-ghost-".Length));
+                GSData bot = Content.FindBot(ghostId.Substring("bot-ghost-".Length));
                 List<GSData> levels = Items(Content.League, "levels");
                 if (bot != null && levels.Count > 0)
                 {

@@ -69,14 +69,7 @@ namespace GameSparks.StandIn
             }
             else
             {
-                GSData meta = null;
-                foreach (GSData e in Content.Events)
-                {
-                    if (e.GetGSData("leaderboardSettings")?.GetString("shortCode") == shortCode)
-                    {
-                        meta = e;
-                    }
-                }
+                GSData meta = Content.Events.Find(e => e.GetGSData("leaderboardSettings")?.GetString("shortCode") == shortCode);
                 if (meta == null)
                 {
                     return new List<object>();

@@ -91,7 +91,7 @@ namespace GameSparks.StandIn
         /// <summary>The boss level whose streak the raced level belongs to.</summary>
         private string FindBossFor(string arenaId, string tier, string levelId)
         {
-            GSData arena = FindArena(arenaId);
+            GSData arena = Content.FindArena(arenaId);
             int tierIndex = Math.Max(0, TierIndex(tier));
             string fallback = levelId;
             foreach (GSData def in TierLevels(arena, tierIndex))

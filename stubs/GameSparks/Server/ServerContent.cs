@@ -17,12 +17,13 @@ namespace GameSparks.StandIn
         }
 
         /// <summary>The whole content file.</summary>
-        public GSData Root { get; }
+        private GSData Root { get; }
 
         public GSData PlayerDefaults => Section("player");
         public List<GSData> XpLevels => StandInServer.Items(Root, "xpLevels");
         public GSData Race => Section("race");
         public GSData Career => Section("career");
+        internal List<GSData> Arenas => StandInServer.Items(Career, "arenas");
         public List<GSData> VirtualGoods => StandInServer.Items(Root, "virtualGoods");
         public GSData Customization => Section("customization");
         public List<GSData> PowerUps => StandInServer.Items(Root, "powerUps");
@@ -54,33 +55,37 @@ namespace GameSparks.StandIn
         /// <summary>The virtual good with this shortCode, or null.</summary>
         public GSData FindGood(string shortCode)
         {
-            foreach (GSData good in VirtualGoods)
-            {
-                if (good.GetString("shortCode") == shortCode)
-                {
-                    return good;
-                }
-            }
-            return null;
+            return VirtualGoods.Find(good => good.GetString("shortCode") == shortCode);
         }
 
         /// <summary>The customization item entry (rarity, category ...) with this shortCode, or null.</summary>
         public GSData FindItem(string shortCode)
         {
-            foreach (GSData item in StandInServer.Items(Customization, "items"))
-            {
-                if (item.GetString("shortCode") == shortCode)
-                {
-                    return item;
-                }
-            }
-            return null;
+            return StandInServer.Items(Customization, "items").Find(item => item.GetString("shortCode") == shortCode);
         }
 
         /// <summary>The event with this id (its _id.$oid), or null.</summary>
         public GSData FindEvent(string eventId)
         {
             return Events.Find(e => StandInServer.IdOf(e) == eventId);
+        }
+
+        /// <summary>The career arena with this id, or null.</summary>
+        internal GSData FindArena(string arenaId)
+        {
+            return Arenas.Find(arena => arena.GetString("id") == arenaId);
+        }
+
+        /// <summary>The bot with this id, or null.</summary>
+        internal GSData FindBot(string id)
+        {
+            return Bots.Find(bot => bot.GetString("id") == id);
+        }
+
+        /// <summary>The power-up with this shortCode, or null.</summary>
+        internal GSData FindPowerUp(string shortCode)
+        {
+            return PowerUps.Find(pu => pu.GetString("shortCode") == shortCode);
         }
 
         /// <summary>Loads the embedded ServerData.json.</summary>

@@ -128,14 +128,7 @@ namespace GameSparks.StandIn
                 return;
             }
             string productId = purchase.GetString("productId");
-            GSData good = null;
-            foreach (GSData candidate in Content.VirtualGoods)
-            {
-                if (!string.IsNullOrEmpty(productId) && candidate.GetString("googlePlayProductId") == productId)
-                {
-                    good = candidate;
-                }
-            }
+            GSData good = string.IsNullOrEmpty(productId) ? null : Content.VirtualGoods.Find(g => g.GetString("googlePlayProductId") == productId);
             if (good == null)
             {
                 answer.Fail("verificationError", "3");
@@ -359,23 +352,20 @@ namespace GameSparks.StandIn
         /// <summary>A PowerUp object with the player's count.</summary>
         internal GSData PowerUpData(string shortCode)
         {
-            foreach (GSData pu in Content.PowerUps)
+            GSData copy = Copy(Content.FindPowerUp(shortCode));
+            if (copy == null)
             {
-                if (pu.GetString("shortCode") == shortCode)
-                {
-                    GSData copy = Copy(pu);
-                    int count;
-                    Player.PowerUps.TryGetValue(shortCode, out count);
-                    copy.Set("count", count);
-                    int level;
-                    if (Player.PowerUpLevels.TryGetValue(shortCode, out level))
-                    {
-                        copy.Set("level", level);
-                    }
-                    return copy;
-                }
+                return null;
             }
-            return null;
+            int count;
+            Player.PowerUps.TryGetValue(shortCode, out count);
+            copy.Set("count", count);
+            int level;
+            if (Player.PowerUpLevels.TryGetValue(shortCode, out level))
+            {
+                copy.Set("level", level);
+            }
+            return copy;
         }
 
         internal List<object> PowerUpsList()
