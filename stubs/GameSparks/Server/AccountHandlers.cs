@@ -142,12 +142,7 @@ namespace GameSparks.StandIn
                 return;
             }
             answer.Top("propertySet", Copy(Content.PropertySet));
-            var subSystems = new List<object>();
-            foreach (GSData maintenance in Content.Maintenance)
-            {
-                subSystems.Add(Copy(maintenance));
-            }
-            answer.Set("subSystems", subSystems);
+            answer.Set("subSystems", CopyAll(Content.Maintenance));
         }
 
         private void GetProperty(GSData request, Answer answer)
@@ -177,7 +172,7 @@ namespace GameSparks.StandIn
             answer.Set("shuttleCost", Player.ShuttleCost);
             answer.Set("numShuttles", Player.ShuttleLimit);
             answer.Set("bonuses", BonusesList());
-            answer.Set("messages", MessagesList());
+            answer.Set("messages", CopyAll(Player.Messages));
             var pushRegistrations = new List<object>();
             foreach (string pushId in Player.PushIds)
             {

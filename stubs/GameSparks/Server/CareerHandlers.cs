@@ -138,12 +138,7 @@ namespace GameSparks.StandIn
 
         private void LoadCareer(GSData request, Answer answer)
         {
-            var arenas = new List<object>();
-            foreach (GSData arena in Content.Arenas)
-            {
-                arenas.Add(Copy(arena));
-            }
-            answer.Set("arenas", arenas);
+            answer.Set("arenas", CopyAll(Content.Arenas));
             answer.Set("bonuses", Copy(Content.Career.GetGSData("bonuses")) ?? new GSData());
             GSData progression = Copy(Player.Career);
             string path = request.GetString("PATH");

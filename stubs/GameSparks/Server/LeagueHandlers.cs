@@ -222,22 +222,12 @@ namespace GameSparks.StandIn
             {
                 List<GSData> divisions = Items(Content.League, "divisions");
                 divisions.Sort((a, b) => Int(a, "number").CompareTo(Int(b, "number")));
-                var list = new List<object>();
-                foreach (GSData d in divisions)
-                {
-                    list.Add(Copy(d));
-                }
-                result.Set("divisions", list);
+                result.Set("divisions", CopyAll(divisions));
             }
             result.Set("progression", LeagueProgressionData());
             if (Flag(request, "SEASON"))
             {
-                var levels = new List<object>();
-                foreach (GSData level in Items(rules, "levels"))
-                {
-                    levels.Add(Copy(level));
-                }
-                result.Set("season", Obj("id", Int(Player.League, "seasonId"), "isActive", state == "season", "levels", levels));
+                result.Set("season", Obj("id", Int(Player.League, "seasonId"), "isActive", state == "season", "levels", CopyAll(Items(rules, "levels"))));
             }
             result.Set("seasonTimerId", SeasonTimer);
             result.Set("cooldownTimerId", CooldownTimer);

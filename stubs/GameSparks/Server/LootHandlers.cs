@@ -12,7 +12,7 @@ namespace GameSparks.StandIn
 
         private void RegisterLootHandlers()
         {
-            eventHandlers["LOOT_GETALL"] = (r, a) => a.Set("crates", CratesList());
+            eventHandlers["LOOT_GETALL"] = (r, a) => a.Set("crates", CopyAll(Player.Crates));
             eventHandlers["LOOT_CONSUME"] = ConsumeCrate;
         }
 
@@ -48,16 +48,6 @@ namespace GameSparks.StandIn
             }
             int cut = shortCode.LastIndexOf('_');
             return RarityIndex(cut >= 0 ? shortCode.Substring(cut + 1) : shortCode);
-        }
-
-        private List<object> CratesList()
-        {
-            var list = new List<object>();
-            foreach (GSData crate in Player.Crates)
-            {
-                list.Add(Copy(crate));
-            }
-            return list;
         }
 
         /// <summary>Rolls a new crate, keeps it and announces it (MSG_LOOT).</summary>
@@ -148,7 +138,7 @@ namespace GameSparks.StandIn
             if (crate == null)
             {
                 answer.Fail("LOOT_ID", "NOT_FOUND");
-                answer.Set("crates", CratesList());
+                answer.Set("crates", CopyAll(Player.Crates));
                 return;
             }
             Player.Crates.Remove(crate);
@@ -157,7 +147,7 @@ namespace GameSparks.StandIn
             {
                 GrantCrateItem(item);
             }
-            answer.Set("crates", CratesList());
+            answer.Set("crates", CopyAll(Player.Crates));
             CheckAchievements();
         }
 

@@ -23,7 +23,7 @@ namespace GameSparks.StandIn
             eventHandlers["PLAYER_SET_LETTER"] = SetLetter;
             eventHandlers["PLAYER_GET_LETTER"] = (r, a) => a.Set("currentDailyLetter", LetterData());
             eventHandlers["MESSAGE_CLAIM"] = MessageClaim;
-            eventHandlers["TRAILS_GET"] = (r, a) => a.Set("trails", TrailsList());
+            eventHandlers["TRAILS_GET"] = (r, a) => a.Set("trails", CopyAll(Player.Trails));
             eventHandlers["TRAILS_REMOVE"] = TrailsRemove;
             eventHandlers["TIMERS_GET"] = (r, a) => a.Set("timers", TimersList());
         }
@@ -435,10 +435,10 @@ namespace GameSparks.StandIn
         internal GSData LetterData()
         {
             GSData letter = Obj("letter", Player.LetterCount, "hashCode", Player.LetterHashCode, "completed", Player.LetterCompleted);
-            List<GSData> rewards = Content.DailyLetters.GetGSDataList("rewards");
-            if (rewards != null && rewards.Count > 0)
+            List<GSData> rewards = Items(Content.DailyLetters, "rewards");
+            if (rewards.Count > 0)
             {
-                letter.Set("rewards", Copy(Obj("r", rewards)).GetObjectList("r"));
+                letter.Set("rewards", CopyAll(rewards));
             }
             return letter;
         }
@@ -465,16 +465,6 @@ namespace GameSparks.StandIn
 
         // ------------------------------------------------------------------ inbox
 
-        internal List<object> MessagesList()
-        {
-            var list = new List<object>();
-            foreach (GSData message in Player.Messages)
-            {
-                list.Add(Copy(message));
-            }
-            return list;
-        }
-
         private void MessageClaim(GSData request, Answer answer)
         {
             string id = request.GetString("id");
@@ -495,7 +485,7 @@ namespace GameSparks.StandIn
                     GrantReward(reward);
                 }
             }
-            answer.Set("messages", MessagesList());
+            answer.Set("messages", CopyAll(Player.Messages));
         }
 
         // ------------------------------------------------------------------ trails and timers
@@ -504,16 +494,6 @@ namespace GameSparks.StandIn
         internal void AddTrail(string type, GSData data)
         {
             Player.Trails.Add(Obj("_id", Oid(NewId()), "type", type, "data", data ?? new GSData()));
-        }
-
-        private List<object> TrailsList()
-        {
-            var list = new List<object>();
-            foreach (GSData trail in Player.Trails)
-            {
-                list.Add(Copy(trail));
-            }
-            return list;
         }
 
         private void TrailsRemove(GSData request, Answer answer)

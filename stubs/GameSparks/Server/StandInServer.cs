@@ -244,6 +244,17 @@ namespace GameSparks.StandIn
             return (data == null ? null : data.GetGSDataList(key)) ?? new List<GSData>();
         }
 
+        /// <summary>Deep copies of the objects, as a list for an answer.</summary>
+        internal static List<object> CopyAll(IEnumerable<GSData> items)
+        {
+            var list = new List<object>();
+            foreach (GSData item in items)
+            {
+                list.Add(Copy(item));
+            }
+            return list;
+        }
+
         /// <summary>{ "$oid": id }</summary>
         internal static GSData Oid(string id)
         {
