@@ -91,10 +91,6 @@ namespace GameSparks.StandIn
                 external.Set(pair.Key, pair.Value);
             }
             answer.Top("externalIds", external);
-            if (!string.IsNullOrEmpty(Player.CountryFlag))
-            {
-                answer.Set("countryFlag", Player.CountryFlag);
-            }
         }
 
         /// <summary>Remembers a device's push id (LOAD_PLAYER lists them in pushRegistrations).</summary>
@@ -257,7 +253,7 @@ namespace GameSparks.StandIn
             {
                 answer.Set("playerNameText", Player.DisplayName);
                 answer.Set("suitId", Str(Player.Equipped, "suit", "SM001_V001"));
-                answer.Set("nationality", string.IsNullOrEmpty(Player.CountryFlag) ? Player.Country : Player.CountryFlag);
+                answer.Set("nationality", Player.Country);
                 answer.Set("playerLevel", Player.Level + 1);  // the level as the player sees it (stats are 0-based)
                 answer.Set("endlessHighScore", Player.EndlessHighScore);
                 answer.Set("tournamentDivision", LeagueDivision());

@@ -381,7 +381,7 @@ namespace GameSparks.StandIn
                 "playerId", Player.UserId,
                 "playerDisplayName", Player.DisplayName,
                 "playerLevel", Player.Level,
-                "country", string.IsNullOrEmpty(Player.CountryFlag) ? Player.Country : Player.CountryFlag,
+                "country", Player.Country,
                 "finishPos", Int(request, "FINISH_POS"),
                 "finishTime", Long(request, "FINISH_TIME"),
                 "arenaShortCode", Str(request, "ARENA_SHORT_CODE"),

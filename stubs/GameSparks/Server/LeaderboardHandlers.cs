@@ -100,11 +100,10 @@ namespace GameSparks.StandIn
                     }
                 }
             }
-            string ownCountry = string.IsNullOrEmpty(Player.CountryFlag) ? Player.Country : Player.CountryFlag;
-            if (own.HasValue && (country == null || country == ownCountry))
+            if (own.HasValue && (country == null || country == Player.Country))
             {
-                rows.Add(Obj("userId", Player.UserId, "userName", Player.DisplayName, "country", ownCountry,
-                    tracker, own.Value, "USER_LEVEL", Player.Level + 1, "COUNTRY_FLAG", ownCountry));
+                rows.Add(Obj("userId", Player.UserId, "userName", Player.DisplayName, "country", Player.Country,
+                    tracker, own.Value, "USER_LEVEL", Player.Level + 1, "COUNTRY_FLAG", Player.Country));
             }
             rows.Sort((a, b) => lowerIsBetter ? Long(a, tracker).CompareTo(Long(b, tracker)) : Long(b, tracker).CompareTo(Long(a, tracker)));
             var result = new List<object>();

@@ -34,7 +34,6 @@ namespace GameSparks.StandIn
         public string UserId;
         public string DisplayName;
         public string Country;
-        public string CountryFlag;
         public bool NewPlayer = true;
         public int SessionCount;
         public readonly Dictionary<string, string> ExternalIds = new Dictionary<string, string>();
