@@ -407,7 +407,7 @@ namespace GameSparks.StandIn
                 copy.Set("playerDisplayName", Str(asBot, "name"));
                 copy.Set("playerLevel", Int(asBot, "level"));
                 copy.Set("country", Str(asBot, "country"));
-                copy.Set("finishTime", (long)(Long(ghost, "finishTime") * (asBot.GetDouble("skill") ?? 1.0)));
+                copy.Set("finishTime", BotTime(asBot, Long(ghost, "finishTime")));
             }
             return copy;
         }

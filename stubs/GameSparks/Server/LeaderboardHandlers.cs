@@ -41,7 +41,7 @@ namespace GameSparks.StandIn
             string tracker;
             bool lowerIsBetter;
             long? own;
-            Func<GSData, long?> botValue;
+            Func<GSData, long> botValue;
             string country = null;
             string[] parts = shortCode.Split('.');
 
@@ -54,7 +54,7 @@ namespace GameSparks.StandIn
                 own = BestCareerTime(levelId, tier);
                 // Higher tiers are faster: 4 s off the par time per tier.
                 long par = Math.Max(10000L, Long(Content.LevelParTimes, levelId, 60000) - 4000L * Math.Max(0, TierIndex(tier)));
-                botValue = bot => (long)(par * (bot.GetDouble("skill") ?? 1.0));
+                botValue = bot => BotTime(bot, par);
             }
             else if (shortCode.Contains("ENDLESS_LEADERBOARD"))
             {
@@ -80,7 +80,7 @@ namespace GameSparks.StandIn
                 own = best > 0 ? (long?)best : null;
                 string levelId = meta.GetGSData("raceTrack")?.GetGSData("level")?.GetString("id") ?? string.Empty;
                 long par = Long(Content.LevelParTimes, levelId, 60000);
-                botValue = bot => (long)(par * (bot.GetDouble("skill") ?? 1.0));
+                botValue = bot => BotTime(bot, par);
             }
 
             var rows = new List<GSData>();
@@ -92,12 +92,8 @@ namespace GameSparks.StandIn
                     {
                         continue;
                     }
-                    long? value = botValue(bot);
-                    if (value.HasValue)
-                    {
-                        rows.Add(Obj("userId", Str(bot, "id"), "userName", Str(bot, "name"), "country", Str(bot, "country"),
-                            tracker, value.Value, "USER_LEVEL", Int(bot, "level"), "COUNTRY_FLAG", Str(bot, "country")));
-                    }
+                    rows.Add(Obj("userId", Str(bot, "id"), "userName", Str(bot, "name"), "country", Str(bot, "country"),
+                        tracker, botValue(bot), "USER_LEVEL", Int(bot, "level"), "COUNTRY_FLAG", Str(bot, "country")));
                 }
             }
             if (own.HasValue && (country == null || country == Player.Country))
@@ -113,6 +109,12 @@ namespace GameSparks.StandIn
                 result.Add(rows[i]);
             }
             return result;
+        }
+
+        /// <summary>A bot's time for a run of that time: scaled by the bot's skill (1 when it has none).</summary>
+        internal static long BotTime(GSData bot, long time)
+        {
+            return (long)(time * (bot.GetDouble("skill") ?? 1.0));
         }
 
         private long? BestCareerTime(string levelId, string tier)
