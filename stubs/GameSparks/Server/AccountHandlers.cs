@@ -164,9 +164,7 @@ namespace GameSparks.StandIn
             answer.Set("player_progression", Player.StatsData());
             answer.Set("player_skills", new GSData());
             answer.Set("equipedCustomization", Copy(Player.Equipped));
-            answer.Set("numShuttlesAvailable", Player.ShuttlesAvailable);
-            answer.Set("shuttleCost", Player.ShuttleCost);
-            answer.Set("numShuttles", Player.ShuttleLimit);
+            answer.SetAll(ShuttlesData());
             answer.Set("bonuses", BonusesList());
             answer.Set("messages", CopyAll(Player.Messages));
             var pushRegistrations = new List<object>();

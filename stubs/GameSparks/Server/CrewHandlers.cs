@@ -149,9 +149,7 @@ namespace GameSparks.StandIn
             }
             CompleteMission(crewId);
             answer.Set("success", true);
-            answer.Set("numShuttlesAvailable", Player.ShuttlesAvailable);
-            answer.Set("shuttleCost", Player.ShuttleCost);
-            answer.Set("numShuttles", Player.ShuttleLimit);
+            answer.SetAll(ShuttlesData());
         }
 
         /// <summary>
@@ -183,10 +181,16 @@ namespace GameSparks.StandIn
             return (int)Math.Round(cost, MidpointRounding.ToEven);
         }
 
+        /// <summary>The player's shuttles as the client reads them.</summary>
+        private GSData ShuttlesData()
+        {
+            return Obj("numShuttlesAvailable", Player.ShuttlesAvailable, "shuttleCost", Player.ShuttleCost, "numShuttles", Player.ShuttleLimit);
+        }
+
         /// <summary>Tells the client the player's shuttles (MSG_USERUPDATE shuttle).</summary>
         private void PushShuttles()
         {
-            PushScript("MSG_USERUPDATE", Obj("reason", "shuttle", "numShuttlesAvailable", Player.ShuttlesAvailable, "shuttleCost", Player.ShuttleCost, "numShuttles", Player.ShuttleLimit));
+            PushScript("MSG_USERUPDATE", ShuttlesData().Set("reason", "shuttle"));
         }
 
         /// <summary>
@@ -314,10 +318,8 @@ namespace GameSparks.StandIn
             }
             Player.ShuttleLimit++;
             Player.ShuttlesAvailable++;
-            GSData shuttles = Obj("numShuttlesAvailable", Player.ShuttlesAvailable, "shuttleCost", Player.ShuttleCost, "numShuttles", Player.ShuttleLimit);
-            answer.Set("result", Copy(shuttles));
-            shuttles.Set("reason", "shuttle");
-            PushScript("MSG_USERUPDATE", shuttles);
+            answer.Set("result", ShuttlesData());
+            PushShuttles();
         }
 
         /// <summary>Finishes missions whose time is up and clears an expired booster.</summary>

@@ -339,6 +339,16 @@ namespace GameSparks.StandIn
             return this;
         }
 
+        /// <summary>Sets each field of an object in scriptData.</summary>
+        public Answer SetAll(GSData fields)
+        {
+            foreach (var pair in fields.BaseData)
+            {
+                Script.Set(pair.Key, pair.Value);
+            }
+            return this;
+        }
+
         /// <summary>Sets a top-level field of the response.</summary>
         public Answer Top(string key, object value)
         {
