@@ -30,8 +30,10 @@ namespace GameSparks.StandIn
             eventHandlers["TRANSLATIONS"] = Translations;
         }
 
+        /// <summary>Starts a new session of the player and answers with it.</summary>
         private void AuthenticationAnswer(Answer answer)
         {
+            Player.SessionCount++;
             answer.Top("authToken", "local-" + Player.UserId + "-" + Player.SessionCount);
             answer.Top("displayName", Player.DisplayName);
             answer.Top("newPlayer", Player.NewPlayer);
@@ -47,7 +49,6 @@ namespace GameSparks.StandIn
             {
                 Player.DisplayName = name;
             }
-            Player.SessionCount++;
             AuthenticationAnswer(answer);
         }
 
@@ -65,7 +66,6 @@ namespace GameSparks.StandIn
             {
                 Player.DisplayName = request.GetString("displayName");
             }
-            Player.SessionCount++;
             AuthenticationAnswer(answer);
         }
 
