@@ -109,10 +109,7 @@ namespace GameSparks.StandIn
             catch (Exception e)
             {
                 UnityEngine.Debug.LogWarning("GameSparks stand-in: " + type + " failed: " + e);
-                response = new GSData();
-                response.Set("@class", "." + ResponseName(type));
-                response.Set("error", Obj("error", "SERVER_ERROR", "message", e.Message));
-                response.Set("scriptData", new GSData());
+                response = new Answer().Fail("error", "SERVER_ERROR").Fail("message", e.Message).Build("." + ResponseName(type));
             }
             foreach (GSData message in outbox)
             {
