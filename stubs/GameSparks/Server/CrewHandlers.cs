@@ -57,15 +57,27 @@ namespace GameSparks.StandIn
                         continue;
                     }
                     mission.Remove("reward");
-                    double end;
                     string active;
-                    if (Player.CrewMissionActive.TryGetValue(id, out active) && active == pair.Key && Player.CrewMissionEnds.TryGetValue(id, out end))
+                    ServerTimer timer = MissionTimer(id);
+                    if (Player.CrewMissionActive.TryGetValue(id, out active) && active == pair.Key && timer != null)
                     {
-                        mission.Set("ETA", TimerData(id + "Mission", end, true));
+                        mission.Set("ETA", TimerData(MissionTimerId(id), timer.End, true));
                     }
                 }
             }
             return member;
+        }
+
+        private static string MissionTimerId(string crewId)
+        {
+            return crewId + "Mission";
+        }
+
+        /// <summary>The timer of the member's running mission (it ends when the mission does), or null.</summary>
+        private ServerTimer MissionTimer(string crewId)
+        {
+            ServerTimer timer;
+            return crewId != null && Player.Timers.TryGetValue(MissionTimerId(crewId), out timer) ? timer : null;
         }
 
         /// <summary>{trainer, loot, boost} as the client reads them.</summary>
@@ -125,8 +137,7 @@ namespace GameSparks.StandIn
             member.Set("onMission", true);
             mission.Set("isActive", true);
             Player.CrewMissionActive[crewId] = code;
-            Player.CrewMissionEnds[crewId] = end;
-            Player.Timers[crewId + "Mission"] = new ServerTimer { End = end, CanBeSkipped = true };
+            Player.Timers[MissionTimerId(crewId)] = new ServerTimer { End = end, CanBeSkipped = true };
             answer.Set("crewMember", ClientMember(crewId));
         }
 
@@ -134,14 +145,14 @@ namespace GameSparks.StandIn
         private void MissionSkip(GSData request, Answer answer)
         {
             string crewId = request.GetString("CREW_ID");
-            double end;
-            if (crewId == null || !Player.CrewMissionEnds.TryGetValue(crewId, out end))
+            ServerTimer timer = MissionTimer(crewId);
+            if (timer == null)
             {
                 answer.Set("success", false);
                 answer.Set("error", "ID_CREW_NO_ACTIVE_MISSION");
                 return;
             }
-            if (!Player.TryDebit("currency1", SkipCost((int)Math.Ceiling(end - Now))))
+            if (!Player.TryDebit("currency1", SkipCost((int)Math.Ceiling(timer.End - Now))))
             {
                 answer.Set("success", false);
                 answer.Set("error", "ID_POPUP_OUT_OF_GEMS_MESSAGE");
@@ -203,8 +214,7 @@ namespace GameSparks.StandIn
             string code;
             Player.CrewMissionActive.TryGetValue(crewId, out code);
             Player.CrewMissionActive.Remove(crewId);
-            Player.CrewMissionEnds.Remove(crewId);
-            Player.Timers.Remove(crewId + "Mission");
+            Player.Timers.Remove(MissionTimerId(crewId));
             Player.ShuttlesAvailable = Math.Min(Player.ShuttleLimit, Player.ShuttlesAvailable + 1);
             PushShuttles();
             if (member == null)
@@ -325,9 +335,10 @@ namespace GameSparks.StandIn
         /// <summary>Finishes missions whose time is up and clears an expired booster.</summary>
         private void TickCrew()
         {
-            foreach (string crewId in new List<string>(Player.CrewMissionEnds.Keys))
+            foreach (string crewId in new List<string>(Player.CrewMissionActive.Keys))
             {
-                if (Player.CrewMissionEnds[crewId] <= Now)
+                ServerTimer timer = MissionTimer(crewId);
+                if (timer != null && timer.End <= Now)
                 {
                     CompleteMission(crewId);
                 }

@@ -66,7 +66,7 @@ namespace GameSparks.StandIn
 
         /// <summary>Crew members by id (trainer, loot, boost) in the CrewMember shape, with server-only mission rewards.</summary>
         public GSData Crew = new GSData();
-        public readonly Dictionary<string, double> CrewMissionEnds = new Dictionary<string, double>();
+        /// <summary>The mission each busy crew member is on; its end is the member's timer "&lt;id&gt;Mission".</summary>
         public readonly Dictionary<string, string> CrewMissionActive = new Dictionary<string, string>();
         public GSData Booster;
         public double BoosterEnd;
@@ -395,6 +395,7 @@ namespace GameSparks.StandIn
             var done = new List<string>();
             foreach (var pair in Timers)
             {
+                // A crew mission's timer stays until the mission is completed (TickCrew).
                 if (pair.Value.End <= now && !pair.Key.EndsWith("Mission"))
                 {
                     done.Add(pair.Key);
