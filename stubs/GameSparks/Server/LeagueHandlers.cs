@@ -31,22 +31,29 @@ namespace GameSparks.StandIn
                 "isNewPlayer", true,
                 "division", 0,
                 "previousDivision", 0,
-                "instanceId", string.Empty,
                 "missedSeasons", 0,
-                "defeatedPlayerIds", new List<object>(),
-                "history", new List<object>(),
-                "qualifications", Int(rules, "qualificationsNeeded", 1),
-                "trophies", 0,
-                "ranking", -1,
                 "previousRanking", -1,
-                "advancementTier", 0,
                 "maxAdvancementTier", Int(rules, "maxAdvancementTier", 10),
                 "costToAdvance", Int(rules, "costToAdvance", 15),
                 "winIncrement", Int(rules, "winIncrement", 3),
                 "loseIncrement", Int(rules, "loseIncrement", 1),
-                "state", "season",
                 "seasonId", Int(rules, "seasonId", 1));
-            player.Timers[SeasonTimer] = new ServerTimer { End = Now + Int(rules, "seasonSeconds", 1209600) };
+            StartSeason(player);
+        }
+
+        /// <summary>A season starts: no instance, trophies, history or advancement yet, the qualifications to race, its timer running.</summary>
+        private void StartSeason(PlayerState player)
+        {
+            GSData league = player.League;
+            league.Set("state", "season");
+            league.Set("instanceId", string.Empty);
+            league.Set("trophies", 0);
+            league.Set("ranking", -1);
+            league.Set("history", new List<object>());
+            league.Set("defeatedPlayerIds", new List<object>());
+            league.Set("qualifications", Int(Content.League, "qualificationsNeeded", 1));
+            league.Set("advancementTier", 0);
+            player.Timers[SeasonTimer] = new ServerTimer { End = Now + Int(Content.League, "seasonSeconds", 1209600) };
         }
 
         internal int LeagueDivision()
@@ -97,16 +104,8 @@ namespace GameSparks.StandIn
             }
             else if (state == "cooldown" && !Player.Timers.ContainsKey(CooldownTimer))
             {
-                league.Set("state", "season");
                 league.Set("seasonId", Int(league, "seasonId") + 1);
-                league.Set("instanceId", string.Empty);
-                league.Set("trophies", 0);
-                league.Set("ranking", -1);
-                league.Set("history", new List<object>());
-                league.Set("defeatedPlayerIds", new List<object>());
-                league.Set("qualifications", Int(rules, "qualificationsNeeded", 1));
-                league.Set("advancementTier", 0);
-                Player.Timers[SeasonTimer] = new ServerTimer { End = Now + Int(rules, "seasonSeconds", 1209600) };
+                StartSeason(Player);
                 PushScript("MSG_LEAGUE", Obj("reason", "season_start"));
             }
             else if (InInstance && state == "season" && !Player.Timers.ContainsKey(InstanceTimer) && league.GetBoolean("instanceTimerSet") == true)
