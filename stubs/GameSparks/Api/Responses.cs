@@ -275,26 +275,11 @@ namespace GameSparks.Api.Responses
         public GSEnumerable<_LeaderboardData> Data =>
             new GSEnumerable<_LeaderboardData>(response.GetObjectList("data"), (data) => new _LeaderboardData(data));
 
-        /// <summary>One row of a leaderboard around the player.</summary>
-        public class _LeaderboardData : GSTypedResponse
+        /// <summary>One row of a leaderboard around the player (the same row as a plain leaderboard's).</summary>
+        public class _LeaderboardData : LeaderboardDataResponse._LeaderboardData
         {
             public _LeaderboardData(GSData data) : base(data)
             {
-            }
-
-            public string UserId => response.GetString("userId");
-            public string UserName => response.GetString("userName");
-            public string Country => response.GetString("country");
-            public long? Rank => response.GetLong("rank");
-
-            public long? GetNumberValue(string name)
-            {
-                return response.GetLong(name);
-            }
-
-            public string GetStringValue(string name)
-            {
-                return response.GetString(name);
             }
         }
     }

@@ -157,21 +157,6 @@ namespace GameSparks.Core
             return result;
         }
 
-        internal List<long> GetLongList(string key)
-        {
-            if (!(Get(key) is IList list))
-            {
-                return null;
-            }
-            var result = new List<long>();
-            foreach (object item in list)
-            {
-                double? n = ToNumber(item);
-                result.Add(n.HasValue ? (long)n.Value : 0L);
-            }
-            return result;
-        }
-
         public override string ToString()
         {
             return JSON;
