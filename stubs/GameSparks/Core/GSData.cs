@@ -1,9 +1,7 @@
 // GameSparks stand-in (client replacement): GameSparks.Core.GSData, GSRequestData and GSObject,
 // written from their callers in src (models, mappers, services and the generated requests).
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace GameSparks.Core
 {
@@ -409,10 +407,6 @@ namespace GameSparks.Core
     /// <summary>A typed object: its "@class" names the request, response or message kind.</summary>
     public class GSObject : GSRequestData
     {
-        public GSObject()
-        {
-        }
-
         public GSObject(string type)
         {
             AddString("@class", type);
@@ -421,8 +415,5 @@ namespace GameSparks.Core
         public GSObject(IDictionary<string, object> data) : base(data)
         {
         }
-
-        /// <summary>The "@class" value, for example ".ScriptMessage".</summary>
-        public string Type => GetString("@class");
     }
 }
