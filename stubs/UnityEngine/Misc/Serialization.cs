@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    /// <summary>Hooks the serializer calls before writing and after reading an object (JsonUtility calls them).</summary>
+    /// <summary>Hooks the serializer calls before writing and after reading an object (JsonUtility calls the reading one).</summary>
     public interface ISerializationCallbackReceiver
     {
         void OnBeforeSerialize();
