@@ -9,9 +9,9 @@ namespace UnityEngine
     /// <summary>
     /// A download (or a post) that a coroutine can yield: it keeps waiting until the transfer is done.
     /// The transfer is real: HTTP(S) through HttpClient, files for file:// URLs and local paths (see
-    /// the file rules of UnityWebRequest). It finishes on the main thread, in an Engine.FrameUpdate.
+    /// the file rules of WebTransfer). It finishes on the main thread, in an Engine.FrameUpdate.
     /// </summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         private readonly WebTransfer transfer;
         private AssetBundle bundle;
@@ -28,23 +28,6 @@ namespace UnityEngine
             foreach (KeyValuePair<string, string> header in form.headers)
             {
                 transfer.requestHeaders[header.Key] = header.Value;
-            }
-            transfer.Start();
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            transfer = new WebTransfer { url = url, method = postData != null ? "POST" : "GET", body = postData };
-            if (headers != null)
-            {
-                foreach (KeyValuePair<string, string> header in headers)
-                {
-                    transfer.requestHeaders[header.Key] = header.Value;
-                }
             }
             transfer.Start();
         }
@@ -96,11 +79,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return transfer.done ? transfer.data : new byte[0]; }
-        }
-
         public string text
         {
             get { return transfer.done ? Encoding.UTF8.GetString(transfer.data) : string.Empty; }
@@ -135,11 +113,6 @@ namespace UnityEngine
                 }
                 return bundle;
             }
-        }
-
-        public void Dispose()
-        {
-            transfer.Abort();
         }
     }
 }

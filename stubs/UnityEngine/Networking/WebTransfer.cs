@@ -33,7 +33,6 @@ namespace UnityEngine.Host
         internal Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal byte[] body;
         internal List<KeyValuePair<string, byte[]>> formFiles;
-        internal int timeoutSeconds;
 
         // Results, valid once done.
         internal bool done;
@@ -47,7 +46,6 @@ namespace UnityEngine.Host
         internal Action finished;
 
         private volatile bool ready;
-        private volatile bool aborted;
 
         /// <summary>What the background task got; copied into the results on the main thread.</summary>
         private sealed class HttpResult
@@ -95,16 +93,6 @@ namespace UnityEngine.Host
             }
         }
 
-        /// <summary>Stops waiting for the transfer; it finishes at the next poll as a network error.</summary>
-        internal void Abort()
-        {
-            if (!done)
-            {
-                aborted = true;
-                ready = true;
-            }
-        }
-
         private static void Poll()
         {
             WebTransfer[] due;
@@ -118,13 +106,7 @@ namespace UnityEngine.Host
             }
             foreach (WebTransfer t in due)
             {
-                if (t.aborted)
-                {
-                    t.networkError = "Request aborted";
-                    t.responseCode = 0;
-                    t.data = new byte[0];
-                }
-                else if (t.httpResult != null)
+                if (t.httpResult != null)
                 {
                     t.responseCode = t.httpResult.code;
                     t.statusLine = t.httpResult.status;
@@ -147,7 +129,6 @@ namespace UnityEngine.Host
         private async Task RunHttp()
         {
             var result = new HttpResult();
-            var cancel = timeoutSeconds > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds)) : new CancellationTokenSource();
             try
             {
                 using (var request = new HttpRequestMessage(new HttpMethod(method), url))
@@ -164,7 +145,7 @@ namespace UnityEngine.Host
                             request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
                         }
                     }
-                    using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token).ConfigureAwait(false))
+                    using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
                     {
                         byte[] bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                         var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -179,10 +160,6 @@ namespace UnityEngine.Host
                     }
                 }
             }
-            catch (OperationCanceledException)
-            {
-                result.error = "Request timeout";
-            }
             catch (HttpRequestException e)
             {
                 result.error = "Cannot connect to destination host (" + (e.InnerException?.Message ?? e.Message) + ")";
@@ -193,7 +170,6 @@ namespace UnityEngine.Host
             }
             finally
             {
-                cancel.Dispose();
                 httpResult = result;
                 ready = true;
             }
