@@ -36,10 +36,7 @@ namespace UnityEngine
         private static readonly HashSet<int> buttonsHeld = new HashSet<int>();
         private static readonly HashSet<int> buttonsDown = new HashSet<int>();
         private static readonly HashSet<int> buttonsUp = new HashSet<int>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly HashSet<string> buttonsByName = new HashSet<string>();
         private static Vector3 mouse;
-        private static Vector3 accelerationValue;
         private static Gyroscope gyroscope = new Gyroscope();
         private static int evaluatedFrame = -1;
 
@@ -119,28 +116,22 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The value of a virtual axis, without smoothing (0 for an axis never given).</summary>
+        /// <summary>The value of a virtual axis: 0, as no joystick or keys are mapped to axes on the stand-in machine.</summary>
         public static float GetAxisRaw(string axisName)
         {
-            Advance();
-            return axes.TryGetValue(axisName, out float value) ? value : 0f;
+            return 0f;
         }
 
-        /// <summary>Whether a virtual button is held.</summary>
+        /// <summary>Whether a virtual button is held: no, as nothing is mapped to virtual buttons on the stand-in machine.</summary>
         public static bool GetButton(string buttonName)
         {
-            Advance();
-            return buttonsByName.Contains(buttonName);
+            return false;
         }
 
-        /// <summary>The device's acceleration in g (zero: the device lies still with no gravity reading).</summary>
+        /// <summary>The device's acceleration in g: zero, as the stand-in machine has no accelerometer.</summary>
         public static Vector3 acceleration
         {
-            get
-            {
-                Advance();
-                return accelerationValue;
-            }
+            get { return Vector3.zero; }
         }
 
         public static Gyroscope gyro
@@ -199,23 +190,6 @@ namespace UnityEngine
             });
         }
 
-        /// <summary>Moves the mouse in the next frame.</summary>
-        public static void SimulateMousePosition(Vector3 position)
-        {
-            Queue(thisFrame => mouse = new Vector3(position.x, position.y, 0f));
-        }
-
-        /// <summary>Presses a mouse button (0 left, 1 right, 2 middle) in the next frame; it stays held until SimulateMouseButtonUp.</summary>
-        public static void SimulateMouseButtonDown(int button)
-        {
-            Queue(thisFrame => Press(buttonsHeld, buttonsDown, button, thisFrame));
-        }
-
-        public static void SimulateMouseButtonUp(int button)
-        {
-            Queue(thisFrame => Release(buttonsHeld, buttonsUp, button, thisFrame));
-        }
-
         /// <summary>Presses a key in the next frame; it stays held until SimulateKeyUp.</summary>
         public static void SimulateKeyDown(KeyCode key)
         {
@@ -227,36 +201,8 @@ namespace UnityEngine
             Queue(thisFrame => Release(keysHeld, keysUp, key, thisFrame));
         }
 
-        /// <summary>Gives a virtual axis a value from the next frame on.</summary>
-        public static void SimulateAxis(string axisName, float value)
-        {
-            Queue(thisFrame => axes[axisName] = value);
-        }
-
-        /// <summary>Holds or releases a virtual button from the next frame on.</summary>
-        public static void SimulateButton(string buttonName, bool held)
-        {
-            Queue(thisFrame =>
-            {
-                if (held)
-                {
-                    buttonsByName.Add(buttonName);
-                }
-                else
-                {
-                    buttonsByName.Remove(buttonName);
-                }
-            });
-        }
-
-        /// <summary>Sets the device's acceleration (in g) from the next frame on.</summary>
-        public static void SimulateAcceleration(Vector3 value)
-        {
-            Queue(thisFrame => accelerationValue = value);
-        }
-
         /// <summary>Forgets all input, given and pending.</summary>
-        public static void ClearSimulation()
+        private static void ClearSimulation()
         {
             pending.Clear();
             touches.Clear();
@@ -266,10 +212,7 @@ namespace UnityEngine
             buttonsHeld.Clear();
             buttonsDown.Clear();
             buttonsUp.Clear();
-            axes.Clear();
-            buttonsByName.Clear();
             mouse = Vector3.zero;
-            accelerationValue = Vector3.zero;
             gyroscope = new Gyroscope();
             evaluatedFrame = -1;
         }
