@@ -3,14 +3,9 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    /// <summary>Shortcut tweens on a Material's main colour, a named colour property and the main texture offset.</summary>
+    /// <summary>Shortcut tweens on a Material's named colour property, the alpha of its main colour and its main texture offset.</summary>
     public static class DOTweenModuleMaterial
     {
-        public static Tweener DOColor(this Material target, Color endValue, float duration)
-        {
-            return ShortcutExtensions.Color(target, () => target.color, c => target.color = c, endValue, duration);
-        }
-
         /// <summary>Tweens the colour property named property (e.g. "_TintColor", "_EmissionColor").</summary>
         public static Tweener DOColor(this Material target, Color endValue, string property, float duration)
         {

@@ -1,7 +1,7 @@
 // DOTween replacement: the DG.Tweening enums and the TweenCallback delegate, written from their callers in src.
 namespace DG.Tweening
 {
-    /// <summary>Called by a tween at a point of its life (start, update, step complete, complete, kill).</summary>
+    /// <summary>Called by a tween at a point of its life (start, update, complete).</summary>
     public delegate void TweenCallback();
 
     /// <summary>Ease types; the numbers are DOTween's, so serialized values keep their meaning.</summary>

@@ -83,7 +83,6 @@ namespace DG.Tweening
         private void Add(Item item)
         {
             items.Add(item);
-            ordered = null;
             if (item.end > duration)
             {
                 duration = item.end;
@@ -98,10 +97,6 @@ namespace DG.Tweening
 
         internal override void Apply(int loopIndex, float t)
         {
-            if (ordered == null)
-            {
-                ordered = items.OrderBy(i => i.start).ToArray();
-            }
             if (loopIndex < appliedLoop)
             {
                 appliedLoop = loopIndex;

@@ -8,7 +8,7 @@ namespace DG.Tweening
     /// <summary>
     /// Base of tweeners and sequences. Time is counted from the end of the delay over all loops; each frame the
     /// manager advances a playing root tween, which sets its value(s) and raises its callbacks in DOTween's order:
-    /// OnStart (once, after the delay), OnUpdate, OnStepComplete (each loop), OnComplete, OnKill.
+    /// OnStart (once, after the delay), OnUpdate, OnComplete.
     /// </summary>
     public abstract class Tween
     {
@@ -26,9 +26,7 @@ namespace DG.Tweening
 
         internal TweenCallback onStart;
         internal TweenCallback onUpdate;
-        internal TweenCallback onStepComplete;
         internal TweenCallback onComplete;
-        internal TweenCallback onKill;
 
         // State.
         internal bool active = true;
@@ -154,10 +152,6 @@ namespace DG.Tweening
 
             Apply(loopIndex, t);
             Fire(onUpdate);
-            for (int i = previousLoops; i < completedLoops && active; i++)
-            {
-                Fire(onStepComplete);
-            }
             if (isComplete && !wasComplete && active)
             {
                 Fire(onComplete);
@@ -207,12 +201,11 @@ namespace DG.Tweening
             TweenManager.Remove(this);
         }
 
-        /// <summary>Marks this tween (and a sequence's nested tweens) dead and raises OnKill.</summary>
+        /// <summary>Marks this tween (and a sequence's nested tweens) dead.</summary>
         internal virtual void MarkKilled()
         {
             active = false;
             isPlaying = false;
-            Fire(onKill);
         }
 
         /// <summary>Runs a callback; an exception in it is reported as a warning, as DOTween's safe mode does.</summary>

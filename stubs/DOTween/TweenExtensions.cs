@@ -25,40 +25,12 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Sends the tween to its end value and fires OnComplete (no effect with infinite loops).</summary>
-        public static void Complete(this Tween t)
-        {
-            if (t == null)
-            {
-                return;
-            }
-            try
-            {
-                t.DoComplete();
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning("DOTween: a tween whose target failed was killed: " + e);
-                t.DoKill(false);
-            }
-        }
-
         /// <summary>Plays a paused tween.</summary>
         public static T Play<T>(this T t) where T : Tween
         {
             if (t != null && t.active && t.sequenceParent == null && !t.isComplete)
             {
                 t.isPlaying = true;
-            }
-            return t;
-        }
-
-        /// <summary>Pauses the tween.</summary>
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null && t.active && t.sequenceParent == null)
-            {
-                t.isPlaying = false;
             }
             return t;
         }
