@@ -83,7 +83,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private bool done;
-        private Action<AsyncOperation> completedHandlers;
 
         public bool isDone
         {
@@ -92,58 +91,29 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (done)
-                {
-                    value(this);
-                }
-                else
-                {
-                    completedHandlers += value;
-                }
-            }
-            remove { completedHandlers -= value; }
-        }
-
-        /// <summary>Marks the operation done and raises completed.</summary>
+        /// <summary>Marks the operation done.</summary>
         protected internal void Complete()
         {
-            if (done)
-            {
-                return;
-            }
             done = true;
             progress = 1f;
-            Action<AsyncOperation> handlers = completedHandlers;
-            completedHandlers = null;
-            handlers?.Invoke(this);
         }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal readonly string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal int yieldFrame;
         internal float resumeTime;
         internal bool finished;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.root = root;
-            this.methodName = methodName;
-            stack.Push(root);
+            stack.Push(routine);
         }
     }
 }
@@ -154,7 +124,7 @@ namespace UnityEngine.Host
     {
         internal static readonly List<Coroutine> running = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -165,7 +135,7 @@ namespace UnityEngine.Host
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (Object.IsNull(owner) ? "null" : owner.name) + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine(owner, routine, methodName);
+            var c = new Coroutine(owner, routine);
             running.Add(c);
             Advance(c);
             return c;
@@ -176,22 +146,6 @@ namespace UnityEngine.Host
             if (routine != null && routine.owner == owner)
             {
                 Finish(routine);
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running.Where(c => c.owner == owner && c.root == routine).ToList())
-            {
-                Finish(c);
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in running.Where(c => c.owner == owner && c.methodName == methodName).ToList())
-            {
-                Finish(c);
             }
         }
 
@@ -336,7 +290,6 @@ namespace UnityEngine.Host
             public MonoBehaviour target;
             public string method;
             public float due;
-            public float repeat;
         }
 
         private static readonly List<Entry> entries = new List<Entry>();
@@ -346,14 +299,14 @@ namespace UnityEngine.Host
             entries.Clear();
         }
 
-        internal static void Add(MonoBehaviour target, string method, float time, float repeat)
+        internal static void Add(MonoBehaviour target, string method, float time)
         {
             if (Messages.Find(target.GetType(), method) == null)
             {
                 Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + method + " couldn't be called.");
                 return;
             }
-            entries.Add(new Entry { target = target, method = method, due = Time.time + time, repeat = repeat });
+            entries.Add(new Entry { target = target, method = method, due = Time.time + time });
         }
 
         internal static void Cancel(MonoBehaviour target, string method)
@@ -378,14 +331,7 @@ namespace UnityEngine.Host
                 {
                     continue;
                 }
-                if (e.repeat > 0f)
-                {
-                    e.due += e.repeat;
-                }
-                else
-                {
-                    entries.Remove(e);
-                }
+                entries.Remove(e);
                 Messages.Call(e.target, e.method);
             }
         }

@@ -21,7 +21,6 @@ namespace UnityEngine.Host
         private sealed class SceneLoad
         {
             public SceneDefinition definition;
-            public int buildIndex;
             public LoadSceneMode mode;
             public AsyncOperation operation;
         }
@@ -30,11 +29,11 @@ namespace UnityEngine.Host
         private static readonly List<SceneLoad> pendingLoads = new List<SceneLoad>();
         private static readonly List<(SceneData scene, AsyncOperation operation)> pendingUnloads = new List<(SceneData, AsyncOperation)>();
         private static readonly List<AsyncOperation> completeNextFrame = new List<AsyncOperation>();
-        private static readonly List<(Object target, float time)> pendingDestroy = new List<(Object, float)>();
+        private static readonly List<Object> pendingDestroy = new List<Object>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         internal static readonly List<SceneData> loadedScenes = new List<SceneData>();
-        internal static SceneData dontDestroyScene = new SceneData("DontDestroyOnLoad", -1);
+        internal static SceneData dontDestroyScene = new SceneData("DontDestroyOnLoad");
         internal static SceneData activeScene;
         private static SceneData buildingScene;
         private static int deferDepth;
@@ -90,11 +89,6 @@ namespace UnityEngine.Host
             return root;
         }
 
-        public static int SceneCountInBuild
-        {
-            get { return sceneDefinitions.Count; }
-        }
-
         /// <summary>Loads build index 0, as the engine does when the program starts.</summary>
         public static void Boot()
         {
@@ -119,7 +113,7 @@ namespace UnityEngine.Host
             loadedScenes.Clear();
             Coroutines.running.Clear();
             Invokes.Clear();
-            dontDestroyScene = new SceneData("DontDestroyOnLoad", -1);
+            dontDestroyScene = new SceneData("DontDestroyOnLoad");
             activeScene = null;
             buildingScene = null;
             deferDepth = 0;
@@ -502,20 +496,19 @@ namespace UnityEngine.Host
             completeNextFrame.Add(operation);
         }
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        /// <summary>Object.Destroy: the object goes at the end of the frame.</summary>
+        internal static void ScheduleDestroy(Object obj)
         {
-            pendingDestroy.Add((obj, Time.time + t));
+            pendingDestroy.Add(obj);
         }
 
         private static void ProcessDestroys()
         {
-            foreach (var entry in pendingDestroy.ToList())
+            Object[] due = pendingDestroy.ToArray();
+            pendingDestroy.Clear();
+            foreach (Object target in due)
             {
-                if (Time.time >= entry.time)
-                {
-                    pendingDestroy.Remove(entry);
-                    DestroyNow(entry.target);
-                }
+                DestroyNow(target);
             }
         }
 
@@ -640,7 +633,7 @@ namespace UnityEngine.Host
             }
             if (activeScene == null)
             {
-                activeScene = new SceneData("Untitled", -1) { isLoaded = true };
+                activeScene = new SceneData("Untitled") { isLoaded = true };
                 loadedScenes.Add(activeScene);
             }
             return activeScene;
@@ -686,7 +679,7 @@ namespace UnityEngine.Host
                 Debug.LogError("Scene '" + (name ?? buildIndex.ToString()) + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                 return null;
             }
-            return new SceneLoad { definition = definition, buildIndex = buildIndex, mode = mode, operation = new AsyncOperation() };
+            return new SceneLoad { definition = definition, mode = mode, operation = new AsyncOperation() };
         }
 
         /// <summary>SceneManager.UnloadSceneAsync: the scene's objects stay until the next frame, as the engine unloads in the background.</summary>
@@ -737,7 +730,7 @@ namespace UnityEngine.Host
                     Unload(old);
                 }
             }
-            var scene = new SceneData(load.definition.name, load.buildIndex);
+            var scene = new SceneData(load.definition.name);
             loadedScenes.Add(scene);
             if (load.mode == LoadSceneMode.Single || activeScene == null)
             {
@@ -773,7 +766,7 @@ namespace UnityEngine.Host
             SceneManager.RaiseLoaded(new Scene(scene), load.mode);
         }
 
-        internal static void Unload(SceneData scene)
+        private static void Unload(SceneData scene)
         {
             foreach (GameObject root in scene.roots.ToArray())
             {

@@ -177,11 +177,6 @@ namespace UnityEngine
             return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return ComponentsInChildren(type, includeInactive).ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             return (T)(object)GetComponentInParent(typeof(T));
@@ -189,7 +184,7 @@ namespace UnityEngine
 
         public Component GetComponentInParent(Type type)
         {
-            return ComponentsInParent(type, false).FirstOrDefault();
+            return ComponentsInParent(type).FirstOrDefault();
         }
 
         private IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
@@ -215,12 +210,12 @@ namespace UnityEngine
             }
         }
 
-        private IEnumerable<Component> ComponentsInParent(Type type, bool includeInactive)
+        private IEnumerable<Component> ComponentsInParent(Type type)
         {
             Transform t = transform;
             while (t != null)
             {
-                if (includeInactive || t.gameObject.activeInHierarchy || isPrefabAsset)
+                if (t.gameObject.activeInHierarchy || isPrefabAsset)
                 {
                     foreach (Component c in t.gameObject.GetComponents(type))
                     {
@@ -230,12 +225,6 @@ namespace UnityEngine
                 t = t.parentTransform;
             }
         }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Engine.AllSceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-
     }
 
 }

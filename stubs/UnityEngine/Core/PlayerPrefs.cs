@@ -134,11 +134,6 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
         public static float GetFloat(string key, float defaultValue)
         {
             return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;

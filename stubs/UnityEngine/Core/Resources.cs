@@ -12,13 +12,9 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset() : this(string.Empty)
+        public TextAsset()
         {
-        }
-
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text ?? string.Empty);
+            data = new byte[0];
         }
 
         internal TextAsset(byte[] bytes)
@@ -29,11 +25,6 @@ namespace UnityEngine
         public string text
         {
             get { return Encoding.UTF8.GetString(data); }
-        }
-
-        public byte[] bytes
-        {
-            get { return data; }
         }
 
         public override string ToString()
@@ -138,11 +129,6 @@ namespace UnityEngine
             var blank = (Object)Activator.CreateInstance(type, true);
             blank.name = name;
             return blank;
-        }
-
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
         }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object

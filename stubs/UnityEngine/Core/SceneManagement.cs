@@ -14,17 +14,13 @@ namespace UnityEngine.SceneManagement
 
     internal sealed class SceneData
     {
-        private static int nextHandle = 1;
-        public readonly int handle = nextHandle++;
         public readonly string name;
-        public readonly int buildIndex;
         public readonly List<GameObject> roots = new List<GameObject>();
         public bool isLoaded;
 
-        public SceneData(string name, int buildIndex)
+        public SceneData(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
     }
 
@@ -42,19 +38,9 @@ namespace UnityEngine.SceneManagement
             get { return data?.name; }
         }
 
-        public int buildIndex
-        {
-            get { return data?.buildIndex ?? -1; }
-        }
-
         public bool isLoaded
         {
             get { return data != null && data.isLoaded; }
-        }
-
-        public int handle
-        {
-            get { return data?.handle ?? 0; }
         }
 
         public bool IsValid()
@@ -85,17 +71,7 @@ namespace UnityEngine.SceneManagement
 
         public override int GetHashCode()
         {
-            return handle;
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.data == b.data;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.data != b.data;
+            return data == null ? 0 : data.GetHashCode();
         }
     }
 
@@ -181,19 +157,9 @@ namespace UnityEngine.SceneManagement
             Engine.QueueLoad(sceneBuildIndex, null, mode);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             return Engine.QueueLoad(-1, sceneName, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return Engine.QueueLoad(sceneBuildIndex, null, mode);
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
