@@ -361,10 +361,7 @@ namespace UnityEngine.Host
                         mb.enabledMessageSent = true;
                         Messages.Call(mb, "OnEnable");
                     }
-                    if (!mb.started && !pendingStart.Contains(mb))
-                    {
-                        pendingStart.Add(mb);
-                    }
+                    QueueStart(mb);
                 }
             }
         }
@@ -390,12 +387,7 @@ namespace UnityEngine.Host
                     }
                     else if (b is MonoBehaviour mb && mb.enabled && !mb.enabledMessageSent)
                     {
-                        mb.enabledMessageSent = true;
-                        Messages.Call(mb, "OnEnable");
-                        if (!mb.started && !pendingStart.Contains(mb))
-                        {
-                            pendingStart.Add(mb);
-                        }
+                        SendEnable(mb);
                     }
                 }
             }
@@ -453,17 +445,28 @@ namespace UnityEngine.Host
             }
             if (mb.enabled && !mb.enabledMessageSent)
             {
-                mb.enabledMessageSent = true;
-                Messages.Call(mb, "OnEnable");
-                if (!mb.started && !pendingStart.Contains(mb))
-                {
-                    pendingStart.Add(mb);
-                }
+                SendEnable(mb);
             }
             else if (!mb.enabled && mb.enabledMessageSent)
             {
                 mb.enabledMessageSent = false;
                 Messages.Call(mb, "OnDisable");
+            }
+        }
+
+        /// <summary>OnEnable to an awake script that was disabled or inactive; it starts next if it has not yet.</summary>
+        private static void SendEnable(MonoBehaviour mb)
+        {
+            mb.enabledMessageSent = true;
+            Messages.Call(mb, "OnEnable");
+            QueueStart(mb);
+        }
+
+        private static void QueueStart(MonoBehaviour mb)
+        {
+            if (!mb.started && !pendingStart.Contains(mb))
+            {
+                pendingStart.Add(mb);
             }
         }
 
