@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -54,25 +53,15 @@ public static class ColorUtil
             digits = digits.Substring(1);
         }
 
-        uint value;
-        if ((digits.Length != 6 && digits.Length != 8) ||
-            !uint.TryParse(digits, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+        // The engine reads the hex forms; only the six and eight digit ones are colours here.
+        Color color;
+        if ((digits.Length != 6 && digits.Length != 8) || !ColorUtility.TryParseHtmlString("#" + digits, out color))
         {
             Debug.LogWarning("ColorUtil :: HexToColor :: can't read colour : " + hex);
             return Color.white;
         }
 
-        // Six digits carry no alpha, so the value is shifted up and given a full alpha byte.
-        if (digits.Length == 6)
-        {
-            value = (value << 8) | 0xFF;
-        }
-
-        return new Color(
-            ((value >> 24) & 0xFF) / 255f,
-            ((value >> 16) & 0xFF) / 255f,
-            ((value >> 8) & 0xFF) / 255f,
-            (value & 0xFF) / 255f);
+        return color;
     }
 
     /// <summary>
