@@ -51,4 +51,12 @@ public class CircularBuffer<T>
         start = (start + 1) % items.Length;
         return evicted;
     }
+
+    /// <summary>Empties the buffer.</summary>
+    public void Clear()
+    {
+        System.Array.Clear(items, 0, items.Length);
+        start = 0;
+        count = 0;
+    }
 }

@@ -1,47 +1,26 @@
-using System.Collections.Generic;
-
 /// <summary>
 /// Queue of at most a given number of recent items, index 0 the oldest; adding past the limit drops the oldest
-/// (ScoreManager's score history).
+/// (ScoreManager's score history). It is a CircularBuffer under the names ScoreManager uses.
 /// </summary>
-public class LimitedQueue<T>
+public class LimitedQueue<T> : CircularBuffer<T>
 {
-    private readonly List<T> items;
-    private readonly int limit;
-
-    public LimitedQueue(int limit)
+    public LimitedQueue(int limit) : base(limit)
     {
-        this.limit = limit;
-        items = new List<T>(limit > 0 ? limit : 0);
-    }
-
-    public int Count
-    {
-        get { return items.Count; }
-    }
-
-    public T this[int index]
-    {
-        get { return items[index]; }
     }
 
     public void Enqueue(T item)
     {
-        items.Add(item);
-        if (items.Count > limit)
-        {
-            items.RemoveAt(0);
-        }
-    }
-
-    public void Clear()
-    {
-        items.Clear();
+        Add(item);
     }
 
     /// <summary>The items from the oldest to the newest.</summary>
     public T[] ToArray()
     {
-        return items.ToArray();
+        T[] array = new T[Count];
+        for (int i = 0; i < array.Length; i++)
+        {
+            array[i] = this[i];
+        }
+        return array;
     }
 }
