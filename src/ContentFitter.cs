@@ -2,16 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// Sizes its RectTransform vertically to its content: the heights of the active children stacked
-/// one under the other, with spacing between them and padding above and below. UpdateSize must be
-/// called after children are added, removed or resized; the size is not tracked on its own.
+/// one under the other. UpdateSize must be called after children are added, removed or resized;
+/// the size is not tracked on its own.
 /// </summary>
 [RequireComponent(typeof(RectTransform))]
 public class ContentFitter : MonoBehaviour
 {
-    public float paddingTop = 0f;
-    public float paddingBottom = 0f;
-    public float spacing = 0f;
-
     private RectTransform m_rectTransform;
 
     public RectTransform rectTransform
@@ -38,7 +34,6 @@ public class ContentFitter : MonoBehaviour
     {
         RectTransform rt = rectTransform;
         float contentHeight = 0f;
-        int counted = 0;
 
         for (int i = 0, len = rt.childCount; i < len; i++)
         {
@@ -50,15 +45,7 @@ public class ContentFitter : MonoBehaviour
 
             // A child scaled on y takes its scaled height; a mirrored one counts as positive.
             contentHeight += child.rect.height * Mathf.Abs(child.localScale.y);
-            counted++;
         }
-
-        if (counted > 1)
-        {
-            contentHeight += spacing * (counted - 1);
-        }
-
-        contentHeight += paddingTop + paddingBottom;
 
         rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentHeight);
     }
