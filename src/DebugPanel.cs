@@ -81,7 +81,7 @@ public class DebugPanel : ScreenBase
         }
         else
         {
-            // Float rows have no row prefab yet; their data stays in DebugList.
+            // Float rows have no row prefab; they only keep their group's place in DebugList.
             return;
         }
 
