@@ -42,33 +42,23 @@ public static class UiButtonHelper
 
     public static void SetButtonIsFlashing(string id, bool flashing)
     {
-        List<UIButtonBase> list = GetButtons(id, false);
-        if (list == null)
-        {
-            return;
-        }
-
-        for (int i = 0; i < list.Count; i++)
-        {
-            list[i].Flashing = flashing;
-        }
+        ForEachButton(id, button => button.Flashing = flashing);
     }
 
     public static void SetButtonGoActive(string id, bool active)
     {
-        List<UIButtonBase> list = GetButtons(id, false);
-        if (list == null)
-        {
-            return;
-        }
-
-        for (int i = 0; i < list.Count; i++)
-        {
-            list[i].gameObject.SetActive(active);
-        }
+        ForEachButton(id, button => button.gameObject.SetActive(active));
     }
 
     public static void SetButtonHaveNewContent(string id, bool haveNewContent)
+    {
+        ForEachButton(id, button => button.haveNewContent = haveNewContent);
+    }
+
+    /// <summary>
+    /// Applies the change to every live button under the id; an unknown id changes nothing.
+    /// </summary>
+    static void ForEachButton(string id, System.Action<UIButtonBase> change)
     {
         List<UIButtonBase> list = GetButtons(id, false);
         if (list == null)
@@ -78,7 +68,7 @@ public static class UiButtonHelper
 
         for (int i = 0; i < list.Count; i++)
         {
-            list[i].haveNewContent = haveNewContent;
+            change(list[i]);
         }
     }
 
