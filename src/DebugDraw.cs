@@ -30,7 +30,7 @@ public static class DebugDraw
 
     static List<string> keyOrder = new List<string>();
     static Dictionary<string, Line> keyedLines = new Dictionary<string, Line>();
-    static List<Line> unkeyedLines = new List<Line>();
+    static List<string> unkeyedLines = new List<string>();
 
     static bool showFps = false;
     static Overlay overlay;
@@ -40,7 +40,7 @@ public static class DebugDraw
     public static void Log(string message)
     {
         EnsureOverlay();
-        unkeyedLines.Add(new Line { text = message, expiresAt = float.PositiveInfinity });
+        unkeyedLines.Add(message);
         // Only the newest lines are kept, so repeated one-off messages can't fill the screen.
         if (unkeyedLines.Count > MAX_UNKEYED_LINES)
         {
@@ -138,7 +138,7 @@ public static class DebugDraw
         {
             for (int i = 0; i < unkeyedLines.Count; i++)
             {
-                sb.AppendLine(unkeyedLines[i].text);
+                sb.AppendLine(unkeyedLines[i]);
             }
         }
 
