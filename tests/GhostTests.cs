@@ -28,10 +28,9 @@ namespace Game.Tests
         /// <summary>Races the first career level for two seconds and finishes; returns the stand-in's stored ghost.</summary>
         private static GSData RaceAndUpload()
         {
-            Start.ToLockerRoom();
-            Race.PlayCareer(0, 0, 0);
+            InRace.Start();
             Start.Frames(120);
-            Race.Finish();
+            InRace.Finish();
             Start.Until(() => StandInServer.Instance.Player.Ghosts.Count == 1);
             return StandInServer.Instance.Player.Ghosts[0];
         }

@@ -415,12 +415,6 @@ namespace Game.Tests
             return screen.boardScreen.listView.adapterParams.content.GetComponentsInChildren<SOLRALIORow>(true);
         }
 
-        /// <summary>The player reaches the finish line (the stand-in world has no colliders): what the finish line does.</summary>
-        private static void Finish()
-        {
-            GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
-        }
-
         /// <summary>Races the top row of the league board until the race runs.</summary>
         private static void RaceTopOfBoard(TournamentScreen screen)
         {
@@ -432,7 +426,7 @@ namespace Game.Tests
         /// <summary>The league results after the finish: past the positions (and after a board race, the scores) until the drawers are done.</summary>
         private static TournamentResultScreen LeagueResults()
         {
-            Finish();
+            InRace.Finish();
             ResultScreen results = PastPositions();
             if (!TournamentService.IsQualifying)
             {

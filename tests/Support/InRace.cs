@@ -37,6 +37,12 @@ namespace Game.Tests.Support
             return GameManager.Player;
         }
 
+        /// <summary>The player reaches the finish line: what its contact does (OnHitFinish), since the stand-in world has no colliders.</summary>
+        public static void Finish()
+        {
+            GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
+        }
+
         /// <summary>An instance of the level object's prefab at a position in the race; author sets up the prefab first.</summary>
         public static T Place<T>(Vector3 position, System.Action<T> author = null) where T : Component
         {
