@@ -211,16 +211,6 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        /// <summary>The result screen after a race, until RACE_END's answer: the player taps past the positions; the drawers play out.</summary>
-        private static ResultScreen PastPositions()
-        {
-            ResultScreen results = UIManager.instance.resultScreen;
-            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.ResultScreen && !results.positionResultScreen.continueButton.disabled, 600);
-            results.OnClosePositionResultScreen();
-            Start.Frames(300);
-            return results;
-        }
-
         /// <summary>
         /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
         /// endless" mission counts the first run's continue at the race end; the player goes back to the menu
@@ -247,7 +237,8 @@ namespace Game.Tests
 
             GSData continues = server.MissionTier.GetGSData("missions").GetGSData("TIER_1_1");
             ContinueByAdAndQuit(EndlessUntilCaught());
-            PastPositions().OnBackToMenu();
+            CareerRace.UntilResults();
+            CareerRace.ShowScores().OnBackToMenu();
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen && GameManager.GameState == GameManager.State.LockerRoom, 600);
             Assert.Equal(1, continues.GetInt("count"));
             Assert.Equal(1, missions.GetMission("TIER_1_1").count);
@@ -360,7 +351,8 @@ namespace Game.Tests
             Assert.True(server.Balance("currency2") >= coins + 200);
             Assert.True(EventsService.MetaData.GetEventById(eventId).ended);
 
-            ResultScreen results = PastPositions();
+            CareerRace.UntilResults();
+            ResultScreen results = CareerRace.ShowScores();
             results.OnBackToMenu();
             Assert.True(results.eventsResultScreen.showing);
             Assert.True(results.eventsResultScreen.buttonHolder.activeSelf);
@@ -426,8 +418,8 @@ namespace Game.Tests
         /// <summary>The league results after the finish: past the positions (and after a board race, the scores) until the drawers are done.</summary>
         private static TournamentResultScreen LeagueResults()
         {
-            InRace.Finish();
-            ResultScreen results = PastPositions();
+            CareerRace.Finish();
+            ResultScreen results = CareerRace.ShowScores();
             if (!TournamentService.IsQualifying)
             {
                 results.OnBackToMenu();

@@ -422,10 +422,8 @@ namespace Game.Tests
 
             UIManager.HUDScreen.OnShowPauseMenu();
             UIManager.instance.pauseScreen.OnBackToMainMenu();
-            ResultScreen results = UIManager.instance.resultScreen;
-            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.ResultScreen && !results.positionResultScreen.continueButton.disabled, 600);
-            results.OnClosePositionResultScreen();
-            Start.Frames(300);
+            CareerRace.UntilResults();
+            ResultScreen results = CareerRace.ShowScores();
             Assert.Equal(1, Server.EndlessRaceCount);
             Assert.Equal(gems, Server.Balance("currency1"));
 

@@ -8,7 +8,7 @@ namespace Game.Tests.Support
 {
     /// <summary>
     /// A career race as the player runs it: the play menu's career button, the arena, the level card, the
-    /// play button, and at the end what the finish line's contact calls (the physics stand-in hits nothing).
+    /// play button, the finish line's contact, and the result screen (of any mode's race).
     /// </summary>
     public static class CareerRace
     {
@@ -53,16 +53,23 @@ namespace Game.Tests.Support
         /// <summary>The finish line reached, until the result screen has RACE_END's answer.</summary>
         public static void Finish()
         {
-            LevelEvents.LevelTriggerEvent(LevelEvents.LevelTriggerType.Finish);
+            InRace.Finish();
+            UntilResults();
+        }
+
+        /// <summary>Runs until the result screen of the race that ended has RACE_END's answer (its continue button is live).</summary>
+        public static void UntilResults()
+        {
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.ResultScreen
                 && !UIManager.instance.resultScreen.positionResultScreen.continueButton.disabled, 600);
         }
 
         /// <summary>The player taps past the position page; the score, coin and XP drawers play out.</summary>
-        public static void ShowScores()
+        public static ResultScreen ShowScores()
         {
             UIManager.instance.resultScreen.OnClosePositionResultScreen();
             Start.Frames(300);
+            return UIManager.instance.resultScreen;
         }
     
         /// <summary>The player taps a button (by its place) of the open popup that shows the message.</summary>
