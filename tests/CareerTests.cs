@@ -250,7 +250,7 @@ namespace Game.Tests
 
             long gems = CareerRace.Server.Balance("currency1");
             CareerRace.Screen.levelSelectPanel.OnPayToSkip();
-            CareerRace.PressPopupButton("ID_POPUP_SKIP_CHAMPION_TIMER_CONFIRM_MESSAGE", 0);
+            Taps.PressPopupButton("ID_POPUP_SKIP_CHAMPION_TIMER_CONFIRM_MESSAGE", 0);
             Start.Until(() => string.IsNullOrEmpty(Boss.timerId), 60);
             Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
             Assert.True(CareerRace.Server.Balance("currency1") < gems);
@@ -282,7 +282,7 @@ namespace Game.Tests
 
             UIManager.instance.hudScreen.OnShowPauseMenu();
             UIManager.instance.pauseScreen.OnBackToMainMenu();
-            CareerRace.PressPopupButton("ID_POPUP_QUTI_CHAMPION_DUEL_MESSAGE", 0);
+            Taps.PressPopupButton("ID_POPUP_QUTI_CHAMPION_DUEL_MESSAGE", 0);
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 300);
             Assert.False(CareerRace.Server.Sessions.ContainsKey(session));
             Assert.Equal(0, ServerBoss.GetInt("currentStreak"));

@@ -345,7 +345,7 @@ namespace Game.Tests
             long shown = topBar.currencyOverlay.softCurrency;
 
             // Collect: the popup closes and the top bar counts the coins up to the new balance.
-            popup.m_buttonLayout.GetComponentsInChildren<PopupButton>(true)[0].button.onClick.Invoke();
+            Taps.Click(Taps.PopupButtons(popup)[0]);
             Start.Frames(200);
             Assert.False(popup.showing);
             Assert.Equal(shown + 200, topBar.currencyOverlay.softCurrency);

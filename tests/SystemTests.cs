@@ -119,7 +119,7 @@ namespace Game.Tests
             panel.ToggleFacebookConnection();
             Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
             panel.ToggleFacebookConnection();
-            PressPopupButton("ID_POPUP_DISCONNECT_FACEBOOK_DESCRIPTION", 0);
+            Taps.PressPopupButton("ID_POPUP_DISCONNECT_FACEBOOK_DESCRIPTION", 0);
             Start.Until(() => !Server.ExternalIds.ContainsKey("FB") && !Backend.Services.AuthService.HasFacebookAuthentication);
             Assert.True(Server.ExternalIds.ContainsKey("GY"));
             NoExceptions();
@@ -375,20 +375,13 @@ namespace Game.Tests
         [Fact]
         public void J46_watched_ads_grant_a_ticket_and_the_energizer() => Isolated.Run(typeof(SystemTests), nameof(Ads));
 
-        /// <summary>Presses a button of the default popup that shows the message, as the player taps it.</summary>
-        private static void PressPopupButton(string messageKey, int index)
-        {
-            DefaultPopup popup = Object.FindObjectsOfType<DefaultPopup>().Single(p => p.m_message.key == messageKey);
-            popup.m_buttonLayout.GetComponentsInChildren<PopupButton>(true)[index].button.onClick.Invoke();
-        }
-
         internal static void Ads()
         {
             ReturningPlayer(server => server.Currencies["currency3"] = 0);
 
             // Out of tickets, the endless button offers a video: watched to the end, it gives a ticket.
             UIManager.instance.lockerRoomScreen.OnPlayEndless();
-            PressPopupButton("ID_POPUP_OUT_OF_LIVETICKETS_MESSAGE_V2", 0);
+            Taps.PressPopupButton("ID_POPUP_OUT_OF_LIVETICKETS_MESSAGE_V2", 0);
             Start.Until(() => Server.Balance("currency3") == 1 && Backend.Services.UserService.User.GetEnergy() == 1);
             Assert.True(Recorded("ad_start") && Recorded("ad_complete"));
             Start.Until(() => PopupShown("ID_POPUP_PURCHASE_CONFIRM_DESCRIPTION"));

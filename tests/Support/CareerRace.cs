@@ -1,4 +1,3 @@
-using System.Linq;
 using GameSparks.StandIn;
 using UnityEngine;
 using UnityEngine.Host;
@@ -70,15 +69,6 @@ namespace Game.Tests.Support
             UIManager.instance.resultScreen.OnClosePositionResultScreen();
             Start.Frames(300);
             return UIManager.instance.resultScreen;
-        }
-    
-        /// <summary>The player taps a button (by its place) of the open popup that shows the message.</summary>
-        public static void PressPopupButton(string messageKey, int index)
-        {
-            Start.Frames(2);
-            DefaultPopup popup = PopupManager.instance.GetComponentsInChildren<DefaultPopup>().Last(p => p.m_message.key == messageKey);
-            popup.GetComponentsInChildren<PopupButton>(true)[index].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Start.Frames(2);
         }
     }
 }
