@@ -145,13 +145,14 @@ namespace Game.Tests
         /// </summary>
         private static void StartAtBossDuel(int streak)
         {
-            Start.Boot();
-            GSData tier = CareerRace.Server.Career.GetGSData("A1").GetGSData("REGULAR");
-            tier.GetGSData("ARN_0001").Set("position", 1);
-            tier.Set("ARN_0002", new GSData(new Dictionary<string, object> { { "position", 1 }, { "plays", 1 }, { "time", 1000L }, { "currentStreak", 0 } }));
-            tier.Set("ARN_0003", new GSData(new Dictionary<string, object> { { "position", 0 }, { "plays", 0 }, { "time", 0L }, { "currentStreak", streak },
-                { "levels", new List<object> { "ARN_0001", "ARN_0003" } } }));
-            Start.Until(() => ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            Start.ToLockerRoom(server =>
+            {
+                GSData tier = server.Career.GetGSData("A1").GetGSData("REGULAR");
+                tier.GetGSData("ARN_0001").Set("position", 1);
+                tier.Set("ARN_0002", new GSData(new Dictionary<string, object> { { "position", 1 }, { "plays", 1 }, { "time", 1000L }, { "currentStreak", 0 } }));
+                tier.Set("ARN_0003", new GSData(new Dictionary<string, object> { { "position", 0 }, { "plays", 0 }, { "time", 0L }, { "currentStreak", streak },
+                    { "levels", new List<object> { "ARN_0001", "ARN_0003" } } }));
+            });
             CareerRace.OpenLevels();
             CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
         }

@@ -10,19 +10,11 @@ namespace Game.Tests
     /// <summary>J34-J40: daily bonus, achievements, inbox, profile, leaderboards, friends and sharing.</summary>
     public class SocialTests
     {
-        /// <summary>A player who has played before: intro and tutorials done (the server's flags).</summary>
-        private static void ReturningPlayer()
+        /// <summary>A returning player's tutorials done as well (the server's flags).</summary>
+        private static void TutorialsDone(PlayerState player)
         {
-            foreach (string flag in new[] { "watchedIntro", "endlessTutorial", "playedTutorial" })
-            {
-                StandInServer.Instance.Player.Flags[flag] = true;
-            }
-        }
-
-        /// <summary>A player who has seen the intro (a new player's start plays it first).</summary>
-        private static void WatchedIntro()
-        {
-            StandInServer.Instance.Player.Flags["watchedIntro"] = true;
+            player.Flags["endlessTutorial"] = true;
+            player.Flags["playedTutorial"] = true;
         }
 
         /// <summary>The app goes to the background and comes back (services reload on resume).</summary>
@@ -42,9 +34,8 @@ namespace Game.Tests
 
         internal static void DailyBonus()
         {
-            ReturningPlayer();
             long before = ServerSoft;
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(TutorialsDone);
             DailyBonusPopup popup = UIManager.instance.dailyBonusPopup;
             DailyBonusPanel panel = popup.dailyBonusPanel;
             Start.Until(() => popup.showing, 60);
@@ -76,8 +67,7 @@ namespace Game.Tests
 
         internal static void DailyBonusStreak()
         {
-            ReturningPlayer();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(TutorialsDone);
             DailyBonusPopup popup = UIManager.instance.dailyBonusPopup;
             Start.Until(() => popup.showing, 60);
             popup.dailyBonusPanel.Claim();
@@ -123,10 +113,11 @@ namespace Game.Tests
         internal static void AchievementsAndChallenges()
         {
             // The player has finished a race and opened a crate before.
-            StandInServer.Instance.Player.Count("races");
-            StandInServer.Instance.Player.Count("cratesOpened");
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player =>
+            {
+                player.Count("races");
+                player.Count("cratesOpened");
+            });
             Backend.Model.Achievement races = AchievementsService.achievements.Find(a => a.shortCode == "RACES_TIER_1");
             Assert.True(races.completed && !races.claimed && races.progressCurrent == 1);
             Assert.True(AchievementsService.haveNewContent);
@@ -171,9 +162,7 @@ namespace Game.Tests
 
         internal static void AchievementClaimOnce()
         {
-            StandInServer.Instance.Player.Count("races");
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player => player.Count("races"));
             UIManager.instance.topBarScreen.OnShowAchievements();
             Start.Frames(5);
             long soft = ServerSoft;
@@ -206,8 +195,7 @@ namespace Game.Tests
 
         internal static void Inbox()
         {
-            ReturningPlayer();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(TutorialsDone);
             Assert.Equal(1, MessagesService.UnreadMessageCount);
             Assert.Equal(1, MessagesService.UnreadInboxCount);
             Assert.True(MessagesService.showAtStartUp);
@@ -251,8 +239,7 @@ namespace Game.Tests
 
         internal static void MessageClaimedOnce()
         {
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer();
             UIManager.instance.topBarScreen.OnShowInbox();
             InboxScreen inbox = UIManager.instance.profilePanel.inboxScreen;
             Start.Until(() => inbox.inboxPanel.showing, 30);
@@ -285,10 +272,11 @@ namespace Game.Tests
 
         internal static void Profile()
         {
-            StandInServer.Instance.Player.Count("races", 7);
-            StandInServer.Instance.Player.AchievementsClaimed["RACES"] = 1;
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player =>
+            {
+                player.Count("races", 7);
+                player.AchievementsClaimed["RACES"] = 1;
+            });
             UIManager.instance.topBarScreen.OnShowProfile();
             ProfileHolder page = UIManager.instance.profilePanel.profileHolder;
             Start.Until(() => page.showing && page.playerNameLabel.text == UserService.User.displayName, 30);
@@ -329,9 +317,7 @@ namespace Game.Tests
         internal static void LevelUp()
         {
             // One XP short of level 2 (200 coins and a ticket): a won career race's XP (RACE_END) levels the player up.
-            StandInServer.Instance.Player.Xp = StandInServer.Instance.Player.LevelLimit(1) - 1;
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player => player.Xp = player.LevelLimit(1) - 1);
             MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
             CareerRace.OpenLevels();
             CareerRace.Play();
@@ -364,11 +350,12 @@ namespace Game.Tests
 
         internal static void Leaderboards()
         {
-            StandInServer.Instance.Player.EndlessHighScore = 5000;
-            StandInServer.Instance.Player.EndlessRaceCount = 3;
-            StandInServer.Instance.Player.Flags["eventsTutorialViewed_v2"] = true;
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player =>
+            {
+                player.EndlessHighScore = 5000;
+                player.EndlessRaceCount = 3;
+                player.Flags["eventsTutorialViewed_v2"] = true;
+            });
             EndlessStatsHolder endless = UIManager.instance.topBarScreen.endlessStatsHolder;
             Assert.Equal(5000, EndlessService.EndlessModel.highScore);
             Assert.Equal(5000L.ToString("N0", System.Globalization.CultureInfo.InstalledUICulture), endless.highscoreHolder.valueLabel.text);
@@ -420,10 +407,11 @@ namespace Game.Tests
 
         internal static void Friends()
         {
-            StandInServer.Instance.Player.EndlessHighScore = 5000;
-            StandInServer.Instance.Player.EndlessRaceCount = 3;
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player =>
+            {
+                player.EndlessHighScore = 5000;
+                player.EndlessRaceCount = 3;
+            });
             UIManager.instance.topBarScreen.OnShowFriends();
             PlayWithFriendsPanel panel = UIManager.instance.playWithFriendsPanel;
             Start.Frames(5);
@@ -460,9 +448,7 @@ namespace Game.Tests
         internal static void FacebookRewardOnce()
         {
             // Rewarded on an earlier connection, since disconnected.
-            StandInServer.Instance.Player.Flags["facebookrewardDelivered"] = true;
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player => player.Flags["facebookrewardDelivered"] = true);
             UIManager.instance.topBarScreen.OnShowFriends();
             PlayWithFriendsPanel panel = UIManager.instance.playWithFriendsPanel;
             Start.Frames(5);
@@ -481,10 +467,11 @@ namespace Game.Tests
 
         internal static void Share()
         {
-            StandInServer.Instance.Player.EndlessHighScore = 5000;
-            StandInServer.Instance.Player.EndlessRaceCount = 3;
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer(player =>
+            {
+                player.EndlessHighScore = 5000;
+                player.EndlessRaceCount = 3;
+            });
             ShareScreen share = UIManager.instance.shareScreen;
             UIManager.instance.topBarScreen.OnShowShareScreen();
             Start.Frames(2);
@@ -523,8 +510,7 @@ namespace Game.Tests
 
         internal static void Video()
         {
-            WatchedIntro();
-            Start.ToLockerRoom();
+            Start.ReturningPlayer();
             MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
             topBar.OnPlayLastRecording();
             Assert.Equal("[Log] Everyplay: no recording to play", Start.Log[Start.Log.Count - 1]);

@@ -136,9 +136,7 @@ namespace Game.Tests
 
         internal static void Navigation()
         {
-            // A returning player: a new one is taken to the intro from the locker room.
-            StandInServer.Instance.Player.Flags["watchedIntro"] = true;
-            Start.ToLockerRoom();
+            Start.ReturningPlayer();
 
             UIEvents.InvokeShowUIScreenEvent(UIEvents.UIScreen.SettingsScreen);
             Start.Frames(2);

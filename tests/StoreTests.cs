@@ -11,16 +11,6 @@ namespace Game.Tests
     /// <summary>J28-J33: customization, crew, shuttles and boosters, loot crates, the shop and real-money purchases.</summary>
     public class StoreTests
     {
-        /// <summary>A returning player (the intro seen) at the locker room; the stand-in server's player.</summary>
-        private static PlayerState ToLockerRoom(System.Action<PlayerState> before = null)
-        {
-            PlayerState player = StandInServer.Instance.Player;
-            player.Flags["watchedIntro"] = true;
-            before?.Invoke(player);
-            Start.ToLockerRoom();
-            return player;
-        }
-
         private static long Balance(PlayerState player, string currency)
         {
             return player.Currencies[currency];
@@ -43,7 +33,7 @@ namespace Game.Tests
 
         internal static void CustomizeBuyEquip()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             long soft = Balance(player, "currency2");
 
             OpenCustomizationItem("SM002", "SM002_V001");
@@ -72,7 +62,7 @@ namespace Game.Tests
 
         private static void BuyNova(long gems, bool buys)
         {
-            PlayerState player = ToLockerRoom(p => p.Currencies["currency1"] = gems);
+            PlayerState player = Start.ReturningPlayer(p => p.Currencies["currency1"] = gems);
 
             OpenCustomizationItem("SM012", "SM012_V003");
             UIManager.instance.customizationScreen.bottomBar.OnBuyItem();
@@ -100,7 +90,7 @@ namespace Game.Tests
 
         internal static void TrainerMission()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             long tokens = Balance(player, "trainerCrewTokens");
             CrewScreen crew = OpenCrew();
 
@@ -132,7 +122,7 @@ namespace Game.Tests
 
         internal static void LootMissionTimer()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             long tokens = Balance(player, "lootCrewTokens");
             CrewScreen crew = OpenCrew();
             crew.bottomBar.crewButtons[1].OnClick();
@@ -170,7 +160,7 @@ namespace Game.Tests
 
         internal static void BuyShuttle()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             CrewScreen crew = OpenCrew();
             crew.OnToggleSendOnMissionScreen(1);
             crew.sendOnMissionPanel.GetRow(0).OnSendOnMission();
@@ -205,7 +195,7 @@ namespace Game.Tests
 
         internal static void Booster()
         {
-            ToLockerRoom(p => p.Crew.GetGSData("boost").Set("unlocked", true));
+            Start.ReturningPlayer(p => p.Crew.GetGSData("boost").Set("unlocked", true));
             int multiplier = UserService.User.GetScoreMultiplier();
             CrewScreen crew = OpenCrew();
             crew.bottomBar.crewButtons[2].OnClick();
@@ -240,7 +230,7 @@ namespace Game.Tests
 
         internal static void OpenCrate()
         {
-            PlayerState player = ToLockerRoom(p => StandInServer.Instance.GiveCrate(1));
+            PlayerState player = Start.ReturningPlayer(p => StandInServer.Instance.GiveCrate(1));
             UIManager.instance.lockerRoomScreen.OnShowLootCrate();
             Start.Until(() => UIManager.instance.lootCrateScreen.showing);
             LootCrateController crate = Ui.Field<LootCrateController>(LockerRoomManger.instance, "lootCrateController");
@@ -295,7 +285,7 @@ namespace Game.Tests
 
         internal static void BuyOffer()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             long gems = Balance(player, "currency1");
             long coins = Balance(player, "currency2");
             UIManager.instance.lockerRoomScreen.OnShowShop();
@@ -329,7 +319,7 @@ namespace Game.Tests
 
         private static void ShopBuy(string tab, System.Action buy, string currency, long price, string goods, long amount, System.Action<PlayerState> before = null)
         {
-            PlayerState player = ToLockerRoom(before);
+            PlayerState player = Start.ReturningPlayer(before);
             long paid = Balance(player, currency);
             long had = goods == "crates" ? player.Crates.Count : Balance(player, goods);
             UIManager.instance.lockerRoomScreen.OnShowShop();
@@ -366,7 +356,7 @@ namespace Game.Tests
 
         private static void OpensTab(System.Action open, System.Func<ScreenBase> tab)
         {
-            ToLockerRoom();
+            Start.ReturningPlayer();
             open();
             Assert.True(Shop.showing);
             foreach (ScreenBase panel in new ScreenBase[] { Shop.offersPanel, Shop.currencyPanel, Shop.ticketsPanel, Shop.lootPanel })
@@ -390,7 +380,7 @@ namespace Game.Tests
 
         internal static void CoinsWithoutGems()
         {
-            PlayerState player = ToLockerRoom(p => p.Currencies["currency1"] = 5);
+            PlayerState player = Start.ReturningPlayer(p => p.Currencies["currency1"] = 5);
             long coins = Balance(player, "currency2");
             UIManager.instance.lockerRoomScreen.OnShowShop();
             Shop.tabHolder.OnClick("currencies");
@@ -419,7 +409,7 @@ namespace Game.Tests
 
         internal static void BuyGems()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             Assert.True(IAPManager.IsInitialized());
             long gems = Balance(player, "currency1");
             UIManager.instance.topBarScreen.currencyOverlay.OnBuyCurrency();
@@ -444,7 +434,7 @@ namespace Game.Tests
 
         internal static void UnverifiedPurchase()
         {
-            PlayerState player = ToLockerRoom();
+            PlayerState player = Start.ReturningPlayer();
             long gems = Balance(player, "currency1");
             long coins = Balance(player, "currency2");
             UnityEngine.Purchasing.StandardPurchasingModule.TestApprovePurchase("SC_1000");

@@ -25,18 +25,6 @@ namespace Game.Tests
             return UIManager.instance.settingsScreen;
         }
 
-        /// <summary>
-        /// Starts a player who has watched the intro already (the server's state set up first, before the game
-        /// connects), and runs to the locker room.
-        /// </summary>
-        private static void ReturningPlayer(System.Action<PlayerState> setup = null)
-        {
-            Start.Boot();
-            Server.Flags["watchedIntro"] = true;
-            setup?.Invoke(Server);
-            Start.Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
-        }
-
         private static void NoExceptions() => Assert.True(Start.Exceptions().Count == 0, string.Join("\n", Start.Exceptions()));
 
         private static bool Recorded(string name) => AnalyticsEvent.RecordedEvents.Any(e => e.Name == name);
@@ -46,7 +34,7 @@ namespace Game.Tests
 
         internal static void Settings()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             SettingsScreen settings = OpenSettings();
             SettingsTabPanel panel = settings.settingsPanel;
             Assert.True(panel.showing);
@@ -98,7 +86,7 @@ namespace Game.Tests
 
         internal static void FacebookUnlinkRefused()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             SettingsTabPanel panel = OpenSettings().settingsPanel;
             panel.ToggleFacebookConnection();
             Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
@@ -114,7 +102,7 @@ namespace Game.Tests
         /// <summary>A player linked to Google Play: unlinking Facebook is offered, and done once confirmed.</summary>
         internal static void FacebookUnlinkAllowed()
         {
-            ReturningPlayer(server => server.ExternalIds["GY"] = "local-GY-" + server.UserId);
+            Start.ReturningPlayer(server => server.ExternalIds["GY"] = "local-GY-" + server.UserId);
             SettingsTabPanel panel = OpenSettings().settingsPanel;
             panel.ToggleFacebookConnection();
             Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
@@ -130,7 +118,7 @@ namespace Game.Tests
 
         internal static void Language()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             SettingsTabPanel panel = OpenSettings().settingsPanel;
             Assert.Equal("English", Localization.language);
             Assert.Equal("Sign in to keep your progress.", panel.gameServiceDescription.text);
@@ -153,7 +141,7 @@ namespace Game.Tests
 
         internal static void LanguageCache()
         {
-            ReturningPlayer(server => server.Currencies["currency3"] = 4);
+            Start.ReturningPlayer(server => server.Currencies["currency3"] = 4);
             // The ticket refill timer shows its time in the language's format.
             Assert.Matches(@"^\d+m \d+s$", UIManager.instance.topBarScreen.ticketOverlay.ticketTimer.text);
 
@@ -194,7 +182,7 @@ namespace Game.Tests
 
         internal static void RedeemCode()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             long coins = Server.Balance("currency2");
             OpenSettings().settingsPanel.OnRedeemCode();
             Assert.True(PopupManager.instance.redeemCodePopup.showing);
@@ -211,7 +199,7 @@ namespace Game.Tests
 
         internal static void RedeemCodeErrors()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             OpenSettings().settingsPanel.OnRedeemCode();
             RedeemCodePopup popup = PopupManager.instance.redeemCodePopup;
 
@@ -306,7 +294,7 @@ namespace Game.Tests
 
         internal static void MenuTutorial()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             // Before the first race the endless button flashes; the crew button flashes for the unseen trainer; the shop waits for level 2.
             UIButtonBase endless = UiButtonHelper.GetRegisteredButton("PlayEndlessButton");
             UIButtonBase crew = UiButtonHelper.GetRegisteredButton("crewButton");
@@ -347,7 +335,7 @@ namespace Game.Tests
         internal static void TutorialPopupDelay()
         {
             Defines.DebugMode = true;
-            ReturningPlayer();
+            Start.ReturningPlayer();
             SettingsScreen settings = OpenSettings();
             settings.tabHolder.OnClick("codex");
             settings.codexPanel.OnShowChargingInfo();
@@ -377,7 +365,7 @@ namespace Game.Tests
 
         internal static void Ads()
         {
-            ReturningPlayer(server => server.Currencies["currency3"] = 0);
+            Start.ReturningPlayer(server => server.Currencies["currency3"] = 0);
 
             // Out of tickets, the endless button offers a video: watched to the end, it gives a ticket.
             UIManager.instance.lockerRoomScreen.OnPlayEndless();
@@ -404,7 +392,7 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessAds()
         {
-            ReturningPlayer(server => server.Flags["endlessTutorial"] = true);
+            Start.ReturningPlayer(server => server.Flags["endlessTutorial"] = true);
             long gems = Server.Balance("currency1");
             UIManager.instance.playMenu.OnLoadEndless();
             ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
@@ -458,7 +446,7 @@ namespace Game.Tests
         public void J47_device_registered_for_push_and_rate_prompt_once() => Isolated.Run(typeof(SystemTests), nameof(Push));
 
         /// <summary>A returning player of the level (the server counts levels from 0, the game from 1).</summary>
-        private static void PlayerOfLevel(int level) => ReturningPlayer(server =>
+        private static void PlayerOfLevel(int level) => Start.ReturningPlayer(server =>
         {
             server.Level = level - 1;
             server.Xp = server.LevelLimit(level - 1);
@@ -508,7 +496,7 @@ namespace Game.Tests
 
         internal static void Analytics()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             Assert.True(Recorded("game_start"));
             UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
             Assert.Contains(AnalyticsEvent.RecordedEvents, e => e.Name == "screen_visit" && (string)e.Parameters["screen_name"] == "PlayMenu");
@@ -533,7 +521,7 @@ namespace Game.Tests
 
         internal static void AssetBundles()
         {
-            ReturningPlayer();
+            Start.ReturningPlayer();
             Lorviro.AssetBundles.AssetBundleLoader loader = Backend.Service.AssetBundleService.Loader;
             Assert.True(Backend.Services.AssetBundleService.IsReady);
             Assert.True(loader.HasManifest);
@@ -560,7 +548,7 @@ namespace Game.Tests
         internal static void DebugTools()
         {
             Defines.DebugMode = true;
-            ReturningPlayer();
+            Start.ReturningPlayer();
             Start.Frames(1);
             Assert.Contains("Version: " + Defines.FullVersion, DebugOverlayText());
             Assert.Contains("GameState: LockerRoom", DebugOverlayText());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GameSparks.StandIn;
 using UnityEngine;
 using UnityEngine.Host;
 
@@ -24,11 +25,33 @@ namespace Game.Tests.Support
             Engine.Boot();
         }
 
-        /// <summary>Boots and runs until the locker room screen is shown with every service ready.</summary>
-        public static void ToLockerRoom()
+        /// <summary>
+        /// Boots and runs until the locker room screen is shown with every service ready; setup first gives the
+        /// stand-in server's player the state the test needs (before the game connects).
+        /// </summary>
+        public static void ToLockerRoom(Action<PlayerState> setup = null)
         {
+            if (setup != null)
+            {
+                setup(StandInServer.Instance.Player);
+            }
             Boot();
             Until(() => Backend.Services.ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+        }
+
+        /// <summary>
+        /// A player who has played before, at the locker room: the intro seen (a new player is taken to it from the
+        /// locker room), then the setup's own state. Returns the stand-in server's player.
+        /// </summary>
+        public static PlayerState ReturningPlayer(Action<PlayerState> setup = null)
+        {
+            PlayerState player = StandInServer.Instance.Player;
+            ToLockerRoom(p =>
+            {
+                p.Flags["watchedIntro"] = true;
+                setup?.Invoke(p);
+            });
+            return player;
         }
 
         /// <summary>Runs frames until the condition holds; fails the test if it does not within maxFrames.</summary>
