@@ -11,11 +11,6 @@ namespace Game.Tests
     /// <summary>J28-J33: customization, crew, shuttles and boosters, loot crates, the shop and real-money purchases.</summary>
     public class StoreTests
     {
-        private static long Balance(PlayerState player, string currency)
-        {
-            return player.Currencies[currency];
-        }
-
         // ------------------------------------------------------------------ J28 customization
 
         private static void OpenCustomizationItem(string category, string item)
@@ -34,7 +29,7 @@ namespace Game.Tests
         internal static void CustomizeBuyEquip()
         {
             PlayerState player = Start.ReturningPlayer();
-            long soft = Balance(player, "currency2");
+            long soft = player.Balance("currency2");
 
             OpenCustomizationItem("SM002", "SM002_V001");
             Assert.Equal("SM001_V001", UserService.User.customization.suitId);
@@ -43,7 +38,7 @@ namespace Game.Tests
             Start.Frames(5);
 
             Assert.Equal(1, player.GoodCount("SM002_V001"));
-            Assert.Equal(soft - 800, Balance(player, "currency2"));
+            Assert.Equal(soft - 800, player.Balance("currency2"));
             Assert.Equal(soft - 800, UserService.User.GetBalance(Backend.Currency.Soft));
             Assert.True(StoreService.GetInventoryItem("SM002_V001").ownedByUser);
             Assert.Equal("SM002_V001", UserService.User.customization.suitId);
@@ -69,7 +64,7 @@ namespace Game.Tests
             Start.Frames(10);
 
             Assert.Equal(buys ? 1 : 0, player.GoodCount("SM012_V003"));
-            Assert.Equal(buys ? gems - 40 : gems, Balance(player, "currency1"));
+            Assert.Equal(buys ? gems - 40 : gems, player.Balance("currency1"));
             Assert.Equal(buys ? "SM012_V003" : "SM001_V001", player.Equipped.GetString("suit"));
             Assert.Equal(!buys, UIManager.instance.shopPanel.showing);
             Assert.Equal(!buys, UIManager.instance.shopPanel.currencyPanel.showing);
@@ -91,21 +86,21 @@ namespace Game.Tests
         internal static void TrainerMission()
         {
             PlayerState player = Start.ReturningPlayer();
-            long tokens = Balance(player, "trainerCrewTokens");
+            long tokens = player.Balance("trainerCrewTokens");
             CrewScreen crew = OpenCrew();
 
             crew.OnToggleSendOnMissionScreen(1);
             crew.sendOnMissionPanel.GetRow(0).OnSendOnMission();
             Start.Until(() => crew.awayOnMissionPanel.showing);
             Assert.True(CrewService.GetCrewMember("trainer").onMission);
-            Assert.Equal(tokens - 5, Balance(player, "trainerCrewTokens"));
+            Assert.Equal(tokens - 5, player.Balance("trainerCrewTokens"));
 
-            long gems = Balance(player, "currency1");
+            long gems = player.Balance("currency1");
             int cost = crew.awayOnMissionPanel.timer.timerModel.costToSkip;
             Assert.True(cost > 0);
             crew.awayOnMissionPanel.OnPayToSkip();
             Start.Until(() => crew.missionRewardPanel.showing);
-            Assert.Equal(gems - cost, Balance(player, "currency1"));
+            Assert.Equal(gems - cost, player.Balance("currency1"));
             Assert.False(CrewService.GetCrewMember("trainer").onMission);
 
             crew.missionRewardPanel.trainerRewardScreen.OnClaimReward();
@@ -123,7 +118,7 @@ namespace Game.Tests
         internal static void LootMissionTimer()
         {
             PlayerState player = Start.ReturningPlayer();
-            long tokens = Balance(player, "lootCrewTokens");
+            long tokens = player.Balance("lootCrewTokens");
             CrewScreen crew = OpenCrew();
             crew.bottomBar.crewButtons[1].OnClick();
             Assert.Equal(CrewMemberType.Loot, crew.currentlySelectedCrewMember);
@@ -131,7 +126,7 @@ namespace Game.Tests
             crew.OnToggleSendOnMissionScreen(1);
             crew.sendOnMissionPanel.GetRow(0).OnSendOnMission();
             Start.Until(() => crew.awayOnMissionPanel.showing);
-            Assert.Equal(tokens - 5, Balance(player, "lootCrewTokens"));
+            Assert.Equal(tokens - 5, player.Balance("lootCrewTokens"));
             Assert.Equal(0, UserService.User.ShuttleCount);
 
             StandInServer.AdvanceTime(300);
@@ -174,10 +169,10 @@ namespace Game.Tests
             Assert.True(crew.shuttlePanel.showing);
             Assert.False(CrewService.GetCrewMember("loot").onMission);
 
-            long gems = Balance(player, "currency1");
+            long gems = player.Balance("currency1");
             Ui.All<ShuttleMission>(slot => Ui.Field<UnityEngine.Events.UnityAction>(slot, "purchaseShuttleCallback") != null).Single().OnBuyShuttle();
             Start.Until(() => CrewService.GetCrewMember("loot").onMission);
-            Assert.Equal(gems - 10, Balance(player, "currency1"));
+            Assert.Equal(gems - 10, player.Balance("currency1"));
             Assert.Equal(2, UserService.User.ShuttleLimit);
             Assert.Equal(0, UserService.User.ShuttleCount);
             Assert.False(crew.shuttlePanel.showing);
@@ -238,7 +233,7 @@ namespace Game.Tests
             LootCrateModel shown = Ui.Field<LootCrateModel>(crate, "data");
             Assert.Equal(player.Crates[0].GetString("id"), shown.id);
             Assert.Equal(LootCrateModel.Rarity.Rare, shown.rarity);
-            long gems = Balance(player, "currency1");
+            long gems = player.Balance("currency1");
             int gemsInCrate = shown.items.Where(i => i.type == LootCrateItemModel.ItemType.HardCurrency).Sum(i => i.amount);
             string item = shown.items.Single(i => !string.IsNullOrEmpty(i.shortCode)).shortCode;
 
@@ -248,7 +243,7 @@ namespace Game.Tests
             crate.ChargeAnimationComplete();
             Start.Until(() => player.Crates.Count == 0);
             Start.Frames(5);
-            Assert.Equal(gems + gemsInCrate, Balance(player, "currency1"));
+            Assert.Equal(gems + gemsInCrate, player.Balance("currency1"));
             Assert.Equal(gems + gemsInCrate, UserService.User.GetBalance(Backend.Currency.Hard));
             Assert.True(UserService.User.GetInventory().ContainsKey(item));
             Assert.Empty(LootService.GetCrates());
@@ -286,8 +281,8 @@ namespace Game.Tests
         internal static void BuyOffer()
         {
             PlayerState player = Start.ReturningPlayer();
-            long gems = Balance(player, "currency1");
-            long coins = Balance(player, "currency2");
+            long gems = player.Balance("currency1");
+            long coins = player.Balance("currency2");
             UIManager.instance.lockerRoomScreen.OnShowShop();
             Assert.True(Shop.showing);
             Assert.True(Shop.offersPanel.showing);
@@ -295,8 +290,8 @@ namespace Game.Tests
             Tap(Ui.All<ShopItemOffer>().Single().purchaseButton.button);
             Start.Until(() => player.GoodCount("STARTER_OFFER") == 1);
             Start.Frames(5);
-            Assert.Equal(gems - 20, Balance(player, "currency1"));
-            Assert.Equal(coins + 1000, Balance(player, "currency2"));
+            Assert.Equal(gems - 20, player.Balance("currency1"));
+            Assert.Equal(coins + 1000, player.Balance("currency2"));
             Assert.Equal(coins + 1000, UserService.User.GetBalance(Backend.Currency.Soft));
             Assert.Single(player.Crates);
             Assert.True(StoreService.storeInventory.Single(i => i.shortCode == "STARTER_OFFER").ownedByUser);
@@ -304,7 +299,7 @@ namespace Game.Tests
             // A second sale is refused by the server.
             StoreService.PurchaseVirtualGoods("STARTER_OFFER", "storeOffer");
             Start.Frames(5);
-            Assert.Equal(gems - 20, Balance(player, "currency1"));
+            Assert.Equal(gems - 20, player.Balance("currency1"));
             Assert.Single(player.Crates);
             Assert.Empty(Start.Exceptions());
         }
@@ -320,14 +315,14 @@ namespace Game.Tests
         private static void ShopBuy(string tab, System.Action buy, string currency, long price, string goods, long amount, System.Action<PlayerState> before = null)
         {
             PlayerState player = Start.ReturningPlayer(before);
-            long paid = Balance(player, currency);
-            long had = goods == "crates" ? player.Crates.Count : Balance(player, goods);
+            long paid = player.Balance(currency);
+            long had = goods == "crates" ? player.Crates.Count : player.Balance(goods);
             UIManager.instance.lockerRoomScreen.OnShowShop();
             Shop.tabHolder.OnClick(tab);
             buy();
             Start.Frames(10);
-            Assert.Equal(paid - price, Balance(player, currency));
-            Assert.Equal(had + amount, goods == "crates" ? player.Crates.Count : Balance(player, goods));
+            Assert.Equal(paid - price, player.Balance(currency));
+            Assert.Equal(had + amount, goods == "crates" ? player.Crates.Count : player.Balance(goods));
             Assert.Equal(paid - price, UserService.User.GetBalance(ServiceHelper.GetCurrency(currency == "currency4" ? "lootKeys" : "hardCurrency")));
             Assert.Empty(Start.Exceptions());
         }
@@ -381,13 +376,13 @@ namespace Game.Tests
         internal static void CoinsWithoutGems()
         {
             PlayerState player = Start.ReturningPlayer(p => p.Currencies["currency1"] = 5);
-            long coins = Balance(player, "currency2");
+            long coins = player.Balance("currency2");
             UIManager.instance.lockerRoomScreen.OnShowShop();
             Shop.tabHolder.OnClick("currencies");
             Tap(Ui.All<ShopItemSoftCurrency>(r => Ui.Field<InventoryItem>(r, "data").shortCode == "COINS_1000").Single().purchaseButton.button);
             Start.Frames(10);
-            Assert.Equal(5, Balance(player, "currency1"));
-            Assert.Equal(coins, Balance(player, "currency2"));
+            Assert.Equal(5, player.Balance("currency1"));
+            Assert.Equal(coins, player.Balance("currency2"));
 
             // The out-of-gems popup offers the store; its button leads to the gem tab.
             Shop.tabHolder.OnClick("offers");
@@ -411,18 +406,18 @@ namespace Game.Tests
         {
             PlayerState player = Start.ReturningPlayer();
             Assert.True(IAPManager.IsInitialized());
-            long gems = Balance(player, "currency1");
+            long gems = player.Balance("currency1");
             UIManager.instance.topBarScreen.currencyOverlay.OnBuyCurrency();
             ShopItemHardCurrency pack = Ui.All<ShopItemHardCurrency>(r => Ui.Field<InventoryItem>(r, "data").shortCode == "GEMS_100").Single();
 
             Tap(pack.purchaseButton.button);
             Start.Frames(10);
             Assert.Equal("The payment was declined", PopupMessage());
-            Assert.Equal(gems, Balance(player, "currency1"));
+            Assert.Equal(gems, player.Balance("currency1"));
 
             UnityEngine.Purchasing.StandardPurchasingModule.TestApprovePurchase("GEMS_100");
             Tap(pack.purchaseButton.button);
-            Start.Until(() => Balance(player, "currency1") == gems + 100);
+            Start.Until(() => player.Balance("currency1") == gems + 100);
             Start.Frames(5);
             Assert.Equal(gems + 100, UserService.User.GetBalance(Backend.Currency.Hard));
             Assert.Empty(Start.Exceptions());
@@ -435,13 +430,13 @@ namespace Game.Tests
         internal static void UnverifiedPurchase()
         {
             PlayerState player = Start.ReturningPlayer();
-            long gems = Balance(player, "currency1");
-            long coins = Balance(player, "currency2");
+            long gems = player.Balance("currency1");
+            long coins = player.Balance("currency2");
             UnityEngine.Purchasing.StandardPurchasingModule.TestApprovePurchase("SC_1000");
             IAPManager.BuyProductID("SC_1000");
             Start.Frames(10);
-            Assert.Equal(gems, Balance(player, "currency1"));
-            Assert.Equal(coins, Balance(player, "currency2"));
+            Assert.Equal(gems, player.Balance("currency1"));
+            Assert.Equal(coins, player.Balance("currency2"));
 
             IAPManager.BuyProductID("SC_1000");
             Start.Frames(2);
