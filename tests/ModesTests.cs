@@ -57,11 +57,17 @@ namespace Game.Tests
         [Fact]
         public void League_season_ending_in_a_race_shows_in_its_results_promotes_the_top_ranks_and_pays_the_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
 
-        /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
-        private static ContinueEndlessPopup EndlessUntilCaught()
+        /// <summary>Starts an endless run from the play menu and runs until it is on.</summary>
+        private static void StartEndless()
         {
             UIManager.instance.playMenu.OnLoadEndless();
             Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+        }
+
+        /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
+        private static ContinueEndlessPopup EndlessUntilCaught()
+        {
+            StartEndless();
             ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
             Start.Until(() => popup.showing, 3000);
             return popup;
@@ -85,8 +91,7 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessRun()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             long gems = UserService.User.GetBalance(Currency.Hard);
 
             ContinueEndlessPopup popup = EndlessUntilCaught();
@@ -118,8 +123,7 @@ namespace Game.Tests
         /// <summary>Endless continue: the paid button of the first continue costs the first price of the settings (5 gems).</summary>
         internal static void EndlessPaidContinue()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             long gems = StandInServer.Instance.Player.Balance("currency1");
             ContinueEndlessPopup popup = EndlessUntilCaught();
             Taps.Click(Taps.PopupButtons(popup)[1]);
@@ -132,8 +136,7 @@ namespace Game.Tests
         /// <summary>Endless continue without the gems: the paid button is disabled, a tap does nothing, the ad still works.</summary>
         internal static void EndlessContinueWithoutGems()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             SetGems(4);
             ContinueEndlessPopup popup = EndlessUntilCaught();
             Taps.Click(Taps.PopupButtons(popup)[1]);
@@ -173,8 +176,7 @@ namespace Game.Tests
             Assert.Throws<System.NullReferenceException>(() => library.GetChunk("C"));
             Assert.Throws<System.Exception>(() => library.GetChunks("A", "C"));
 
-            UIManager.instance.playMenu.OnLoadEndless();
-            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            StartEndless();
             Assert.True(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
             Assert.False(SceneManager.GetSceneByName("START_A_01").isLoaded);
             Assert.Empty(Start.Exceptions());
@@ -186,13 +188,11 @@ namespace Game.Tests
         /// </summary>
         internal static void DailyLetters()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             PlayerState server = StandInServer.Instance.Player;
             var letters = MissionService.DailyLettersModel;
             int crates = server.Crates.Count;
-            UIManager.instance.playMenu.OnLoadEndless();
-            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            StartEndless();
             for (int i = 1; i <= 5; i++)
             {
                 // What a letter pickup reports when the ball collects it (the stand-in world has no colliders).
@@ -219,8 +219,7 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessMissions()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
             UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
             PlayerState server = StandInServer.Instance.Player;

@@ -19,11 +19,17 @@ namespace Game.Tests.Support
             return GameManager.Player;
         }
 
-        /// <summary>Starts an endless run from the play menu (its tutorial done) and runs until the loading screen's power-up store shows.</summary>
-        public static LSPowerUpStoreHolder ToEndlessStore()
+        /// <summary>Starts at the locker room and marks the endless tutorial done, as the game does once it is played.</summary>
+        public static void EndlessTutorialDone()
         {
             Support.Start.ToLockerRoom();
             Backend.Services.UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+        }
+
+        /// <summary>Starts an endless run from the play menu (its tutorial done) and runs until the loading screen's power-up store shows.</summary>
+        public static LSPowerUpStoreHolder ToEndlessStore()
+        {
+            EndlessTutorialDone();
             UIManager.instance.playMenu.OnLoadEndless();
             LSPowerUpStoreHolder store = UIManager.instance.levelLoadingScreen.powerUpStoreHolder;
             Support.Start.Until(() => store.showing, 900);
