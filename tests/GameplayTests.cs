@@ -46,7 +46,8 @@ namespace Game.Tests
             Assert.Equal(RecordingData.RecordingState.Recording, player.Recording.State);
             Assert.Empty(Start.Exceptions());
         }
-            [Fact]
+
+        [Fact]
         public void Short_drags_stun_checkpoint_and_super_kick_follow_the_state_rules() => Isolated.Run(typeof(GameplayTests), nameof(StateRules));
 
         /// <summary>J14: a drag shorter than the aim distance or under a blocking panel does not aim; a laser stuns for the recovery time;
@@ -210,7 +211,8 @@ namespace Game.Tests
             Assert.True(PlayerPrefs.HasKey("counted"));
             Assert.Empty(Start.Exceptions());
         }
-            [Fact]
+
+        [Fact]
         public void Pickups_are_collected_counted_and_rewarded() => Isolated.Run(typeof(GameplayTests), nameof(Pickups));
 
         /// <summary>J16: the character pulls pickups in and collects them once; each is counted and pays a coin;
@@ -377,7 +379,7 @@ namespace Game.Tests
             return pickup;
         }
 
-            [Fact]
+        [Fact]
         public void Camera_theme_and_sound_follow_the_race() => Isolated.Run(typeof(GameplayTests), nameof(Presentation));
 
         /// <summary>J18: the level's theme is applied when it loads, the race music starts with the race, the camera

@@ -597,10 +597,3 @@ namespace Game.Tests
         }
     }
 }
-
-
-
-
-
-
-
