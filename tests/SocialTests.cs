@@ -30,7 +30,7 @@ namespace Game.Tests
         private static long ServerSoft => StandInServer.Instance.Player.Balance("currency2");
 
         [Fact]
-        public void Daily_bonus_popup_opens_in_locker_room_and_claim_shows_the_credit() => Isolated.Run(typeof(SocialTests), nameof(DailyBonus));
+        public void Daily_bonus_popup_opens_in_locker_room_claim_shows_the_credit_and_the_streak_counts_consecutive_days() => Isolated.Run(typeof(SocialTests), nameof(DailyBonus));
 
         internal static void DailyBonus()
         {
@@ -59,19 +59,7 @@ namespace Game.Tests
             Assert.True(DailyBonusesService.claimedToday);
             Assert.False(popup.showing);
             Assert.Equal(shown + 150, panel.currencyOverlay.softCurrency);
-            Assert.Empty(Start.Exceptions());
-        }
 
-        [Fact]
-        public void Daily_bonus_is_credited_once_a_day_and_the_streak_counts_consecutive_days() => Isolated.Run(typeof(SocialTests), nameof(DailyBonusStreak));
-
-        internal static void DailyBonusStreak()
-        {
-            Start.ReturningPlayer(TutorialsDone);
-            DailyBonusPopup popup = UIManager.instance.dailyBonusPopup;
-            Start.Until(() => popup.showing, 60);
-            popup.dailyBonusPanel.Claim();
-            Start.Frames(90);
             long afterDay1 = ServerSoft;
 
             // Back the same day: nothing new, no popup.
