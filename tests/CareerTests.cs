@@ -145,13 +145,14 @@ namespace Game.Tests
         /// </summary>
         private static void StartAtBossDuel(int streak)
         {
-            Start.Boot();
-            GSData tier = CareerRace.Server.Career.GetGSData("A1").GetGSData("REGULAR");
-            tier.GetGSData("ARN_0001").Set("position", 1);
-            tier.Set("ARN_0002", new GSData(new Dictionary<string, object> { { "position", 1 }, { "plays", 1 }, { "time", 1000L }, { "currentStreak", 0 } }));
-            tier.Set("ARN_0003", new GSData(new Dictionary<string, object> { { "position", 0 }, { "plays", 0 }, { "time", 0L }, { "currentStreak", streak },
-                { "levels", new List<object> { "ARN_0001", "ARN_0003" } } }));
-            Start.Until(() => ServicesReady && UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 900);
+            Start.ToLockerRoom(server =>
+            {
+                GSData tier = server.Career.GetGSData("A1").GetGSData("REGULAR");
+                tier.GetGSData("ARN_0001").Set("position", 1);
+                tier.Set("ARN_0002", new GSData(new Dictionary<string, object> { { "position", 1 }, { "plays", 1 }, { "time", 1000L }, { "currentStreak", 0 } }));
+                tier.Set("ARN_0003", new GSData(new Dictionary<string, object> { { "position", 0 }, { "plays", 0 }, { "time", 0L }, { "currentStreak", streak },
+                    { "levels", new List<object> { "ARN_0001", "ARN_0003" } } }));
+            });
             CareerRace.OpenLevels();
             CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
         }
@@ -250,7 +251,7 @@ namespace Game.Tests
 
             long gems = CareerRace.Server.Balance("currency1");
             CareerRace.Screen.levelSelectPanel.OnPayToSkip();
-            CareerRace.PressPopupButton("ID_POPUP_SKIP_CHAMPION_TIMER_CONFIRM_MESSAGE", 0);
+            Taps.PressPopupButton("ID_POPUP_SKIP_CHAMPION_TIMER_CONFIRM_MESSAGE", 0);
             Start.Until(() => string.IsNullOrEmpty(Boss.timerId), 60);
             Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
             Assert.True(CareerRace.Server.Balance("currency1") < gems);
@@ -282,7 +283,7 @@ namespace Game.Tests
 
             UIManager.instance.hudScreen.OnShowPauseMenu();
             UIManager.instance.pauseScreen.OnBackToMainMenu();
-            CareerRace.PressPopupButton("ID_POPUP_QUTI_CHAMPION_DUEL_MESSAGE", 0);
+            Taps.PressPopupButton("ID_POPUP_QUTI_CHAMPION_DUEL_MESSAGE", 0);
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen, 300);
             Assert.False(CareerRace.Server.Sessions.ContainsKey(session));
             Assert.Equal(0, ServerBoss.GetInt("currentStreak"));

@@ -57,11 +57,17 @@ namespace Game.Tests
         [Fact]
         public void League_season_ending_in_a_race_shows_in_its_results_promotes_the_top_ranks_and_pays_the_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
 
-        /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
-        private static ContinueEndlessPopup EndlessUntilCaught()
+        /// <summary>Starts an endless run from the play menu and runs until it is on.</summary>
+        private static void StartEndless()
         {
             UIManager.instance.playMenu.OnLoadEndless();
             Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+        }
+
+        /// <summary>Starts an endless run from the play menu and runs until the chaser catches the idle player.</summary>
+        private static ContinueEndlessPopup EndlessUntilCaught()
+        {
+            StartEndless();
             ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
             Start.Until(() => popup.showing, 3000);
             return popup;
@@ -85,8 +91,7 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessRun()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             long gems = UserService.User.GetBalance(Currency.Hard);
 
             ContinueEndlessPopup popup = EndlessUntilCaught();
@@ -118,8 +123,7 @@ namespace Game.Tests
         /// <summary>Endless continue: the paid button of the first continue costs the first price of the settings (5 gems).</summary>
         internal static void EndlessPaidContinue()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             long gems = StandInServer.Instance.Player.Balance("currency1");
             ContinueEndlessPopup popup = EndlessUntilCaught();
             Taps.Click(Taps.PopupButtons(popup)[1]);
@@ -132,8 +136,7 @@ namespace Game.Tests
         /// <summary>Endless continue without the gems: the paid button is disabled, a tap does nothing, the ad still works.</summary>
         internal static void EndlessContinueWithoutGems()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             SetGems(4);
             ContinueEndlessPopup popup = EndlessUntilCaught();
             Taps.Click(Taps.PopupButtons(popup)[1]);
@@ -173,8 +176,7 @@ namespace Game.Tests
             Assert.Throws<System.NullReferenceException>(() => library.GetChunk("C"));
             Assert.Throws<System.Exception>(() => library.GetChunks("A", "C"));
 
-            UIManager.instance.playMenu.OnLoadEndless();
-            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            StartEndless();
             Assert.True(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
             Assert.False(SceneManager.GetSceneByName("START_A_01").isLoaded);
             Assert.Empty(Start.Exceptions());
@@ -186,13 +188,11 @@ namespace Game.Tests
         /// </summary>
         internal static void DailyLetters()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             PlayerState server = StandInServer.Instance.Player;
             var letters = MissionService.DailyLettersModel;
             int crates = server.Crates.Count;
-            UIManager.instance.playMenu.OnLoadEndless();
-            Start.Until(() => GameMode.Current is EndlessMode && GameMode.Current.State == GameMode.GameModeState.Running, 1200);
+            StartEndless();
             for (int i = 1; i <= 5; i++)
             {
                 // What a letter pickup reports when the ball collects it (the stand-in world has no colliders).
@@ -211,16 +211,6 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        /// <summary>The result screen after a race, until RACE_END's answer: the player taps past the positions; the drawers play out.</summary>
-        private static ResultScreen PastPositions()
-        {
-            ResultScreen results = UIManager.instance.resultScreen;
-            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.ResultScreen && !results.positionResultScreen.continueButton.disabled, 600);
-            results.OnClosePositionResultScreen();
-            Start.Frames(300);
-            return results;
-        }
-
         /// <summary>
         /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
         /// endless" mission counts the first run's continue at the race end; the player goes back to the menu
@@ -229,8 +219,7 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessMissions()
         {
-            Start.ToLockerRoom();
-            UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+            InRace.EndlessTutorialDone();
             UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
             UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
             PlayerState server = StandInServer.Instance.Player;
@@ -247,7 +236,8 @@ namespace Game.Tests
 
             GSData continues = server.MissionTier.GetGSData("missions").GetGSData("TIER_1_1");
             ContinueByAdAndQuit(EndlessUntilCaught());
-            PastPositions().OnBackToMenu();
+            CareerRace.UntilResults();
+            CareerRace.ShowScores().OnBackToMenu();
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen && GameManager.GameState == GameManager.State.LockerRoom, 600);
             Assert.Equal(1, continues.GetInt("count"));
             Assert.Equal(1, missions.GetMission("TIER_1_1").count);
@@ -360,7 +350,8 @@ namespace Game.Tests
             Assert.True(server.Balance("currency2") >= coins + 200);
             Assert.True(EventsService.MetaData.GetEventById(eventId).ended);
 
-            ResultScreen results = PastPositions();
+            CareerRace.UntilResults();
+            ResultScreen results = CareerRace.ShowScores();
             results.OnBackToMenu();
             Assert.True(results.eventsResultScreen.showing);
             Assert.True(results.eventsResultScreen.buttonHolder.activeSelf);
@@ -415,12 +406,6 @@ namespace Game.Tests
             return screen.boardScreen.listView.adapterParams.content.GetComponentsInChildren<SOLRALIORow>(true);
         }
 
-        /// <summary>The player reaches the finish line (the stand-in world has no colliders): what the finish line does.</summary>
-        private static void Finish()
-        {
-            GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
-        }
-
         /// <summary>Races the top row of the league board until the race runs.</summary>
         private static void RaceTopOfBoard(TournamentScreen screen)
         {
@@ -432,8 +417,8 @@ namespace Game.Tests
         /// <summary>The league results after the finish: past the positions (and after a board race, the scores) until the drawers are done.</summary>
         private static TournamentResultScreen LeagueResults()
         {
-            Finish();
-            ResultScreen results = PastPositions();
+            CareerRace.Finish();
+            ResultScreen results = CareerRace.ShowScores();
             if (!TournamentService.IsQualifying)
             {
                 results.OnBackToMenu();

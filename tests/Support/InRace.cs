@@ -19,11 +19,17 @@ namespace Game.Tests.Support
             return GameManager.Player;
         }
 
-        /// <summary>Starts an endless run from the play menu (its tutorial done) and runs until the loading screen's power-up store shows.</summary>
-        public static LSPowerUpStoreHolder ToEndlessStore()
+        /// <summary>Starts at the locker room and marks the endless tutorial done, as the game does once it is played.</summary>
+        public static void EndlessTutorialDone()
         {
             Support.Start.ToLockerRoom();
             Backend.Services.UserService.User.tutorialModel.SetFlag("endlessTutorial", true);
+        }
+
+        /// <summary>Starts an endless run from the play menu (its tutorial done) and runs until the loading screen's power-up store shows.</summary>
+        public static LSPowerUpStoreHolder ToEndlessStore()
+        {
+            EndlessTutorialDone();
             UIManager.instance.playMenu.OnLoadEndless();
             LSPowerUpStoreHolder store = UIManager.instance.levelLoadingScreen.powerUpStoreHolder;
             Support.Start.Until(() => store.showing, 900);
@@ -35,6 +41,12 @@ namespace Game.Tests.Support
         {
             Support.Start.Until(() => GameMode.Current.State == GameMode.GameModeState.Running, 900);
             return GameManager.Player;
+        }
+
+        /// <summary>The player reaches the finish line: what its contact does (OnHitFinish), since the stand-in world has no colliders.</summary>
+        public static void Finish()
+        {
+            GameManager.Player.CurrentState = MIMCharacterBase.CharacterState.Finished;
         }
 
         /// <summary>An instance of the level object's prefab at a position in the race; author sets up the prefab first.</summary>
