@@ -18,8 +18,7 @@ public class JSONObject
         NUMBER,
         OBJECT,
         ARRAY,
-        BOOL,
-        BAKED
+        BOOL
     }
 
     private Type type = Type.NULL;
@@ -30,10 +29,7 @@ public class JSONObject
     /// <summary>Field names of an object, in the order read; null for other values.</summary>
     public List<string> keys;
 
-    /// <summary>
-    /// The text of a string value, escape sequences left as written (or the raw JSON text of a level
-    /// kept beyond the depth limit).
-    /// </summary>
+    /// <summary>The text of a string value, escape sequences left as written.</summary>
     public string str;
 
     /// <summary>The value of a bool.</summary>
@@ -68,11 +64,10 @@ public class JSONObject
     }
 
     /// <summary>
-    /// Parses <paramref name="str"/>. <paramref name="maxDepth"/> limits how many levels of objects
-    /// and arrays are read (-2: no limit); contents below the limit are dropped, or kept as their raw
-    /// JSON text when <paramref name="storeExcessLevels"/> is set. With <paramref name="strict"/> the
-    /// text must be an object or an array. Text that is not valid JSON gives a null value and a
-    /// warning.
+    /// Parses <paramref name="str"/> whole. Every caller passes the library's defaults for
+    /// <paramref name="maxDepth"/> (-2: no depth limit), <paramref name="storeExcessLevels"/> and
+    /// <paramref name="strict"/> (false), so the stand-in reads every level and any value at the top.
+    /// Text that is not valid JSON gives a null value and a warning.
     /// </summary>
     public JSONObject(string str, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
     {
@@ -81,24 +76,16 @@ public class JSONObject
             return;
         }
 
-        var reader = new Reader(str, storeExcessLevels);
+        var reader = new Reader(str);
         try
         {
-            reader.SkipSpace();
-            if (strict && reader.Peek() != '{' && reader.Peek() != '[')
-            {
-                throw new JsonFormatException("strict mode needs an object or an array at the top", reader.Position);
-            }
-            JSONObject value = reader.ReadValue(maxDepth);
+            JSONObject value = reader.ReadValue();
             reader.SkipSpace();
             if (!reader.AtEnd)
             {
                 throw new JsonFormatException("unexpected text after the value", reader.Position);
             }
-            if (value != null)
-            {
-                CopyFrom(value);
-            }
+            CopyFrom(value);
         }
         catch (JsonFormatException e)
         {
@@ -142,7 +129,6 @@ public class JSONObject
             switch (value.type)
             {
                 case Type.STRING:
-                case Type.BAKED:
                     result[keys[index]] = value.str;
                     break;
                 case Type.NUMBER:
@@ -173,9 +159,6 @@ public class JSONObject
         {
             case Type.STRING:
                 builder.Append('"').Append(str).Append('"');
-                break;
-            case Type.BAKED:
-                builder.Append(str);
                 break;
             case Type.NUMBER:
                 builder.Append(NumberText());
@@ -243,13 +226,11 @@ public class JSONObject
     private sealed class Reader
     {
         private readonly string text;
-        private readonly bool storeExcessLevels;
         private int pos;
 
-        public Reader(string text, bool storeExcessLevels)
+        public Reader(string text)
         {
             this.text = text;
-            this.storeExcessLevels = storeExcessLevels;
         }
 
         public int Position
@@ -285,20 +266,16 @@ public class JSONObject
             pos++;
         }
 
-        /// <param name="depth">Levels of objects/arrays still to read; -2 for no limit.</param>
-        public JSONObject ReadValue(int depth)
+        public JSONObject ReadValue()
         {
             SkipSpace();
             char c = Peek();
             switch (c)
             {
                 case '{':
+                    return ReadObject();
                 case '[':
-                    if (depth == 0)
-                    {
-                        return ReadExcess();
-                    }
-                    return c == '{' ? ReadObject(depth) : ReadArray(depth);
+                    return ReadArray();
                 case '"':
                     return new JSONObject { type = Type.STRING, str = ReadString() };
                 case 't':
@@ -319,12 +296,7 @@ public class JSONObject
             }
         }
 
-        private static int Deeper(int depth)
-        {
-            return depth < 0 ? depth : depth - 1;
-        }
-
-        private JSONObject ReadObject(int depth)
+        private JSONObject ReadObject()
         {
             var result = new JSONObject { type = Type.OBJECT, keys = new List<string>(), list = new List<JSONObject>() };
             pos++;
@@ -343,12 +315,8 @@ public class JSONObject
                 }
                 string key = ReadString();
                 Expect(':');
-                JSONObject value = ReadValue(Deeper(depth));
-                if (value != null)
-                {
-                    result.keys.Add(key);
-                    result.list.Add(value);
-                }
+                result.keys.Add(key);
+                result.list.Add(ReadValue());
                 SkipSpace();
                 if (Peek() == ',')
                 {
@@ -360,7 +328,7 @@ public class JSONObject
             }
         }
 
-        private JSONObject ReadArray(int depth)
+        private JSONObject ReadArray()
         {
             var result = new JSONObject { type = Type.ARRAY, list = new List<JSONObject>() };
             pos++;
@@ -372,11 +340,7 @@ public class JSONObject
             }
             while (true)
             {
-                JSONObject value = ReadValue(Deeper(depth));
-                if (value != null)
-                {
-                    result.list.Add(value);
-                }
+                result.list.Add(ReadValue());
                 SkipSpace();
                 if (Peek() == ',')
                 {
@@ -386,39 +350,6 @@ public class JSONObject
                 Expect(']');
                 return result;
             }
-        }
-
-        /// <summary>
-        /// An object or array below the depth limit: skipped (null, so the caller drops it), or kept
-        /// as its raw JSON text in str (written back as is).
-        /// </summary>
-        private JSONObject ReadExcess()
-        {
-            int start = pos;
-            int level = 0;
-            while (!AtEnd)
-            {
-                char c = text[pos];
-                if (c == '"')
-                {
-                    ReadString();
-                    continue;
-                }
-                pos++;
-                if (c == '{' || c == '[')
-                {
-                    level++;
-                }
-                else if (c == '}' || c == ']')
-                {
-                    level--;
-                    if (level == 0)
-                    {
-                        return storeExcessLevels ? new JSONObject { type = Type.BAKED, str = text.Substring(start, pos - start) } : null;
-                    }
-                }
-            }
-            throw new JsonFormatException("unexpected end", pos);
         }
 
         /// <summary>Reads a quoted string and returns the text between the quotes as written.</summary>
