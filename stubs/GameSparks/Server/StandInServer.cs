@@ -266,16 +266,10 @@ namespace GameSparks.StandIn
 
         internal static int Int(GSData data, string key, int fallback = 0)
         {
-            int? value = data == null ? null : data.GetInt(key);
-            if (value.HasValue)
-            {
-                return value.Value;
-            }
-            string text = data == null ? null : data.GetString(key);
-            int parsed;
-            return text != null && int.TryParse(text, out parsed) ? parsed : fallback;
+            return (int)Long(data, key, fallback);
         }
 
+        /// <summary>A number, or a text holding one; else the fallback.</summary>
         internal static long Long(GSData data, string key, long fallback = 0)
         {
             long? value = data == null ? null : data.GetLong(key);
