@@ -7,8 +7,9 @@ public class Checkpoint : LevelTriggerBase
 
 	private Vector3 startPosition;
 
-	public void Awake()
+	protected override void Init()
 	{
+		base.Init();
 		startPosition = textMesh.transform.localPosition;
 	}
 

@@ -25,6 +25,7 @@ public class DailyBonusPopup : ScreenBase {
 
 	public override void OnClose() {
 		Hide(instant : false);
+		dailyBonusPanel.Hide();
 
 		UIEvents.InvokeDailyBonusPopupHiddenEvent();
 	}

@@ -66,22 +66,18 @@ public static class DebugList
         Add(new DebugRowIntData(name, onChanged, DEFAULT_GROUP, value, min, max));
     }
 
-    /// <summary>
-    /// The panel shows no float rows, so the row keeps only its group's place; the step, the
-    /// limits and the callback go unused.
-    /// </summary>
     public static void AddFloatRow(FieldInfo field, object target, string group, float step, float min, float max)
     {
         if (!CheckField(field, typeof(float)))
         {
             return;
         }
-        Add(new DebugRowFloatData(field.Name, GroupName(group)));
+        Add(new DebugRowFloatData(field, target, GroupName(group), step, min, max));
     }
 
     public static void AddFloatRow(string name, UnityAction<float> onChanged, float value, float step, float min, float max)
     {
-        Add(new DebugRowFloatData(name, DEFAULT_GROUP));
+        Add(new DebugRowFloatData(name, onChanged, DEFAULT_GROUP, value, step, min, max));
     }
 
     public static void AddButtonRow(string name, UnityAction action, string group, string buttonText)

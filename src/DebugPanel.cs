@@ -15,6 +15,7 @@ public class DebugPanel : ScreenBase
     [Header("Row Prefabs")]
     public Text headerRowPrefab;
     public IntRow intRowPrefab;
+    public FloatRow floatRowPrefab;
     public ToggleRow toggleRowPrefab;
     public ButtonRow buttonRowPrefab;
 
@@ -30,6 +31,18 @@ public class DebugPanel : ScreenBase
     {
         base.Hide(instant);
         ClearRows();
+    }
+
+    /// <summary>
+    /// Opened from a race, the panel paused it (HUDScreen.ShowDebugPanel); closing it resumes it.
+    /// </summary>
+    public override void OnClose()
+    {
+        if (GameManager.GameState == GameManager.State.Paused)
+        {
+            GameManager.GameState = GameManager.State.Playing;
+        }
+        base.OnClose();
     }
 
     public override void CleanUp()
@@ -64,6 +77,10 @@ public class DebugPanel : ScreenBase
         {
             row = Instantiate(intRowPrefab, rowHolder, false);
         }
+        else if (data is DebugRowFloatData)
+        {
+            row = Instantiate(floatRowPrefab, rowHolder, false);
+        }
         else if (data is DebugRowToggleData)
         {
             row = Instantiate(toggleRowPrefab, rowHolder, false);
@@ -72,16 +89,11 @@ public class DebugPanel : ScreenBase
         {
             row = Instantiate(buttonRowPrefab, rowHolder, false);
         }
-        else if (data.GetType() == typeof(DebugRowDataBase))
+        else
         {
             Text header = Instantiate(headerRowPrefab, rowHolder, false);
             header.text = data.m_header;
             rows.Add(header.gameObject);
-            return;
-        }
-        else
-        {
-            // Float rows have no row prefab; they only keep their group's place in DebugList.
             return;
         }
 

@@ -65,15 +65,48 @@ public class DebugRowIntData : DebugRowDataBase
 }
 
 /// <summary>
-/// Float row. The panel has no float row prefab, so only the row's place in its group is kept
-/// (its group takes its place in the panel's order from its first row, whatever its kind).
+/// Float row, bound like DebugRowIntData; m_step is how much one press changes the value.
 /// </summary>
 public class DebugRowFloatData : DebugRowDataBase
 {
-    public DebugRowFloatData(string header, string group)
+    public float m_value;
+    public float m_step;
+    public float m_min;
+    public float m_max;
+    public UIFloatEvent m_callback = new UIFloatEvent();
+
+    private FieldInfo m_field;
+    private object m_target;
+
+    public DebugRowFloatData(string header, UnityAction<float> onChanged, string group, float value, float step, float min, float max)
     {
         m_header = header;
         m_group = group;
+        m_value = value;
+        m_step = step;
+        m_min = min;
+        m_max = max;
+        m_callback.AddListener(v => m_value = v);
+        if (onChanged != null)
+        {
+            m_callback.AddListener(onChanged);
+        }
+    }
+
+    public DebugRowFloatData(FieldInfo field, object target, string group, float step, float min, float max)
+        : this(field.Name, null, group, (float)field.GetValue(target), step, min, max)
+    {
+        m_field = field;
+        m_target = target;
+        m_callback.AddListener(v => m_field.SetValue(m_target, v));
+    }
+
+    public override void UpdateValue()
+    {
+        if (m_field != null)
+        {
+            m_value = (float)m_field.GetValue(m_target);
+        }
     }
 }
 

@@ -430,8 +430,8 @@ public class ScoreManager {
 
         int multi;
         ScoringData.ScoreTrackingData record;
-        int score = (GetScoreValue(type, out multi, out record) + additionalScore) * multi;
         scoreHistory.Enqueue(type);
+        int score = (GetScoreValue(type, out multi, out record) + additionalScore) * multi;
         record.AddScore(score);
         currentScoringData.totalScore += score;
         UIEvents.InvokeScoreAddedEvent(type, score, currentScoringData.totalScore);

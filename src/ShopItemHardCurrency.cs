@@ -107,6 +107,7 @@ public class ShopItemHardCurrency : MonoBehaviour
         // The button is disabled only when the purchase actually starts; the handler removes
         // itself after the first event.
         UIEvents.startPurchaseEvent += OnStartPurchaseEvent;
+        UIEvents.purchaseCompleteEvent += OnPurchaseCompleteEvent;
 		Debug.Log("ShopItemHardCurrency :: Purchase 2 :: data : " + data);
 		Debug.Log("ShopItemHardCurrency :: Purchase 2 :: shortcode " + data.shortCode);
 		IAPManager.BuyProductID(data.shortCode);

@@ -51,7 +51,8 @@ namespace Game.Tests
         public void Short_drags_stun_checkpoint_and_super_kick_follow_the_state_rules() => Isolated.Run(typeof(GameplayTests), nameof(StateRules));
 
         /// <summary>J14: a drag shorter than the aim distance or under a blocking panel does not aim; a laser stuns for the recovery time;
-        /// a checkpoint holds the character in a cutscene, then relaunches the ball; super kick needs a mode with power-ups.</summary>
+        /// a checkpoint holds the character in a cutscene, then relaunches the ball, and counts again after a restart; super kick
+        /// needs a mode with power-ups.</summary>
         internal static void StateRules()
         {
             MIMPlayer player = InRace.Start();
@@ -100,6 +101,14 @@ namespace Game.Tests
             Start.Frames(5);
             Assert.False(player.powerups.SuperKickEnabled);
             Assert.NotEqual(State.SuperKick, (State)player.CurrentState);
+
+            // A restart turns the passed checkpoint on again, and leaves one never touched on.
+            Checkpoint untouched = InRace.Place<Checkpoint>(player.Position + Vector3.forward);
+            LevelManager.RestartLevel();
+            Assert.True(untouched.Enabled);
+            player.OnHitCheckpoint(checkpoint, checkpointHit);
+            Assert.Equal(State.Checkpoint, (State)player.CurrentState);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.Checkpoint);
             Assert.Empty(Start.Exceptions());
         }
 

@@ -134,18 +134,18 @@ namespace Game.Tests
             UIEvents.scoreAdded += (type, score, total) => added.Add(score);
 
             // A chain of the same action adds its bonus once per earlier repeat; six repeats in the
-            // history are allowed, the next one scores nothing.
+            // history are allowed, the seventh and later score nothing.
             for (int i = 0; i < 8; i++)
             {
                 ScoreManager.AddScore(ScoreManager.ScoreType.Bounces);
             }
-            Assert.Equal(new[] { 100, 125, 150, 175, 200, 225, 250, 0 }, added);
+            Assert.Equal(new[] { 100, 125, 150, 175, 200, 225, 0, 0 }, added);
 
             // The combo multiplier applies to actions, not to fixed values such as the start shot.
             ScoreManager.multiplier = 2;
             Assert.Equal(100, ScoreManager.AddScore(ScoreManager.ScoreType.ChargeShots));
             Assert.Equal(5000, ScoreManager.AddScore(ScoreManager.ScoreType.PerfectStartShot));
-            Assert.Equal(1225 + 100 + 5000, ScoreManager.totalScore);
+            Assert.Equal(975 + 100 + 5000, ScoreManager.totalScore);
 
             ScoreManager.disableScoring = true;
             Assert.Equal(0, ScoreManager.AddScore(ScoreManager.ScoreType.Pickups));

@@ -75,6 +75,8 @@ namespace Game.Tests
             Assert.Equal(2, DailyBonusesService.streakNumber);
             Assert.Equal(2, DailyBonusesService.daysNumber);
             Assert.True(DailyBonusesService.dailyBonusesDays.Find(b => b.today).day == 2);
+            // The closed popup cleared its cards: the second showing holds one set.
+            Assert.Equal(7, panel.dailyBonusesDaysList.GetComponentsInChildren<DailyBonusItem>(true).Length);
             Assert.Equal(afterDay1 + 200, ServerSoft);
             popup.dailyBonusPanel.Claim();
             Start.Frames(90);

@@ -398,7 +398,7 @@ namespace Game.Tests
             return Ui.All<DefaultPopup>(p => p.gameObject.activeSelf).Select(p => p.m_message.key).LastOrDefault();
         }
 
-        /// <summary>The billing stand-in refuses an unpaid purchase and the shop says so; a purchase the test approves is validated by the server and its gems arrive.</summary>
+        /// <summary>The billing stand-in refuses an unpaid purchase and the shop says so, its button usable again; a purchase the test approves is validated by the server and its gems arrive.</summary>
         [Fact]
         public void Gem_pack_refused_unpaid_and_credited_once_approved() => Isolated.Run(typeof(StoreTests), nameof(BuyGems));
 
@@ -414,6 +414,7 @@ namespace Game.Tests
             Start.Frames(10);
             Assert.Equal("The payment was declined", PopupMessage());
             Assert.Equal(gems, player.Balance("currency1"));
+            Assert.True(pack.purchaseButton.button.interactable);
 
             UnityEngine.Purchasing.StandardPurchasingModule.TestApprovePurchase("GEMS_100");
             Tap(pack.purchaseButton.button);

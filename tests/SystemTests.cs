@@ -595,5 +595,29 @@ namespace Game.Tests
             Assert.Equal((x + 10).ToString(), storyPanel.xMultiplierLabel.text);
             NoExceptions();
         }
+
+        [Fact]
+        public void Debug_panel_in_a_race_tunes_the_camera_and_closing_it_resumes() => Isolated.Run(typeof(SystemTests), nameof(DebugPanelInRace));
+
+        internal static void DebugPanelInRace()
+        {
+            Defines.DebugMode = true;
+            InRace.Start();
+            UIManager.instance.hudScreen.ShowDebugPanel();
+            Start.Frames(5);
+            Assert.Equal(GameManager.State.Paused, GameManager.GameState);
+            DebugPanel panel = UIManager.instance.debugPanel;
+            FloatRow tracking = panel.rowHolder.GetComponentsInChildren<FloatRow>().Single(r => r.headerLabel.text == "trackingSpeed");
+            float speed = Lorviro.IBCamera.current.trackingSpeed;
+            tracking.IncreaseValue();
+            Assert.Equal(speed + 0.1f, Lorviro.IBCamera.current.trackingSpeed);
+            Assert.Equal((speed + 0.1f).ToString(), tracking.valueLabel.text);
+
+            panel.OnClose();
+            Start.Frames(2);
+            Assert.Equal(GameManager.State.Playing, GameManager.GameState);
+            Assert.False(panel.showing);
+            NoExceptions();
+        }
     }
 }
