@@ -1,8 +1,10 @@
 // GameSparks stand-in (client replacement): the pipe between the client classes and the in-process
 // stand-in server. Requests and pushed messages wait in a queue that DefaultPlatform.Update drains
-// on the main loop, so every answer arrives at least one frame after Send.
+// on the main loop, so every answer arrives at least one frame after Send, and a connect after a network
+// round trip. The session a sign-in made is kept in the game's data folder, as the SDK keeps it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using GameSparks.Api.Messages;
 using GameSparks.StandIn;
 
@@ -16,10 +18,23 @@ namespace GameSparks.Core
             public Action<GSObject> Callback;
             public string PushJson;
             public bool Connect;
+            /// <summary>When a connect completes; 0 until its round trip starts (the connection is up).</summary>
+            public float Due;
         }
+
+        /// <summary>Seconds a connect takes: the round trips of opening the socket and the SDK's handshake.</summary>
+        private const float ConnectSeconds = 0.2f;
 
         private static readonly object gate = new object();
         private static List<Pending> queue = new List<Pending>();
+        private static bool connecting;
+        private static bool offline;
+
+        /// <summary>The SDK's session (auth token and player id), kept in the game's data folder.</summary>
+        private static string SessionPath
+        {
+            get { return Path.Combine(UnityEngine.Application.persistentDataPath, "gamesparks.session"); }
+        }
 
         /// <summary>Queues a request; its answer is handed to callback on a later Pump.</summary>
         public static void Send(GSData request, Action<GSObject> callback)
@@ -33,11 +48,45 @@ namespace GameSparks.Core
             Enqueue(new Pending { PushJson = message.JSON });
         }
 
-        /// <summary>Queues the connect step: sign in the device player, then raise the callbacks.</summary>
+        /// <summary>
+        /// Queues the connect step (once while one is under way): resume the kept session if the device has one,
+        /// then raise the callbacks. It completes a round trip later, and not while the connection is down.
+        /// </summary>
         public static void Connect()
         {
             StandInServer.EnsureStarted();
+            if (connecting)
+            {
+                return;
+            }
+            connecting = true;
             Enqueue(new Pending { Connect = true });
+        }
+
+        /// <summary>
+        /// Drops the connection (GS.GameSparksAvailable(false) at once) or brings it back (a connect follows).
+        /// While it is down nothing is delivered; what was queued waits for the connection.
+        /// </summary>
+        public static void SetOffline(bool value)
+        {
+            if (value == offline)
+            {
+                return;
+            }
+            offline = value;
+            if (!offline)
+            {
+                Connect();
+            }
+            else if (GS.Available)
+            {
+                GS.Available = false;
+                Action<bool> available = GS.GameSparksAvailable;
+                if (available != null)
+                {
+                    Guard(() => available(false));
+                }
+            }
         }
 
         private static void Enqueue(Pending item)
@@ -50,7 +99,8 @@ namespace GameSparks.Core
 
         /// <summary>
         /// Delivers what was queued before this call: answers, then the messages each request caused,
-        /// then other pushes. Anything queued during delivery waits for the next Pump.
+        /// then other pushes. Anything queued during delivery waits for the next Pump, and so does what follows
+        /// a connect under way, and everything while the connection is down.
         /// </summary>
         public static void Pump()
         {
@@ -62,8 +112,21 @@ namespace GameSparks.Core
             }
 
             StandInServer server = StandInServer.Instance;
-            foreach (Pending item in due)
+            for (int i = 0; i < due.Count; i++)
             {
+                Pending item = due[i];
+                if (!offline && item.Connect && item.Due == 0f)
+                {
+                    item.Due = UnityEngine.Time.realtimeSinceStartup + ConnectSeconds;
+                }
+                if (offline || item.Due > UnityEngine.Time.realtimeSinceStartup)
+                {
+                    lock (gate)
+                    {
+                        queue.InsertRange(0, due.GetRange(i, due.Count - i));
+                    }
+                    break;
+                }
                 if (item.Connect)
                 {
                     DeliverConnect(server);
@@ -72,7 +135,12 @@ namespace GameSparks.Core
                 {
                     List<string> pushes;
                     string answer = server.HandleJson(item.RequestJson, out pushes);
-                    Guard(() => item.Callback(new GSObject(GSJson.From(answer) as Dictionary<string, object>)));
+                    var response = new GSObject(GSJson.From(answer) as Dictionary<string, object>);
+                    if (response.GetString("authToken") != null && !response.ContainsKey("error"))
+                    {
+                        KeepSession(response);
+                    }
+                    Guard(() => item.Callback(response));
                     foreach (string push in pushes)
                     {
                         DeliverMessage(push);
@@ -87,20 +155,40 @@ namespace GameSparks.Core
             server.Tick();
         }
 
+        /// <summary>The connect: authenticated only when the device kept a session from an earlier sign-in.</summary>
         private static void DeliverConnect(StandInServer server)
         {
-            string playerId = server.SignInDevicePlayer();
-            GS.Authenticated = true;
+            connecting = false;
+            GS.Authenticated = File.Exists(SessionPath);
             GS.Available = true;
-            Action<string> authenticated = GS.GameSparksAuthenticated;
-            if (authenticated != null)
+            if (GS.Authenticated)
             {
-                Guard(() => authenticated(playerId));
+                RaiseAuthenticated(server.SignInDevicePlayer());
             }
             Action<bool> available = GS.GameSparksAvailable;
             if (available != null)
             {
                 Guard(() => available(true));
+            }
+        }
+
+        /// <summary>A sign-in's answer: keeps its session in the data folder and raises GS.GameSparksAuthenticated.</summary>
+        private static void KeepSession(GSData response)
+        {
+            var session = new GSData();
+            session.Set("authToken", response.GetString("authToken"));
+            session.Set("userId", response.GetString("userId"));
+            File.WriteAllText(SessionPath, session.JSON);
+            GS.Authenticated = true;
+            RaiseAuthenticated(response.GetString("userId"));
+        }
+
+        private static void RaiseAuthenticated(string playerId)
+        {
+            Action<string> authenticated = GS.GameSparksAuthenticated;
+            if (authenticated != null)
+            {
+                Guard(() => authenticated(playerId));
             }
         }
 

@@ -1,6 +1,6 @@
 // GameSparks stand-in (client replacement): GameSparks.Platforms.DefaultPlatform, the component
 // GameSparksUnity adds in Start. It starts the in-process stand-in server, connects, and in Update
-// delivers queued answers and pushed messages on the main loop.
+// delivers queued answers and pushed messages on the main loop. Tests drop and restore the connection here.
 using GameSparks.Core;
 using GameSparks.StandIn;
 using UnityEngine;
@@ -8,13 +8,25 @@ using UnityEngine;
 namespace GameSparks.Platforms
 {
     /// <summary>
-    /// Starts the stand-in server (one per process; its state outlives this component), signs in the
-    /// device player and raises GS.GameSparksAuthenticated and GS.GameSparksAvailable(true) on the
-    /// main loop. Only one platform pumps the queue at a time.
+    /// Starts the stand-in server (one per process; its state outlives this component), connects (resuming
+    /// the session a device that signed in before kept) and raises GS.GameSparksAuthenticated and
+    /// GS.GameSparksAvailable(true) on the main loop. Only one platform pumps the queue at a time.
     /// </summary>
     public class DefaultPlatform : MonoBehaviour
     {
         private static DefaultPlatform current;
+
+        /// <summary>Drops the connection, as a lost network would: GS.GameSparksAvailable(false) is raised.</summary>
+        public static void DropConnection()
+        {
+            GSTransport.SetOffline(true);
+        }
+
+        /// <summary>Brings the connection back: the SDK connects again and raises GS.GameSparksAvailable(true).</summary>
+        public static void RestoreConnection()
+        {
+            GSTransport.SetOffline(false);
+        }
 
         private void Awake()
         {
