@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using Backend;
 using GameSparks.Core;
+using GameSparks.Platforms;
 using GameSparks.StandIn;
 using Game.Tests.Support;
 using UnityEngine;
+using UnityEngine.Analytics.Experimental;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -53,6 +55,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_lost_connection_marker_is_hidden_while_connected() => Isolated.Run(typeof(StartTests), nameof(ConnectionMarker));
+
+        internal static void ConnectionMarker()
+        {
+            Start.ToLockerRoom();
+            Assert.Equal(ConnectionStatusType.Connected, Services.ConnectionStatus);
+            Assert.False(UIManager.instance.connectionIndicator.connectionLostIndicator.activeSelf);
+        }
+
+        [Fact]
         public void A_lost_connection_times_out_and_reconnects() => Isolated.Run(typeof(StartTests), nameof(LostConnection));
 
         internal static void LostConnection()
@@ -61,18 +73,41 @@ namespace Game.Tests
             var ready = new List<bool>();
             Services.servicesReadyEvent += ready.Add;
 
-            GS.Available = false;
-            GS.GameSparksAvailable(false);
+            DefaultPlatform.DropConnection();
             Assert.Equal(new[] { false }, ready);
             Assert.Equal(ConnectionStatusType.Disconnected, Services.ConnectionStatus);
+            Assert.False(Services.ServicesReady);
 
             // The status change starts the connection timeout.
             Start.Until(() => ServiceErrorManager.connectionPopup != null, (Defines.connectionTimeout + 1) * 60);
+            Assert.Equal("ID_ERROR_CONNECTION_LOST", ((DefaultPopup)ServiceErrorManager.connectionPopup).m_header.key);
 
-            Services.RefreshServices();
+            // The SDK connects again once the network is back.
+            DefaultPlatform.RestoreConnection();
             Start.Until(() => ready.Count == 2, 900);
             Assert.True(ready[1]);
+            Assert.True(Services.ServicesReady);
             Assert.Equal(ConnectionStatusType.Connected, Services.ConnectionStatus);
+            Assert.False(ServiceErrorManager.connectionPopup.showing);
+        }
+
+        [Fact]
+        public void A_fresh_install_signs_in_with_google_play_and_the_next_start_is_signed_in() => Isolated.Run(typeof(StartTests), nameof(FirstStart), nameof(NextStart));
+
+        internal static void FirstStart()
+        {
+            Start.ToLockerRoom();
+            Assert.Contains(Start.Log, l => l.StartsWith("[Log] AuthService: Successfully connected account to Google Play"));
+            Assert.True(StandInServer.Instance.Player.ExternalIds.ContainsKey("GY"));
+            Assert.Contains(AnalyticsEvent.RecordedEvents, e => e.Name == "user_signup");
+        }
+
+        /// <summary>The same device (data folder) starts again: its session was kept.</summary>
+        internal static void NextStart()
+        {
+            Start.ToLockerRoom();
+            Assert.Contains("[Log] AuthService: GameSparks authenticated...", Start.Log);
+            Assert.DoesNotContain(AnalyticsEvent.RecordedEvents, e => e.Name == "user_signup");
         }
 
         [Fact]

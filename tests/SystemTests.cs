@@ -79,10 +79,32 @@ namespace Game.Tests
             NoExceptions();
         }
 
+        /// <summary>
+        /// A device's first start: it signs in with Google Play and keeps its session. The next start on the device is
+        /// signed in, with a player new to the stand-in server, so linked to nothing.
+        /// </summary>
+        internal static void FirstStart() => Start.ToLockerRoom();
+
+        [Fact]
+        public void J41_google_play_button_links_the_account() => Isolated.Run(typeof(SystemTests), nameof(FirstStart), nameof(GooglePlayLink));
+
+        internal static void GooglePlayLink()
+        {
+            Start.ReturningPlayer();
+            SettingsTabPanel panel = OpenSettings().settingsPanel;
+            Assert.Equal("ID_SIGN_IN", panel.gameServiceConnectBtn.m_label.key);
+
+            panel.ToggleSocialConnection();
+            Start.Until(() => Server.ExternalIds.ContainsKey("GY") && !panel.gameServiceConnectBtn.disabled);
+            Assert.True(Backend.Services.AuthService.HasSocialConnection);
+            Assert.Equal("ID_SIGN_OUT", panel.gameServiceConnectBtn.m_label.key);
+            NoExceptions();
+        }
+
         [Theory]
         [InlineData(nameof(FacebookUnlinkRefused))]
         [InlineData(nameof(FacebookUnlinkAllowed))]
-        public void J41_facebook_unlinks_only_while_another_login_stays(string scenario) => Isolated.Run(typeof(SystemTests), scenario);
+        public void J41_facebook_unlinks_only_while_another_login_stays(string scenario) => Isolated.Run(typeof(SystemTests), nameof(FirstStart), scenario);
 
         internal static void FacebookUnlinkRefused()
         {

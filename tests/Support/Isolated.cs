@@ -12,6 +12,9 @@ namespace Game.Tests.Support
     /// </summary>
     public static class Isolated
     {
+        /// <summary>The data folder of the device the test's bodies start on (Start.Boot reads it).</summary>
+        public const string DataFolderKey = "Game.Tests.DataFolder";
+
         private static readonly string[] Fresh = { "Game", "Stubs", "Player", "Game.Tests", "DotNetZip" };
 
         private sealed class Context : AssemblyLoadContext
@@ -30,8 +33,20 @@ namespace Game.Tests.Support
             }
         }
 
-        /// <summary>Runs the public static method of the type in a fresh context; its exceptions come out as they are.</summary>
-        public static void Run(Type type, string method)
+        /// <summary>
+        /// Runs the static methods of the type one after another, each in a fresh context: starts of one device, on a
+        /// data folder of the test's own. Their exceptions come out as they are.
+        /// </summary>
+        public static void Run(Type type, params string[] methods)
+        {
+            AppContext.SetData(DataFolderKey, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            foreach (string method in methods)
+            {
+                RunOne(type, method);
+            }
+        }
+
+        private static void RunOne(Type type, string method)
         {
             string folder = Path.GetDirectoryName(typeof(Isolated).Assembly.Location);
             var context = new Context(folder);

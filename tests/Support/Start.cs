@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GameSparks.StandIn;
 using UnityEngine;
 using UnityEngine.Host;
@@ -9,7 +8,8 @@ namespace Game.Tests.Support
 {
     /// <summary>
     /// Starts the game as the Player does: the scenes of the build, the bootstrap scene, frames. Each test
-    /// runs in its own load context (see Isolated), with a data folder of its own.
+    /// runs in its own load context (see Isolated), with a data folder of its own: one device's, kept from
+    /// one start of the test to the next.
     /// </summary>
     public static class Start
     {
@@ -18,7 +18,7 @@ namespace Game.Tests.Support
 
         public static void Boot()
         {
-            Application.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Application.DataFolder = (string)AppContext.GetData(Isolated.DataFolderKey);
             Application.logMessageReceived += (condition, stack, type) =>
                 Log.Add("[" + type + "] " + condition + (type == LogType.Exception ? "\n" + stack : string.Empty));
             Player.Scenes.Register();
