@@ -250,11 +250,14 @@ namespace Game.Tests
             CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
 
             long gems = CareerRace.Server.Balance("currency1");
+            // The price the confirm button shows for the half hour left.
+            int cost = TimerService.GetTimer("A1_REGULAR_ARN_0003_BOSS").costToSkip;
+            Assert.Equal(10, cost);
             CareerRace.Screen.levelSelectPanel.OnPayToSkip();
             Taps.PressPopupButton("ID_POPUP_SKIP_CHAMPION_TIMER_CONFIRM_MESSAGE", 0);
             Start.Until(() => string.IsNullOrEmpty(Boss.timerId), 60);
             Assert.False(CareerRace.Server.Timers.ContainsKey("A1_REGULAR_ARN_0003_BOSS"));
-            Assert.True(CareerRace.Server.Balance("currency1") < gems);
+            Assert.Equal(gems - cost, CareerRace.Server.Balance("currency1"));
             Assert.Empty(Start.Exceptions());
         }
 

@@ -268,7 +268,7 @@ namespace Game.Tests
 
         /// <summary>J16, J14: the endless loading screen's store shows the power-ups the race start told; an owned super kick
         /// is equipped, a score multiplier bought (and equipped), a shield bought. The run opens in the super kick: a cutscene,
-        /// a landing chunk queued, the ball launched after 1.52 s; its landing zone ends the kick and the ball lands; the score
+        /// its 150 m queue two chunks and a landing chunk, the ball launched after 1.52 s; its landing zone ends the kick and the ball lands; the score
         /// counts double for the multiplier's 10 s of play.</summary>
         internal static void StorePowerUps()
         {
@@ -295,8 +295,9 @@ namespace Game.Tests
             Assert.Equal(MIMCharacterBase.Actions.None, player.EnabledActions);
             Start.Until(() => player.Projectile.Active, 100);
             Assert.Equal(Vector3.up, player.Projectile.Direction);
-            // The level builder streams the landing chunk ahead of the flying ball; the kick lasts until the ball lands.
-            Start.Until(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("A_A_LA01").isLoaded, 120);
+            // The level builder streams the queued chunks ahead of the flying ball; the kick lasts until the ball lands.
+            Assert.Contains("[Log] SuperKickEvent, distance: 150, chunks: 2", Start.Log);
+            Start.Until(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("A_A_LA01").isLoaded, 600);
             Assert.Equal(State.SuperKick, (State)player.CurrentState);
 
             MIMPlayerProjectile ball = (MIMPlayerProjectile)player.Projectile;

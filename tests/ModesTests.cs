@@ -19,10 +19,16 @@ namespace Game.Tests
         public void Endless_missions_carry_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
 
         [Fact]
+        public void Endless_power_up_and_score_missions_count_what_a_run_tracks() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissionTrackers));
+
+        [Fact]
         public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
         [Fact]
         public void Event_countdown_fails_the_race_at_zero_and_back_from_the_results_the_event_shows_the_stage_reached() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
+
+        [Fact]
+        public void Event_countdown_race_slower_than_the_best_keeps_the_best() => Isolated.Run(typeof(ModesTests), nameof(EventCountdownBest));
 
         [Fact]
         public void Event_that_ends_on_a_crash_fails_at_the_first_crash() => Isolated.Run(typeof(ModesTests), nameof(EventCrash));
@@ -57,6 +63,9 @@ namespace Game.Tests
         [Fact]
         public void League_season_ending_in_a_race_shows_in_its_results_promotes_the_top_ranks_and_pays_the_reward() => Isolated.Run(typeof(ModesTests), nameof(LeagueSeasonEnd));
 
+        [Fact]
+        public void League_next_season_after_the_cool_down_qualifies_afresh_with_a_new_ghost() => Isolated.Run(typeof(ModesTests), nameof(LeagueNextSeason));
+
         /// <summary>Starts an endless run from the play menu and runs until it is on.</summary>
         private static void StartEndless()
         {
@@ -85,16 +94,22 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J19: the play menu starts endless; the level builder streams chunks from the start exit; the chaser catches
-        /// the idle player; the first continue is an ad (no server call); the player quits from the pause menu and
-        /// the result reaches EndlessService.
+        /// J19: the play menu starts endless; the level builder streams chunks from the start exit; a coin is picked up;
+        /// the chaser catches the idle player; the first continue is an ad (no server call); the player quits from the
+        /// pause menu and the result reaches EndlessService; the run pays the coins collected, no position coins.
         /// </summary>
         internal static void EndlessRun()
         {
             InRace.EndlessTutorialDone();
             long gems = UserService.User.GetBalance(Currency.Hard);
+            long coins = StandInServer.Instance.Player.Balance("currency2");
 
-            ContinueEndlessPopup popup = EndlessUntilCaught();
+            StartEndless();
+            StandardPickup coin = InRace.Place<StandardPickup>(GameManager.Player.Position);
+            GameManager.Player.OnHitPickup(coin, InRace.Hit(coin, coin.transform.position, UnityEngine.Vector3.down));
+            Start.Until(() => !coin.Enabled, 60);
+            ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
+            Start.Until(() => popup.showing, 3000);
             Assert.True(SceneManager.GetSceneByName("START_A_01").isLoaded);
             Assert.False(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
             Assert.True(UnityEngine.Object.FindObjectOfType<LevelBuilder>().ChunksLoaded >= 2);
@@ -106,6 +121,8 @@ namespace Game.Tests
             Assert.Equal(gems, UserService.User.GetBalance(Currency.Hard));
             Assert.Equal(StandInServer.Instance.Player.EndlessHighScore, EndlessService.EndlessModel.highScore);
             Assert.Equal(1, StandInServer.Instance.Player.EndlessRaceCount);
+            Assert.Equal(1, TrackingManager.CurrentTrackingData.CoinPickups);
+            Assert.Equal(coins + 1, StandInServer.Instance.Player.Balance("currency2"));
             Assert.Empty(Start.Exceptions());
         }
 
@@ -258,6 +275,63 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
+        /// <summary>
+        /// J20: the first tier's other two missions skipped, three power-ups picked up in a run complete its power-up
+        /// mission and with it the tier; the next tier's score mission counts the run's score on.
+        /// </summary>
+        internal static void EndlessMissionTrackers()
+        {
+            InRace.EndlessTutorialDone();
+            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
+            UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
+            PlayerState server = StandInServer.Instance.Player;
+            var missions = MissionService.MissionModel;
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
+            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+            SkipMission(rows[0]);
+            Start.Until(() => missions.CompletedMissionCount == 1, 60);
+            SkipMission(rows[1]);
+            Start.Until(() => missions.CompletedMissionCount == 2, 60);
+
+            StartEndless();
+            for (int i = 0; i < 3; i++)
+            {
+                // What a shield pickup reports when the ball collects it (the stand-in world has no colliders).
+                TrackingManager.Track(TrackingManager.Type.ShieldPickups);
+            }
+            Start.Until(() => missions.id == "TIER_2", 60);
+            // What the player's climb reports as the run's score.
+            TrackingManager.Track(TrackingManager.Type.Score, 5000);
+            Start.Until(() => server.MissionTier.GetGSData("missions").GetGSData("TIER_2_1").GetBoolean("completed") == true, 60);
+            Assert.True(missions.GetMission("TIER_2_1").completed);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J22: a countdown event's race time is the time left: after a race that ended with 59 s left, a slower
+        /// finish leaves that best on the server and on the events screen.
+        /// </summary>
+        internal static void EventCountdownBest()
+        {
+            const long best = 59000;
+            string eventId = "5e0000000000000000000e01";
+            Start.ToLockerRoom(player => player.EventProgress[eventId] = new GSData(new System.Collections.Generic.Dictionary<string, object>
+            {
+                { "count", 1 }, { "tries", 1 }, { "stage", 0 }, { "bestTime", best },
+            }));
+            PlayLiveEvent();
+            Start.Frames(300);
+            CareerRace.Finish();
+            Assert.InRange(TrackingManager.CurrentTrackingData.FinishTime, 1, best - 1);
+            ResultScreen results = CareerRace.ShowScores();
+            results.OnBackToMenu();
+            results.OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 600);
+            Assert.Equal(best, StandInServer.Instance.Player.EventProgress[eventId].GetLong("bestTime"));
+            Assert.Equal(best, EventsService.Progression.GetProgressData(eventId).value);
+            Assert.Empty(Start.Exceptions());
+        }
+
         /// <summary>Opens the events screen from the play menu and waits for the event list.</summary>
         private static EventsScreen OpenEvents()
         {
@@ -327,7 +401,7 @@ namespace Game.Tests
         /// out of time and the race fails with "TIME"; the race still counts: the server reaches the first stage,
         /// pays its coins and tells the client, which reports the stage. The event's time runs out during the race:
         /// the result screen's back shows the events result screen once, then the events screen shows the ended
-        /// event at the stage reached.
+        /// event with its second stage in progress.
         /// </summary>
         internal static void EventCountdown()
         {
@@ -359,8 +433,9 @@ namespace Game.Tests
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 600);
             EventsInfoPanel info = UIManager.instance.eventsScreen.infoPanel;
             Assert.Equal("ID_EVENTS_EOR_EVENT_HAS_ENDED_HEADER", info.timerHeader.key);
-            Assert.Equal(new object[] { 1, 1 }, info.progressBar.label.parameters);
-            Assert.Equal(1, info.progressionInfoLabel.parameters[0]);
+            // The second stage is in progress: one race of its three.
+            Assert.Equal(new object[] { 1, 3 }, info.progressBar.label.parameters);
+            Assert.Equal(2, info.progressionInfoLabel.parameters[0]);
             Assert.Empty(Start.Exceptions());
         }
 
@@ -378,7 +453,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        /// <summary>The server state a qualification race leaves: this season's division 0 instance, with trophies and the entered ghost (a minute).</summary>
+        /// <summary>The server state a qualification race leaves: an instance of this season in the new player's division (the bottom one, 2), with trophies and the entered ghost (a minute).</summary>
         private static void Qualified(int trophies)
         {
             GSData league = StandInServer.Instance.Player.League;
@@ -449,8 +524,8 @@ namespace Game.Tests
             Assert.Equal(1, league.season.id);
             Assert.True(league.season.isActive);
             Assert.Equal("ARN_0001", league.CurrLevelId());
-            Assert.Equal(0, league.CurrentDivisionIdx);
-            Assert.Equal(2, league.divisions.GetDivision(0).tiers.Length);
+            Assert.Equal(2, league.CurrentDivisionIdx);
+            Assert.Equal(2, league.divisions.GetDivision(2).tiers.Length);
             Assert.Equal(5, league.progression.boardPlayers.Length);
             Assert.Contains(league.progression.boardPlayers, p => p.isUser && p.trophies == 4);
             Assert.Equal(3, league.CurrentRanking);
@@ -563,9 +638,10 @@ namespace Game.Tests
 
         /// <summary>
         /// J25: the top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
-        /// MSG_LEAGUE); the season rewards and division bonuses tables open; the season ends during a board race:
-        /// the race wins no trophies, the league results say the season ended, and back, the league waits for the
-        /// next season, the player promoted to division 1 with the division's top-tier reward.
+        /// MSG_LEAGUE); the season rewards table opens on the player's division, its top tier labelled an advance to
+        /// division 1; the division bonuses table opens; the season ends during a board race: the race wins no
+        /// trophies, the league results say the season ended, and back, the league waits for the next season with the
+        /// cool-down's countdown shown, the player promoted from division 2 to 1 with the division's top-tier reward.
         /// </summary>
         internal static void LeagueSeasonEnd()
         {
@@ -584,6 +660,9 @@ namespace Game.Tests
 
             screen.OnShowSeasonRewards();
             Assert.True(screen.seasonRewardsPopup.showing);
+            SOLRALIOSeasonRewardRow top = screen.seasonRewardsPopup.adapterParams.content.GetComponentsInChildren<SOLRALIOSeasonRewardRow>(true)[0];
+            Assert.Equal("ID_SOLRALIO_SR_ADVANCE", top.divisionPromotionLabel.key);
+            Assert.Equal("ID_SOLRALIO_DIVISION_1_LC", top.divisionPromotionLabel.parameters[0]);
             screen.seasonRewardsPopup.OnClose();
             screen.OnShowDivisionBonuses();
             Assert.True(screen.bonusPopup.showing);
@@ -602,14 +681,19 @@ namespace Game.Tests
 
             BackToLeague(screen, TournamentScreen.TournamentState.WaitingForQualification);
             Assert.Equal(1, TournamentService.progression.division);
-            Assert.Equal(0, TournamentService.progression.previousDivision);
+            Assert.Equal(2, TournamentService.progression.previousDivision);
             Assert.Equal(crates + 1, server.Crates.Count);
             Assert.Equal(gems + 20, server.Balance("currency1"));
-            Assert.True(screen.prepareForNextSeasonScreen.showing);
+            TournamentPrepareForNextSeasonScreen wait = screen.prepareForNextSeasonScreen;
+            Assert.True(wait.showing);
+            Assert.True(wait.timer.gameObject.activeSelf);
+            Assert.False(wait.spinner.activeSelf);
+            Assert.Equal("leagueCooldown", wait.timer.timerID);
+            Assert.InRange(TimerService.GetTimer("leagueCooldown", false).secondsRemaining, 86400 - 60, 86400);
             Assert.Empty(Start.Exceptions());
         }
 
-        /// <summary>Promotion: the last of the board stays in division 0 at the season end and gets the lower tier's coins.</summary>
+        /// <summary>Promotion: the last of the board stays in its division (2) at the season end and gets the lower tier's coins.</summary>
         internal static void LeagueSeasonEndLowerRank()
         {
             Start.ToLockerRoom();
@@ -622,10 +706,36 @@ namespace Game.Tests
             StandInServer.AdvanceTime(1209600);
             screen.OnRefreshProgressData();
             Start.Until(() => screen.state == TournamentScreen.TournamentState.WaitingForQualification, 300);
-            Assert.Equal(0, TournamentService.progression.division);
+            Assert.Equal(2, TournamentService.progression.division);
             Assert.Equal(4, TournamentService.progression.previousRank);
             Assert.Equal(coins + 500, server.Balance("currency2"));
             Assert.Equal(crates, server.Crates.Count);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J24, J25: the top of the board waits out the cool-down after the season; the next season starts: the
+        /// league offers the qualification for division 1, reached by an advance; its race is the season's first
+        /// qualification, not compared with last season's ghost, and the run's ghost is entered.
+        /// </summary>
+        internal static void LeagueNextSeason()
+        {
+            Start.ToLockerRoom();
+            Qualified(40);
+            PlayerState server = StandInServer.Instance.Player;
+            StandInServer.AdvanceTime(1209600);
+            TournamentScreen screen = OpenLeague(TournamentScreen.TournamentState.WaitingForQualification);
+            StandInServer.AdvanceTime(86400);
+            Start.Until(() => screen.state == TournamentScreen.TournamentState.QualifyForNextSeason, 300);
+            Assert.Equal(2, TournamentService.season.id);
+            Assert.Equal("ID_SOLRALIO_QUALIFY_ADVANCE_HEADER", screen.qualificationScreen.infoBox.header.key);
+
+            screen.bottomBar.OnMainButtonClicked();
+            Start.Until(() => GameMode.Current is LeagueMode && GameManager.GameState == GameManager.State.Playing, 1500);
+            Start.Frames(60);
+            TournamentResultScreen results = LeagueResults();
+            Assert.Equal("ID_SOLRALIO_EOR_FIRST_QUALIFICATION_DESCRIPTION", results.qualificationDrawer.description.key);
+            Start.Until(() => server.Ghosts.Count == 1 && server.League.GetString("ghostId") == server.Ghosts[0].GetGSData("_id").GetString("$oid"), 600);
             Assert.Empty(Start.Exceptions());
         }
 

@@ -42,9 +42,12 @@ namespace Game.Tests
 
             Assert.False(DailyBonusesService.claimedToday);
             Assert.Equal(7, DailyBonusesService.dailyBonusesDays.Count);
-            Assert.Equal(3, DailyBonusesService.dailyBonusesStreak.Count);
-            DailyBonusItem today = panel.dailyBonusesDaysList.GetComponentsInChildren<DailyBonusItem>(true)[0];
-            Assert.True(today.today);
+            Assert.Equal(7, DailyBonusesService.dailyBonusesStreak.Count);
+            DailyBonusItem[] days = panel.dailyBonusesDaysList.GetComponentsInChildren<DailyBonusItem>(true);
+            Assert.True(days[0].today);
+            Assert.True(days[0].ItemBackground.activeSelf);
+            Assert.Equal("ID_DAILY_BONUS_TRAINER_TOKENS", days[2].header.key);
+            Assert.Equal("ID_DAILY_BONUS_LOOT_RARE", days[6].header.key);
             // Day 1 (100 coins) and streak day 1 (50 coins) are credited by the day's first load.
             Assert.Equal(before + 150, ServerSoft);
             Assert.Equal(before + 150, UserService.User.GetBalance(Backend.Currency.Soft));
@@ -68,25 +71,30 @@ namespace Game.Tests
             Assert.False(popup.showing);
             Assert.Equal(afterDay1, ServerSoft);
 
-            // The next day: day 2 of the track (200 coins), streak 2 (no streak reward on day 2).
+            // The next day: day 2 of the track (200 coins) and of the streak (75 coins), the claim shows both.
             SuspendAndResume(86400);
             Start.Until(() => popup.showing, 60);
             Assert.False(DailyBonusesService.claimedToday);
             Assert.Equal(2, DailyBonusesService.streakNumber);
             Assert.Equal(2, DailyBonusesService.daysNumber);
             Assert.True(DailyBonusesService.dailyBonusesDays.Find(b => b.today).day == 2);
-            Assert.Equal(afterDay1 + 200, ServerSoft);
+            Backend.Model.DailyBonus streakToday = DailyBonusesService.dailyBonusesStreak.Single(b => b.today);
+            Assert.Equal(2, streakToday.day);
+            Assert.False(streakToday.claimed);
+            Assert.Equal(afterDay1 + 200 + 75, ServerSoft);
+            shown = panel.currencyOverlay.softCurrency;
             popup.dailyBonusPanel.Claim();
             Start.Frames(90);
+            Assert.Equal(shown + 275, panel.currencyOverlay.softCurrency);
 
-            // A day missed: the streak starts again (50 coins), the total-days track goes on (day 3: a ticket).
-            long tickets = StandInServer.Instance.Player.Balance("currency3");
+            // A day missed: the streak starts again (50 coins), the total-days track goes on (day 3: trainer tokens).
+            long tokens = StandInServer.Instance.Player.Balance("trainerCrewTokens");
             SuspendAndResume(2 * 86400);
             Start.Until(() => popup.showing, 60);
             Assert.Equal(1, DailyBonusesService.streakNumber);
             Assert.Equal(3, DailyBonusesService.daysNumber);
-            Assert.Equal(afterDay1 + 200 + 50, ServerSoft);
-            Assert.Equal(tickets + 1, StandInServer.Instance.Player.Balance("currency3"));
+            Assert.Equal(afterDay1 + 275 + 50, ServerSoft);
+            Assert.Equal(tokens + 10, StandInServer.Instance.Player.Balance("trainerCrewTokens"));
             Assert.Empty(Start.Exceptions());
         }
     
@@ -271,7 +279,8 @@ namespace Game.Tests
             Assert.Equal("1", page.playerLevelLabel.text);
             Assert.Equal("7", page.racesWonLabel.text);
             Assert.Equal("1", page.achievementsLabel.text);
-            Assert.Equal("ID_SOLRALIO_DIVISION_0", page.currentDivisionLabel.key);
+            Assert.Equal("ID_SOLRALIO_DIVISION_2", page.currentDivisionLabel.key);
+            Assert.Equal("ID_SOLRALIO_DIVISION_2", page.topDivisionLabel.key);
             Assert.Same(IconData.GetSprite(IconData.UiIconCollections.Flags, "GB"), page.playerFlag.sprite);
             Start.Until(() => page.playerImage.sprite != null, 60);  // the equipped suit's icon
 
@@ -472,7 +481,8 @@ namespace Game.Tests
             Assert.True(LockerRoomManger.instance.shareBackground.activeSelf);
             Start.Until(() => NativeShare.LastShare != null, 120);
             NativeShare.ShareRequest shared = NativeShare.LastShare;
-            Assert.Equal(Localization.GetLocalizedString("ID_SHARE_TEXT"), shared.Text);
+            Assert.Equal("Can you beat my run? Race me!", shared.Text);
+            Assert.Equal("Race me", shared.Subject);
             Assert.Equal(SettingsService.Settings.androidAppStoreLink, shared.Url);
             Assert.Equal(UnityEngine.Screen.width, LoadPng(shared.ImagePath).width);
             Assert.True(share.backButton.activeSelf);

@@ -111,7 +111,10 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        /// <summary>A loot mission (600 s) keeps the member away until its time is up; then its crate is claimed into the crates.</summary>
+        /// <summary>
+        /// The rare loot mission shows its level lock; a loot mission (600 s) keeps the member away until its time is
+        /// up; then its crate is claimed into the crates, and back in the locker room the loot button is flagged.
+        /// </summary>
         [Fact]
         public void Crew_mission_returns_when_its_time_is_up_and_its_crate_is_claimed() => Isolated.Run(typeof(StoreTests), nameof(LootMissionTimer));
 
@@ -124,6 +127,11 @@ namespace Game.Tests
             Assert.Equal(CrewMemberType.Loot, crew.currentlySelectedCrewMember);
 
             crew.OnToggleSendOnMissionScreen(1);
+            SendCrewOnMissionRow rare = crew.sendOnMissionPanel.GetRow(1);
+            Assert.Equal("ID_CREW_LOOT_RARE_HEADER", rare.headerLabel.key);
+            Assert.True(rare.requiredLevelBg.gameObject.activeSelf);
+            Assert.Equal("2", rare.requiredLevelLabel.text);
+            Assert.False(rare.buyButton.gameObject.activeSelf);
             crew.sendOnMissionPanel.GetRow(0).OnSendOnMission();
             Start.Until(() => crew.awayOnMissionPanel.showing);
             Assert.Equal(tokens - 5, player.Balance("lootCrewTokens"));
@@ -144,6 +152,10 @@ namespace Game.Tests
             crew.missionRewardPanel.lootRewardScreen.OnClaimReward();
             Start.Until(() => CrewService.GetCrewMember("loot").inventory.Length == 0);
             Assert.Equal(crates + 1, player.Crates.Count);
+            Assert.False(Ui.Field<bool>(UiButtonHelper.GetRegisteredButton("lootCrateButton"), "m_haveNewContent"));
+            crew.OnClose();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.LockerRoomScreen);
+            Assert.True(Ui.Field<bool>(UiButtonHelper.GetRegisteredButton("lootCrateButton"), "m_haveNewContent"));
             Assert.Empty(Start.Exceptions());
         }
 

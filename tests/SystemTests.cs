@@ -191,6 +191,13 @@ namespace Game.Tests
             Assert.False(PopupManager.instance.redeemCodePopup.showing);
             Assert.Equal(coins + 1000, Server.Balance("currency2"));
             Assert.Equal("You got 1000 coins!", PopupManager.instance.redeemCodeRewardPopup.description.text);
+
+            // A code of two rewards (gems and a rare crate) reads them both in one sentence.
+            PopupManager.instance.redeemCodeRewardPopup.OnClose();
+            OpenSettings().settingsPanel.OnRedeemCode();
+            TypeCode("gift25");
+            Start.Until(() => PopupManager.instance.redeemCodeRewardPopup.description.text.StartsWith("You got 25 "));
+            Assert.Contains(" and 1 ", PopupManager.instance.redeemCodeRewardPopup.description.text);
             NoExceptions();
         }
 
@@ -387,14 +394,17 @@ namespace Game.Tests
         public void J46_race_ads_continue_endless_double_the_rewards_and_resume_a_boss_duel(string scenario) => Isolated.Run(typeof(SystemTests), scenario);
 
         /// <summary>
-        /// An endless run: caught, the first continue is a video (free, the same race goes on); at the result
-        /// screen the double-rewards video credits the race's coins and XP once more on the server.
+        /// An endless run: a coin picked up; caught, the first continue is a video (free, the same race goes on); at
+        /// the result screen the double-rewards video credits the race's coins and XP once more on the server.
         /// </summary>
         internal static void EndlessAds()
         {
             Start.ReturningPlayer(server => server.Flags["endlessTutorial"] = true);
             long gems = Server.Balance("currency1");
             UIManager.instance.playMenu.OnLoadEndless();
+            MIMPlayer player = InRace.UntilRunning();
+            StandardPickup coin = InRace.Place<StandardPickup>(player.Position);
+            player.OnHitPickup(coin, InRace.Hit(coin, coin.transform.position, Vector3.down));
             ContinueEndlessPopup popup = PopupManager.instance.continueEndlessPopup;
             Start.Until(() => popup.showing, 4000);
             Taps.Click(Taps.PopupButtons(popup)[0]);
@@ -411,7 +421,8 @@ namespace Game.Tests
             ScoreResultSubScreen scores = results.scoreResultScreen;
             long coins = Server.Balance("currency2"), xp = Server.Xp, shown = UIManager.instance.topBarScreen.currencyOverlay.softCurrency;
             int raceCoins = scores.rewardDrawer.sc, raceXp = scores.rewardDrawer.fame;
-            Assert.True(raceCoins > 0 && raceXp > 0);
+            Assert.Equal(1, raceCoins);
+            Assert.True(raceXp > 0);
             Assert.True(scores.rewardDrawer.doubleRewardCnvsGrp.gameObject.activeSelf);
             scores.OnWatchAd();
             Start.Until(() => Server.Balance("currency2") == coins + raceCoins, 60);

@@ -342,12 +342,9 @@ namespace GameSparks.StandIn
                 answer.Fail("error", "NO_BOSS_TIMER");
                 return;
             }
+            // The price the client shows for the timer's time left (TimerService.GetCostToSkip).
             ServerTimer timer;
-            int cost = Int(Content.Career, "bossSkipCost", 20);
-            if (Player.Timers.TryGetValue(boss.GetString("timer"), out timer))
-            {
-                cost = Math.Max(1, (int)Math.Ceiling((timer.End - Now) / 60.0 * cost / Math.Max(1, Int(Content.Career, "bossRetrySeconds", 1800) / 60.0)));
-            }
+            int cost = Player.Timers.TryGetValue(boss.GetString("timer"), out timer) ? SkipCost((int)Math.Ceiling(timer.End - Now)) : 0;
             if (!Player.TryDebit("currency1", cost))
             {
                 answer.Fail("error", "no-funds");

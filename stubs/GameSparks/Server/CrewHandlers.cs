@@ -116,7 +116,7 @@ namespace GameSparks.StandIn
                 answer.Fail("error", "ID_CREW_MEMBER_BUSY");
                 return;
             }
-            if (mission.GetBoolean("enabled") != true || (mission.GetBoolean("unlocked") != true && Int(mission, "requiredPlayerLevel") > Player.Level))
+            if (mission.GetBoolean("enabled") != true)
             {
                 answer.Fail("error", "ID_CREW_MISSION_LOCKED");
                 return;
@@ -351,6 +351,7 @@ namespace GameSparks.StandIn
             TickCareer();
         }
 
+        /// <summary>Opens the crew members and enables the missions (locked until their requiredPlayerLevel) the level reaches.</summary>
         private void UnlockCrewForLevel(int level)
         {
             foreach (string id in CrewIds)
@@ -360,6 +361,21 @@ namespace GameSparks.StandIn
                 {
                     member.Set("unlocked", true);
                     PushScript("MSG_UNLOCK", Obj("reason", "crew_unlocked", "unlockLevel", level, "member", ClientMember(id)));
+                }
+                GSData missions = member?.GetGSData("missions");
+                if (missions == null)
+                {
+                    continue;
+                }
+                foreach (var pair in missions.BaseData)
+                {
+                    GSData mission = pair.Value as GSData;
+                    if (mission != null && mission.GetBoolean("enabled") != true && mission.ContainsKey("requiredPlayerLevel") && Int(mission, "requiredPlayerLevel") <= level)
+                    {
+                        mission.Set("enabled", true);
+                        mission.Set("unlocked", true);
+                        PushScript("MSG_CREW", Obj("reason", "member_mission_available", "crewMember", ClientMember(id)));
+                    }
                 }
             }
         }

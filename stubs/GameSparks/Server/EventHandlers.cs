@@ -44,6 +44,13 @@ namespace GameSparks.StandIn
             }
         }
 
+        /// <summary>The seconds of the event's countdown modifier (its races send the time left as FINISH_TIME), or 0.</summary>
+        private static int EventCountdown(GSData meta)
+        {
+            GSData countdown = Items(meta, "gameplaySettings").Find(s => s.GetString("key") == "countdown");
+            return countdown == null ? 0 : Int(countdown, "value");
+        }
+
         private GSData EventProgressFor(string eventId)
         {
             GSData progress;
@@ -100,7 +107,8 @@ namespace GameSparks.StandIn
                 "progress", Obj(
                     "count", Int(state, "count"),
                     "maxCount", maxCount,
-                    "currentStage", Int(state, "stage", -1),
+                    // The stage in progress as the client reads it: -1 before the first race, numStages once all are reached.
+                    "currentStage", Int(state, "count") == 0 ? -1 : Int(state, "stage", -1) + 1,
                     "numStages", tiers.Count,
                     "numTries", Math.Max(0, Int(meta, "maxTries", 10) - Int(state, "tries"))));
             if (Long(state, "bestTime") > 0)
@@ -161,7 +169,7 @@ namespace GameSparks.StandIn
             return true;
         }
 
-        /// <summary>Counts the race, grants newly reached stages and returns the eventResult.</summary>
+        /// <summary>Counts the race, keeps the best time (the most time left in a countdown event), grants newly reached stages and returns the eventResult.</summary>
         internal GSData EventRaceEnd(GSData session, int finishPos, long finishTime)
         {
             string id = Str(session, "eventId");
@@ -175,7 +183,7 @@ namespace GameSparks.StandIn
             state.Set("tries", Int(state, "tries") + 1);
             state.Set("count", Int(state, "count") + 1);
             long best = Long(state, "bestTime");
-            if (finishTime > 0 && (best == 0 || finishTime < best))
+            if (finishTime > 0 && (best == 0 || (EventCountdown(meta) > 0 ? finishTime > best : finishTime < best)))
             {
                 state.Set("bestTime", finishTime);
             }

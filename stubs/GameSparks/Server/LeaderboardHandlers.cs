@@ -74,13 +74,15 @@ namespace GameSparks.StandIn
                 {
                     return new List<object>();
                 }
+                // A countdown event's times are the time left: more is better.
+                long countdown = EventCountdown(meta) * 1000L;
                 tracker = Str(meta.GetGSData("leaderboardSettings"), "trackerKey", "FINISH_TIME");
-                lowerIsBetter = tracker.Contains("TIME");
+                lowerIsBetter = tracker.Contains("TIME") && countdown == 0;
                 long best = Long(EventProgressFor(EventId(meta)), "bestTime");
                 own = best > 0 ? (long?)best : null;
                 string levelId = meta.GetGSData("raceTrack")?.GetGSData("level")?.GetString("id") ?? string.Empty;
                 long par = Long(Content.LevelParTimes, levelId, 60000);
-                botValue = bot => BotTime(bot, par);
+                botValue = bot => countdown > 0 ? Math.Max(0, countdown - BotTime(bot, par)) : BotTime(bot, par);
             }
 
             var rows = new List<GSData>();

@@ -23,14 +23,16 @@ namespace GameSparks.StandIn
             eventHandlers["LEAGUE_BUY_ADVANCEMENT"] = LeagueBuyAdvancement;
         }
 
-        /// <summary>A new league player: division 0, not yet qualified, the first season running.</summary>
+        /// <summary>A new league player: the bottom division (division 0 is the top), not yet qualified, the first season running.</summary>
         internal void InitLeague(PlayerState player)
         {
             GSData rules = Content.League;
+            int bottom = Math.Max(0, Items(rules, "divisions").Count - 1);
+            player.Counters["topDivision"] = bottom;
             player.League = Obj(
                 "isNewPlayer", true,
-                "division", 0,
-                "previousDivision", 0,
+                "division", bottom,
+                "previousDivision", bottom,
                 "missedSeasons", 0,
                 "previousRanking", -1,
                 "maxAdvancementTier", Int(rules, "maxAdvancementTier", 10),
@@ -41,12 +43,14 @@ namespace GameSparks.StandIn
             StartSeason(player);
         }
 
-        /// <summary>A season starts: no instance, trophies, history or advancement yet, the qualifications to race, its timer running.</summary>
+        /// <summary>A season starts: no instance, trophies, history, advancement or entered ghost yet, the qualifications to race, its timer running.</summary>
         private void StartSeason(PlayerState player)
         {
             GSData league = player.League;
             league.Set("state", "season");
             league.Set("instanceId", string.Empty);
+            league.Remove("ghostId");
+            league.Remove("ghostTime");
             league.Set("trophies", 0);
             league.Set("ranking", -1);
             league.Set("history", new List<object>());
@@ -74,7 +78,10 @@ namespace GameSparks.StandIn
 
         private bool InInstance => !string.IsNullOrEmpty(Player.League.GetString("instanceId"));
 
-        /// <summary>Ends a season when its timer is up (rewards, promotion) and starts the next after the cooldown.</summary>
+        /// <summary>
+        /// Ends a season when its timer is up (rewards, promotion: a negative one moves up towards division 0) and
+        /// starts the next after the cooldown; each new timer is pushed to the client.
+        /// </summary>
         private void RefreshLeague()
         {
             GSData rules = Content.League;
@@ -93,6 +100,7 @@ namespace GameSparks.StandIn
                 int promotion = tier == null ? 0 : Int(tier, "promotion");
                 league.Set("previousDivision", division);
                 league.Set("division", Math.Max(0, Math.Min(divisionCount - 1, division + promotion)));
+                Player.Counters["topDivision"] = Math.Min(Player.Counter("topDivision"), LeagueDivision());
                 league.Set("previousRanking", rank);
                 if (!InInstance)
                 {
@@ -100,12 +108,14 @@ namespace GameSparks.StandIn
                 }
                 league.Set("state", "cooldown");
                 Player.Timers[CooldownTimer] = new ServerTimer { End = Now + Int(rules, "cooldownSeconds", 86400) };
+                PushTimer(CooldownTimer);
                 PushScript("MSG_LEAGUE", Obj("reason", "season_end"));
             }
             else if (state == "cooldown" && !Player.Timers.ContainsKey(CooldownTimer))
             {
                 league.Set("seasonId", Int(league, "seasonId") + 1);
                 StartSeason(Player);
+                PushTimer(SeasonTimer);
                 PushScript("MSG_LEAGUE", Obj("reason", "season_start"));
             }
             else if (InInstance && state == "season" && !Player.Timers.ContainsKey(InstanceTimer) && league.GetBoolean("instanceTimerSet") == true)
@@ -113,6 +123,15 @@ namespace GameSparks.StandIn
                 league.Set("instanceTimerSet", false);
                 PushScript("MSG_LEAGUE", Obj("reason", "instance_timer_expired"));
             }
+        }
+
+        /// <summary>Tells the client of a league timer just started (MSG_TIMERS timer_created).</summary>
+        private void PushTimer(string shortCode)
+        {
+            ServerTimer timer = Player.Timers[shortCode];
+            GSData data = TimerData(shortCode, timer.End, timer.CanBeSkipped);
+            data.Set("reason", "timer_created");
+            PushScript("MSG_TIMERS", data);
         }
 
         private GSData DivisionTierFor(int division, int rank)
@@ -288,10 +307,6 @@ namespace GameSparks.StandIn
                     league.Set("defeatedPlayerIds", defeated);
                 }
                 Player.Count("leagueTrophies", Math.Max(0, gained));
-            }
-            if (LeagueDivision() + 1 > Player.Counter("topDivision"))
-            {
-                Player.Counters["topDivision"] = LeagueDivision() + 1;
             }
             league.Set("ranking", LeagueRank());
             return LeagueProgressionData();

@@ -50,13 +50,14 @@ namespace GameSparks.StandIn
             return RarityIndex(cut >= 0 ? shortCode.Substring(cut + 1) : shortCode);
         }
 
-        /// <summary>Rolls a new crate, keeps it and announces it (MSG_LOOT).</summary>
+        /// <summary>Rolls a new crate, keeps it and announces it with its trail (MSG_LOOT).</summary>
         internal GSData GiveCrate(int rarity)
         {
             GSData crate = Obj("id", NewId(), "rarity", rarity, "items", RollCrateItems(rarity));
             Player.Crates.Add(crate);
-            AddTrail("lootCrate", Obj("lootId", crate.GetString("id")));
-            PushScript("MSG_LOOT", Copy(crate));
+            GSData message = Copy(crate);
+            message.Set("trail", Copy(AddTrail("lootCrate", Obj("lootId", crate.GetString("id")))));
+            PushScript("MSG_LOOT", message);
             return crate;
         }
 

@@ -183,7 +183,7 @@ namespace GameSparks.StandIn
                     return "currency4";
                 case "currency5": case "5": case "leagueTickets": case "CURRENCY_LEAGUE_TICKETS":
                     return "currency5";
-                case "trainerCrewTokens": case "trainerTokens": case "CURRENCY_TRAINER_TOKENS": case "trainer_token":
+                case "trainerCrewTokens": case "trainerTokens": case "CURRENCY_TRAINER_TOKENS": case "trainer_token": case "trainer_tokens":
                     return "trainerCrewTokens";
                 case "lootCrewTokens": case "lootTokens": case "CURRENCY_LOOT_TOKENS": case "loot_token":
                     return "lootCrewTokens";

@@ -185,12 +185,10 @@ namespace GameSparks.StandIn
                 {
                     GrantDailyBonus(days[Player.BonusDaysNumber - 1]);
                 }
-                foreach (GSData streak in Items(Content.DailyBonuses, "streak"))
+                List<GSData> streak = Items(Content.DailyBonuses, "streak");
+                if (streak.Count > 0)
                 {
-                    if (Int(streak, "day") == Player.BonusStreakNumber)
-                    {
-                        GrantDailyBonus(streak);
-                    }
+                    GrantDailyBonus(streak[TodayBonusIndex(streak, Player.BonusStreakNumber)]);
                 }
                 answer.Set("DailyBonuses", DailyBonusesData(false));
                 Player.BonusClaimedToday = true;
@@ -202,7 +200,7 @@ namespace GameSparks.StandIn
         private void GrantDailyBonus(GSData bonus)
         {
             string type = Str(bonus, "type");
-            if (type == "crate" || bonus.ContainsKey("crate"))
+            if (type == "loot" || bonus.ContainsKey("crate"))
             {
                 GiveCrate(CrateRarity(Str(bonus, "crate", "LOOT_CRATE_COMMON")));
                 return;
@@ -212,32 +210,40 @@ namespace GameSparks.StandIn
 
         private GSData DailyBonusesData(bool? claimedToday = null)
         {
+            bool claimed = claimedToday ?? Player.BonusClaimedToday;
             return Obj(
-                "streak", BonusList("streak", Player.BonusStreakNumber),
-                "days", BonusList("days", Player.BonusDaysNumber),
+                "streak", BonusList("streak", Player.BonusStreakNumber, claimed),
+                "days", BonusList("days", Player.BonusDaysNumber, claimed),
                 "streakNumber", Player.BonusStreakNumber,
                 "daysNumber", Player.BonusDaysNumber,
-                "claimedToday", claimedToday ?? Player.BonusClaimedToday);
+                "claimedToday", claimed);
         }
 
-        /// <summary>The bonus list with claimed (up to the current day) and exactly one today entry.</summary>
-        private List<object> BonusList(string section, int current)
+        /// <summary>Today's entry: the last whose day the count has reached (past the last day, the last one goes on).</summary>
+        private static int TodayBonusIndex(List<GSData> entries, int current)
         {
-            var list = new List<object>();
-            List<GSData> entries = Items(Content.DailyBonuses, section);
-            int todayIndex = -1;
+            int todayIndex = 0;
             for (int i = 0; i < entries.Count; i++)
             {
-                if (Int(entries[i], "day") <= Math.Max(1, current))
+                if (Int(entries[i], "day") <= current)
                 {
                     todayIndex = i;
                 }
             }
+            return todayIndex;
+        }
+
+        /// <summary>The bonus list: the entries before today's claimed, exactly one today entry (claimed once today's claim is).</summary>
+        private List<object> BonusList(string section, int current, bool claimedToday)
+        {
+            var list = new List<object>();
+            List<GSData> entries = Items(Content.DailyBonuses, section);
+            int todayIndex = TodayBonusIndex(entries, current);
             for (int i = 0; i < entries.Count; i++)
             {
                 GSData entry = Copy(entries[i]);
-                entry.Set("claimed", Int(entry, "day") <= current);
-                entry.Set("today", i == Math.Max(0, todayIndex));
+                entry.Set("claimed", i < todayIndex || (i == todayIndex && claimedToday));
+                entry.Set("today", i == todayIndex);
                 list.Add(entry);
             }
             return list;
@@ -490,10 +496,12 @@ namespace GameSparks.StandIn
 
         // ------------------------------------------------------------------ trails and timers
 
-        /// <summary>Adds a highlight trail (something new for the player to look at).</summary>
-        internal void AddTrail(string type, GSData data)
+        /// <summary>Adds a highlight trail (something new for the player to look at) and returns it.</summary>
+        internal GSData AddTrail(string type, GSData data)
         {
-            Player.Trails.Add(Obj("_id", Oid(NewId()), "type", type, "data", data ?? new GSData()));
+            GSData trail = Obj("_id", Oid(NewId()), "type", type, "data", data ?? new GSData());
+            Player.Trails.Add(trail);
+            return trail;
         }
 
         private void TrailsRemove(GSData request, Answer answer)

@@ -181,7 +181,7 @@ namespace GameSparks.StandIn
                     break;
             }
 
-            // Coins: picked up, plus the position bonus, times the tier and energizer multipliers.
+            // Coins: picked up, plus the position bonus (a race's, not an endless run's), times the tier and energizer multipliers.
             GSData raceRules = Content.Race;
             float scModifier = mode == "career" ? TierMultiplier(Str(session, "arena"), Math.Max(0, TierIndex(Str(session, "tier")))) : 1f;
             if (Player.EnergizerEnd > Now)
@@ -189,7 +189,7 @@ namespace GameSparks.StandIn
                 scModifier *= Int(Content.Energizer, "bonus", 2);
             }
             List<int> positionCoins = raceRules.GetIntList("positionCoins") ?? new List<int>();
-            int positionBonus = finishPos >= 1 && finishPos <= positionCoins.Count ? positionCoins[finishPos - 1] : 0;
+            int positionBonus = mode != "endless" && finishPos >= 1 && finishPos <= positionCoins.Count ? positionCoins[finishPos - 1] : 0;
             long coinReceived = (long)Math.Round((coins * Math.Max(1, Int(raceRules, "coinValue", 1)) + positionBonus) * scModifier);
             long xp = request.ContainsKey("TOTAL_XP") ? Long(request, "TOTAL_XP") : (long)Math.Floor(score * (raceRules.GetFloat("xpPerScore") ?? 0.01f));
             xp = Math.Max(1, xp);
