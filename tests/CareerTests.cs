@@ -40,6 +40,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_drag_on_the_arena_ring_turns_it_to_the_next_arena() => Isolated.Run(typeof(CareerTests), nameof(ArenaRing));
+
+        /// <summary>
+        /// The arena ring shows the first arena's planet in front; a drag to the left turns the ring on to the second
+        /// arena (still locked) and brings its planet to the front.
+        /// </summary>
+        internal static void ArenaRing()
+        {
+            Start.ReturningPlayer();
+            UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.PlayMenu, 120);
+            Start.Frames(60);
+            UIManager.instance.playMenu.OnShowCareerScreen();
+            ArenaPanel arenas = CareerRace.Screen.arenaPanel;
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.CareerScreen && arenas.showing, 300);
+            // The trainer's first career dialogue is read.
+            UIManager.instance.dialogueManager.OnClick();
+            Start.Frames(60);
+            Assert.Equal("ID_A1_NAME", arenas.arenaName.key);
+            Assert.True(arenas.GetPlanetDisplay(0).gameObject.activeSelf);
+
+            InRace.Drag(new Vector2(800, 900), new Vector2(600, 900), 10);
+            Start.Frames(30);
+            Assert.Equal("ID_A2_NAME", arenas.arenaName.key);
+            Assert.True(arenas.playButton.disabled);
+            Assert.Equal(1f, arenas.GetPlanetDisplay(1).cnvsGroup.alpha);
+            Assert.True(arenas.GetPlanetDisplay(0).cnvsGroup.alpha < 1f);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
         public void Play_button_starts_a_career_race_on_the_selected_level() => Isolated.Run(typeof(CareerTests), nameof(PlayStartsRace));
 
         internal static void PlayStartsRace()
@@ -248,6 +279,11 @@ namespace Game.Tests
             UIManager.instance.resultScreen.OnBackToMenu();
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.CareerScreen && CareerRace.Screen.levelSelectPanel.showing, 300);
             CareerRace.Screen.levelSelectPanel.SelectionChanged(2);
+            // The cool-down counts down on the client, a second a second.
+            TimerModel coolDown = TimerService.GetTimer(Boss.timerId);
+            int left = coolDown.secondsRemaining;
+            Start.Frames(300);
+            Assert.Equal(left - 5, coolDown.secondsRemaining);
 
             long gems = CareerRace.Server.Balance("currency1");
             CareerRace.Screen.levelSelectPanel.OnPayToSkip();

@@ -320,7 +320,7 @@ namespace Game.Tests
 
         /// <summary>J16: the HUD's shield button spends a shield (debited on the server), which keeps a laser from stunning
         /// for its 5 s; a super magnet pickup makes pickups out of the usual reach come in; a coin multiplier pickup makes a pickup
-        /// pay two coins.</summary>
+        /// pay two coins, and its score number shows them.</summary>
         internal static void PowerUpRules()
         {
             InRace.ToEndlessStore();
@@ -357,6 +357,9 @@ namespace Game.Tests
             Assert.True(powerups.CoinMultiplierEnabled);
             StandardPickup coin = InRace.Place<StandardPickup>(player.Position);
             player.OnHitPickup(coin, InRace.Hit(coin, coin.transform.position, Vector3.down));
+            Start.Frames(1);
+            // Its score number shows over the HUD.
+            Assert.Contains(Ui.All<ScoreNumber>(n => n.gameObject.activeInHierarchy), n => n.label.text == "+2");
             Start.Until(() => !coin.Enabled, 60);
             // Each pickup pays a coin: the magnet and the one it pulled in one each, the multiplier and the coin two each.
             Assert.Equal(coins + 2 + 2 * 2, tracked.CoinPickups);

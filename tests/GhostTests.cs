@@ -20,6 +20,9 @@ namespace Game.Tests
         public void Uploaded_ghost_is_replayed_in_a_later_race() => Isolated.Run(typeof(GhostTests), nameof(ReplayInLaterRace));
 
         [Fact]
+        public void Ghost_race_from_the_career_map_shows_its_opponent_while_loading_and_replays_its_path() => Isolated.Run(typeof(GhostTests), nameof(OpponentWhileLoading));
+
+        [Fact]
         public void Damaged_ghost_download_is_dropped() => Isolated.Run(typeof(GhostTests), nameof(DamagedDownload));
 
         [Fact]
@@ -79,6 +82,44 @@ namespace Game.Tests
             // ... and crosses the finish line when the recorded run did.
             Start.Until(() => MIMCharacterBase.CharacterState.Finished.Equals(ghost.CurrentState), 300);
             Assert.Equal(finishTime, ghost.GhostModel.finishTime);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// A run with a kick and a teleport, raced again from the career map: the loading screen fills a ghost slot
+        /// with the matched opponent (the other slots stay empty), and in the race the ghost follows the recorded path.
+        /// </summary>
+        internal static void OpponentWhileLoading()
+        {
+            Start.ReturningPlayer();
+            CareerRace.OpenLevels();
+            // The trainer's first career dialogue is read.
+            UIManager.instance.dialogueManager.OnClick();
+            CareerRace.Play();
+            InRace.Drag(new Vector2(500, 800), new Vector2(400, 600), 20);
+            Start.Frames(20);
+            InRace.Tap(new Vector2(500, 800));
+            Start.Frames(60);
+            CareerRace.Finish();
+            Start.Until(() => StandInServer.Instance.Player.Ghosts.Count == 1);
+            CareerRace.ShowScores().OnBackToMenu();
+            Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.CareerScreen && CareerRace.Screen.levelSelectPanel.showing, 300);
+            Start.Frames(60);
+            CareerRace.Screen.levelSelectPanel.SelectionChanged(0);
+
+            LoadingLevelGhost[] slots = UIManager.instance.levelLoadingScreen.ghostHolder.ghosts;
+            CareerRace.Screen.PlayButtonClicked();
+            Start.Until(() => slots[0].gameObject.activeSelf, 1500);
+            Assert.Equal(StandInServer.Instance.Content.Bots[0].GetString("name"), slots[0].ghostName.text);
+            Assert.False(slots[1].gameObject.activeSelf);
+            Start.Until(() => GameManager.GameState == GameManager.State.Playing, 1500);
+
+            MIMGhost ghost = Assert.Single(GhostManager.ghosts.Values);
+            Vector2 start = ghost.transform.position;
+            Start.Until(() => ghost.Recording.Data[SimulationManager.SimulationFrame].PlayerPosition != start, 300);
+            Start.Frames(20);
+            Vector2 recorded = ghost.Recording.Data[SimulationManager.SimulationFrame].PlayerPosition;
+            Assert.True(Vector3.Distance(recorded, (Vector2)ghost.transform.position) < 0.5f);
             Assert.Empty(Start.Exceptions());
         }
 

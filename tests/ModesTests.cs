@@ -1,3 +1,4 @@
+using System.Linq;
 using Backend;
 using Backend.Model;
 using GameSparks.Core;
@@ -19,7 +20,7 @@ namespace Game.Tests
         public void Endless_missions_carry_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
 
         [Fact]
-        public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
+        public void Events_tile_counts_the_live_events_and_the_events_screen_lists_live_and_upcoming_ones_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
         [Fact]
         public void Event_countdown_fails_the_race_at_zero_and_back_from_the_results_the_event_shows_the_stage_reached() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
@@ -34,10 +35,13 @@ namespace Game.Tests
         public void Endless_paid_continue_is_disabled_without_the_gems() => Isolated.Run(typeof(ModesTests), nameof(EndlessContinueWithoutGems));
 
         [Fact]
-        public void Chunk_library_sorts_chunks_by_variation_and_chains_exits_and_a_new_player_starts_at_the_tutorial() => Isolated.Run(typeof(ModesTests), nameof(ChunkSelection));
+        public void Chunk_library_sorts_chunks_by_variation_and_chains_exits_and_a_new_player_starts_at_the_tutorial_whose_end_completes_it() => Isolated.Run(typeof(ModesTests), nameof(ChunkSelection));
 
         [Fact]
         public void Daily_letters_picked_up_in_a_run_complete_the_word_and_pay_its_crate_once() => Isolated.Run(typeof(ModesTests), nameof(DailyLetters));
+
+        [Fact]
+        public void A_daily_letter_appears_among_the_letter_pickups_of_an_endless_run_and_is_collected() => Isolated.Run(typeof(ModesTests), nameof(LetterInRun));
 
         [Fact]
         public void League_hub_shows_the_season_the_division_board_the_rank_and_the_season_timer() => Isolated.Run(typeof(ModesTests), nameof(LeagueHub));
@@ -152,7 +156,7 @@ namespace Game.Tests
         /// <summary>
         /// Chunk selection: checkpoint (CH), bonus (RE, FL) and landing (LA) chunks are kept apart from the
         /// regular ones, a transition chains exits to the asked one, an unknown entrance throws; a player who has
-        /// not done the endless tutorial starts the run at the tutorial chunk.
+        /// not done the endless tutorial starts the run at the tutorial chunk, whose end marks the tutorial done.
         /// </summary>
         internal static void ChunkSelection()
         {
@@ -179,6 +183,13 @@ namespace Game.Tests
             StartEndless();
             Assert.True(SceneManager.GetSceneByName("TUTORIAL_A_01").isLoaded);
             Assert.False(SceneManager.GetSceneByName("START_A_01").isLoaded);
+
+            // The run reaches the trigger at the tutorial chunk's end: the tutorial is done, on the server too.
+            var end = SceneManager.GetSceneByName("TUTORIAL_A_01").GetRootGameObjects()[0].GetComponentInChildren<CollisionScriptingTrigger>();
+            Assert.False(UserService.User.tutorialModel.endlessTutorial);
+            GameManager.Player.OnHitScriptingTrigger(end, InRace.Hit(end, end.transform.position, UnityEngine.Vector3.down));
+            Assert.True(UserService.User.tutorialModel.endlessTutorial);
+            Start.Until(() => StandInServer.Instance.Player.Flag("endlessTutorial"), 30);
             Assert.Empty(Start.Exceptions());
         }
 
@@ -208,6 +219,30 @@ namespace Game.Tests
             Assert.Equal(5, letters.currentLetter);
             Assert.Equal(crates + 1, server.Crates.Count);
             Assert.Equal(6, TrackingManager.CurrentTrackingData.LetterPickups);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// A player past the letters' unlock level (3): the endless settings put the day's letter in about one in five
+        /// letter pickups, so one of the first six shows it; the player collects it and the server stores it.
+        /// </summary>
+        internal static void LetterInRun()
+        {
+            PlayerState server = StandInServer.Instance.Player;
+            Start.ToLockerRoom(p =>
+            {
+                p.Level = 3;
+                p.Xp = p.LevelLimit(3);
+                p.Flags["endlessTutorial"] = true;
+            });
+            StartEndless();
+            MIMPlayer player = GameManager.Player;
+            LetterPickup[] pickups = Enumerable.Range(0, 6).Select(i => InRace.Place<LetterPickup>(player.Position + UnityEngine.Vector3.up)).ToArray();
+            LetterPickup letter = Assert.Single(pickups, p => p.Enabled);
+            Assert.True(letter.letterPickup.activeSelf);
+            player.OnHitPickup(letter, InRace.Hit(letter, letter.transform.position, UnityEngine.Vector3.down));
+            Start.Until(() => server.LetterCount == 1, 60);
+            Assert.False(letter.letterPickup.activeSelf);
             Assert.Empty(Start.Exceptions());
         }
 
@@ -275,13 +310,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J21: the play menu opens the events screen, which lists the live event (coin fee, level requirement met,
-        /// two reward stages) and an upcoming one (gem fee, level 5 required) that stays locked; playing the live
-        /// event pays its fee and starts its race.
+        /// J21: the play menu's events tile counts the live events; the play menu opens the events screen, which lists
+        /// the live event (coin fee, level requirement met, two reward stages) and an upcoming one (gem fee, level 5
+        /// required) that stays locked; playing the live event pays its fee and starts its race.
         /// </summary>
         internal static void EventsBrowse()
         {
-            Start.ToLockerRoom();
+            Start.ReturningPlayer();
+            // The play menu's events tile asks for the events' info and shows the live event count.
+            Assert.Equal(-1, EventsService.MetaData.activeEventCount);
+            UIManager.instance.lockerRoomScreen.OnShowPlayMenu();
+            EventsPod tile = UIManager.instance.playMenu.eventsButton.GetComponent<EventsPod>();
+            Start.Until(() => EventsService.MetaData.activeEventCount == 1 && tile.eventCountLabel.gameObject.activeSelf, 120);
             EventsScreen screen = OpenEvents();
             var events = EventsService.MetaData.events;
             Assert.Equal(2, events.Count);

@@ -1,8 +1,10 @@
 using System.Linq;
+using System.Reflection;
 using Backend.Model;
 using Backend.Model.Inventory;
 using GameSparks.StandIn;
 using Game.Tests.Support;
+using UnityEngine;
 using Xunit;
 using static Backend.Services;
 
@@ -24,7 +26,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Customization_previews_buys_and_equips_a_suit() => Isolated.Run(typeof(StoreTests), nameof(CustomizeBuyEquip));
+        public void Customization_previews_a_suit_with_its_stats_buys_and_equips_it() => Isolated.Run(typeof(StoreTests), nameof(CustomizeBuyEquip));
 
         internal static void CustomizeBuyEquip()
         {
@@ -33,6 +35,10 @@ namespace Game.Tests
 
             OpenCustomizationItem("SM002", "SM002_V001");
             Assert.Equal("SM001_V001", UserService.User.customization.suitId);
+            // Its stats bar shows its charge speed (2 of 10).
+            CustomizationStatsHolder stats = UIManager.instance.customizationScreen.customizationHolder.infoPanel.statsHolder;
+            Assert.True(stats.gameObject.activeInHierarchy);
+            Assert.Equal(2, stats.parts.Count(p => p.activeOverlay.activeSelf));
             UIManager.instance.customizationScreen.bottomBar.OnBuyItem();
             Start.Until(() => player.Equipped.GetString("suit") == "SM002_V001");
             Start.Frames(5);
@@ -217,8 +223,8 @@ namespace Game.Tests
         // ------------------------------------------------------------------ J31 loot crates
 
         /// <summary>
-        /// The crate screen shows the owned crate; the charge gesture (the crate button's and the charge clip's
-        /// calls) pops it: the server grants its rolled items, and each orb reveals one in the reward panel.
+        /// The crate screen shows the owned crate; the charge gesture (the crate button dragged down, held through the
+        /// charge clip) pops it: the server grants its rolled items, and each orb reveals one in the reward panel.
         /// </summary>
         [Fact]
         public void Loot_crate_opened_reveals_its_items_into_the_inventory() => Isolated.Run(typeof(StoreTests), nameof(OpenCrate));
@@ -237,10 +243,24 @@ namespace Game.Tests
             int gemsInCrate = shown.items.Where(i => i.type == LootCrateItemModel.ItemType.HardCurrency).Sum(i => i.amount);
             string item = shown.items.Single(i => !string.IsNullOrEmpty(i.shortCode)).shortCode;
 
-            crate.StartCharging();
-            crate.PlayChargeAnimation();
-            crate.EndCharging();
+            // The crate screen's first dialogue is read; the player presses the crate's button (the press the engine
+            // sends to its collider) and drags it down to its end; the charge clip ends; letting go pops the crate.
+            UIManager.instance.dialogueManager.OnClick();
+            Start.Frames(60);
+            LootCrateButton button = crate.button;
+            Vector3 rest = button.transform.localPosition;
+            Vector3 at = Camera.main.WorldToScreenPoint(button.transform.position);
+            Input.SimulateTouch(0, TouchPhase.Began, at);
+            typeof(LootCrateButton).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+            Start.Frames(1);
+            Input.SimulateTouch(0, TouchPhase.Moved, at + 400f * Vector3.down);
+            Start.Frames(10);
+            Assert.Equal(button.buttonTarget.localPosition, button.transform.localPosition);
+            Assert.True(button.transform.localPosition.y < rest.y);
             crate.ChargeAnimationComplete();
+            Start.Frames(2);
+            Assert.Single(player.Crates);
+            Input.SimulateTouch(0, TouchPhase.Ended, at + 400f * Vector3.down);
             Start.Until(() => player.Crates.Count == 0);
             Start.Frames(5);
             Assert.Equal(gems + gemsInCrate, player.Balance("currency1"));

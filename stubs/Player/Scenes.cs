@@ -21,6 +21,12 @@ namespace Player
             "TUTORIAL_A_01", "START_A_01", "A_A_01", "A_A_02", "A_A_CH01", "A_A_RE01", "A_A_LA01"
         };
 
+        /// <summary>The crew members the crew screen has a style for.</summary>
+        private static readonly CrewMemberType[] CrewMembers =
+        {
+            CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre
+        };
+
         /// <summary>The chunk library asset the Endless scene's level builder refers to.</summary>
         private static Lorviro.Procedural.ChunkLibrary Chunks()
         {
@@ -32,6 +38,37 @@ namespace Player
                 library.serializedList.Add(new Lorviro.Procedural.ChunkLibrary.Chunk(parts[0], parts[1], parts[2]));
             }
             return library;
+        }
+
+        /// <summary>
+        /// The endless settings asset (difficulty, chaser, chunk frequencies) at its defaults, with a daily letter
+        /// in about one in five letter pickups.
+        /// </summary>
+        private static EndlessModeSettings EndlessSettings()
+        {
+            var settings = ScriptableObject.CreateInstance<EndlessModeSettings>();
+            settings.letterPickupFrequency = 5;
+            return settings;
+        }
+
+        /// <summary>
+        /// A chunk scene; the tutorial's ends its level: a trigger across the chunk's top that marks the endless
+        /// tutorial played.
+        /// </summary>
+        private static void Chunk(string name)
+        {
+            var chunk = new GameObject(name, typeof(Lorviro.Procedural.ChunkData)).GetComponent<Lorviro.Procedural.ChunkData>();
+            if (name == "TUTORIAL_A_01")
+            {
+                var end = new GameObject("TutorialEnd", typeof(BoxCollider), typeof(CollisionScriptingTrigger), typeof(BackendFlagScriptingEvent));
+                end.transform.SetParent(chunk.transform, false);
+                end.transform.localPosition = new Vector3(chunk.GetBounds().center.x, chunk.height, 0f);
+                end.GetComponent<BoxCollider>().size = new Vector3(Lorviro.Procedural.ChunkData.CHUNK_WIDTH, 1f, 2f);
+                var flag = end.GetComponent<BackendFlagScriptingEvent>();
+                flag.key = "endlessTutorial";
+                flag.value = true;
+                end.GetComponent<CollisionScriptingTrigger>().scriptingEvents = new ScriptingEvent[] { flag };
+            }
         }
 
         /// <summary>Registers the scenes in build order: the bootstrap scene is index 0, "Main" index 1.</summary>
@@ -60,6 +97,8 @@ namespace Player
             Engine.AddScene(LevelManager.MAIN_SCENE, () =>
             {
                 new GameObject("GameManager", typeof(GameManager));
+                // It ticks the client's timers (cool-downs, refills, offers) once a second.
+                new GameObject("TimerHandler", typeof(TimerHandler));
                 new GameObject("Main Camera", typeof(Camera), typeof(Lorviro.IBCamera), typeof(InterpolatedTransform), typeof(InterpolatedTransformUpdater)).tag = "MainCamera";
                 RaceObjects.Player();
                 new GameObject("SimulationManager", typeof(SimulationManager));
@@ -79,14 +118,17 @@ namespace Player
                 {
                     root.AddComponent<MIMGhost>();
                     root.AddComponent<InterpolatedTransform>();
+                    root.AddComponent<InterpolatedTransformUpdater>();
                     new GameObject("Projectile", typeof(MIMGhostProjectile)).transform.SetParent(root.transform, false);
                 });
-                // It also holds the effects the endless super kick and checkpoints ask for by name.
+                // It also holds the effects the endless super kick and checkpoints ask for by name, and the score
+                // numbers the pickups show.
                 new GameObject("ObjectPool", typeof(ObjectPool)).GetComponent<ObjectPool>().pool = new[]
                 {
                     new ObjectPool.ObjectPoolEntry { prefab = ghost, amount = Defines.maxNumberOfGhosts },
                     Pooled<EffectBase>("ZKick"),
-                    Pooled<EffectBase>("CheckpointEffect")
+                    Pooled<EffectBase>("CheckpointEffect"),
+                    ScorePop()
                 };
                 new GameObject("ThreadWorker", typeof(ThreadWorker));
                 RaceObjects.AudioManager();
@@ -100,7 +142,8 @@ namespace Player
             {
                 new GameObject("EventSystem", typeof(EventSystem));
                 var ui = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(UIManager)).GetComponent<UIManager>();
-                ui.icons = Icons(IconData.UiIconCollections.Icons);
+                // The icon collection holds the crew's faces (the crew styles name them).
+                ui.icons = Icons(IconData.UiIconCollections.Icons, Array.ConvertAll(CrewMembers, m => "CrewFace_" + m));
                 // The flag collection holds a flag for each country of the content (the edit user popup offers them).
                 ui.flags = Icons(IconData.UiIconCollections.Flags, "DE", "FR", "GB", "SE", "US");
                 ui.levels = Icons(IconData.UiIconCollections.LevelImages);
@@ -133,6 +176,12 @@ namespace Player
                 ui.tournamentScreen.bonusPopup.adapterParams.rowPrefab = (RectTransform)bonusRow.transform;
                 ui.shopPanel = ShopPanel(ui.transform);
                 ui.settingsScreen = SettingsScreen(ui.transform);
+                ui.lootCrateScreen = LootCrateScreen(ui.transform);
+                ui.playMenu = PlayMenu(ui.transform);
+                // The shared background, saved hidden, sits under the canvas while no screen holds it.
+                ui.background = UiChild<UIBackground>("background", ui.transform);
+                ui.background.gameObject.SetActive(false);
+                ui.background.defaultParent = ui.transform;
                 // The other screens: each an object of its own under the canvas, saved hidden (UIManager shows them).
                 foreach (FieldInfo field in typeof(UIManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
@@ -154,7 +203,7 @@ namespace Player
                 lockerRoom.lockerRoomCamera = new GameObject("lockerRoomCamera", typeof(Camera), typeof(LockerRoomCamera)).GetComponent<LockerRoomCamera>();
                 lockerRoom.lockerRoomCamera.transform.SetParent(cameraRig.transform, false);
                 // The career map's planets, shown over the locker room while the career screen is up.
-                new GameObject("ArenaSelectRoom", typeof(ArenaSelectRoom));
+                PlanetRing(new GameObject("ArenaSelectRoom", typeof(ArenaSelectRoom)).GetComponent<ArenaSelectRoom>());
                 // It is the main camera while the race camera is off (the loot crate takes Camera.main).
                 lockerRoom.lockerRoomCamera.tag = "MainCamera";
                 lockerRoom.lootCratePrefab = LootCratePrefab();
@@ -193,9 +242,9 @@ namespace Player
 
             Engine.AddScene(LevelManager.PROCEDURAL, () =>
             {
-                // The endless level: its settings asset (difficulty, chaser, chunk frequencies) at its defaults, the
-                // level builder with its chunk library, the chaser and the countdown.
-                new GameObject("LevelData", typeof(LevelData)).GetComponent<LevelData>().gameModeSettings = ScriptableObject.CreateInstance<EndlessModeSettings>();
+                // The endless level: its settings asset, the level builder with its chunk library, the chaser and the
+                // countdown.
+                new GameObject("LevelData", typeof(LevelData)).GetComponent<LevelData>().gameModeSettings = EndlessSettings();
                 var builder = new GameObject("LevelBuilder", typeof(LevelBuilder)).GetComponent<LevelBuilder>();
                 typeof(LevelBuilder).GetField("library", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(builder, Chunks());
                 new GameObject("LevelChaser", typeof(LevelChaser));
@@ -212,7 +261,7 @@ namespace Player
             // The endless chunks are scenes of their own bundles.
             Func<string, Action> levelScene = Engine.UnknownScene;
             Engine.UnknownScene = name => Array.IndexOf(ChunkNames, name) >= 0
-                ? () => new GameObject(name, typeof(Lorviro.Procedural.ChunkData))
+                ? () => Chunk(name)
                 : levelScene(name);
         }
 
@@ -220,6 +269,25 @@ namespace Player
         private static ObjectPool.ObjectPoolEntry Pooled<T>(string name) where T : Component
         {
             return new ObjectPool.ObjectPoolEntry { prefab = Resources.Load<T>(name).gameObject, amount = 2, ifEmpty = ObjectPool.EmptyBehaviour.ReuseOldest };
+        }
+
+        /// <summary>
+        /// The pool entry of the floating score number: a UI object with its label, faded by its curve (read
+        /// backwards: full at the start, gone at the end); ten at a time, the oldest reused past that.
+        /// </summary>
+        private static ObjectPool.ObjectPoolEntry ScorePop()
+        {
+            GameObject prefab = Engine.MakePrefab("ScorePop", root =>
+            {
+                var rect = root.AddComponent<RectTransform>();
+                ScoreNumber number = root.AddComponent<ScoreNumber>();
+                number.rectTransform = rect;
+                number.canvasGroup = root.AddComponent<CanvasGroup>();
+                number.label = new GameObject("label", typeof(RectTransform), typeof(Text)).GetComponent<Text>();
+                number.label.transform.SetParent(root.transform, false);
+                number.fadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            });
+            return new ObjectPool.ObjectPoolEntry { prefab = prefab, amount = 10, ifEmpty = ObjectPool.EmptyBehaviour.ReuseOldest };
         }
 
         /// <summary>A UI object of a scene holding the component, under the parent.</summary>
@@ -253,6 +321,25 @@ namespace Player
             return shop;
         }
 
+        /// <summary>
+        /// The career map: its camera, the main camera while the map shows, looks at the planet ring from 10 away.
+        /// The ring has a planet for each arena and two coming-soon ones (the arena panel's page marker has two
+        /// pages past the last arena); the planet in front shows full size, its neighbours at half, those two
+        /// places away not at all.
+        /// </summary>
+        private static void PlanetRing(ArenaSelectRoom room)
+        {
+            room.cam = new GameObject("careerCamera", typeof(Camera)).GetComponent<Camera>();
+            room.cam.tag = "MainCamera";
+            room.cam.transform.SetParent(room.transform, false);
+            room.cam.transform.localPosition = new Vector3(0f, 0f, -10f);
+            room.planetRotator = new GameObject("planetRotator", typeof(PlanetRotator)).GetComponent<PlanetRotator>();
+            room.planetRotator.transform.SetParent(room.transform, false);
+            room.planetRotator.careerCamera = room.cam.transform;
+            room.planetRotator.extraPlanets = 2;
+            room.planetRotator.planetScaleCurve = new AnimationCurve(new Keyframe(-2f, 0f), new Keyframe(0f, 1f), new Keyframe(2f, 0f));
+        }
+
         /// <summary>The crew's elevator with the holder that rides it, and a model prefab for each member the server has.</summary>
         private static CrewMemberHolder CrewMemberHolder()
         {
@@ -270,14 +357,23 @@ namespace Player
         /// <summary>
         /// The loot crate: a prefab whose button (with its collider) and orb controller are parts of its own (they
         /// refer to the crate), whose light is its bottom glow, and whose orbs take their places at the orb controller
-        /// (up to six items a crate).
+        /// (up to six items a crate). The button sits on the crate's front, over its target 0.4 below it (the end
+        /// of the drag down); the camera holder stands 3 in front of the crate, facing it.
         /// </summary>
         private static GameObject LootCratePrefab()
         {
             GameObject prefab = Engine.MakePrefab("LootCrate", root =>
             {
-                root.AddComponent<LootCrateController>();
-                new GameObject("button", typeof(BoxCollider), typeof(LootCrateButton)).transform.SetParent(root.transform, false);
+                var controller = root.AddComponent<LootCrateController>();
+                var button = new GameObject("button", typeof(BoxCollider), typeof(LootCrateButton)).GetComponent<LootCrateButton>();
+                button.transform.SetParent(root.transform, false);
+                button.transform.localPosition = new Vector3(0f, 1.2f, -0.6f);
+                button.buttonTarget = new GameObject("buttonTarget").transform;
+                button.buttonTarget.SetParent(root.transform, false);
+                button.buttonTarget.localPosition = new Vector3(0f, 0.8f, -0.6f);
+                controller.cameraHolder = new GameObject("cameraHolder").transform;
+                controller.cameraHolder.SetParent(root.transform, false);
+                controller.cameraHolder.localPosition = new Vector3(0f, 1f, -3f);
                 new GameObject("orbController", typeof(OrbController)).transform.SetParent(root.transform, false);
             });
             var crate = prefab.GetComponent<LootCrateController>();
@@ -342,10 +438,50 @@ namespace Player
             return screen;
         }
 
+        /// <summary>The loot crate screen, saved hidden: its item card shows an item's stats.</summary>
+        private static LootCrateScreen LootCrateScreen(Transform canvas)
+        {
+            var screen = UiChild<LootCrateScreen>("lootCrateScreen", canvas);
+            screen.gameObject.SetActive(false);
+            screen.engramPanel = UiChild<EngramPanel>("engramPanel", screen.transform);
+            screen.engramPanel.customizationStatsHolder = StatsHolder(screen.engramPanel.transform);
+            return screen;
+        }
+
+        /// <summary>
+        /// An item's stats bar: a part for each of the ten levels a stat has (UpgradeModel), each with its active
+        /// and new overlays.
+        /// </summary>
+        private static CustomizationStatsHolder StatsHolder(Transform parent)
+        {
+            var holder = UiChild<CustomizationStatsHolder>("statsHolder", parent);
+            holder.parts = new CustomizationStatsPart[10];
+            for (int i = 0; i < holder.parts.Length; i++)
+            {
+                holder.parts[i] = UiChild<CustomizationStatsPart>("part" + (i + 1), holder.transform);
+                holder.parts[i].activeOverlay = UiChild<RectTransform>("activeOverlay", holder.parts[i].transform).gameObject;
+                holder.parts[i].newOverlay = UiChild<RectTransform>("newOverlay", holder.parts[i].transform).gameObject;
+            }
+            return holder;
+        }
+
+        /// <summary>The play menu, saved hidden: its events and league buttons are the tiles that show the events and the league rank.</summary>
+        private static PlayMenu PlayMenu(Transform canvas)
+        {
+            var menu = UiChild<PlayMenu>("playMenu", canvas);
+            menu.gameObject.SetActive(false);
+            menu.eventsButton = UiChild<UIButtonBase>("eventsButton", menu.transform);
+            menu.eventsButton.gameObject.AddComponent<EventsPod>();
+            menu.leagueButton = UiChild<UIButtonBase>("leagueButton", menu.transform);
+            menu.leagueButton.gameObject.AddComponent<LeaguePod>();
+            return menu;
+        }
+
         /// <summary>
         /// What the UI scene holds in the parts the engine has wired: the popups that show no button row have no
         /// button layout (PopupBase then skips the button handling), the profile's daily bonus track only shows, and
-        /// the level loading screen's store rows each sell a kind of power-up. Then the locker room's menu buttons,
+        /// the level loading screen's store rows each sell a kind of power-up; its ghost slots, with labels of their
+        /// own, are added after the wiring (so no other label is wired to them). Then the locker room's menu buttons,
         /// which no other script refers to (added after the wiring, so no blank reference is wired to them), by the
         /// ids the menu tutorials flash, show and block.
         /// </summary>
@@ -362,6 +498,23 @@ namespace Player
             store.shieldItem.powerUpType = Backend.Model.PowerUpModel.Powerups.Shield;
             store.superKickItem.powerUpType = Backend.Model.PowerUpModel.Powerups.SuperKick;
             store.doubleScoreItem.powerUpType = Backend.Model.PowerUpModel.Powerups.ScoreMultiplier;
+            // Its ghost holder: a slot for each ghost a race can have, saved empty (hidden), each with its empty and
+            // filled looks and its own name, level, suit image and flag.
+            LSGhostsHolder ghosts = ui.levelLoadingScreen.ghostHolder;
+            ghosts.ghosts = new LoadingLevelGhost[Defines.maxNumberOfGhosts];
+            for (int i = 0; i < ghosts.ghosts.Length; i++)
+            {
+                LoadingLevelGhost slot = UiChild<LoadingLevelGhost>("ghost" + (i + 1), ghosts.transform);
+                slot.gameObject.SetActive(false);
+                slot.empty = UiChild<RectTransform>("empty", slot.transform).gameObject;
+                slot.player = UiChild<RectTransform>("player", slot.transform).gameObject;
+                slot.player.SetActive(false);
+                slot.ghostName = UiChild<LocalizedText>("ghostName", slot.player.transform);
+                slot.ghostLevel = UiChild<LocalizedText>("ghostLevel", slot.player.transform);
+                slot.ghostImage = UiChild<Image>("ghostImage", slot.player.transform);
+                slot.ghostFlag = UiChild<Image>("ghostFlag", slot.player.transform);
+                ghosts.ghosts[i] = slot;
+            }
 
             var lockerRoomButtons = UiChild<RectTransform>("lockerRoomButtons", ui.transform);
             foreach (string id in new[] { "PlayEndlessButton", "crewButton", "shopButton", "lootCrateButton", "customizeButton" })
@@ -391,12 +544,16 @@ namespace Player
         }
 
         /// <summary>
-        /// The career screen with its level panel; the level info box holds one background per league
-        /// tier (Regular, Pro, Elite, Master) and its speed bar colours speed levels 0 to 20.
+        /// The career screen with its arena panel, whose planet ring takes drags anywhere on the (1080 x 1920)
+        /// screen, and its level panel; the level info box holds one background per league tier (Regular, Pro,
+        /// Elite, Master) and its speed bar colours speed levels 0 to 20.
         /// </summary>
         private static CareerScreen CareerScreen(Transform canvas)
         {
             var screen = UiChild<CareerScreen>("careerScreen", canvas);
+            screen.arenaPanel = UiChild<ArenaPanel>("arenaPanel", screen.transform);
+            screen.arenaPanel.touchArea = UiChild<RectTransform>("touchArea", screen.arenaPanel.transform);
+            screen.arenaPanel.touchArea.sizeDelta = new Vector2(1080f, 1920f);
             screen.levelSelectPanel = UiChild<LevelSelectPanel>("levelSelectPanel", screen.transform);
             LevelInfoBox infoBox = UiChild<LevelInfoBox>("infoBox", screen.levelSelectPanel.transform);
             infoBox.leagueBackgrounds = new[] { BlankSprite(), BlankSprite(), BlankSprite(), BlankSprite() };
@@ -425,21 +582,23 @@ namespace Player
         }
 
         /// <summary>
-        /// The crew screen, saved hidden: its style assets, one a crew member (dialogues and crew panels look
-        /// them up by id), and its bottom bar's buttons for the members the server has.
+        /// The crew screen, saved hidden: its style assets, one a crew member with the name and face its dialogues
+        /// show (dialogues and crew panels look them up by id), and its bottom bar's buttons for the members the
+        /// server has.
         /// </summary>
         private static CrewScreen CrewScreen(Transform canvas)
         {
             var screen = UiChild<CrewScreen>("crewScreen", canvas);
             screen.gameObject.SetActive(false);
-            var members = new[] { CrewMemberType.Trainer, CrewMemberType.Loot, CrewMemberType.Vanity, CrewMemberType.Energy, CrewMemberType.Boost, CrewMemberType.Andre };
-            screen.crewStyleData = new CrewStyleData[members.Length];
-            for (int i = 0; i < members.Length; i++)
+            screen.crewStyleData = new CrewStyleData[CrewMembers.Length];
+            for (int i = 0; i < CrewMembers.Length; i++)
             {
                 CrewStyleData style = ScriptableObject.CreateInstance<CrewStyleData>();
-                style.member = members[i];
-                style.memberID = Backend.Service.CrewService.GetMemberIDFromMember(members[i]);
+                style.member = CrewMembers[i];
+                style.memberID = Backend.Service.CrewService.GetMemberIDFromMember(CrewMembers[i]);
                 style.name = style.memberID;
+                style.memberNameSid = "ID_CREW_" + style.memberID.ToUpperInvariant() + "_NAME";
+                style.faceImageID = "CrewFace_" + CrewMembers[i];
                 screen.crewStyleData[i] = style;
             }
             screen.bottomBar = UiChild<CrewBottomBar>("bottomBar", screen.transform);
@@ -454,13 +613,17 @@ namespace Player
         }
 
         /// <summary>
-        /// The customization screen, saved hidden: its bottom bar holds a tab for each item type, told apart by the
-        /// name of its icon, each with its own highlight and button; it opens on the first (suits).
+        /// The customization screen, saved hidden: its item panel shows the item's stats; its bottom bar holds a tab
+        /// for each item type, told apart by the name of its icon, each with its own highlight and button; it opens
+        /// on the first (suits).
         /// </summary>
         private static CustomizationScreen CustomizationScreen(Transform canvas)
         {
             var screen = UiChild<CustomizationScreen>("customizationScreen", canvas);
             screen.gameObject.SetActive(false);
+            screen.customizationHolder = UiChild<CustomizationHolder>("customizationHolder", screen.transform);
+            screen.customizationHolder.infoPanel = UiChild<ItemDescriptionPanel>("infoPanel", screen.customizationHolder.transform);
+            screen.customizationHolder.infoPanel.statsHolder = StatsHolder(screen.customizationHolder.infoPanel.transform);
             screen.bottomBar = UiChild<CustomizationBottomBar>("bottomBar", screen.transform);
             var types = new[] { Backend.Model.Inventory.InventoryItem.ItemTypes.Suit, Backend.Model.Inventory.InventoryItem.ItemTypes.Ball, Backend.Model.Inventory.InventoryItem.ItemTypes.Trail, Backend.Model.Inventory.InventoryItem.ItemTypes.Emote };
             var icons = new[] { "Suit", "Ball", "Trail", "Emotes" };
