@@ -243,7 +243,7 @@ namespace GameSparks.StandIn
             }
         }
 
-        /// <summary>The player's own profile from its state, or a bot's from the content.</summary>
+        /// <summary>The player's own profile from its state, or a bot's from the content (a bot races in the player's division).</summary>
         private void PlayerProfile(GSData request, Answer answer)
         {
             string id = request.GetString("PLAYER_ID");
@@ -277,14 +277,14 @@ namespace GameSparks.StandIn
             answer.Set("nationality", Str(bot, "country"));
             answer.Set("playerLevel", Int(bot, "level"));
             answer.Set("endlessHighScore", Int(bot, "endless"));
-            answer.Set("tournamentDivision", 0);
+            answer.Set("tournamentDivision", LeagueDivision());
             answer.Set("racesCompleted", Int(bot, "level") * 12);
             answer.Set("dailyLettersCompleted", Int(bot, "level"));
             answer.Set("goldMedals", Int(bot, "level") * 2);
             answer.Set("numberOfLevels", Int(bot, "level") * 3);
             answer.Set("eventStagesCompleted", Int(bot, "level"));
             answer.Set("totalLeagueTrophies", Int(bot, "trophies"));
-            answer.Set("topDivision", 0);
+            answer.Set("topDivision", LeagueDivision());
             answer.Set("achievementsCompleted", Int(bot, "level"));
             answer.Set("crewMissionsCompleted", Int(bot, "level") * 2);
         }
