@@ -1,3 +1,4 @@
+using System.Linq;
 using Backend;
 using Backend.Model;
 using GameSparks.Core;
@@ -17,6 +18,9 @@ namespace Game.Tests
 
         [Fact]
         public void Endless_missions_carry_progress_across_runs_skip_for_coins_and_reward_the_tier() => Isolated.Run(typeof(ModesTests), nameof(EndlessMissions));
+
+        [Fact]
+        public void Endless_mission_and_store_rows_each_show_their_own_item() => Isolated.Run(typeof(ModesTests), nameof(EndlessRows));
 
         [Fact]
         public void Events_screen_lists_live_and_upcoming_events_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
@@ -255,6 +259,29 @@ namespace Game.Tests
             Start.Until(() => missions.id == "TIER_2", 60);
             Assert.Equal(crates + 1, server.Crates.Count);
             Assert.Equal(0, missions.CompletedMissionCount);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>
+        /// J20, J16: each endless mission row shows its mission of the tier; each row of the loading screen's store
+        /// its power-up's amount (2 shields, 1 super kick, no multiplier) and price.
+        /// </summary>
+        internal static void EndlessRows()
+        {
+            InRace.EndlessTutorialDone();
+            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
+            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+            Assert.Equal(new[] { "ID_EM_TIER_1_1", "ID_EM_TIER_1_2", "ID_EM_TIER_1_3" }, rows.Select(r => r.label.key));
+            Assert.Equal(new[] { 2, 50, 3 }, rows.Select(r => r.progressBar.Target));
+            UIManager.instance.endlessMissionsPanel.OnClose();
+
+            UIManager.instance.playMenu.OnLoadEndless();
+            LSPowerUpStoreHolder store = UIManager.instance.levelLoadingScreen.powerUpStoreHolder;
+            Start.Until(() => store.showing, 900);
+            LSPowerUpStoreItem[] items = { store.shieldItem, store.superKickItem, store.doubleScoreItem };
+            Assert.Equal(new[] { "2", "1", "0" }, items.Select(i => i.amountLabel.text));
+            Assert.Equal(new[] { "150", "200", "250" }, items.Select(i => i.buyButton.m_label.text));
             Assert.Empty(Start.Exceptions());
         }
 

@@ -89,6 +89,29 @@ namespace Game.Tests
             Assert.Equal(tickets + 1, StandInServer.Instance.Player.Balance("currency3"));
             Assert.Empty(Start.Exceptions());
         }
+
+        [Fact]
+        public void Profile_daily_bonus_tab_shows_the_days_and_the_streak_once() => Isolated.Run(typeof(SocialTests), nameof(ProfileDailyBonus));
+
+        /// <summary>After the popup's claim, the profile's daily bonus tab lists the seven days and three streak days.</summary>
+        internal static void ProfileDailyBonus()
+        {
+            Start.ReturningPlayer(TutorialsDone);
+            DailyBonusPopup popup = UIManager.instance.dailyBonusPopup;
+            Start.Until(() => popup.showing, 60);
+            popup.dailyBonusPanel.Claim();
+            Start.Frames(90);
+
+            UIManager.instance.topBarScreen.OnShowProfile();
+            ProfilePanel profile = UIManager.instance.profilePanel;
+            profile.tabHolder.OnClick("achievements");
+            profile.missionsHolder.tabHolder.OnClick("dailybonus");
+            DailyBonusPanel panel = profile.missionsHolder.dailyBonusPanel;
+            Assert.True(panel.showing);
+            Assert.Equal(7, panel.dailyBonusesDaysList.GetComponentsInChildren<DailyBonusItem>(true).Length);
+            Assert.Equal(3, panel.dailyBonusesStreakList.GetComponentsInChildren<DailyBonusItem>(true).Length);
+            Assert.Empty(Start.Exceptions());
+        }
     
         private static AchievementItem[] AchievementRows()
         {

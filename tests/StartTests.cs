@@ -132,6 +132,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_top_bar_shows_its_settings_button_on_the_locker_room() => Isolated.Run(typeof(StartTests), nameof(TopBarButtons));
+
+        /// <summary>The locker room's top bar: the settings button shows; share and profile do not (no endless race yet).</summary>
+        internal static void TopBarButtons()
+        {
+            Start.ReturningPlayer();
+            MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
+            Assert.True(topBar.settingsButton.gameObject.activeSelf);
+            Assert.False(topBar.shareButton.gameObject.activeSelf);
+            Assert.False(topBar.profileButton.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void Screens_show_one_at_a_time_with_a_way_back() => Isolated.Run(typeof(StartTests), nameof(Navigation));
 
         internal static void Navigation()

@@ -79,6 +79,24 @@ namespace Game.Tests
             NoExceptions();
         }
 
+        [Fact]
+        public void J41_the_sign_in_buttons_show_their_own_labels() => Isolated.Run(typeof(SystemTests), nameof(SignInLabels));
+
+        /// <summary>The settings tab's Facebook and Google Play buttons each show their own state.</summary>
+        internal static void SignInLabels()
+        {
+            Start.ReturningPlayer();
+            SettingsTabPanel panel = OpenSettings().settingsPanel;
+            Assert.Equal("ID_FACEBOOK_CONNECT", panel.facebookConnectButton.m_label.key);
+            Assert.Equal("ID_SIGN_IN", panel.gameServiceConnectBtn.m_label.key);
+            panel.ToggleFacebookConnection();
+            Start.Until(() => Backend.Services.AuthService.HasFacebookAuthentication);
+            Start.Frames(2);
+            Assert.Equal("ID_FACEBOOK_DISCONNECT", panel.facebookConnectButton.m_label.key);
+            Assert.Equal("ID_SIGN_IN", panel.gameServiceConnectBtn.m_label.key);
+            NoExceptions();
+        }
+
         [Theory]
         [InlineData(nameof(FacebookUnlinkRefused))]
         [InlineData(nameof(FacebookUnlinkAllowed))]

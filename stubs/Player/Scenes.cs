@@ -454,13 +454,15 @@ namespace Player
         }
 
         /// <summary>
-        /// The customization screen, saved hidden: its bottom bar holds a tab for each item type, told apart by the
-        /// name of its icon, each with its own highlight and button; it opens on the first (suits).
+        /// The customization screen, saved hidden: its item lists (which its bottom bar refreshes too), and its bottom
+        /// bar with a tab for each item type, told apart by the name of its icon, each with its own highlight and
+        /// button; it opens on the first (suits).
         /// </summary>
         private static CustomizationScreen CustomizationScreen(Transform canvas)
         {
             var screen = UiChild<CustomizationScreen>("customizationScreen", canvas);
             screen.gameObject.SetActive(false);
+            screen.customizationHolder = UiChild<CustomizationHolder>("customizationHolder", screen.transform);
             screen.bottomBar = UiChild<CustomizationBottomBar>("bottomBar", screen.transform);
             var types = new[] { Backend.Model.Inventory.InventoryItem.ItemTypes.Suit, Backend.Model.Inventory.InventoryItem.ItemTypes.Ball, Backend.Model.Inventory.InventoryItem.ItemTypes.Trail, Backend.Model.Inventory.InventoryItem.ItemTypes.Emote };
             var icons = new[] { "Suit", "Ball", "Trail", "Emotes" };

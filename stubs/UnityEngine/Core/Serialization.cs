@@ -298,13 +298,15 @@ namespace UnityEngine.Host
     }
 
     /// <summary>
-    /// Gives each serialized reference field of a scene's components a blank object of the declared type, as
-    /// the scene file would have wired it: one shared object per type within the scene, objects the scene already
-    /// holds first, to a small depth. Serialized arrays and lists are empty, strings empty, plain classes created.
+    /// Gives each serialized reference field of a scene's components an object of the declared type, as the scene
+    /// file would have wired it: the script's own parts, a script it lies in or the scene holds once, else a blank
+    /// part of its own (assets one per field of a kind of script), to a small depth. Serialized arrays and lists
+    /// are empty, strings empty, plain classes created.
     /// </summary>
     internal static class SceneFill
     {
-        // Placeholders are shared per type, so the depth only bounds the walk.
+        // A blank's own references are wired in turn (a part's references back go to the script it lies in);
+        // the depth bounds the walk.
         private const int MaxDepth = 12;
 
         internal static void Fill(SceneData scene)
@@ -503,8 +505,9 @@ namespace UnityEngine.Host
         }
 
         /// <summary>
-        /// The blank a field gets: one per field of a kind of script within a scene (art one per type), so the
-        /// objects a scene shares between its scripts stay apart from those it does not.
+        /// The object a field gets, as the scene and its prefabs would have wired it: a part (component or object)
+        /// of that script's object alone, or the script the scene holds once (a manager, a screen); assets (prefabs,
+        /// art, data) one per field of a kind of script, shared by its instances as a prefab's copies share them.
         /// </summary>
         private static Object Placeholder(Type type, FieldInfo field, object target, GameObject owner, Dictionary<object, Object> shared, SceneData scene)
         {
@@ -515,9 +518,10 @@ namespace UnityEngine.Host
                 return null;
             }
             bool prefab = fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner.isPrefabAsset;
-            // A script's reference to a component of its own object or its children is wired to that component.
+            // A script's reference to a component of its own object or its children is wired to that component,
+            // and one to a script of an object it lies in (a panel its parts refer back to) to that script.
             if (!prefab && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type)
-                && OwnComponent(owner, type) is Component own)
+                && (OwnComponent(owner, type) ?? Container(owner, type)) is Component own)
             {
                 return own;
             }
@@ -526,35 +530,29 @@ namespace UnityEngine.Host
             {
                 return built;
             }
-            object key = IsArt(type) ? (object)type : (object)(target.GetType(), field);
-            if (shared.TryGetValue(key, out Object existing) && !Object.IsNull(existing))
+            bool part = (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) && (!prefab || owner.isPrefabAsset);
+            object key = (target.GetType(), field);
+            if (!part && shared.TryGetValue(key, out Object existing) && !Object.IsNull(existing))
             {
                 return existing;
             }
             Object made;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                // The scene's own scripts (managers, the player ...) are found in it; engine components are blanks.
+                // A script the scene holds once (its managers, screens ...) is found in it; the rest are blanks.
                 bool gameScript = type.Assembly != typeof(Object).Assembly;
                 Component found = prefab || scene == null || !gameScript ? null : FindInScene(scene, type);
                 if (found != null)
                 {
-                    made = found;
+                    return found;
                 }
-                else
+                GameObject go = part ? NewChild(fieldName, owner) : Resources.MakePrefab(fieldName);
+                go.isBlank = true;
+                if (part)
                 {
-                    GameObject go = prefab && !owner.isPrefabAsset ? Resources.MakePrefab(fieldName) : NewChild(fieldName, owner);
-                    go.isBlank = true;
-                    if (!prefab)
-                    {
-                        go.transform.SetParent(owner.transform, false);
-                    }
-                    else if (owner.isPrefabAsset)
-                    {
-                        go.transform.SetParent(owner.transform, false);
-                    }
-                    made = typeof(Transform).IsAssignableFrom(type) ? (Object)(type == typeof(RectTransform) ? go.AddComponent<RectTransform>() : go.transform) : go.AddComponent(type);
+                    go.transform.SetParent(owner.transform, false);
                 }
+                made = typeof(Transform).IsAssignableFrom(type) ? (Object)(type == typeof(RectTransform) ? go.AddComponent<RectTransform>() : go.transform) : go.AddComponent(type);
             }
             else if (type == typeof(GameObject))
             {
@@ -563,9 +561,9 @@ namespace UnityEngine.Host
                 {
                     return named;
                 }
-                GameObject go = prefab && !owner.isPrefabAsset ? Resources.MakePrefab(fieldName) : NewChild(fieldName, owner);
+                GameObject go = part ? NewChild(fieldName, owner) : Resources.MakePrefab(fieldName);
                 go.isBlank = true;
-                if (!prefab || owner.isPrefabAsset)
+                if (part)
                 {
                     go.transform.SetParent(owner.transform, false);
                 }
@@ -582,7 +580,10 @@ namespace UnityEngine.Host
                 made = (Object)SerializedFields.NewInstance(type);
                 made.name = fieldName;
             }
-            shared[key] = made;
+            if (!part)
+            {
+                shared[key] = made;
+            }
             return made;
         }
 
@@ -617,47 +618,41 @@ namespace UnityEngine.Host
             return scene.roots.FirstOrDefault(root => string.Equals(root.name, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>A script on an object the scene names itself (not a blank placeholder): its managers, screens ...</summary>
+        /// <summary>The script if an object the scene names itself (not a blank placeholder) holds it, and no other does.</summary>
         private static Component FindInScene(SceneData scene, Type type)
         {
-            foreach (GameObject root in scene.roots.ToArray())
-            {
-                foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-                {
-                    Component c = t.gameObject.isBlank ? null : t.gameObject.components.FirstOrDefault(x => type.IsInstanceOfType(x) && !Object.IsNull(x));
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
+            Component[] found = scene.roots.Where(root => !root.isBlank).SelectMany(Parts)
+                .Where(c => type.IsInstanceOfType(c) && !Object.IsNull(c)).Take(2).ToArray();
+            return found.Length == 1 ? found[0] : null;
         }
 
-        /// <summary>
-        /// A component of the type on the object or its children, without asking a blank for one; blank children
-        /// (the placeholders of the script's other fields) are not its parts.
-        /// </summary>
-        private static Component OwnComponent(GameObject owner, Type type)
+        /// <summary>A game script of the type on an object the owner lies in.</summary>
+        private static Component Container(GameObject owner, Type type)
         {
-            Component c = owner.components.FirstOrDefault(x => type.IsInstanceOfType(x) && !Object.IsNull(x));
-            if (c != null)
+            for (Transform t = owner.transform.parentTransform; t != null && type.Assembly != typeof(Object).Assembly; t = t.parentTransform)
             {
-                return c;
-            }
-            foreach (Transform child in owner.transform.children)
-            {
-                if (child.gameObject.isBlank)
-                {
-                    continue;
-                }
-                c = OwnComponent(child.gameObject, type);
+                Component c = t.gameObject.components.FirstOrDefault(x => type.IsInstanceOfType(x) && !Object.IsNull(x));
                 if (c != null)
                 {
                     return c;
                 }
             }
             return null;
+        }
+
+        /// <summary>A component of the type on the object or its children, without asking a blank for one.</summary>
+        private static Component OwnComponent(GameObject owner, Type type)
+        {
+            return Parts(owner).FirstOrDefault(c => type.IsInstanceOfType(c) && !Object.IsNull(c));
+        }
+
+        /// <summary>
+        /// The components of the object and its children; blank children (the placeholders of its scripts' fields)
+        /// are not its parts.
+        /// </summary>
+        private static IEnumerable<Component> Parts(GameObject go)
+        {
+            return go.components.Concat(go.transform.children.Where(child => !child.gameObject.isBlank).SelectMany(child => Parts(child.gameObject)));
         }
     }
 }
