@@ -48,6 +48,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_kicked_ball_travels_its_velocity_times_the_elapsed_time() => Isolated.Run(typeof(GameplayTests), nameof(BallTravel));
+
+        /// <summary>J14: every fixed step moves the flying ball by its velocity times the step.</summary>
+        internal static void BallTravel()
+        {
+            MIMPlayer player = InRace.Start();
+            InRace.Drag(new Vector2(500, 800), new Vector2(500, 600), 60);
+            Start.Frames(1);
+            Vector3 from = player.Projectile.Position;
+            float speed = player.Projectile.Velocity.magnitude, time = Time.fixedTime;
+            Start.Frames(30);
+            float expected = (speed + player.Projectile.Velocity.magnitude) / 2f * (Time.fixedTime - time);
+            Assert.InRange(Vector3.Distance(from, player.Projectile.Position), expected * 0.99f, expected * 1.01f);
+        }
+
+        [Fact]
         public void Short_drags_stun_checkpoint_and_super_kick_follow_the_state_rules() => Isolated.Run(typeof(GameplayTests), nameof(StateRules));
 
         /// <summary>J14: a drag shorter than the aim distance or under a blocking panel does not aim; a laser stuns for the recovery time;
