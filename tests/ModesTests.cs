@@ -26,6 +26,9 @@ namespace Game.Tests
         public void Events_tile_counts_the_live_events_and_the_events_screen_lists_live_and_upcoming_ones_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
         [Fact]
+        public void Endless_mission_and_store_rows_each_show_their_own_item() => Isolated.Run(typeof(ModesTests), nameof(EndlessRows));
+
+        [Fact]
         public void Event_countdown_fails_the_race_at_zero_and_back_from_the_results_the_event_shows_the_stage_reached() => Isolated.Run(typeof(ModesTests), nameof(EventCountdown));
 
         [Fact]
@@ -364,6 +367,26 @@ namespace Game.Tests
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 600);
             Assert.Equal(best, StandInServer.Instance.Player.EventProgress[eventId].GetLong("bestTime"));
             Assert.Equal(best, EventsService.Progression.GetProgressData(eventId).value);
+
+        /// J20, J16: each endless mission row shows its mission of the tier; each row of the loading screen's store
+        /// its power-up's amount (2 shields, 1 super kick, no multiplier) and price.
+        /// </summary>
+        internal static void EndlessRows()
+        {
+            InRace.EndlessTutorialDone();
+            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
+            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+            Assert.Equal(new[] { "ID_EM_TIER_1_1", "ID_EM_TIER_1_2", "ID_EM_TIER_1_3" }, rows.Select(r => r.label.key));
+            Assert.Equal(new[] { 2, 50, 3 }, rows.Select(r => r.progressBar.Target));
+            UIManager.instance.endlessMissionsPanel.OnClose();
+
+            UIManager.instance.playMenu.OnLoadEndless();
+            LSPowerUpStoreHolder store = UIManager.instance.levelLoadingScreen.powerUpStoreHolder;
+            Start.Until(() => store.showing, 900);
+            LSPowerUpStoreItem[] items = { store.shieldItem, store.superKickItem, store.doubleScoreItem };
+            Assert.Equal(new[] { "2", "1", "0" }, items.Select(i => i.amountLabel.text));
+            Assert.Equal(new[] { "150", "200", "250" }, items.Select(i => i.buyButton.m_label.text));
             Assert.Empty(Start.Exceptions());
         }
 

@@ -88,16 +88,19 @@ namespace Game.Tests
         [Fact]
         public void J41_google_play_button_links_the_account() => Isolated.Run(typeof(SystemTests), nameof(FirstStart), nameof(GooglePlayLink));
 
+        /// <summary>The settings tab's Google Play button links the account; the Facebook button beside it keeps its own label.</summary>
         internal static void GooglePlayLink()
         {
             Start.ReturningPlayer();
             SettingsTabPanel panel = OpenSettings().settingsPanel;
             Assert.Equal("ID_SIGN_IN", panel.gameServiceConnectBtn.m_label.key);
+            Assert.Equal("ID_FACEBOOK_CONNECT", panel.facebookConnectButton.m_label.key);
 
             panel.ToggleSocialConnection();
             Start.Until(() => Server.ExternalIds.ContainsKey("GY") && !panel.gameServiceConnectBtn.disabled);
             Assert.True(Backend.Services.AuthService.HasSocialConnection);
             Assert.Equal("ID_SIGN_OUT", panel.gameServiceConnectBtn.m_label.key);
+            Assert.Equal("ID_FACEBOOK_CONNECT", panel.facebookConnectButton.m_label.key);
             NoExceptions();
         }
 

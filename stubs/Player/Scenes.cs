@@ -613,9 +613,9 @@ namespace Player
         }
 
         /// <summary>
-        /// The customization screen, saved hidden: its item panel shows the item's stats; its bottom bar holds a tab
-        /// for each item type, told apart by the name of its icon, each with its own highlight and button; it opens
-        /// on the first (suits).
+        /// The customization screen, saved hidden: its item lists (which its bottom bar refreshes too) and its item
+        /// panel, which shows the item's stats; its bottom bar holds a tab for each item type, told apart by the name
+        /// of its icon, each with its own highlight and button; it opens on the first (suits).
         /// </summary>
         private static CustomizationScreen CustomizationScreen(Transform canvas)
         {
