@@ -367,7 +367,10 @@ namespace Game.Tests
             Start.Until(() => UIEvents.currScreen == UIEvents.UIScreen.EventsScreen && EventsService.MetaDataLoaded, 600);
             Assert.Equal(best, StandInServer.Instance.Player.EventProgress[eventId].GetLong("bestTime"));
             Assert.Equal(best, EventsService.Progression.GetProgressData(eventId).value);
+            Assert.Empty(Start.Exceptions());
+        }
 
+        /// <summary>
         /// J20, J16: each endless mission row shows its mission of the tier; each row of the loading screen's store
         /// its power-up's amount (2 shields, 1 super kick, no multiplier) and price.
         /// </summary>

@@ -103,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void Profile_daily_bonus_tab_shows_the_days_and_the_streak_once() => Isolated.Run(typeof(SocialTests), nameof(ProfileDailyBonus));
 
-        /// <summary>After the popup's claim, the profile's daily bonus tab lists the seven days and three streak days.</summary>
+        /// <summary>After the popup's claim, the profile's daily bonus tab lists the seven days and the seven streak days once.</summary>
         internal static void ProfileDailyBonus()
         {
             Start.ReturningPlayer(TutorialsDone);
@@ -119,7 +119,7 @@ namespace Game.Tests
             DailyBonusPanel panel = profile.missionsHolder.dailyBonusPanel;
             Assert.True(panel.showing);
             Assert.Equal(7, panel.dailyBonusesDaysList.GetComponentsInChildren<DailyBonusItem>(true).Length);
-            Assert.Equal(3, panel.dailyBonusesStreakList.GetComponentsInChildren<DailyBonusItem>(true).Length);
+            Assert.Equal(7, panel.dailyBonusesStreakList.GetComponentsInChildren<DailyBonusItem>(true).Length);
             Assert.Empty(Start.Exceptions());
         }
     
