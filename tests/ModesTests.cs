@@ -266,6 +266,16 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
+        /// <summary>A player past the endless and its missions' tutorials opens the endless missions from the top bar; their rows.</summary>
+        private static EndlessMissionRow[] OpenEndlessMissions()
+        {
+            InRace.EndlessTutorialDone();
+            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
+            UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
+            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
+            return UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+        }
+
         /// <summary>
         /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
         /// endless" mission counts the first run's continue at the race end; the player goes back to the menu
@@ -274,14 +284,9 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessMissions()
         {
-            InRace.EndlessTutorialDone();
-            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
-            UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
+            EndlessMissionRow[] rows = OpenEndlessMissions();
             PlayerState server = StandInServer.Instance.Player;
             var missions = MissionService.MissionModel;
-
-            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
-            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
             Assert.Equal("TIER_1", missions.id);
             long coins = UserService.User.GetBalance(Currency.Soft);
             SkipMission(rows[2]);
@@ -319,13 +324,9 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessMissionTrackers()
         {
-            InRace.EndlessTutorialDone();
-            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
-            UserService.User.tutorialModel.SetFlag("dailyLettersTutorialViewed_v2", true);
+            EndlessMissionRow[] rows = OpenEndlessMissions();
             PlayerState server = StandInServer.Instance.Player;
             var missions = MissionService.MissionModel;
-            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
-            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
             SkipMission(rows[0]);
             Start.Until(() => missions.CompletedMissionCount == 1, 60);
             SkipMission(rows[1]);
@@ -376,10 +377,7 @@ namespace Game.Tests
         /// </summary>
         internal static void EndlessRows()
         {
-            InRace.EndlessTutorialDone();
-            UserService.User.tutorialModel.SetFlag("endlessMissionsTutorialViewed_v2", true);
-            UIManager.instance.topBarScreen.endlessStatsHolder.OnShowEndlessMissions();
-            EndlessMissionRow[] rows = UIManager.instance.endlessMissionsPanel.missionsHolder.rows;
+            EndlessMissionRow[] rows = OpenEndlessMissions();
             Assert.Equal(new[] { "ID_EM_TIER_1_1", "ID_EM_TIER_1_2", "ID_EM_TIER_1_3" }, rows.Select(r => r.label.key));
             Assert.Equal(new[] { 2, 50, 3 }, rows.Select(r => r.progressBar.Target));
             UIManager.instance.endlessMissionsPanel.OnClose();
