@@ -169,14 +169,21 @@ namespace Game.Tests
         [Fact]
         public void The_top_bar_shows_its_settings_button_on_the_locker_room() => Isolated.Run(typeof(StartTests), nameof(TopBarButtons));
 
-        /// <summary>The locker room's top bar: the settings button shows; share and profile do not (no endless race yet).</summary>
+        /// <summary>The locker room's top bar: the settings button shows; share and profile do not (no endless race yet).
+        /// Tickets pushed past their limit while the refill countdown runs show the full marker.</summary>
         internal static void TopBarButtons()
         {
-            Start.ReturningPlayer();
+            Start.ReturningPlayer(server => server.Currencies["currency3"] = 4);
             MenuTopBarScreen topBar = UIManager.instance.topBarScreen;
             Assert.True(topBar.settingsButton.gameObject.activeSelf);
             Assert.False(topBar.shareButton.gameObject.activeSelf);
             Assert.False(topBar.profileButton.gameObject.activeSelf);
+
+            TicketOverlay tickets = topBar.ticketOverlay;
+            Assert.True(tickets.ticketTimerHolder.activeSelf);
+            StandInServer.Instance.Player.Credit("currency3", 2);
+            Start.Until(() => tickets.ticketsFullHolder.activeSelf);
+            Assert.False(tickets.ticketTimerHolder.activeSelf);
         }
 
         [Fact]

@@ -254,14 +254,13 @@ namespace GameSparks.StandIn
         public GSData BalanceData(string key, long debit, long credit)
         {
             GSData data = StandInServer.Obj("debit", debit, "credit", credit, "balance", Balance(key));
+            // A ticket refill timer that has stopped is sent too, with secRemaining 0.
+            string timerId = key == "currency3" ? "energyTimer" : key == "currency5" ? "leagueTicketTimer" : null;
             ServerTimer timer;
-            if (key == "currency3" && Timers.TryGetValue("energyTimer", out timer))
+            if (timerId != null)
             {
-                data.Set("timer", server.TimerData("energyTimer", timer.End, timer.CanBeSkipped));
-            }
-            if (key == "currency5" && Timers.TryGetValue("leagueTicketTimer", out timer))
-            {
-                data.Set("timer", server.TimerData("leagueTicketTimer", timer.End, timer.CanBeSkipped));
+                Timers.TryGetValue(timerId, out timer);
+                data.Set("timer", server.TimerData(timerId, timer?.End ?? 0, timer?.CanBeSkipped ?? false));
             }
             return data;
         }
