@@ -74,8 +74,8 @@ public class AboutTabPanel : ScreenBase
 	{
 		GameEvents.gameStateEvent += OnGameStateChanged;
 
-		// The Android app link is opened on every platform; the iOS link is never used.
-		Application.OpenURL(appUrl_android);
+		// The iOS app link is opened on iOS; the Android app link is opened elsewhere.
+		Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? appUrl_ios : appUrl_android);
 
 		// If the app is not suspended within one second, the app link is assumed to have failed
 		// and the web page opens.
