@@ -74,6 +74,7 @@ public class AchievementsPanel : ScreenBase
 
     public override void Hide(bool instant = false)
     {
+        Backend.Service.AchievementsService.achievementsLoadedEvent -= RefreshList;
         base.Hide(false);
         ClearMessages();
     }
@@ -94,6 +95,7 @@ public class AchievementsPanel : ScreenBase
 
     void OnDestroy()
     {
+        Backend.Service.AchievementsService.achievementsLoadedEvent -= RefreshList;
         if (_Adapter != null)
             _Adapter.Dispose();
     }
