@@ -22,9 +22,9 @@ public class AimingMarker : MonoBehaviour
 	
 	public void SetDirection(Vector3 direction)
 	{
-		// Converts to degrees and adds 90 so the marker, drawn pointing up, faces the direction;
-		// for (1,0) the angle is 90.
-		float angle = Mathf.Atan2 (direction.y, direction.x) * 180.0f / Mathf.PI + 90.0f;
+		// Converts to degrees and subtracts 90 so the marker, drawn pointing up, faces the direction;
+		// for (1,0) the angle is -90.
+		float angle = Mathf.Atan2 (direction.y, direction.x) * 180.0f / Mathf.PI - 90.0f;
 		directionMarker.transform.localEulerAngles = new Vector3 (0, 0, angle);
 	}
 
