@@ -28,9 +28,9 @@ public class ArenaSelectCamera : MonoBehaviour {
         var diag = b.extents.magnitude;
 
         float fov;
-        // Converts the vertical field of view to horizontal. For example, 60° at aspect 16:9 gives
-        // about 91.5°.
-        fov = 2.0f * Mathf.Atan(Mathf.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2) * camera.aspect) * Mathf.Rad2Deg;
+        // Uses the narrower of the vertical field of view and the horizontal one converted from
+        // it. For example, 60° at aspect 16:9 converts to about 91.5°, so 60° is used.
+        fov = Mathf.Min(camera.fieldOfView, 2.0f * Mathf.Atan(Mathf.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2) * camera.aspect) * Mathf.Rad2Deg);
         DebugDraw.Sphere(b.center, diag);
 
         // Bounding sphere radius for the perspective camera is:
