@@ -77,8 +77,7 @@ public class AudioIntroLoopPlayer : MonoBehaviour {
 		
 		if (fadeOutTime > 0f) {
 			// playing stays true until the fade ends, so Play is ignored during a fade-out. The
-			// volume stays at 0 afterwards, and the next Play only restores it when fadeInTime >
-			// 0.
+			// volume is set back to its original level once the fade ends and playback stops.
 			fadeOutTween = audioSource.DOFade(0f, fadeOutTime).SetEase(Ease.Linear).OnComplete(FadeOutComplete);
 		}
 		else {
@@ -90,6 +89,7 @@ public class AudioIntroLoopPlayer : MonoBehaviour {
 	private void FadeOutComplete() {
 		playing = false;
 		audioSource.Stop();
+		audioSource.volume = orgVolume;
 	}
 	
 	private void KillTweens() {
