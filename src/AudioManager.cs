@@ -214,8 +214,8 @@ public class AudioManager : MonoBehaviour {
 			break;
 		}
 
-		// Stop the track when silenced
-		if (volume <= 0f) {
+		// Stop the track when silenced at once; a fade stops it when it ends.
+		if (volume <= 0f && duration <= 0f) {
 			GetAudioSource(channel).Stop();
 		}
 	}
