@@ -133,7 +133,11 @@ namespace Backend.Helper
                 item.statsValue = (int)itemData.GetField("statsValue").i;
             }
 
-            item.sort = (int) itemData.GetField("sort").i;
+            if (itemData.HasField("sort"))
+            {
+                item.sort = (int) itemData.GetField("sort").i;
+            }
+
             // This call runs last, after every field has been filled in.
             item.RefreshEquiped();
         }
