@@ -300,9 +300,13 @@ namespace Backend.Model
 					int index = 0;
 					foreach(GSData settingsData in gamePlaySettingsData)
 					{
-						// GetSettings returns null for unknown types, and the null is still added,
-						// so gps.type on the next lines then throws.
+						// GetSettings returns null for unknown types; those entries are skipped.
 						GamePlaySettings gps = GamePlaySettings.GetSettings(settingsData);
+
+						if(gps == null)
+						{
+							continue;
+						}
 
 						gamePlaySettings.Add(gps);
 
@@ -1148,12 +1152,13 @@ namespace Backend.Model
 				{
 					int playerLevel = Services.UserService.User.stats.level;
 
-					// Passes if either bound holds, not both: with min 5 and max 10, level 3
-					// passes through the max check and level 20 through the min check. A bound of
+					// Passes only if every set bound holds: with min 5 and max 10, levels 3 and 20
+					// both fail. A bound of
 					// -1 is skipped, so with neither bound set the requirement is never met.
 					if(
-						(min >= 0 && playerLevel >= min) ||
-						(max >= 0 && playerLevel <= max)
+						(min >= 0 || max >= 0) &&
+						(min < 0 || playerLevel >= min) &&
+						(max < 0 || playerLevel <= max)
 					)
 					{
 						return RequirementState.ReqMet;
@@ -1179,7 +1184,7 @@ namespace Backend.Model
 				int reqKey = (min < 0 ? max : min);
 
 				string minMax = (min < 0 ? "MAX" : "MIN");
-				// The key suffix follows IsRequirementMet, so it also reflects the either-bound
+				// The key suffix follows IsRequirementMet, so it also reflects the bound
 				// rule used in requirementState.
 				string evalState = (IsRequirementMet() ? "_MET" : "_NOT_MET");
 
