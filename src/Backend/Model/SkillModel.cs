@@ -142,21 +142,21 @@ namespace Backend.Model
         }
 
         /// <summary>
-        /// Clamped to 20 but interpolated over 10 levels, so it keeps rising past the nominal
-        /// maximum. For example, level 20 gives 7 + 3 × 2 = 13.
+        /// Clamped at 10 and interpolated over 10 levels, so it stops at the nominal
+        /// maximum. For example, level 20 gives 10.
         /// </summary>
         public static float MaxDriftSpeedAtLevel(int level)
         {
-            level = Mathf.Clamp(level, 0, 20);
+            level = Mathf.Clamp(level, 0, 10);
             return GetLinearValue(7f, 10f, level, 10);
         }
 
         /// <summary>
-        /// Same range as above: level 20 gives 5, not the nominal maximum of 4.
+        /// Same range as above: level 20 gives the nominal maximum of 4.
         /// </summary>
         public static float DriftDragAtLevel(int level)
         {
-            level = Mathf.Clamp(level, 0, 20);
+            level = Mathf.Clamp(level, 0, 10);
             return GetLinearValue(3f, 4f, level, 10);
         }
 
