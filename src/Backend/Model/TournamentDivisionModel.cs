@@ -17,14 +17,18 @@ public class TournamentDivisionModel
 
 		int size = data.Count;
 
-		// The array is sized from the first payload only. A later, longer list, or a "number" at
-		// or beyond that size, throws IndexOutOfRange.
+		// The array is first sized from the payload and grows when a "number" is at or beyond
+		// its current size.
 		if(divisions == null){
 			divisions = new DivisionItem[size];
 		}
 
 		for (int i = 0; i < size; i++) {
 			int divNum = data[i].GetInt("number").Value;
+
+			if(divNum >= divisions.Length){
+				System.Array.Resize(ref divisions, divNum + 1);
+			}
 
 			DivisionItem div = null;
 
@@ -80,11 +84,11 @@ public class TournamentDivisionModel
 				List<GSData> tierList = data.GetGSDataList("tiers");
 				int size = tierList.Count;
 
-				// Tier arrays are also fixed at their first size. maxMemberCount is the end rank
+				// Tier arrays follow the size of each payload. maxMemberCount is the end rank
 				// of the last tier, assuming tiers are ordered by rank.
-				if(tiers == null)
+				if(tiers == null || tiers.Length != size)
 				{
-					tiers = new DivisionTierItem[size];
+					System.Array.Resize(ref tiers, size);
 				}
 
 				for (int i = 0; i < size; i++) {
