@@ -95,9 +95,8 @@ namespace Backend.Model
             if(data.ContainsKey("ghostTime") && data.GetInt("ghostTime") != null) ghostTime = data.GetInt("ghostTime").Value;
             else if(clearIfNull)                                                  ghostTime = -1;
 
-            // The null check reads the key as an int but the value is read as a string, so the
-            // check and the read do not agree on the type.
-            if(data.ContainsKey("ghostId") && data.GetInt("ghostId") != null)    ghostId   = data.GetString("ghostId");
+            // The null check and the read both treat the key as a string.
+            if(data.ContainsKey("ghostId") && data.GetString("ghostId") != null) ghostId   = data.GetString("ghostId");
             else                                                                 ghostId   = string.Empty;
 
 
