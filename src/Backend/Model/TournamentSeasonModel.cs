@@ -61,15 +61,15 @@ namespace Backend.Model
 
         public string GetDifficultyForDivision(int idx)
         {
-            // There is no null check here, unlike GetLevelForDivision, so this throws if no
+            // Like GetLevelForDivision, this returns an empty string if no
             // "levels" data has been loaded yet.
-            if(idx >= 0 && idx < difficulties.Length) return difficulties[idx];
+            if(difficulties != null && idx >= 0 && idx < difficulties.Length) return difficulties[idx];
             return string.Empty;
         }
 
         public int GetBackgroundForDivision(int idx)
         {
-            if(idx >= 0 && idx < backgrounds.Length) return backgrounds[idx];
+            if(backgrounds != null && idx >= 0 && idx < backgrounds.Length) return backgrounds[idx];
             return 0;
         }
     }
