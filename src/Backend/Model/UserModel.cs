@@ -262,9 +262,9 @@ namespace Backend.Model
         {
             if(!inventory.ContainsKey(shortCode)) return;
 
-            // A decrease is ignored if it would bring the amount to zero or below. For example, 3
-            // minus 3 leaves 3.
-            if(inventory[shortCode] - amount > 0) inventory[shortCode] = inventory[shortCode] - amount;
+            // A decrease is ignored if it would bring the amount below zero. For example, 3
+            // minus 4 leaves 3.
+            if(inventory[shortCode] - amount >= 0) inventory[shortCode] = inventory[shortCode] - amount;
         }
 
         /*
