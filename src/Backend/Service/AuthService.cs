@@ -299,6 +299,7 @@ namespace Backend.Service
 			if (HasGooglePlayGamesApp == false && callback != null)
 			{
 				callback(false, null);
+				return;
 			}
 
 			// An existing Play Games session is reused without showing any sign-in UI.
@@ -736,7 +737,7 @@ namespace Backend.Service
 
 				if (callback != null)
 				{
-					callback(response.HasErrors);
+					callback(!response.HasErrors);
 				}
 			});
 			
