@@ -319,7 +319,7 @@ namespace Backend.Service
 					UpdateCrewMember(data.GetGSData("loot"));
 					// Only the three server-backed members are refreshed; energy and vanity keep
 					// their local models.
-					UpdateCrewMember(data.GetGSData("boost"));
+					if (data.ContainsKey("boost")) UpdateCrewMember(data.GetGSData("boost"));
 				}
 				if (callback != null)
 				{
