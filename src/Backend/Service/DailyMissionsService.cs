@@ -73,9 +73,12 @@ namespace Backend.Service {
             // The mission is looked up before the request so its trail notification and new flag
             // are cleared locally even if the claim fails.
             Backend.Model.DailyMission dm = dailyMissions.Find(oFind => oFind.shortCode == shortCode);
-			Services.HighlightTrailService.SetHaveSeenNotification(dm.trailID);
+			if (dm != null)
+			{
+				Services.HighlightTrailService.SetHaveSeenNotification(dm.trailID);
 
-			dm.newContent = false;
+				dm.newContent = false;
+			}
 
 			ServiceHelper.SendEventData(
 				"DAILY_MISSION_CLAIM",
