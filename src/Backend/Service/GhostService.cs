@@ -212,13 +212,13 @@ namespace Backend.Service
 					g.downloadURL = response.Url;
 					g.binSize = (long)response.Size.Value;
 				}
+			}
 
-				processedGhosts++;
+			processedGhosts++;
 
-				if (processedGhosts == ghostData.Count)
-				{
-					StartGhostThread();
-				}
+			if (processedGhosts == ghostData.Count)
+			{
+				StartGhostThread();
 			}
 		}
 
@@ -348,10 +348,7 @@ namespace Backend.Service
 			Debug.Log("GhostService.SaveGhost()");
 
 			string fileName = Services.UserService.User.id + "_" + model.levelId + ".ghost";
-			if (!uploadData.ContainsKey(fileName))
-			{
-				uploadData.Add(fileName, model);
-			}
+			uploadData[fileName] = model;
 			
 
 			byte[] data = IOManager.WriteCompressedTemp(recording, Defines.RecordingFolder + "/" + fileName, true);
