@@ -433,12 +433,14 @@ namespace Backend.Service
                         // Empty entries are dropped, but spaces are not trimmed, so "hc, sc" gives
                         // " sc", which matches no case.
                         tagsArray = item.Tags.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                        int storeCount = storeInventory.Count;
+                        int inventoryCount = inventory.Count;
                         foreach (var tag in tagsArray)
                         {
                             if (tag != null)
                             {
-                                // Each matching tag adds the item again, so a good tagged both
-                                // "sc" and "offer" appears twice in storeInventory.
+                                // Each matching tag adds the item again; the extra copies are
+                                // removed after the loop so each list keeps one entry.
                                 switch (tag)
                                 {
                                     case "suit":
@@ -488,6 +490,14 @@ namespace Backend.Service
                                 }
                             }
                         }
+                        if (storeInventory.Count > storeCount + 1)
+                        {
+                            storeInventory.RemoveRange(storeCount + 1, storeInventory.Count - storeCount - 1);
+                        }
+                        if (inventory.Count > inventoryCount + 1)
+                        {
+                            inventory.RemoveRange(inventoryCount + 1, inventory.Count - inventoryCount - 1);
+                        }
                     }
                 }
                 catch (Exception e)
@@ -507,7 +517,7 @@ namespace Backend.Service
 
         /// <summary>
         /// The sort key is the number after the first '_' in the shortCode, e.g. "gems_500" gives
-        /// 500. If either code fails to parse, both items fall back to their first non-zero
+        /// 500. An item whose code fails to parse falls back to its first non-zero
         /// currency cost, then to a "sort_N" tag, then to -1.
         /// </summary>
         private void SortStoreItems()
@@ -521,15 +531,19 @@ namespace Backend.Service
                 int iShortCode2 = -1;
                 try
                 {
-                    // One parse failure sends both items to the fallback, so a parsable item may
-                    // be keyed by price in that comparison. The key then depends on the pair,
-                    // which makes the order inconsistent across comparisons.
+                    // On a parse failure each item is keyed on its own, so a parsable item keeps
+                    // its shortCode number and the key does not depend on the pair.
                     iShortCode1 = int.Parse(i1Split[1]);
                     iShortCode2 = int.Parse(i2Split[1]);
                 }
                 catch (Exception)
                 {
-                    if (i1.currency1 != 0)
+                    int parsed;
+                    if (i1Split.Length > 1 && int.TryParse(i1Split[1], out parsed))
+                    {
+                        iShortCode1 = parsed;
+                    }
+                    else if (i1.currency1 != 0)
                     {
                         iShortCode1 = (int)i1.currency1;
                     }
@@ -557,7 +571,11 @@ namespace Backend.Service
                         }
                     }
 
-                    if (i2.currency1 != 0)
+                    if (i2Split.Length > 1 && int.TryParse(i2Split[1], out parsed))
+                    {
+                        iShortCode2 = parsed;
+                    }
+                    else if (i2.currency1 != 0)
                     {
                         iShortCode2 = (int)i2.currency1;
                     }
