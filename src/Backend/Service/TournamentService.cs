@@ -89,9 +89,9 @@ namespace Backend.Service
 		{
 			if (Defines.VerboseLogging) Debug.Log("TournamentService.LoadTournamantData :: loadSeason : " + loadSeason + ":: loadDivisions : "+ loadDivisions + " :: loadProgression : "+ loadProgression);
 			
-			// Cleared before the request so that CurrentDivisionIdx and CurrentRanking read the
+			// Cleared before a progression request so that CurrentDivisionIdx and CurrentRanking read the
 			// user stats, not the half-updated progression model, until this load finishes.
-			m_progressionLoaded = false;
+			if (loadProgression) m_progressionLoaded = false;
 
 			Dictionary<string, object> ht = new Dictionary<string, object>();
 			ht.Add("SEASON", loadSeason);
@@ -161,13 +161,13 @@ namespace Backend.Service
 					}
 				}
 
-				// Only a successful load switches those getters over to the progression model; a
+				// Only a successful progression load switches those getters over to the progression model; a
 				// failed one leaves them on the user stats.
-				m_progressionLoaded = success;
+				if (loadProgression) m_progressionLoaded = success;
 
 				if (callback != null)
 				{
-					callback(m_progressionLoaded);
+					callback(success);
 				}
 			});
 		}
