@@ -189,9 +189,9 @@ public class Barrier : LevelTriggerBase {
 		}
 
 		Vector3 local = transform.InverseTransformPoint(position);
-		// Divides the piece width by the piece count; the result is floored to an index and, for
-		// example, with width 1 and 4 pieces a local x of 0.1 gives floor(0.6 / 0.25) = 2.
-		float pieceFullWidth = barrierPieceWidth / pieces.Count;
+		// Divides the unit local span by the piece count; the result is floored to an index and, for
+		// example, with 4 pieces a local x of 0.1 gives floor(0.6 / 0.25) = 2.
+		float pieceFullWidth = 1f / pieces.Count;
 
 		// The 0.5 shift assumes the local x runs from -0.5 to 0.5; points outside give indices
 		// that BreakFrom rejects.
