@@ -78,11 +78,11 @@ public class BugBot : EnemyBase {
         }
     }
 
-    private void OnEnable() {
+    private void Awake() {
         GameEvents.levelEvent += OnLevelEvent;
     }
 
-    private void OnDisable() {
+    private void OnDestroy() {
         GameEvents.levelEvent -= OnLevelEvent;
     }
 
