@@ -196,6 +196,8 @@ public class CalloutHolder : MonoBehaviour
 		if(!gameObject.activeSelf)
 			return;
 
+		KillTweens();
+
 		if (!instant) 
 		{
 			msgSequence = DOTween.Sequence();
