@@ -152,6 +152,8 @@ public class CardHolder : MonoBehaviour {
                     releaseTween = null;
                 }
                 startTouchPosX = Input.mousePosition.x;
+                m_touchPosX = startTouchPosX;
+                lastTouchPos = Input.mousePosition;
                 isTouching = true; 
             } else if(isTouching && ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) || Input.GetMouseButtonUp(0))) {
                 isTouching = false;
@@ -267,7 +269,7 @@ public class CardHolder : MonoBehaviour {
     /// <value>The full percentage.</value>
     public float fullPercentage {
         get {
-            return percentage + currCard;
+            return (percentage - 0.5f) * 2f + currCard;
         } set {
             // idx equal to currCard maps to 0.5, and each card away adds 0.5. For example,
             // currCard 2 with value 3 gives 1.0.
