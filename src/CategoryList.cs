@@ -146,6 +146,8 @@ public class CategoryList : MonoBehaviour
 
     public void Hide(bool instant = false)
     {
+        rt.DOKill();
+        cnvsGrp.DOKill();
         rt.DOAnchorPos(hidePos, instant ? 0 : 0.4f);
         cnvsGrp.DOFade(0, instant ? 0 : 0.4f);
         showing = false;

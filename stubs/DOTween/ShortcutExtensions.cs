@@ -10,6 +10,12 @@ namespace DG.Tweening
     /// </summary>
     public static class ShortcutExtensions
     {
+        /// <summary>Kills the tweens whose target is this component, completing them first if asked; returns how many.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return TweenManager.Kill(target, complete);
+        }
+
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return Vector(target, () => target.position, v => target.position = v, endValue, duration, snapping);

@@ -29,6 +29,21 @@ namespace DG.Tweening.Core
             tweens.Remove(tween);
         }
 
+        /// <summary>Kills the root tweens of a target, completing each first if asked; returns how many.</summary>
+        internal static int Kill(object target, bool complete)
+        {
+            int killed = 0;
+            foreach (Tween tween in tweens.ToArray())
+            {
+                if (tween.active && tween.sequenceParent == null && Equals(tween.target, target))
+                {
+                    tween.Kill(complete);
+                    killed++;
+                }
+            }
+            return killed;
+        }
+
         private static void Hook()
         {
             if (hooked)
