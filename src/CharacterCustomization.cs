@@ -24,6 +24,9 @@ public class CharacterCustomization : MonoBehaviour
 
     public CustomizationModel customizationModel = new CustomizationModel();
 
+    // Counts head requests so a late suit head does not replace a head requested after it.
+    private int headRequestCount;
+
     [Header("Tinting")]
     public Color tint = Color.white;
 
@@ -177,12 +180,13 @@ public class CharacterCustomization : MonoBehaviour
         }
 
         // The head paired with this suit loads asynchronously, so it may arrive after this method
-        // returns and replace any head set in the meantime.
+        // returns; it is skipped if another head or suit was applied in the meantime.
         string headId = CustomizationHelper.GetHeadCustomizationForId(data.id);
+        int expectedHeadRequest = headRequestCount;
 
         CustomizationHelper.LoadCustomizationAsset<HeadCustomizationData>(headId, null, (success, customizationData) =>
         {
-            if(success)
+            if(success && headRequestCount == expectedHeadRequest && customizationModel.suit == data)
             {
                 ApplyCustomizationData(customizationData);
             }
@@ -197,6 +201,7 @@ public class CharacterCustomization : MonoBehaviour
 
     private void ApplyCustomizationData(HeadCustomizationData data)
     {
+        headRequestCount++;
         if(data == null || customizationModel.head == data)
         {
             return;
