@@ -18,6 +18,8 @@ public class CharacterMotor : CharacterStateMachine
 	private bool isAiming;
     private bool isCharging;
 	private bool isCharged;
+	private bool faceWasDown;
+	private bool isRespawning;
     private float chargeTime;
 
 	public Vector3 aimDirection { get; private set; }
@@ -77,7 +79,7 @@ public class CharacterMotor : CharacterStateMachine
 			case GameEvents.LevelEventType.Start:
 				break;
 			case GameEvents.LevelEventType.Restart:
-				Respawn();
+				if (!isRespawning) { Respawn(); }
 				break;
 			case GameEvents.LevelEventType.Checkpoint:
 				break;
@@ -189,6 +191,12 @@ public class CharacterMotor : CharacterStateMachine
 
 	void Falling_Update()
 	{
+		if (AcquiringGround())
+		{
+			velocity = Vector3.ProjectOnPlane(velocity, controller.up);
+			currentState = PlayerState.Idle; return;
+		}
+
 		if (enableGravity)
 		{
 			velocity -= controller.up * gravity * Time.deltaTime;
@@ -206,6 +214,7 @@ public class CharacterMotor : CharacterStateMachine
 
 	void Falling_ExitState()
 	{
+		controller.EnableClamping(true);
 	}
 	#endregion
 
@@ -278,7 +287,7 @@ public class CharacterMotor : CharacterStateMachine
 		// The arrival effect goes one unit above the lowered target.
 		effects.TeleportIn(new Vector3(target.x, target.y + 1, target.z));
 		sfxPlayer.PlayTeleportSFX();
-		// Always falls after teleporting; Falling has no check to leave the state.
+		// Always falls after teleporting; Falling returns to Idle once it acquires ground.
 		currentState = PlayerState.Falling;
 		transform.position = target;
 		// Carried projectile velocity is capped at maxDriftMagnitude, 2 units per second by
@@ -292,9 +301,10 @@ public class CharacterMotor : CharacterStateMachine
 		var p = LevelManager.CurrentLevelData.GetCheckpoint(false);
 		transform.position = p;
 		currentState = PlayerState.Falling;
-		// This raises Restart, and OnLevelEvent calls Respawn on Restart, so the handler runs
-		// Respawn a second time.
-		GameEvents.LevelEvent(GameEvents.LevelEventType.Restart);
+		// This raises Restart; OnLevelEvent skips Respawn while isRespawning is set.
+		isRespawning = true;
+		try { GameEvents.LevelEvent(GameEvents.LevelEventType.Restart); }
+		finally { isRespawning = false; }
 		UIEvents.InvokeShowUIScreenEvent(UIEvents.UIScreen.HudScreen, true);
 		animator.PlayIntro();
 	}
@@ -365,29 +375,34 @@ public class CharacterMotor : CharacterStateMachine
 
 			if (input.current.faceDown) 
 			{
-				// A press shorter than chargeThreshold works as a tap: it teleports to a live
+				faceWasDown = true;
+				// A press released before chargeThreshold works as a tap: it teleports to a live
 				// projectile or fires.
 				if (input.current.faceDownTime >= settings.chargeThreshold)
 				{
 					if (!isCharging) { sfxPlayer.StartCharge(); }
 					isCharging = true;
 				} 
-				else 
+			}
+			else if (faceWasDown)
+			{
+				faceWasDown = false;
+				if (isCharging) { sfxPlayer.StopCharge(); }
+				if (!isCharging && HasProjectile())
 				{
-					if (HasProjectile())
-					{
-						TeleportTo(projectile.Position, projectile.velocity);
-						projectile.Destroy(true);
-					}
-					else 
-					{
-						if (chargeTime < 1 + settings.perfectChargeThreshold && chargeTime > 1 - settings.perfectChargeThreshold)
-						{
-							// this hit qualifies as a perfect charge
-						}
-						FireProjectile(this.aimDirection, settings.chargePower * settings.chargeCurve.Evaluate(chargeTime));
-					}
+					TeleportTo(projectile.Position, projectile.velocity);
+					projectile.Destroy(true);
 				}
+				else if (!HasProjectile())
+				{
+					if (chargeTime < 1 + settings.perfectChargeThreshold && chargeTime > 1 - settings.perfectChargeThreshold)
+					{
+						// this hit qualifies as a perfect charge
+					}
+					FireProjectile(this.aimDirection, settings.chargePower * settings.chargeCurve.Evaluate(chargeTime));
+				}
+				isCharging = false;
+				isCharged = false;
 			}
 		}
 		else if (input.current.leftMouseDown)
@@ -417,14 +432,14 @@ public class CharacterMotor : CharacterStateMachine
 				isAiming = false;
 			}
 		}
-		else if (isAiming && !HasProjectile())
+		else if (isAiming)
         {
 			if (chargeTime < 1 + settings.perfectChargeThreshold && chargeTime > 1 - settings.perfectChargeThreshold)
 			{
 				// this hit qualifies as a perfect charge
 			}
 			sfxPlayer.StopCharge();
-			FireProjectile(this.aimDirection, settings.chargePower * settings.chargeCurve.Evaluate(chargeTime));
+			if (!HasProjectile()) { FireProjectile(this.aimDirection, settings.chargePower * settings.chargeCurve.Evaluate(chargeTime)); }
 			isAiming = false;
 		}
 
