@@ -95,9 +95,9 @@ public class ComboCounter : MonoBehaviour {
 
   public void Hide() {
     gameObject.SetActive(false);
-    // This sets showing to true, as Show does, so the guards on score, multiplier and comboBarFill
-    // stay open after hiding.
-    showing = true;
+    // This clears showing, so the guards on score, multiplier and comboBarFill
+    // close after hiding.
+    showing = false;
   }
 
   public void DepleteCombo() {
