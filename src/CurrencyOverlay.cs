@@ -78,11 +78,11 @@ public class CurrencyOverlay : MonoBehaviour
 
     public void AddHardCurrency(int amount, float delay = 0.0f, Action callback = null)
     {
-        // Killing the running tally leaves the counter at its current mid-tween value, and the new
-        // target is computed from there.
+        // Completing the running tally jumps the counter to its target and fires its callback, and
+        // the new target is computed from there.
         if (hcTallyTween != null)
         {
-            hcTallyTween.Kill();
+            hcTallyTween.Kill(true);
         }
 
         // The tween drives the property setter, so every changed intermediate value redraws the
@@ -101,7 +101,7 @@ public class CurrencyOverlay : MonoBehaviour
     {
         if (scTallyTween != null)
         {
-            scTallyTween.Kill();
+            scTallyTween.Kill(true);
         }
 
         scTallyTween = DOTween.To(() => { return softCurrency; }, x => { softCurrency = x; }, (softCurrency + amount), 1.0f).SetDelay(delay).OnComplete(() =>
