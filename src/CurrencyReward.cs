@@ -23,6 +23,8 @@ public class CurrencyReward : MonoBehaviour
         }
 
         tokenImage.gameObject.SetActive(false);
+        image.gameObject.SetActive(true);
+        label.gameObject.SetActive(true);
         // Coins is the fallback sprite for any currency not matched below.
         var sprite = IconData.GetSprite(IconData.UiIconCollections.Currencies, 
                                         "CURRENCY_COINS_SMALL");
