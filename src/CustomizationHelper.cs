@@ -155,11 +155,11 @@ public class CustomizationHelper : MonoBehaviour
     {
         CharacterCustomization customization = GameManager.Player.rig.customization;
 
-        if (customization.Suit.id == id || 
-            customization.Projectile.id == id || 
-            customization.Trail.id == id || 
-            customization.Emote.id == id ||
-            customization.Head.id == id)
+        if ((customization.Suit != null && customization.Suit.id == id) || 
+            (customization.Projectile != null && customization.Projectile.id == id) || 
+            (customization.Trail != null && customization.Trail.id == id) || 
+            (customization.Emote != null && customization.Emote.id == id) ||
+            (customization.Head != null && customization.Head.id == id))
         {
             return true;
         }
