@@ -174,7 +174,13 @@ public class CustomizationItemCard : MonoBehaviour
 
 	void LoadImage(string id)
 	{
-		CustomizationHelper.LoadCustomizationIcon(id, OnImageLoading, OnImageLoaded);
+		CustomizationHelper.LoadCustomizationIcon(id, OnImageLoading, (success, texture) =>
+		{
+			if (data != null && data.shortCode == id)
+			{
+				OnImageLoaded(success, texture);
+			}
+		});
 	}
 
 	void OnImageLoading(float progress)
@@ -250,6 +256,11 @@ public class CustomizationItemCard : MonoBehaviour
 	/// </summary>
 	protected virtual void OnCustomizationLoaded(bool success, CustomizationData data)
     {
+		if (!success || data == null)
+		{
+			Debug.LogWarning("Customization failed to load");
+			return;
+		}
 		Debug.Log("Customization " + data.id + " finished loading, success: " + success);
         GameManager.Player.rig.customization.ApplyCustomization(data);
 		
