@@ -25,6 +25,11 @@ public class DailyChallengesPanel : ScreenBase
         base.Show();
     }
 
+    private void OnDestroy()
+    {
+        Backend.Service.DailyMissionsService.dailyMissionsLoadedEvent -= RenderChallenges;
+    }
+
     public void RenderChallenges()
     {
         for(var i = 0; i < challenges.Count; i++) {
