@@ -67,11 +67,12 @@ public class DialogScriptingEvent : ScriptingEvent
 
 	public void TriggerNextDialog()
 	{
-		// Pauses only if not already paused, so previousState never holds Paused; otherwise the
-		// state becomes Cutscene.
-		if (pauseOnDialog && GameManager.GameState != GameManager.State.Paused)
+		// Saves the state only on the first entry, so previousState holds the state from before the
+		// dialog; otherwise the state becomes Cutscene.
+		if (pauseOnDialog)
 		{
-			previousState = GameManager.GameState;
+			if (currentDialog == 0)
+				previousState = GameManager.GameState;
 			GameManager.GameState = GameManager.State.Paused;
 		}
 		else
