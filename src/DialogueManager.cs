@@ -36,6 +36,8 @@ public class DialogueManager : ScreenBase
 	private UnityEngine.Coroutine hideWaiter;
 	private bool m_hideOnClick;
 	private bool m_runningQueue;
+	private bool m_showBottomBar = true;
+	private bool m_showBgFader;
 
 	private string[] m_messages;
 	private int m_currMsg;
@@ -102,6 +104,8 @@ public class DialogueManager : ScreenBase
 
 		m_character = character;
 		m_hideOnClick = hideOnClick;
+		m_showBottomBar = showBottomBar;
+		m_showBgFader = showBgFader;
 		showing = true;
         bottomBar.SetActive(showBottomBar);
 		m_callback = callback;
@@ -213,7 +217,7 @@ public class DialogueManager : ScreenBase
 			if(m_currMsg < m_messages.Length)
 			{
 				ClearDialogueInternal();
-				ShowDialogueInternal(m_character, m_messages[m_currMsg], m_callback, m_hideOnClick, true, false);
+				ShowDialogueInternal(m_character, m_messages[m_currMsg], m_callback, m_hideOnClick, m_showBottomBar, m_showBgFader);
 			}
 			else
 			{
