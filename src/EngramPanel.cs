@@ -331,7 +331,7 @@ public class EngramPanel : ScreenBase {
 
                 customizationCard.gameObject.SetActive(true);
 
-                itemType = Localization.GetLocalizedString("ID_ITEM_TYPE_" + curInventoryItem.type.ToString().ToUpper());
+                itemType = "ID_ITEM_TYPE_" + curInventoryItem.type.ToString().ToUpper();
                 name = curInventoryItem.GetLocalizedCategory() + " " + curInventoryItem.GetLocalizedName();
                 subHeader.key = "ID_CUSTOMIZATION_STATS_" + curInventoryItem.statsType.ToString().ToUpper();
                 subHeader.ClearParams();
