@@ -226,12 +226,14 @@ public class EnvironmentManager : MonoBehaviour {
 			UnloadEnvironment(currentEnvironmentBundle);
 		}
 		currentEnvironmentBundle = bundle;
-		// The callback dereferences data before it checks success, so a failed load with null data
-		// would throw before OnComplete runs.
+		// The callback checks success and data before using data, so a failed load still reaches
+		// OnComplete.
 		Loader.LoadAssetAsync<EnvironmentData>(currentEnvironmentBundle, environment, OnProgress, (success, data) => {
 			// data.inheritance is a list of candidate parents; one is picked at random as the
 			// fallback for anything this theme leaves empty.
-			ApplyEnvironment(data.inheritance, data);
+			if (success && data != null) {
+				ApplyEnvironment(data.inheritance, data);
+			}
 			if(OnComplete != null) {
 				OnComplete(success, data);
 			}
@@ -248,7 +250,7 @@ public class EnvironmentManager : MonoBehaviour {
 		if (data != null && data.Length > 0) {
 			// Random.Range with int arguments excludes the upper bound, so the index stays within
 			// 0..Length-1.
-			ApplyEnvironment(data[Random.Range(0, data.Length)], fallback);
+			ApplyEnvironment(fallback, data[Random.Range(0, data.Length)]);
 		} else {
 			ApplyEnvironment(fallback);
 		}
