@@ -78,10 +78,10 @@ public class EventField : MonoBehaviour {
 		// Loop through our segments and update the vertices
 		for (int i = 0; i < segments.Length; i++) {
 
-			// Width is multiplied by the local x scale but height is divided by the local y scale,
-			// so the same segment values produce different proportions once the transform is
-			// scaled.
-			float width = segments[i].width * transform.localScale.x;
+			// Width is used as given, since the mesh is in local space, but height is divided by
+			// the local y scale, so the same segment values produce different proportions once
+			// the transform is scaled.
+			float width = segments[i].width;
 			float height = segments[i].height / transform.localScale.y;
 			
 			float x = xOffset;
@@ -106,8 +106,7 @@ public class EventField : MonoBehaviour {
 		// Render the resulting mesh
 		RenderMesh(meshData);
 
-		// The collider is sized from totalWidth, which is the unscaled sum of widths, while the
-		// mesh uses the scaled widths.
+		// The collider is sized from totalWidth, which is the sum of widths, matching the mesh.
 		UpdateCollider();
 	}
 
