@@ -222,9 +222,9 @@ public class EventsCardHolder : MonoBehaviour
         {
             killTweenOnRebuild = false;
             float targetTouch = touchPosX + totalOffset;
-            // This tween is speed based, so 0.3 is units per second rather than a duration.
+            // This tween is not speed based, so 0.3 is a duration in seconds.
             releaseTween = DOTween.To(() => this.touchPosX, x => this.touchPosX = x, targetTouch, 0.3f)
-                                                           .SetSpeedBased()
+                                                           .SetSpeedBased(false)
                                                            .OnComplete(() =>
                                                            {
                                                                RoundToClosestCard(0.05f);
@@ -314,7 +314,7 @@ public class EventsCardHolder : MonoBehaviour
 
     public float fullPercentage
     {
-        get { return percentage + currCard; }
+        get { return (percentage - 0.5f) * 2f + currCard; }
         set
         {
             // Maps an absolute card position to percentage: with currCard 3, a value of 4 gives (4
