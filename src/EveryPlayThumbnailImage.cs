@@ -124,7 +124,11 @@ public class EveryPlayThumbnailImage : MonoBehaviour {
     void UpdateSprite() {
         Debug.Log("EveryPlayThumbnailImage :: UpdateSprite :: 1");
         // Copies the Everyplay target texture through a render texture, so each call creates a new
-        // Texture2D and Sprite and never destroys the old ones.
+        // Texture2D and Sprite and destroys the previous ones.
+        if (myThumbnailSprite != null) {
+            Destroy(myThumbnailSprite.texture);
+            Destroy(myThumbnailSprite);
+        }
         myThumbnailSprite = Sprite.Create(EveryplayThumbnailToRenderTexture(myThumbnailTexture), new Rect(0f, 0f, thumbnailWidth, thumbnailHeight), Vector2.zero);
         myImage.sprite = myThumbnailSprite;
         Debug.Log("EveryPlayThumbnailImage :: UpdateSprite :: 2 :: myThumbnailTexture : " + (myThumbnailTexture != null));
@@ -143,6 +147,9 @@ public class EveryPlayThumbnailImage : MonoBehaviour {
         var t = new Texture2D(rt.width, rt.height);
         t.ReadPixels(new Rect(0f, 0f, rt.width, rt.height), 0, 0);
         t.Apply();
+        RenderTexture.active = null;
+        rt.Release();
+        Destroy(rt);
 		return t;
 	}
 

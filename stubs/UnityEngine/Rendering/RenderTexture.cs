@@ -25,5 +25,10 @@ namespace UnityEngine
         public int depth { get; set; }
 
         public RenderTextureFormat format { get; set; }
+
+        /// <summary>Frees the texture's GPU memory; nothing is held on a GPU here.</summary>
+        public void Release()
+        {
+        }
     }
 }
