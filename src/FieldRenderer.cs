@@ -159,9 +159,8 @@ public class FieldRenderer : MonoBehaviour
     }
 
     /// <summary>
-    /// This removes the point from other points' connection lists but does not renumber m_index or
-    /// connections, and does not redraw. After a removal that is not the last point, indices no
-    /// longer match array slots.
+    /// This removes the point from other points' connection lists and renumbers m_index and
+    /// connections so they match the new array slots, but does not redraw.
     /// </summary>
     public void RemovePoint(int pointIndex)
     {
@@ -181,6 +180,14 @@ public class FieldRenderer : MonoBehaviour
                 Point currentPoint = points[i];
                 // Remove the removable point from the connections
                 currentPoint.RemoveConnection(toRemovePoint);
+
+                // Shift indices above the removed point down so they match array slots
+                for (int c = 0; c < currentPoint.m_connections.Length; c++)
+                {
+                    if (currentPoint.m_connections[c] > toRemovePoint.m_index)
+                        currentPoint.m_connections[c] -= 1;
+                }
+                currentPoint.m_index = currentIndex;
 
                 // Finally Add the point to the new array
                 newPoints[currentIndex] = currentPoint;
