@@ -130,6 +130,9 @@ public class GameManager : MonoBehaviour
 
     void OnApplicationPause(bool paused)
     {
+        if (instance != this)
+            return;
+
         Debug.Log("GameManager.OnApplicationPause: " + paused);
 
         if (paused)
@@ -196,6 +199,9 @@ public class GameManager : MonoBehaviour
 
     void Update()
     {
+        if (instance != this)
+            return;
+
         // The materials only pulse during active play, cutscenes and countdown. While paused,
         // suspended or loading they keep their last tint.
         if (GameState == State.Playing || GameState == State.Cutscene || GameState == State.CountDown)
