@@ -281,9 +281,9 @@ public class GhostManager : MonoBehaviour {
         {
 			Debug.Log("GhostManager.UnloadGhosts unloading...");
 			
-            // UnloadGhost does not remove entries, so iterating over Keys here is valid. The Clear
+            // UnloadGhost removes entries, so iteration runs over a copy of the Keys. The Clear
             // afterwards empties the dictionary.
-            foreach (string id in ghosts.Keys)
+            foreach (string id in ghosts.Keys.ToList())
             {
                 UnloadGhost(id);
             }
@@ -309,6 +309,7 @@ public class GhostManager : MonoBehaviour {
             _ghost.Reset();
 
             ObjectPool.instance.PoolObject(_ghost.gameObject);
+            ghosts.Remove(id);
 
             return true;
         }
