@@ -79,10 +79,12 @@ public class HUDEndlessMode : ScreenBase {
   void Update() {
     UpdateShield();
     
-    UpdateDoubleCoins();
-    UpdateMagnet();
-    UpdateDoubleScore();
-    UpdateSuperKickScore();
+    if (powerUpModel != null) {
+      UpdateDoubleCoins();
+      UpdateMagnet();
+      UpdateDoubleScore();
+      UpdateSuperKickScore();
+    }
 
     UpdateScore();
     UpdateCurrency();
