@@ -162,8 +162,8 @@ public static class IOManager {
                               (Time.realtimeSinceStartup - timer) + " seconds");
                     }
                     tempStream.Seek(0, SeekOrigin.Begin);
-                    return tempStream.GetBuffer();
                 }
+                return tempStream.ToArray();
             }
         }
         catch (Exception e)
