@@ -94,23 +94,27 @@ using UnityEngine.UI;
 		{
 			flipH = value;
 			UpdateFlip();
+			if (icon.sprite != null) UpdateIconPosition();
 		}
 
 		public void SetFlipV(bool value)
 		{
 			flipV = value;
 			UpdateFlip();
+			if (icon.sprite != null) UpdateIconPosition();
 		}
 
 		public void ToggleFlipH()
 		{
 			flipH = !flipH;
 			UpdateFlip();
+			if (icon.sprite != null) UpdateIconPosition();
 		}
 
 		public void ToggleFlipV()
 		{
 			flipV = !flipV;
 			UpdateFlip();
+			if (icon.sprite != null) UpdateIconPosition();
 		}
 	}
