@@ -40,6 +40,12 @@ public class ItemOrb : MonoBehaviour
         UIEvents.engramOpened += OnEngramOpened;
     }
 
+    public void OnDisable()
+    {
+        UIEvents.engramAllCollected -= OnEngramCollected;
+        UIEvents.engramOpened -= OnEngramOpened;
+    }
+
     /// <summary>
     /// While any orb is opening, clicks are blocked, but only when a UIManager exists.
     /// engramAllCollected enables them again.
