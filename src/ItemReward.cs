@@ -22,6 +22,8 @@ public class ItemReward : MonoBehaviour
     {
         // Hidden first so the previous image doesn't stay visible for non-crate codes.
         image.gameObject.SetActive(false);
+        typeLabel.text = "";
+        nameLabel.text = "";
         var width = 0f;
         
         if (shortCode == "LOOT_CRATE_COMMON") {
