@@ -17,6 +17,8 @@ public class LevelBuilder : MonoBehaviour
     ChunkLibrary library;
 
     string currentExit;
+    string queuedExit;
+    string loadingExit;
     float levelHeight;
     /// <summary>
     /// levelHeight shrinks each time the level shifts down, so the total distance is levelOffset
@@ -97,7 +99,7 @@ public class LevelBuilder : MonoBehaviour
         // Example: a 275 m kick gives floor(5.5) - 1 = 4 chunks, then one landing chunk.
         int chunks = Mathf.FloorToInt(distance / chunkHeight) - 1;
         // The chain continues from the last exit, so each queued chunk fits the one before it.
-        string exit = currentExit;
+        string exit = (chunkQueue != null && chunkQueue.Count > 0) ? queuedExit : (buffering ? loadingExit : currentExit);
         Debug.Log($"SuperKickEvent, distance: {distance}, chunks: {chunks}");
         if (chunkQueue == null)
         {
@@ -114,6 +116,7 @@ public class LevelBuilder : MonoBehaviour
         }
         ChunkLibrary.Chunk landing = library.GetLandingChunk(exit);
         chunkQueue.Enqueue(landing);
+        queuedExit = landing.exit;
         Debug.Log("Adding chunk: " + landing.filename + " to queue");
     }
 
@@ -172,6 +175,7 @@ public class LevelBuilder : MonoBehaviour
 
         Debug.Log("Loading chunk: " + chunk.filename);
         buffering = true;
+        loadingExit = chunk.exit;
         Backend.Service.AssetBundleService.Loader.LoadLevelAsync(CHUNK_PATH + chunk.filename, chunk.filename, LoadSceneMode.Additive, null, (bool success, Scene scene) =>
         {
             buffering = false;
