@@ -17,7 +17,8 @@ public class LevelDirectionalLight : MonoBehaviour
 
   void OnDestroy()
   {
-    instance = null;
+    if (instance == this)
+      instance = null;
   }
 
   public static Light lightComponent
