@@ -67,6 +67,9 @@ public class LevelSelectPanel : ScreenBase
     // The timer we're looking at
     private string timerID;
 
+    // The image caching coroutine started by SetData
+    private Coroutine cacheRoutine;
+
     //
     // ImageCaching
     //
@@ -219,7 +222,11 @@ public class LevelSelectPanel : ScreenBase
 
         showing = true;
 
-        this.StartCoroutine(CacheLevelImages(arenaIndex));
+        if (cacheRoutine != null)
+        {
+            this.StopCoroutine(cacheRoutine);
+        }
+        cacheRoutine = this.StartCoroutine(CacheLevelImages(arenaIndex));
     }
 
     private void CardAnimComplete()
@@ -341,6 +348,7 @@ public class LevelSelectPanel : ScreenBase
                 playButton.gameObject.SetActive(false);
                 doubleTextButton.gameObject.SetActive(false);
 
+                MessageService.bossDuelEvent -= OnBossDuelEvent;
                 MessageService.bossDuelEvent += OnBossDuelEvent;
             }
             else
