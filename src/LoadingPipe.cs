@@ -18,7 +18,8 @@ public class LoadingPipe : MonoBehaviour
 
   void OnDestroy()
   {
-    instance = null;
+    if (instance == this)
+      instance = null;
   }
 
   public static void SetActive(bool value)
