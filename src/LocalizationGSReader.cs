@@ -124,6 +124,7 @@ public class LocalizationGSReader : LocalizationDataParserBase
 		// Sized on the assumption that "version" and "availLangs" are both present; with either
 		// missing, the array is too small.
 		m_categories = new string[categoryCount - 2];
+		int categoryIndex = 0;
 
 		for(int i = 0; i < categoryCount; i++)
 		{
@@ -134,12 +135,12 @@ public class LocalizationGSReader : LocalizationDataParserBase
 				continue;
 			}
 
-			// Indexed by position among all top-level fields, so category slots before or after
-			// the skipped fields may stay null or overrun the array.
-			m_categories[i] = category;
+			// Indexed by position among the category fields only, skipping the other fields.
+			m_categories[categoryIndex++] = category;
 
 			JSONObject categoryData = localizationData.GetField(category);
 			int keyCount = categoryData.keys.Count;
+			List<string> categorySids = new List<string>(keyCount);
 			for (int j = 0; j < keyCount; j++)
 			{
 				string sid = categoryData.keys [j];
@@ -159,13 +160,14 @@ public class LocalizationGSReader : LocalizationDataParserBase
 				// backslash, n end up as backslash and n.
 				var sidText = sidData.GetField("txt").str.Replace("\\\\", "\\").Replace("\\n", "\n").Replace("\\\"", "\"");
 				sidText = DecodeUnicodeChars(sidText);
+				categorySids.Add(sid);
 
 				if(sidData.keys.Contains("notes"))
 				{
 					string note = sidData.GetField("notes").str;
-					// The key is added here before the duplicate check below, so a key repeated
-					// with notes throws on the second Add.
-					m_notes.Add(sid, note);
+					// The first note found for a key is kept.
+					if(!m_notes.ContainsKey(sid))
+						m_notes.Add(sid, note);
 					DebugLog("Sid : " + sid + " :: txt : " + sidText + " :: note : " + note, 2);
 				}
 				else
@@ -183,6 +185,7 @@ public class LocalizationGSReader : LocalizationDataParserBase
 					m_sids.Add(sid, sidText);
 				}
 			}
+			m_categorySids[category] = categorySids.ToArray();
 		}
 
 		if(m_callback != null)
