@@ -169,8 +169,8 @@ public class LockerRoomCamera : MonoBehaviour {
 
         if (isUp)
         {
-            // These local tweens are not stored in camMoveTween or camRotTween, so KillCamTweens
-            // cannot stop them and a later move can fight with them.
+            // These local tweens are not stored in camMoveTween or camRotTween; KillCamTweens
+            // stops them by killing every tween on the transform.
             transform.DOLocalRotate(new Vector3(-6f, 0, 0), animTime);
             transform.DOLocalMoveX(0, animTime);
             transform.DOLocalMoveY(-0.7f, animTime);
@@ -307,6 +307,8 @@ public class LockerRoomCamera : MonoBehaviour {
 		if (camRotTween != null) {
 			camRotTween.Kill ();
 		}
+
+		transform.DOKill ();
 
 		doManualTween = false;
 		tweenDelay = 0;
