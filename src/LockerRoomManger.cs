@@ -92,8 +92,8 @@ public class LockerRoomManger : MonoBehaviour {
         // Captured once so every later snap can put the platform back where the scene placed it.
         characterPlatformStartPos   = platform.transform.localPosition;
         LockerRoomLightStartColor   = lockerRoomLight.color;
-        // gameplayCamera is only assigned when a level light exists; later code that uses it
-        // assumes that case.
+        // gameplayCamera is only assigned here when a level light exists; the pipe's Exited step
+        // falls back to IBCamera.current.
         if (LevelDirectionalLight.exists) {
             gameplayCamera              = IBCamera.current;
             levelLightStartColor        = Color.white;
@@ -196,6 +196,7 @@ public class LockerRoomManger : MonoBehaviour {
             // scene is unloaded.
             case GameEvents.LoadingPipeStatus.Exited:
                 lockerRoomCamera.SetActive(false);
+                if (gameplayCamera == null) gameplayCamera = IBCamera.current;
                 gameplayCamera.EnableCamera(true);
                 LevelManager.UnloadLevel("LockerRoom");
                 break;
