@@ -332,9 +332,9 @@ public class LootCrateController : MonoBehaviour {
             LootService.ConsumeLootCrate(data.id, data.rarity);
         }
 
-        orbController.Show(data);
+        if (data != null) orbController.Show(data);
         
-        if (LootService.trailIDs.ContainsKey(data.id))
+        if (data != null && LootService.trailIDs.ContainsKey(data.id))
         {
             string trailId = LootService.trailIDs[data.id];
             if (!string.IsNullOrEmpty(trailId))
