@@ -426,8 +426,8 @@ namespace Lorviro {
 
         // Get a feasible bounds location based on the given transforms
         public static Bounds GetBounds(List<Transform> objects) {
-            // The box starts at the mean of all entries, inactive ones included, so an inactive or
-            // distant target can still stretch it.
+            // The box starts at the mean of the active entries (of all entries while none is active),
+            // so only active targets stretch it.
             Vector3 centerPoint = GetCenterPoint(objects);
             Bounds bounds = new Bounds(centerPoint, Vector3.zero);
             for (int i = 0; i < objects.Count; i++) {
@@ -475,12 +475,19 @@ namespace Lorviro {
                 return averagePos;
             }
 
+            // Inactive entries count only while no entry is active, so a lone inactive target
+            // (the ball during a teleport) is still framed where it is.
+            bool anyActive = objects.Exists(o => o != null && o.gameObject.activeInHierarchy);
+            int count = 0;
             for (int i = 0; i < objects.Count; i++) {
-                // Null entries are not skipped here, unlike in GetBounds.
-                averagePos += objects[i].position;
+                // Null entries are skipped here, as in GetBounds.
+                if (objects[i] != null && (!anyActive || objects[i].gameObject.activeInHierarchy)) {
+                    averagePos += objects[i].position;
+                    count++;
+                }
             }
 
-            return averagePos / objects.Count;
+            return count > 0 ? averagePos / count : averagePos;
         }
 
 
