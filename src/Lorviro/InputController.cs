@@ -121,8 +121,8 @@ namespace Lorviro {
                 if (current.mouseDownPosition == Vector3.zero) {
                     current.mouseDownPosition = current.mousePosition;
                 }
-                // Runs after the Touch call above, so a held touch ends the frame as Mouse.
-                SetInput(InputType.Mouse);
+                // Runs after the Touch call above, so a held touch ends the frame as Touch.
+                SetInput(InputType.Touch);
             } else {
                 current.mouseHoldTime = 0;
                 if (current.mouseDownPosition != Vector3.zero) {
