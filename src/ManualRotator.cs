@@ -118,6 +118,10 @@ public class ManualRotator : MonoBehaviour
                     }
                 }
             }
+            else if (this.isTouching)
+            {
+                this.EndInteraction();
+            }
 
             return this.isTouching;
         }
