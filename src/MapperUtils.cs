@@ -24,7 +24,7 @@ public static class MapperUtils
             Debug.LogException(e);
             try
             {
-                value = float.Parse(data.GetString(key));
+                value = float.Parse(data.GetString(key), System.Globalization.CultureInfo.InvariantCulture);
                 return true;
             }
             catch(System.Exception ex)
