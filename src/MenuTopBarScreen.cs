@@ -397,9 +397,9 @@ public class MenuTopBarScreen : ScreenBase
             bool energizer = false;
 
             BonusModel bonusModel = BonusesService.bonuses.Find(oFind => (oFind.shortCode == "ID_BD_SUPER_CHARGED_HEADER"));
-            // Find returns null when the bonus is missing, which throws here. The button shows
-            // only while the bonus is zero or below.
-            if (bonusModel.bonus > 0)
+            // Find returns null when the bonus is missing, which counts as zero here. The button
+            // shows only while the bonus is zero or below.
+            if (bonusModel != null && bonusModel.bonus > 0)
             {
                 energizer = false;
             } else
