@@ -288,10 +288,11 @@ public class MenuTutorialManager : MonoBehaviour {
         UIManager.SetInputBlocker("TUTORIAL_DIALOGUE", false);
         UIManager.ClearButtonEventId();
         // The callback runs after input is released, so it may open another dialogue; it is
-        // cleared afterwards so it fires at most once.
+        // cleared before it runs so it fires at most once.
         if (dialogueCallback != null) {
-            dialogueCallback.Invoke();
+            var callback = dialogueCallback;
             dialogueCallback = null;
+            callback.Invoke();
         }
     }
 }
