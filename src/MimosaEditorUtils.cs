@@ -36,8 +36,11 @@ public class MimosaEditorUtils : MonoBehaviour
 			{
 				result = result2;
 			}
-			// Zero-size bounds are still encapsulated, so their centres widen the result.
-			result.Encapsulate(result2);
+			// Zero-size bounds are skipped, as an empty child's default bounds sit at the origin.
+			else if (result2.size != Vector3.zero)
+			{
+				result.Encapsulate(result2);
+			}
 		}
 		return result;
 	}
