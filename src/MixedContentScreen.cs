@@ -236,11 +236,14 @@ public class MixedContentScreen : ScreenBase {
     // Called when the popup is being closed. Without rewards the claim callback handles the closing, otherwise the screen is hidden.
     public override void OnClose() {
         // This reads the message's rewards. When there are none, closing goes through the claim
-        // callback just as the claim button does. Without a callback, nothing closes.
+        // callback just as the claim button does. Without a callback, the screen is hidden.
         if (messageData.rewards.Count == 0) {
             if (claimCallback != null) {
                 claimButton.disabled = true;
                 claimCallback(CloseThis);
+            }
+            else {
+                Hide(false);
             }
         }
         else {
