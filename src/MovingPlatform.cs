@@ -81,17 +81,16 @@ public class MovingPlatform : InteractionTarget {
 						State = ObjectState.Inactive;
 					}
 				} else if (loopType == Type.Bounce) {
-					// Bounce with one waypoint: index 0 goes to 1 and runs out of range on the
-					// next frame.
+					// Bounce with one waypoint: the index stays at 0.
 					if (!reversing && currentTargetIndex + 1 >= waypoints.Length) {
 						reversing = true;
 					} else if (reversing && (currentTargetIndex - 1) < 0) {
 						reversing = false;
 					}
 
-					if (reversing) {
+					if (reversing && currentTargetIndex > 0) {
 						currentTargetIndex--;
-					} else {
+					} else if (!reversing && currentTargetIndex + 1 < waypoints.Length) {
 						currentTargetIndex++;
 					}
 				} else if (loopType == Type.Loop) {
