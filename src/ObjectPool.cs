@@ -172,7 +172,7 @@ public class ObjectPool : MonoBehaviour
                     
                     // If the prefab lacks component T this gives null, even though the object is
                     // already active and out of the pool.
-                    return obj.GetComponent<T>();
+                    return ComponentOrObject<T>(obj);
                 }
                 else
                 {
@@ -187,7 +187,7 @@ public class ObjectPool : MonoBehaviour
                             obj.transform.position = position;
                         }
                         obj.transform.rotation = rotation;
-                        return obj.GetComponent<T>();
+                        return ComponentOrObject<T>(obj);
                     }
                     else if(pool[i].ifEmpty == EmptyBehaviour.ReuseOldest)
                     {
@@ -214,7 +214,7 @@ public class ObjectPool : MonoBehaviour
                         obj.transform.rotation = rotation;
                         obj.SetActive(true);
 
-                        return obj.GetComponent<T>();
+                        return ComponentOrObject<T>(obj);
                     }
                 }
             }
@@ -226,6 +226,15 @@ public class ObjectPool : MonoBehaviour
         return default;
     }
     
+
+    private static T ComponentOrObject<T>(GameObject obj)
+    {
+        if (typeof(T) == typeof(GameObject))
+        {
+            return (T)(object)obj;
+        }
+        return obj.GetComponent<T>();
+    }
 
     public void PoolObject(GameObject poolObject)
     {
@@ -247,11 +256,15 @@ public class ObjectPool : MonoBehaviour
                 // and throws.
                 pool[i].pool[pool[i].objectsInPool++] = poolObject;
 
-                // This removes the front of the queue, not necessarily poolObject, so it keeps
-                // only the count of active objects right, not which ones they are.
-                if (activeObjects[poolObject.name].Count > 0)
+                // This removes poolObject from the queue and keeps the others in hand-out order.
+                Queue<GameObject> active = activeObjects[poolObject.name];
+                for (int k = active.Count; k > 0; k--)
                 {
-                    activeObjects[poolObject.name].Dequeue();
+                    GameObject activeObj = active.Dequeue();
+                    if (activeObj != poolObject)
+                    {
+                        active.Enqueue(activeObj);
+                    }
                 }
                 return;
             }
