@@ -40,9 +40,9 @@ public class OffersPanel : ScreenBase
         // create new offers
         foreach (Backend.Model.Inventory.InventoryItem item in Backend.Services.StoreService.storeInventory)
         {
-            // Only the first tag is checked here, while the empty check above looks at any tag, so
-            // an item with "offer" later in its tags counts toward it but gets no row.
-            if( item.tags[0] == "offer" )
+            // Any tag is checked here, matching the empty check above, so every item it counts
+            // gets a row.
+            if( item.tags.Contains("offer") )
             {
                 GameObject newStoreItem = GameObject.Instantiate( storePrefabHC, storeList.transform, false ) as GameObject;
                 offers.Add( newStoreItem );
