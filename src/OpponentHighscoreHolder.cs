@@ -164,10 +164,11 @@ public class OpponentHighscoreHolder : ScreenBase
         OpponentData d = data[currIdx];
         opponentScore = d.score;
 
-        // Opponents already beaten or with no score are skipped without loading a picture, so
-        // pictureLoaded stays false and the card stays hidden for them.
+        // Opponents already beaten or with no score are skipped without loading a picture, and
+        // the next one is taken at once.
         if(opponentScore < currentScore || opponentScore <= 0)
         {
+            ShowNext();
             return;
         }
 
