@@ -38,8 +38,8 @@ public class PickupBase : LevelTriggerBase {
 
 	protected virtual void OnVariantLoaded(bool success, PickupVariant variant) {
 		if (success) {
-			// The variant exists only after the load finishes. Trigger and Reset call it without
-			// checking, so they must not run before then.
+			// The variant exists only after the load finishes. Trigger and Reset skip it until
+			// then.
 			this.variant = Instantiate(variant, transform) as PickupVariant;
 		}
 	}
@@ -87,7 +87,9 @@ public class PickupBase : LevelTriggerBase {
 		attracting = false;
 		attractTarget = null;
 
-		variant.Collect();
+		if (variant != null) {
+			variant.Collect();
+		}
 	}
 
 	public override void Reset() {
@@ -97,7 +99,9 @@ public class PickupBase : LevelTriggerBase {
 		// value.
 		Enabled = true;
 
-		variant.Reset();
+		if (variant != null) {
+			variant.Reset();
+		}
 
 		transform.position = initialPosition;
 	}
