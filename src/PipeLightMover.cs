@@ -26,14 +26,14 @@ public class PipeLightMover : MonoBehaviour
             // Time.time grows without bound; subtracting twice the limit each time it passes the
             // limit wraps the movement.
             float val = currOffset + (Time.time * speed);
-            if (val < limit)
+            if (val / limit > 1)
             {
                 currOffset += -limit * 2;
             }
 
             float t;
 
-            if (val < 0)
+            if (val / limit > 0)
             {
                 // Brightness is 1 at the start position and falls toward 0 as the offset
                 // approaches the limit.
