@@ -74,7 +74,7 @@ public class PlanetRotator : MonoBehaviour
         Backend.Model.CareerModel.Arena[] arenas = Backend.Services.CareerService.Career.arenas;
         arenaCount = arenas.Length;
         // planetHolders and rimMaterials may hold null slots when a prefab has no planet or rim,
-        // and UpdatePlanetScale reads every slot.
+        // and UpdatePlanetScale skips the null planet slots.
         planetHolders = new Transform[arenaCount + extraPlanets];
         planetWorldPositions = new PlanetPos[planetHolders.Length];
         rimMaterials = new Material[planetHolders.Length];
@@ -264,6 +264,8 @@ public class PlanetRotator : MonoBehaviour
 		for (int i = 0; i < len; i++)
 		{
             var t = planetHolders[i];
+            if (t == null)
+                continue;
 			float dif = i - currI;
 			float scale = planetScaleCurve.Evaluate(dif);
 			t.transform.localScale = new Vector3(scale, scale , scale);
