@@ -107,12 +107,11 @@ public class PlayMenu : ScreenBase
 
 		if(showButtons)
 		{
-			// Find returns null if no bonus has this short code, and the next line reads
-			// bonus.bonus directly.
+			// Find returns null if no bonus has this short code, which counts as zero here.
 			BonusModel bonus = Backend.Services.BonusesService.bonuses.Find(oFind => { return (oFind.shortCode == "ID_BD_SUPER_CHARGED_HEADER"); }); 
 
 			// The button is shown when the super charged bonus value is zero or less.
-			bool superChargedEnergizerActive = bonus.bonus <= 0;
+			bool superChargedEnergizerActive = bonus == null || bonus.bonus <= 0;
 			
 			energizerButton.gameObject.SetActive(superChargedEnergizerActive);
 		}
