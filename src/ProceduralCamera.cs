@@ -151,6 +151,7 @@ public class ProceduralCamera : MonoBehaviour
     void IntroComplete()
     {
         trackingEnabled = true;
+        InputEvents.InputEnabledEvent(true);
     }
 
     void Update()
@@ -227,7 +228,14 @@ public class ProceduralCamera : MonoBehaviour
         // Null or empty arrays are ignored, so the previous targets stay in place.
         if(targets != null && targets.Length > 0)
         {
-            trackingObjects = targets;
+            if (delay > 0f)
+            {
+                StartCoroutine(TargetCoroutine(targets, delay));
+            }
+            else
+            {
+                trackingObjects = targets;
+            }
         }
     }
 
@@ -256,14 +264,14 @@ public class ProceduralCamera : MonoBehaviour
 
         //Calculate horizontal field of view
         float horizontalFOV = 2.0f * Mathf.Atan(Mathf.Tan(mainCamera.fieldOfView * Mathf.Deg2Rad / 2.0f) * mainCamera.aspect) * Mathf.Rad2Deg;
-        // Use the larger of the two FOV angles.
-        float fov = Mathf.Max(mainCamera.fieldOfView, horizontalFOV);
+        // Use the smaller of the two FOV angles.
+        float fov = Mathf.Min(mainCamera.fieldOfView, horizontalFOV);
 
         //Calculate radius of camera distance
         float cameraDistance = contentRadius / Mathf.Sin(fov * Mathf.Deg2Rad / 2.0f);
 
         //store if match vertical or not
-        matchingVertical = mainCamera.fieldOfView > horizontalFOV;
+        matchingVertical = mainCamera.fieldOfView < horizontalFOV;
 
         //Now calculate camera position based on height and width
         Vector3 newPos = cameraBounds.center;
