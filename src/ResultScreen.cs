@@ -146,6 +146,7 @@ public class ResultScreen : ScreenBase {
         audioSource.volume = 0;
         audioSource.Stop ();
 
+        UIManager.instance.topBarScreen.disableCurrencyEvents = false;
         Hide (false);
         LevelManager.LoadNextLevel ();
         UIEvents.InvokeShowUIScreenEvent (UIEvents.UIScreen.LoadingScreen, true);
