@@ -51,7 +51,7 @@ public class ResultScreenCreditsDrawer : ResultScreenDrawerBase
 		{
 			// Completion is timed by this 1 s wait rather than by the row tweens, so the next
 			// drawer can start while the pickup row still counts.
-			StartCoroutine(DelayCompletion());
+			delayer = StartCoroutine(DelayCompletion());
 			switch (GameManager.CurrentGameMode)
 			{
 				case GameManager.GameModes.Career:
