@@ -26,6 +26,7 @@ public class SOLRALIOEmptyRow : MonoBehaviour
             timerLayer.SetActive(true);
             timer.timerID = timerId;
             // The flag makes UnRegisterEventListener remove the handler only if this row added it.
+            UnRegisterEventListener();
             eventListenerRegistered = true;
             Backend.Services.MessageService.tournamentMessage += OnTournamentMessage;
         }
