@@ -57,6 +57,7 @@ public class SOLRALIOProgressBar : MonoBehaviour
 
 	public void SetEnabled(bool value)
 	{
+		Init();
 		isEnabled = value;
 		if (!isEnabled)
 		{
