@@ -207,8 +207,7 @@ public class ScoreResultSubScreen : ScreenBase
 			Backend.Model.Inventory.InventoryItem	item	= Backend.Services.StoreService.GetInventoryItem(rewardSC);
 			Backend.Model.LootCrateItemModel lootItem		= new Backend.Model.LootCrateItemModel(item, 1);
 
-			// The handler stays subscribed after it fires, so each later engram collection also
-			// runs it.
+			// The handler unsubscribes itself once the reward screens are closed.
 			UIEvents.engramCollected						+= OnBossRewardScreenClosed;
 			UIEvents.InvokeShowLootItemEvent(lootItem, false, Localization.GetLocalizedString("ID_CHAMPION_REWARD_HEADER"), nextTier, Localization.GetLocalizedString("ID_" + arenaSC + "_NAME"), false);
         }
@@ -223,6 +222,7 @@ public class ScoreResultSubScreen : ScreenBase
 	{
 		if (!haveNextScreen)
 		{
+			UIEvents.engramCollected						-= OnBossRewardScreenClosed;
 			ShowUnlockMessages(xpDataIdx);
 		}
 	}
@@ -243,7 +243,10 @@ public class ScoreResultSubScreen : ScreenBase
 	void OnStreakWatchedAd(bool success)
 	{
 		Debug.Log("Streak Watched ad successfully : " + success);
-		ResumeStreak(true);
+		if (success)
+			ResumeStreak(true);
+		else
+			ShowUnlockMessages(xpDataIdx);
 	}
 
 	void OnStreakPayToPlay()
@@ -428,8 +431,8 @@ public class ScoreResultSubScreen : ScreenBase
 
 	public void OnWatchAd()
 	{
-		// Currency events stay off until the coin animation ends, so the top bar is not updated
-		// twice.
+		// Currency events stay off until the coin animation ends (or the ad or reward fails), so
+		// the top bar is not updated twice.
 		UIManager.instance.topBarScreen.disableCurrencyEvents	= true;
 
 		AdManager.ShowVideo("doubleResultScoreVideo", AdWatched );
@@ -477,16 +480,22 @@ public class ScoreResultSubScreen : ScreenBase
 							rewardDrawer.AddFameAnimated(scriptData.GetInt("latestFameReward").Value, haveXP);
 						}
 					}
+					else
+					{
+						ScAnimComplete();
+					}
 				} );
 
 				break;
 			}
 			case AdManager.AdResult.Skipped :
 			{
+				ScAnimComplete();
 				break;
 			}
 			case AdManager.AdResult.Failed :
 			{
+				ScAnimComplete();
 				break;
 			}
 		}
