@@ -36,7 +36,7 @@ public class ScriptingTrigger : LevelTriggerBase
     }
     
     /// <summary>
-    /// Null entries are not skipped, and each event applies its own trigger delay.
+    /// Null entries are skipped, and each event applies its own trigger delay.
     /// </summary>
     public void ActivateEvent(ScriptingEvent[] events)
     {        
@@ -44,7 +44,10 @@ public class ScriptingTrigger : LevelTriggerBase
         {
             foreach (ScriptingEvent item in events)
             {
-                item.Trigger();
+                if (item != null)
+                {
+                    item.Trigger();
+                }
             }
         }
     }
