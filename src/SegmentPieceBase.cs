@@ -33,9 +33,9 @@ public class SegmentPieceBase : MonoBehaviour
     private Bounds GetBounds(Transform selection)
     {
         Renderer rr = selection.GetComponent<Renderer>();
-        // A child with no renderer and no box collider returns an empty box at the world origin,
-        // which then stretches the encapsulated bounds to include the origin.
-        Bounds bound = new Bounds();
+        // A child with no renderer and no box collider returns an empty box at this object's position,
+        // which is already inside the encapsulated bounds.
+        Bounds bound = new Bounds(transform.position, Vector3.zero);
 
         if (rr != null)
         {
