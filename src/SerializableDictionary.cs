@@ -50,11 +50,13 @@ public class SerializableDictionary<TKey, TValue>
 
         Debug.Log("Deserialized " + keys.Count + " key, and " + values.Count + " values");
 
-        // Extra keys or values without a partner are dropped. A duplicate key in the lists makes
-        // Add throw.
+        // Extra keys or values without a partner are dropped. A null or duplicate key in the lists
+        // is skipped.
         int min = Mathf.Min(keys.Count, values.Count);
         for (int i = 0; i < min; i++)
         {
+            if (keys[i] == null || this.ContainsKey(keys[i]))
+                continue;
             this.Add(keys[i], values[i]);
         }
 
