@@ -72,7 +72,7 @@ public class ServiceErrorManager
 
 			if (response.Errors.ContainsKey ("error")) {
 				switch (response.Errors.GetString ("error")) {
-				case CONNECTION_TIMEOUT: {
+				case REQUEST_TIMEOUT: {
 						// Unlike the connection codes above, a timeout reported here is held back
 						// during play.
 						if (!SuppressError) {
