@@ -143,8 +143,8 @@ public class SettingsModel
         foreach (string key in leagueBonuses.Keys)
         {
             // Bonus values arrive as strings; for example "1.5" becomes 1.5f. float.Parse uses the
-            // current culture and throws on text it cannot parse.
-            this.leagueBonuses.Add(key, float.Parse(leagueBonuses[key]));
+            // invariant culture and throws on text it cannot parse.
+            this.leagueBonuses.Add(key, float.Parse(leagueBonuses[key], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         if (data.HasField("customizationStats"))
