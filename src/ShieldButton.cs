@@ -44,6 +44,7 @@ public class ShieldButton : MonoBehaviour
     {
         KillTweens();
         shieldActive = false;
+        lastShieldAmmount = -1;
         powerUpModel = GameManager.Player.powerups;
         // Only visible with charges left and the endless tutorial done.
         gameObject.SetActive(powerUpModel.shieldAmount > 0 && UserService.User.tutorialModel.endlessTutorial);
