@@ -178,7 +178,7 @@ public class SimulationManager : MonoBehaviour
 				// the level starts though we get a fairly good idea but keep in
 				// mind that it might be a frame + or - when converting it to
 				// actual duration.
-				simulationTimerOffset = SimulationTime;
+				simulationTimerOffset += SimulationTime;
 				break;
 		}
 	}
@@ -215,7 +215,7 @@ public class SimulationManager : MonoBehaviour
 			lastFixedUpdateTimes[newTimeIndex] = Time.fixedTime;
 
 			simFrame++;
-			simulationTimer = ((long)((float)(SimulationFrame) / Application.targetFrameRate * 1000.0f)) - simulationTimerOffset;
+			simulationTimer = ((long)((float)(SimulationFrame) / updatesPerSecond * 1000.0f)) - simulationTimerOffset;
 
 			if(Defines.DebugMode && showDebugInfo)
 			{
