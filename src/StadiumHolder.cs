@@ -45,7 +45,10 @@ public class StadiumHolder : MonoBehaviour
     {
         GameEvents.levelEvent -= OnLevelEvent;
 
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     public static float cheerVolume
