@@ -214,9 +214,11 @@ public class StoryFrameBase : MonoBehaviour
 		if (audioSource != null && fadeOut)
 		{
 			// Playback stops only once the fade to zero finishes.
+			float originalVol = audioSource.volume;
 			audioSource.DOFade(0.0f, fadeOutTime).OnComplete(() => 
 			{			
 				audioSource.Stop();
+				audioSource.volume = originalVol;
 			});
 		}
 	}
