@@ -123,9 +123,8 @@ public class SurfaceProperties : MonoBehaviour
 
     public SurfaceSides GetSide(Vector3 normal)
     {
-        // This reads the field rather than the property, so it returns None until SurfaceCollider
-        // has been read once or the field is set by hand.
-        if (surfaceCollider is BoxCollider)
+        // This reads the property, so an unassigned field falls back to the attached collider.
+        if (SurfaceCollider is BoxCollider)
         {
             float right = Vector3.Dot(normal, SurfaceCollider.transform.right);
             float top = Vector3.Dot(normal, SurfaceCollider.transform.up);
