@@ -62,7 +62,7 @@ public class TicketOverlay : MonoBehaviour
         parameters[0] = "-";
 
         ticketAmountLabel.parameters = parameters;
-        // Subscribed in Init with no matching unsubscribe shown, so Init should run once per
+        // Subscribed in Init and removed in OnDestroy, so Init should run once per
         // object.
         Backend.Services.MessageService.newTicketEvent += HandleEnergyMessage;
     }
@@ -154,6 +154,15 @@ public class TicketOverlay : MonoBehaviour
     {
         Debug.Log("GOT A NEW TICKET MESSAGE!");
         this.UpdateData();
+    }
+
+    private void OnDestroy()
+    {
+        Backend.Services.MessageService.newTicketEvent -= HandleEnergyMessage;
+        if (ticketTimer != null && ticketTimer.timerModel != null)
+        {
+            ticketTimer.timerModel.TimerTickEvent -= OnTimerTick;
+        }
     }
 
     public void AddTicket(int amount, float delay = 0.0f, Action callback = null)
