@@ -12,6 +12,7 @@ public class TrailCustomizationPreview : MonoBehaviour
     public GameObject               backgroundFade;
 
     private List<GameObject>        customObjects = new List<GameObject>();
+    private TrailCustomizationData  currentData;
     
     #endregion
     
@@ -73,6 +74,10 @@ public class TrailCustomizationPreview : MonoBehaviour
         trailPreview.SetActive(true);
         backgroundFade.SetActive(true);
 
+        if(customObjects.Count == 0 && currentData != null)
+        {
+            ApplyCustomObjects(currentData);
+        }
     }
 
     public void Hide()
@@ -81,8 +86,8 @@ public class TrailCustomizationPreview : MonoBehaviour
         trailPreview.SetActive(false);
         backgroundFade.SetActive(false);
 
-        // Hiding destroys the spawned objects, so a Show after Hide displays no custom objects
-        // until the trail is applied again.
+        // Hiding destroys the spawned objects; Show spawns them again from the last applied
+        // trail.
         ClearCustomObjects();
     }
 
@@ -105,6 +110,8 @@ public class TrailCustomizationPreview : MonoBehaviour
         }
 
         Debug.Log("Apply trail preview customization: " + data.id);
+
+        currentData = data;
 
         // Change line renderer materials
         LineRenderer lineRenderer = trailPreview.GetComponent<LineRenderer>();
