@@ -124,17 +124,11 @@ public class TutorialPopup : PopupBase
 
     public override void Hide()
     {
+        UnityAction closing = closeAction;
+        UnityAction done = callback;
         if (image != null)
         {
             Destroy(image);
-        }
-        if (closeAction != null)
-        {
-            closeAction();
-        }
-        if (callback != null)
-        {
-            callback();
         }
         // Stopping the delay coroutine keeps a later show from having its button enabled early by
         // a leftover timer.
@@ -145,6 +139,15 @@ public class TutorialPopup : PopupBase
         buttonDelayer = null;
 
         base.Hide();
+
+        if (closing != null)
+        {
+            closing();
+        }
+        if (done != null)
+        {
+            done();
+        }
     }
 
     public void OnContinue()
