@@ -33,10 +33,11 @@ public class UIBackground : ScreenBase
 
         // A newer instance replaces the older one, destroying its object so only one background
         // remains.
-        if (instance != null) Destroy(instance.gameObject);
+        if (instance != null && instance != this) Destroy(instance.gameObject);
         instance = this;
         showing = false;
 
+        UIEvents.BackgroundVisibility -= OnBackgroundVisibility;
         UIEvents.BackgroundVisibility += OnBackgroundVisibility;
 	}
 
