@@ -217,12 +217,13 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears the static handle first so static calls made during the screen clean-ups see no live
-	/// instance.
+	/// Clears the static handle first, when it still refers to this manager, so static calls made
+	/// during the screen clean-ups do not reach it.
 	/// </summary>
 	private void OnDestroy()
 	{
-		instance = null;
+		if (instance == this)
+			instance = null;
 
 		connectionScreen.CleanUp();
 		topBarScreen.CleanUp();
