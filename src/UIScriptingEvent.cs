@@ -23,6 +23,11 @@ public class UIScriptingEvent : ScriptingEvent
     private GameManager.State previousState;
 
     /// <summary>
+    /// True while this event holds a pause that it set itself.
+    /// </summary>
+    private bool pausedByEvent = false;
+
+    /// <summary>
     /// When the scripting event is triggered, do the work here.
     /// NOTE: You must add 'base.OnTrigger()' at the end every time you override this function!
     /// </summary>
@@ -53,6 +58,7 @@ public class UIScriptingEvent : ScriptingEvent
             {
                 previousState = GameManager.GameState;
                 GameManager.GameState = GameManager.State.Paused;
+                pausedByEvent = true;
             }
         }
 
@@ -105,9 +111,11 @@ public class UIScriptingEvent : ScriptingEvent
                         break;
                     case Action.Hide:
                         PopupManager.HideTutorialPopup();
+                        End();
                         break;
                     case Action.Clear:
                         PopupManager.HideTutorialPopup();
+                        End();
                         break;
                     default:
                         break;
@@ -132,11 +140,11 @@ public class UIScriptingEvent : ScriptingEvent
 
     public override void OnTriggerEnd()
     {        
-        // The stored state is restored whenever pauseWhileActive is on, even for Hide or Clear
-        // actions, which never stored one.
-        if (pauseWhileActive)
+        // The stored state is restored only when this event set the pause itself.
+        if (pauseWhileActive && pausedByEvent)
         {
             GameManager.GameState = previousState;
+            pausedByEvent = false;
         }
 
         switch (type)
