@@ -94,6 +94,9 @@ namespace UnityEngine.UI
 			{
 				Init();
 
+				global::LocalizationEvents.languageChangedEvent -= LanguageChanged;
+				global::LocalizationEvents.languageChangedEvent += LanguageChanged;
+
 				if (timerModel != null)
 				{
 					// Removing first keeps the handler from being added twice when the object is
@@ -419,10 +422,10 @@ namespace UnityEngine.UI
 			{
 				var originModel = m_timerModel;
 				m_timerModel = value;
+				if (originModel != null)
+					originModel.TimerTickEvent -= OnUpdateTime;
 				if (m_timerModel != null)
 				{
-					if (originModel != null)
-						originModel.TimerTickEvent -= OnUpdateTime;
 
 					// Removing first keeps the handler from being added twice when the same model
 					// is assigned again.
