@@ -50,7 +50,7 @@ public class WeightedRandom
             {
                 // A repeated value causes a new draw; the tries limit in IsRepeated stops the
                 // recursion after maxTries checks.
-                value = Get(curve, maxValue, repeats);
+                return Get(curve, maxValue, repeats);
             }
             AddToHistory(value);
         }
@@ -71,23 +71,22 @@ public class WeightedRandom
 
         for (; i < probabilities.Length; i++)
         {
-            // The picked index is returned at once here, so the repeat filter below only runs when
-            // the loop ends without a match.
+            // The loop stops at the picked index, which then goes through the repeat filter below.
             if (result < probabilities[i])
             {
-                return i;
+                break;
             }
             result -= probabilities[i];
         }
         
-        // Reached only if the loop finishes, so the final index absorbs any rounding at the top of
+        // If the loop finishes without a match, the final index absorbs any rounding at the top of
         // the range.
-        int value = probabilities.Length - 1;
+        int value = Mathf.Min(i, probabilities.Length - 1);
         if(repeats >= 0)
         {
             if(IsRepeated(value, repeats))
             {
-                value = Get(probabilities, maxValue, repeats);
+                return Get(probabilities, maxValue, repeats);
             }
             AddToHistory(value);
         }
