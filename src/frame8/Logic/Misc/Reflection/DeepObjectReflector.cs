@@ -75,7 +75,7 @@ namespace frame8.Logic.Misc.Reflection
 		public object GetTargetValue(object model)
 		{
 			Type modelType = model.GetType();
-			if (_DataNode==null || _DataNode.type.IsAssignableFrom(modelType))
+			if (_DataNode==null || !_DataNode.type.IsAssignableFrom(modelType))
 			{
 				CollectAndCacheDataNodes(modelType);
 			}
