@@ -163,6 +163,8 @@ public class EventsCardHolder : MonoBehaviour
                     }
 
                     startTouchPosX = Input.mousePosition.x;
+                    m_touchPosX = startTouchPosX;
+                    lastTouchPos = Input.mousePosition;
                     isTouching = true;
                 }
             }
