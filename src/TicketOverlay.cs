@@ -176,7 +176,7 @@ public class TicketOverlay : MonoBehaviour
         }
         if (ticketTween != null)
         {
-            ticketTween.Kill();
+            ticketTween.Kill(true);
         }
         // The tween drives the energy setter, so each changed step updates the label and plays the
         // ticket sound.
@@ -198,7 +198,7 @@ public class TicketOverlay : MonoBehaviour
         }
         if (ticketTween != null)
         {
-            ticketTween.Kill();
+            ticketTween.Kill(true);
         }
         ticketTween = DOTween.To(() => { return energy; }, x => { energy = x; }, (energy + amount), 1.0f).SetDelay(delay).OnComplete(() =>
         {
