@@ -134,7 +134,13 @@ public class CustomizationCategoryCard : MonoBehaviour
 
 	void LoadImage(string id)
 	{
-		CustomizationHelper.LoadCustomizationIcon(id, OnImageLoading, OnImageLoaded);
+		CustomizationHelper.LoadCustomizationIcon(id, OnImageLoading, (success, texture) =>
+		{
+			if (data != null && data.shortCode + "_V000" == id)
+			{
+				OnImageLoaded(success, texture);
+			}
+		});
 	}
 
 	private void OnImageLoading(float progress)
