@@ -581,11 +581,11 @@ public class CharacterCustomization : MonoBehaviour
     }
 
         /// <summary>
-        /// Throws if any slot is null, because every slot's id is read.
+        /// Empty (null) slots are skipped.
         /// </summary>
         public bool IsEquipped(string id)
         {
-            if(Suit.id == id || Head.id == id || Projectile.id == id || Trail.id == id || Emote.id == id)
+            if((Suit != null && Suit.id == id) || (Head != null && Head.id == id) || (Projectile != null && Projectile.id == id) || (Trail != null && Trail.id == id) || (Emote != null && Emote.id == id))
             {
                 return true;
             }
@@ -597,11 +597,11 @@ public class CharacterCustomization : MonoBehaviour
             if(CustomizationHelper.GetVariantFromID(id) == "V000")
             {
                 string category = CustomizationHelper.GetCategoryFromID(id);
-                if(category == CustomizationHelper.GetCategoryFromID(Suit.id) ||
-                   category == CustomizationHelper.GetCategoryFromID(Head.id) ||
-                   category == CustomizationHelper.GetCategoryFromID(Projectile.id) ||
-                   category == CustomizationHelper.GetCategoryFromID(Trail.id) ||
-                   category == CustomizationHelper.GetCategoryFromID(Emote.id))
+                if((Suit != null && category == CustomizationHelper.GetCategoryFromID(Suit.id)) ||
+                   (Head != null && category == CustomizationHelper.GetCategoryFromID(Head.id)) ||
+                   (Projectile != null && category == CustomizationHelper.GetCategoryFromID(Projectile.id)) ||
+                   (Trail != null && category == CustomizationHelper.GetCategoryFromID(Trail.id)) ||
+                   (Emote != null && category == CustomizationHelper.GetCategoryFromID(Emote.id)))
                 {
                     return true;
                 }
