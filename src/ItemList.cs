@@ -144,6 +144,8 @@ public class ItemList : MonoBehaviour
         showing = true;
     }
     public void Hide (bool instant = false) {
+        rt.DOKill ();
+        cnvsGrp.DOKill ();
         rt.DOAnchorPos (hidePos, instant ? 0 : 0.4f);
         cnvsGrp.DOFade (0, instant ? 0 : 0.4f);
         showing = false;
