@@ -101,8 +101,8 @@ namespace Backend.Service
         /// <summary>
         /// The list is copied before the claim so that MapAchievementsData can carry over each
         /// unclaimed achievement's newContent. The copy holds the same objects, so clearing
-        /// newContent below also shows in it. A shortCode missing from the list makes achievement
-        /// null and throws before any request is sent.
+        /// newContent below also shows in it. A shortCode missing from the list is skipped here and
+        /// the request is still sent.
         /// </summary>
         public void ClaimAchievement(string shortCode, System.Action<bool, LogEventResponse> onComplete)
         {
@@ -111,8 +111,11 @@ namespace Backend.Service
 
             var oldAchievements = new List<Achievement>(achievements);
             var achievement = achievements.Find(oFind => oFind.shortCode == shortCode);
-            Services.HighlightTrailService.SetHaveSeenNotification(achievement.trailID);
-            achievement.newContent = false;
+            if (achievement != null)
+            {
+                Services.HighlightTrailService.SetHaveSeenNotification(achievement.trailID);
+                achievement.newContent = false;
+            }
 
             ServiceHelper.SendEventData("ACHIEVEMENT_CLAIM", eventData, ServiceHelper.ServiceRequestOption.Critical, (success, response) =>
                 {
