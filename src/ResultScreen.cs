@@ -172,6 +172,7 @@ public class ResultScreen : ScreenBase {
             LevelManager.ReloadLevel();
         }
 
+        UIManager.instance.topBarScreen.disableCurrencyEvents = false;
         Hide (false);
     }
 
