@@ -103,7 +103,7 @@ public class ResultScreenScoreResultDrawer : ResultScreenDrawerBase
 			case GameManager.GameModes.League:
 			// Time modes have no count-up, so completion waits 0.8 s instead, and the banner can
 			// appear after 0.2 s.
-			StartCoroutine(DelayCompletion(0.8f));
+			delayer = StartCoroutine(DelayCompletion(0.8f));
 				delay = 0.2f;
 				break;
 			default:
