@@ -45,12 +45,10 @@ public class Laser : LevelTriggerBase {
 	protected override void Init() {
 		base.Init();
 		isActive = startActive;
-		// Seconds become frames at the target frame rate, e.g. 1.5 s at 60 fps gives 90 frames. If
-		// targetFrameRate is -1 (platform default) the counts go negative and the phases end at
-		// once.
-		onFrames = Mathf.RoundToInt(onTime * Application.targetFrameRate);
-		offFrames = Mathf.RoundToInt(offTime * Application.targetFrameRate);
-		warningFrames = Mathf.RoundToInt(warningTime * Application.targetFrameRate);
+		// Seconds become fixed-step frames, e.g. 1.5 s at 60 updates per second gives 90 frames.
+		onFrames = Mathf.RoundToInt(onTime / Time.fixedDeltaTime);
+		offFrames = Mathf.RoundToInt(offTime / Time.fixedDeltaTime);
+		warningFrames = Mathf.RoundToInt(warningTime / Time.fixedDeltaTime);
 	}
 
 	void OnEnable() {
