@@ -337,9 +337,13 @@ namespace Backend.Model
 
 					foreach(GSData requirementData in requirementsData)
 					{
-						// Unknown requirement types come back as null and are still added, so
-						// readers of requirements must allow null entries.
+						// Unknown requirement types come back as null and are skipped.
 						RequirementBase req = RequirementBase.GetRequirement(requirementData);
+
+						if(req == null)
+						{
+							continue;
+						}
 
 						requirements.Add(req);
 					}
