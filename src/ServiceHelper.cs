@@ -702,7 +702,7 @@ public static class ServiceHelper {
 
 	#region Back to the store!
 	public static void GoToStore() {
-		Application.OpenURL( SettingsService.Settings.androidAppStoreLink );
+		Application.OpenURL( Application.platform == RuntimePlatform.IPhonePlayer ? SettingsService.Settings.iOSAppStoreLink : SettingsService.Settings.androidAppStoreLink );
 		Application.Quit();
 	}
 	#endregion
