@@ -39,7 +39,7 @@ public class LockerRoomManger : MonoBehaviour {
 
     bool           initialized;
     bool           isInLockerRoom;
-    Color          levelLightStartColor;
+    Color          levelLightStartColor = Color.white;
     Color          LockerRoomLightStartColor;
     IBCamera       gameplayCamera;
     MIMPlayer      character;
