@@ -11,7 +11,7 @@ using static Backend.Services;
 
 namespace Game.Tests
 {
-    /// <summary>J08-J11: the career map, starting a career race, boss duels and the race results.</summary>
+    /// <summary>The career map, starting a career race, boss duels and the race results.</summary>
     public class CareerTests
     {
         [Fact]
@@ -244,7 +244,7 @@ namespace Game.Tests
         [InlineData(nameof(BossWait))]
         public void Lost_boss_duel_waits_out_a_cool_down_unless_resumed_or_skipped(string scenario) => Isolated.Run(typeof(CareerTests), scenario);
 
-        /// <summary>A boss race where the boss's ghost crosses the finish line first (also J46's boss resume by ad).</summary>
+        /// <summary>A boss race where the boss's ghost crosses the finish line first (also the boss resume by ad).</summary>
         internal static void LoseBossRace()
         {
             StartAtBossDuel(0);

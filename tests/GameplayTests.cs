@@ -10,13 +10,13 @@ using Ball = MIMProjectileBase.ProjectileState;
 
 namespace Game.Tests
 {
-    /// <summary>J14-J16, J18: in-race gameplay, in a career race or an endless run started from the locker room.</summary>
+    /// <summary>In-race gameplay, in a career race or an endless run started from the locker room.</summary>
     public class GameplayTests
     {
         [Fact]
         public void Drag_kicks_the_ball_and_a_tap_teleports_to_it() => Isolated.Run(typeof(GameplayTests), nameof(KickAndTeleport));
 
-        /// <summary>J14: touch input aims, charges and kicks; a tap teleports the character to the ball; frames are recorded.</summary>
+        /// <summary>Touch input aims, charges and kicks; a tap teleports the character to the ball; frames are recorded.</summary>
         internal static void KickAndTeleport()
         {
             MIMPlayer player = InRace.Start();
@@ -50,7 +50,7 @@ namespace Game.Tests
         [Fact]
         public void A_kicked_ball_travels_its_velocity_times_the_elapsed_time() => Isolated.Run(typeof(GameplayTests), nameof(BallTravel));
 
-        /// <summary>J14: every fixed step moves the flying ball by its velocity times the step.</summary>
+        /// <summary>Every fixed step moves the flying ball by its velocity times the step.</summary>
         internal static void BallTravel()
         {
             MIMPlayer player = InRace.Start();
@@ -66,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void Short_drags_stun_checkpoint_and_super_kick_follow_the_state_rules() => Isolated.Run(typeof(GameplayTests), nameof(StateRules));
 
-        /// <summary>J14: a drag shorter than the aim distance or under a blocking panel does not aim; a laser stuns for the recovery time;
+        /// <summary>A drag shorter than the aim distance or under a blocking panel does not aim; a laser stuns for the recovery time;
         /// a checkpoint holds the character in a cutscene, then relaunches the ball, and counts again after a restart; super kick
         /// needs a mode with power-ups.</summary>
         internal static void StateRules()
@@ -131,7 +131,7 @@ namespace Game.Tests
         [Fact]
         public void Level_objects_react_to_the_ball() => Isolated.Run(typeof(GameplayTests), nameof(LevelObjects));
 
-        /// <summary>J15: barriers bounce the ball or break under an overcharged one, boost lanes overcharge it, mines
+        /// <summary>Barriers bounce the ball or break under an overcharged one, boost lanes overcharge it, mines
         /// blow it up, a chaser takes it, the finish line ends the run.</summary>
         internal static void LevelObjects()
         {
@@ -189,7 +189,7 @@ namespace Game.Tests
         [Fact]
         public void Scripting_triggers_run_their_events() => Isolated.Run(typeof(GameplayTests), nameof(Scripting));
 
-        /// <summary>J15: a touched trigger runs its events and their chain (after its delay) once; a counter trigger
+        /// <summary>A touched trigger runs its events and their chain (after its delay) once; a counter trigger
         /// fires when the tracked count reaches its target.</summary>
         internal static void Scripting()
         {
@@ -240,7 +240,7 @@ namespace Game.Tests
         [Fact]
         public void Pickups_are_collected_counted_and_rewarded() => Isolated.Run(typeof(GameplayTests), nameof(Pickups));
 
-        /// <summary>J16: the character pulls pickups in and collects them once; each is counted and pays a coin;
+        /// <summary>The character pulls pickups in and collects them once; each is counted and pays a coin;
         /// a shield pickup credits a shield on the server.</summary>
         internal static void Pickups()
         {
@@ -291,7 +291,7 @@ namespace Game.Tests
         [Fact]
         public void Power_ups_bought_before_an_endless_run_apply_in_it() => Isolated.Run(typeof(GameplayTests), nameof(StorePowerUps));
 
-        /// <summary>J16, J14: the endless loading screen's store shows the power-ups the race start told; an owned super kick
+        /// <summary>The endless loading screen's store shows the power-ups the race start told; an owned super kick
         /// is equipped, a score multiplier bought (and equipped), a shield bought. The run opens in the super kick: a cutscene,
         /// its 150 m queue two chunks and a landing chunk, the ball launched after 1.52 s; its landing zone ends the kick and the ball lands; the score
         /// counts double for the multiplier's 10 s of play.</summary>
@@ -344,7 +344,7 @@ namespace Game.Tests
         [Fact]
         public void Shield_magnet_and_coin_multiplier_work_in_an_endless_run() => Isolated.Run(typeof(GameplayTests), nameof(PowerUpRules));
 
-        /// <summary>J16: the HUD's shield button spends a shield (debited on the server), which keeps a laser from stunning
+        /// <summary>The HUD's shield button spends a shield (debited on the server), which keeps a laser from stunning
         /// for its 5 s; a super magnet pickup makes pickups out of the usual reach come in; a coin multiplier pickup makes a pickup
         /// pay two coins, and its score number shows them.</summary>
         internal static void PowerUpRules()
@@ -411,7 +411,7 @@ namespace Game.Tests
         [Fact]
         public void Camera_theme_and_sound_follow_the_race() => Isolated.Run(typeof(GameplayTests), nameof(Presentation));
 
-        /// <summary>J18: the level's theme is applied when it loads, the race music starts with the race, the camera
+        /// <summary>The level's theme is applied when it loads, the race music starts with the race, the camera
         /// follows the kicked ball and then the character, a kick is voiced from the voice library.</summary>
         internal static void Presentation()
         {
@@ -440,7 +440,7 @@ namespace Game.Tests
         [Fact]
         public void Themes_fall_back_and_sound_effects_play_by_id() => Isolated.Run(typeof(GameplayTests), nameof(ThemeAndSoundRules));
 
-        /// <summary>J18: a theme's own values win and the clear ones come from its fallback; an effect plays by its
+        /// <summary>A theme's own values win and the clear ones come from its fallback; an effect plays by its
         /// id unless black-listed or unknown; a voice line without clips stays silent.</summary>
         internal static void ThemeAndSoundRules()
         {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J26-J27: ghosts recorded, uploaded to the stand-in, matched, downloaded and replayed.</summary>
+    /// <summary>Ghosts recorded, uploaded to the stand-in, matched, downloaded and replayed.</summary>
     public class GhostTests
     {
         [Fact]

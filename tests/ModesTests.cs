@@ -10,7 +10,7 @@ using static Backend.Services;
 
 namespace Game.Tests
 {
-    /// <summary>J19-J25: endless, special events and the league.</summary>
+    /// <summary>Endless, special events and the league.</summary>
     public class ModesTests
     {
         [Fact]
@@ -101,7 +101,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J19: the play menu starts endless; the level builder streams chunks from the start exit; a coin is picked up;
+        /// The play menu starts endless; the level builder streams chunks from the start exit; a coin is picked up;
         /// the chaser catches the idle player; the first continue is an ad (no server call); the player quits from the
         /// pause menu and the result reaches EndlessService; the run pays the coins collected, no position coins.
         /// </summary>
@@ -277,7 +277,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J20: the top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
+        /// The top bar opens the endless missions; a mission is skipped for its coins; the "continue twice in
         /// endless" mission counts the first run's continue at the race end; the player goes back to the menu
         /// through the result screen and plays again: the second run's continue completes the mission; skipping
         /// the last one completes the tier, which grants its loot crate and brings the next tier.
@@ -319,7 +319,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J20: the first tier's other two missions skipped, three power-ups picked up in a run complete its power-up
+        /// The first tier's other two missions skipped, three power-ups picked up in a run complete its power-up
         /// mission and with it the tier; the next tier's score mission counts the run's score on.
         /// </summary>
         internal static void EndlessMissionTrackers()
@@ -347,7 +347,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J22: a countdown event's race time is the time left: after a race that ended with 59 s left, a slower
+        /// A countdown event's race time is the time left: after a race that ended with 59 s left, a slower
         /// finish leaves that best on the server and on the events screen.
         /// </summary>
         internal static void EventCountdownBest()
@@ -372,7 +372,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J20, J16: each endless mission row shows its mission of the tier; each row of the loading screen's store
+        /// Each endless mission row shows its mission of the tier; each row of the loading screen's store
         /// its power-up's amount (2 shields, 1 super kick, no multiplier) and price.
         /// </summary>
         internal static void EndlessRows()
@@ -408,7 +408,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J21: the play menu's events tile counts the live events; the play menu opens the events screen, which lists
+        /// The play menu's events tile counts the live events; the play menu opens the events screen, which lists
         /// the live event (coin fee, level requirement met, two reward stages) and an upcoming one (gem fee, level 5
         /// required) that stays locked; playing the live event pays its fee and starts its race.
         /// </summary>
@@ -461,7 +461,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J22: the live event's countdown modifier turns the race clock into a 60 s countdown; the idle player runs
+        /// The live event's countdown modifier turns the race clock into a 60 s countdown; the idle player runs
         /// out of time and the race fails with "TIME"; the race still counts: the server reaches the first stage,
         /// pays its coins and tells the client, which reports the stage. The event's time runs out during the race:
         /// the result screen's back shows the events result screen once, then the events screen shows the ended
@@ -575,7 +575,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J23: a qualified player opens the league: the screen shows the board of the division instance (the
+        /// A qualified player opens the league: the screen shows the board of the division instance (the
         /// player among the bots), the player's rank, the season with its level and the season timer.
         /// </summary>
         internal static void LeagueHub()
@@ -601,7 +601,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J24: a new player's league shows the qualification; its free entry starts the qualification race on
+        /// A new player's league shows the qualification; its free entry starts the qualification race on
         /// the season's level; finishing it qualifies: the server opens a division instance and the client's
         /// progression follows from the race end; the league results show the first qualification and enter the
         /// run's uploaded ghost for free; back, the league shows the board.
@@ -636,7 +636,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J24 league race: the top row of the board is raced; the race takes a league ticket; beating the
+        /// League race: the top row of the board is raced; the race takes a league ticket; beating the
         /// opponent adds the win trophies, records the race in the history and marks the opponent defeated; the
         /// league results show the win and the new trophy count, and the run beat the entered ghost: replacing
         /// it costs the replace price in gems and enters the run's ghost.
@@ -701,7 +701,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J25: the top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
+        /// The top of the board buys a tier advancement from the trophy rewards popup (gems, pushed back as
         /// MSG_LEAGUE); the season rewards table opens on the player's division, its top tier labelled an advance to
         /// division 1; the division bonuses table opens; the season ends during a board race: the race wins no
         /// trophies, the league results say the season ended, and back, the league waits for the next season with the
@@ -778,7 +778,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J24, J25: the top of the board waits out the cool-down after the season; the next season starts: the
+        /// The top of the board waits out the cool-down after the season; the next season starts: the
         /// league offers the qualification for division 1, reached by an advance; its race is the season's first
         /// qualification, not compared with last season's ghost, and the run's ghost is entered.
         /// </summary>

@@ -9,7 +9,7 @@ using static GameEvents;
 
 namespace Game.Tests
 {
-    /// <summary>J12, J13, J17: loading a level with its race session, the race's flow, scoring and counting.</summary>
+    /// <summary>Loading a level with its race session, the race's flow, scoring and counting.</summary>
     public class RaceTests
     {
         [Fact]

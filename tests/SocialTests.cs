@@ -7,7 +7,7 @@ using static Backend.Services;
 
 namespace Game.Tests
 {
-    /// <summary>J34-J40: daily bonus, achievements, inbox, profile, leaderboards, friends and sharing.</summary>
+    /// <summary>Daily bonus, achievements, inbox, profile, leaderboards, friends and sharing.</summary>
     public class SocialTests
     {
         /// <summary>A returning player's tutorials done as well (the server's flags).</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J01-J07: from the bootstrap scene to the locker room, and the menu shell around it.</summary>
+    /// <summary>From the bootstrap scene to the locker room, and the menu shell around it.</summary>
     public class StartTests
     {
         [Fact]

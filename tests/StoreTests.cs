@@ -10,10 +10,10 @@ using static Backend.Services;
 
 namespace Game.Tests
 {
-    /// <summary>J28-J33: customization, crew, shuttles and boosters, loot crates, the shop and real-money purchases.</summary>
+    /// <summary>Customization, crew, shuttles and boosters, loot crates, the shop and real-money purchases.</summary>
     public class StoreTests
     {
-        // ------------------------------------------------------------------ J28 customization
+        // ------------------------------------------------------------------ customization
 
         private static void OpenCustomizationItem(string category, string item)
         {
@@ -77,7 +77,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        // ------------------------------------------------------------------ J29 crew
+        // ------------------------------------------------------------------ crew
 
         private static CrewScreen OpenCrew()
         {
@@ -165,7 +165,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        // ------------------------------------------------------------------ J30 shuttles and boosters
+        // ------------------------------------------------------------------ shuttles and boosters
 
         /// <summary>One shuttle: the trainer takes it, so sending the loot member opens the shuttle panel, where a second is bought; it returns with its member.</summary>
         [Fact]
@@ -232,7 +232,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        // ------------------------------------------------------------------ J31 loot crates
+        // ------------------------------------------------------------------ loot crates
 
         /// <summary>
         /// The crate screen shows the owned crate; the charge gesture (the crate button dragged down, held through the
@@ -297,7 +297,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        // ------------------------------------------------------------------ J32 shop
+        // ------------------------------------------------------------------ shop
 
         private static ShopPanel Shop => UIManager.instance.shopPanel;
 
@@ -423,7 +423,7 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
-        // ------------------------------------------------------------------ J33 real-money purchases
+        // ------------------------------------------------------------------ real-money purchases
 
         private static string PopupMessage()
         {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J41-J50: settings, localization, codes, story, tutorials, ads, push, analytics, asset bundles, debug.</summary>
+    /// <summary>Settings, localization, codes, story, tutorials, ads, push, analytics, asset bundles, debug.</summary>
     public class SystemTests
     {
         private static PlayerState Server => StandInServer.Instance.Player;
