@@ -194,7 +194,8 @@ public class CharacterMotor : CharacterStateMachine
 		if (AcquiringGround())
 		{
 			velocity = Vector3.ProjectOnPlane(velocity, controller.up);
-			currentState = PlayerState.Idle; return;
+			currentState = PlayerState.Idle;
+			return;
 		}
 
 		if (enableGravity)
