@@ -426,7 +426,6 @@ namespace UnityEngine.UI
 					originModel.TimerTickEvent -= OnUpdateTime;
 				if (m_timerModel != null)
 				{
-
 					// Removing first keeps the handler from being added twice when the same model
 					// is assigned again.
 					m_timerModel.TimerTickEvent -= OnUpdateTime;
