@@ -4,6 +4,7 @@ using Lorviro.Procedural;
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using UnityEngine.Events;
 using static Backend.Services;
 
@@ -17,7 +18,6 @@ public class LevelBuilder : MonoBehaviour
     ChunkLibrary library;
 
     string currentExit;
-    string queuedExit;
     string loadingExit;
     float levelHeight;
     /// <summary>
@@ -99,7 +99,7 @@ public class LevelBuilder : MonoBehaviour
         // Example: a 275 m kick gives floor(5.5) - 1 = 4 chunks, then one landing chunk.
         int chunks = Mathf.FloorToInt(distance / chunkHeight) - 1;
         // The chain continues from the last exit, so each queued chunk fits the one before it.
-        string exit = (chunkQueue != null && chunkQueue.Count > 0) ? queuedExit : (buffering ? loadingExit : currentExit);
+        string exit = (chunkQueue != null && chunkQueue.Count > 0) ? chunkQueue.Last().exit : (buffering ? loadingExit : currentExit);
         Debug.Log($"SuperKickEvent, distance: {distance}, chunks: {chunks}");
         if (chunkQueue == null)
         {
@@ -116,7 +116,6 @@ public class LevelBuilder : MonoBehaviour
         }
         ChunkLibrary.Chunk landing = library.GetLandingChunk(exit);
         chunkQueue.Enqueue(landing);
-        queuedExit = landing.exit;
         Debug.Log("Adding chunk: " + landing.filename + " to queue");
     }
 

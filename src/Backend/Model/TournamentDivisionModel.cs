@@ -86,10 +86,7 @@ public class TournamentDivisionModel
 
 				// Tier arrays follow the size of each payload. maxMemberCount is the end rank
 				// of the last tier, assuming tiers are ordered by rank.
-				if(tiers == null || tiers.Length != size)
-				{
-					System.Array.Resize(ref tiers, size);
-				}
+				System.Array.Resize(ref tiers, size);
 
 				for (int i = 0; i < size; i++) {
 					if(tiers[i] == null)
