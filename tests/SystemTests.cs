@@ -30,7 +30,7 @@ namespace Game.Tests
         private static bool Recorded(string name) => AnalyticsEvent.RecordedEvents.Any(e => e.Name == name);
 
         [Fact]
-        public void J41_settings_are_saved_applied_and_links_opened() => Isolated.Run(typeof(SystemTests), nameof(Settings));
+        public void Settings_are_saved_applied_and_links_opened() => Isolated.Run(typeof(SystemTests), nameof(Settings));
 
         internal static void Settings()
         {
@@ -86,7 +86,7 @@ namespace Game.Tests
         internal static void FirstStart() => Start.ToLockerRoom();
 
         [Fact]
-        public void J41_google_play_button_links_the_account() => Isolated.Run(typeof(SystemTests), nameof(FirstStart), nameof(GooglePlayLink));
+        public void Google_play_button_links_the_account() => Isolated.Run(typeof(SystemTests), nameof(FirstStart), nameof(GooglePlayLink));
 
         /// <summary>The settings tab's Google Play button links the account; the Facebook button beside it keeps its own label.</summary>
         internal static void GooglePlayLink()
@@ -107,7 +107,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(nameof(FacebookUnlinkRefused))]
         [InlineData(nameof(FacebookUnlinkAllowed))]
-        public void J41_facebook_unlinks_only_while_another_login_stays(string scenario) => Isolated.Run(typeof(SystemTests), nameof(FirstStart), scenario);
+        public void Facebook_unlinks_only_while_another_login_stays(string scenario) => Isolated.Run(typeof(SystemTests), nameof(FirstStart), scenario);
 
         internal static void FacebookUnlinkRefused()
         {
@@ -139,7 +139,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J42_language_switch_downloads_and_relocalizes() => Isolated.Run(typeof(SystemTests), nameof(Language));
+        public void Language_switch_downloads_and_relocalizes() => Isolated.Run(typeof(SystemTests), nameof(Language));
 
         internal static void Language()
         {
@@ -160,7 +160,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J42_cached_translations_and_timers_follow_the_language() => Isolated.Run(typeof(SystemTests), nameof(LanguageCache));
+        public void Cached_translations_and_timers_follow_the_language() => Isolated.Run(typeof(SystemTests), nameof(LanguageCache));
 
         private static int Downloads() => Start.Log.Count(l => l.Contains("Localization: Successfully updated localization"));
 
@@ -192,7 +192,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J43_a_valid_code_shows_its_rewards() => Isolated.Run(typeof(SystemTests), nameof(RedeemCode));
+        public void A_valid_code_shows_its_rewards() => Isolated.Run(typeof(SystemTests), nameof(RedeemCode));
 
         /// <summary>Types the code into the redeem popup as the player does, then ends the input.</summary>
         private static void TypeCode(string code)
@@ -227,7 +227,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J43_short_unknown_and_used_codes_show_their_errors() => Isolated.Run(typeof(SystemTests), nameof(RedeemCodeErrors));
+        public void Short_unknown_and_used_codes_show_their_errors() => Isolated.Run(typeof(SystemTests), nameof(RedeemCodeErrors));
 
         internal static void RedeemCodeErrors()
         {
@@ -258,7 +258,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J44_first_launch_plays_the_intro_then_the_locker_room() => Isolated.Run(typeof(SystemTests), nameof(Intro));
+        public void First_launch_plays_the_intro_then_the_locker_room() => Isolated.Run(typeof(SystemTests), nameof(Intro));
 
         private static bool IntroShowing() => UIEvents.currScreen == UIEvents.UIScreen.Intro && SceneManager.GetSceneByName(LevelManager.INTRO_SCENE).isLoaded;
 
@@ -290,7 +290,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J44_intro_skipped_then_replayed_and_tutorial_restarted_from_the_codex() => Isolated.Run(typeof(SystemTests), nameof(IntroSkipAndCodex));
+        public void Intro_skipped_then_replayed_and_tutorial_restarted_from_the_codex() => Isolated.Run(typeof(SystemTests), nameof(IntroSkipAndCodex));
 
         internal static void IntroSkipAndCodex()
         {
@@ -322,7 +322,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J45_menu_tutorial_flashes_the_next_button_and_trainer_dialogue_blocks_the_others() => Isolated.Run(typeof(SystemTests), nameof(MenuTutorial));
+        public void Menu_tutorial_flashes_the_next_button_and_trainer_dialogue_blocks_the_others() => Isolated.Run(typeof(SystemTests), nameof(MenuTutorial));
 
         internal static void MenuTutorial()
         {
@@ -362,7 +362,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J45_codex_tutorial_popup_closes_at_once_a_race_one_after_its_delay() => Isolated.Run(typeof(SystemTests), nameof(TutorialPopupDelay));
+        public void Codex_tutorial_popup_closes_at_once_a_race_one_after_its_delay() => Isolated.Run(typeof(SystemTests), nameof(TutorialPopupDelay));
 
         internal static void TutorialPopupDelay()
         {
@@ -393,7 +393,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J46_watched_ads_grant_a_ticket_and_the_energizer() => Isolated.Run(typeof(SystemTests), nameof(Ads));
+        public void Watched_ads_grant_a_ticket_and_the_energizer() => Isolated.Run(typeof(SystemTests), nameof(Ads));
 
         internal static void Ads()
         {
@@ -416,7 +416,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(nameof(EndlessAds))]
         [InlineData(nameof(BossResumeByAd))]
-        public void J46_race_ads_continue_endless_double_the_rewards_and_resume_a_boss_duel(string scenario) => Isolated.Run(typeof(SystemTests), scenario);
+        public void Race_ads_continue_endless_double_the_rewards_and_resume_a_boss_duel(string scenario) => Isolated.Run(typeof(SystemTests), scenario);
 
         /// <summary>
         /// An endless run: a coin picked up; caught, the first continue is a video (free, the same race goes on); at
@@ -479,7 +479,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J47_device_registered_for_push_and_rate_prompt_once() => Isolated.Run(typeof(SystemTests), nameof(Push));
+        public void Device_registered_for_push_and_rate_prompt_once() => Isolated.Run(typeof(SystemTests), nameof(Push));
 
         /// <summary>A returning player of the level (the server counts levels from 0, the game from 1).</summary>
         private static void PlayerOfLevel(int level) => Start.ReturningPlayer(server =>
@@ -516,7 +516,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J47_no_rate_prompt_before_level_3() => Isolated.Run(typeof(SystemTests), nameof(NoRatePrompt));
+        public void No_rate_prompt_before_level_3() => Isolated.Run(typeof(SystemTests), nameof(NoRatePrompt));
 
         internal static void NoRatePrompt()
         {
@@ -528,7 +528,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J48_game_events_reach_analytics_and_purchases_reach_adjust() => Isolated.Run(typeof(SystemTests), nameof(Analytics));
+        public void Game_events_reach_analytics_and_purchases_reach_adjust() => Isolated.Run(typeof(SystemTests), nameof(Analytics));
 
         internal static void Analytics()
         {
@@ -553,7 +553,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J49_manifest_and_equipped_customization_come_from_asset_bundles() => Isolated.Run(typeof(SystemTests), nameof(AssetBundles));
+        public void Manifest_and_equipped_customization_come_from_asset_bundles() => Isolated.Run(typeof(SystemTests), nameof(AssetBundles));
 
         internal static void AssetBundles()
         {
@@ -573,7 +573,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J50_debug_build_panel_rows_shortcuts_log_and_test_panels() => Isolated.Run(typeof(SystemTests), nameof(DebugTools));
+        public void Debug_build_panel_rows_shortcuts_log_and_test_panels() => Isolated.Run(typeof(SystemTests), nameof(DebugTools));
 
         private static string DebugOverlayText()
         {
