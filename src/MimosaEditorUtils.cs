@@ -8,13 +8,13 @@ public class MimosaEditorUtils : MonoBehaviour
 
 	public static bool HaveBounds(Transform segment)
 	{
-		Renderer component = segment.GetComponent<Renderer>();
-		if (component != null)
+		Renderer segmentRenderer = segment.GetComponent<Renderer>();
+		if (segmentRenderer != null)
 		{
 			return true;
 		}
-		BoxCollider component2 = segment.GetComponent<BoxCollider>();
-		if (component2 != null)
+		BoxCollider boxCollider = segment.GetComponent<BoxCollider>();
+		if (boxCollider != null)
 		{
 			return true;
 		}
@@ -24,22 +24,22 @@ public class MimosaEditorUtils : MonoBehaviour
 	public static Bounds GetBounds(Transform[] selections)
 	{
 		Bounds result = default(Bounds);
-		int num = selections.Length;
-		Bounds result2;
-		for (int i = 0; i < num; i++)
+		int count = selections.Length;
+		Bounds selectionBounds;
+		for (int i = 0; i < count; i++)
 		{
-			result2 = GetBounds(selections[i]);
+			selectionBounds = GetBounds(selections[i]);
 			// Default bounds sit at the origin, so the first bounds with non-zero x or y size
 			// replace it instead of being merged, which would stretch the result to include the
 			// origin.
-			if (!isBoundsValid(result) && isBoundsValid(result2))
+			if (!isBoundsValid(result) && isBoundsValid(selectionBounds))
 			{
-				result = result2;
+				result = selectionBounds;
 			}
 			// Zero-size bounds are skipped, as an empty child's default bounds sit at the origin.
-			else if (result2.size != Vector3.zero)
+			else if (selectionBounds.size != Vector3.zero)
 			{
-				result.Encapsulate(result2);
+				result.Encapsulate(selectionBounds);
 			}
 		}
 		return result;
@@ -68,24 +68,24 @@ public class MimosaEditorUtils : MonoBehaviour
 	/// </summary>
 	public static Bounds GetBounds(Transform selection)
 	{
-		Renderer component = selection.GetComponent<Renderer>();
+		Renderer selectionRenderer = selection.GetComponent<Renderer>();
 		Bounds result = default(Bounds);
-		bool flag = false;
-		if (component != null)
+		bool found = false;
+		if (selectionRenderer != null)
 		{
-			result = component.bounds;
-			flag = true;
+			result = selectionRenderer.bounds;
+			found = true;
 		}
 		else
 		{
-			BoxCollider component2 = selection.GetComponent<BoxCollider>();
-			if (component2 != null)
+			BoxCollider boxCollider = selection.GetComponent<BoxCollider>();
+			if (boxCollider != null)
 			{
-				result = component2.bounds;
-				flag = true;
+				result = boxCollider.bounds;
+				found = true;
 			}
 		}
-		if (!flag && selection.childCount > 0)
+		if (!found && selection.childCount > 0)
 		{
 			return GetBounds(GetChildren(selection));
 		}
@@ -95,35 +95,35 @@ public class MimosaEditorUtils : MonoBehaviour
 	public static Rect GetRect(Vector3[] positions)
 	{
 		Rect result = default(Rect);
-		Vector2 zero = Vector2.zero;
-		Vector2 zero2 = Vector2.zero;
-		int num = positions.Length;
-		for (int i = 0; i < num; i++)
+		Vector2 min = Vector2.zero;
+		Vector2 max = Vector2.zero;
+		int count = positions.Length;
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 vector = positions[i];
+			Vector3 position = positions[i];
 			// The i == 0 test seeds min and max from the first element, so the Vector2.zero start
 			// never takes part; an empty array gives a zero Rect.
-			if (vector.x < zero.x || i == 0)
+			if (position.x < min.x || i == 0)
 			{
-				zero.x = vector.x;
+				min.x = position.x;
 			}
-			if (vector.y < zero.y || i == 0)
+			if (position.y < min.y || i == 0)
 			{
-				zero.y = vector.y;
+				min.y = position.y;
 			}
-			if (vector.x > zero2.x || i == 0)
+			if (position.x > max.x || i == 0)
 			{
-				zero2.x = vector.x;
+				max.x = position.x;
 			}
-			if (vector.y > zero2.y || i == 0)
+			if (position.y > max.y || i == 0)
 			{
-				zero2.y = vector.y;
+				max.y = position.y;
 			}
 		}
-		result.x = zero.x;
-		result.y = zero.y;
-		result.width = zero2.x - zero.x;
-		result.height = zero2.y - zero.y;
+		result.x = min.x;
+		result.y = min.y;
+		result.width = max.x - min.x;
+		result.height = max.y - min.y;
 		return result;
 	}
 
@@ -141,38 +141,38 @@ public class MimosaEditorUtils : MonoBehaviour
 	public static Rect GetRect(RectTransform[] objects)
 	{
 		Rect result = default(Rect);
-		Vector2 zero = Vector2.zero;
-		Vector2 zero2 = Vector2.zero;
-		int num = objects.Length;
-		Vector2 vector3;
-		for (int i = 0; i < num; i++)
+		Vector2 min = Vector2.zero;
+		Vector2 max = Vector2.zero;
+		int count = objects.Length;
+		Vector2 localPosition;
+		for (int i = 0; i < count; i++)
 		{
 			// The rect is in local space, so its offset is added to localPosition; rotation and
 			// scale are ignored.
 			Rect rect = objects[i].rect;
-			vector3 = objects[i].transform.localPosition;
+			localPosition = objects[i].transform.localPosition;
 			Debug.Log(rect);
-			if (vector3.x + rect.min.x < zero.x || i == 0)
+			if (localPosition.x + rect.min.x < min.x || i == 0)
 			{
-				zero.x = vector3.x + rect.min.x;
+				min.x = localPosition.x + rect.min.x;
 			}
-			if (vector3.y + rect.min.y < zero.y || i == 0)
+			if (localPosition.y + rect.min.y < min.y || i == 0)
 			{
-				zero.y = vector3.y + rect.min.y;
+				min.y = localPosition.y + rect.min.y;
 			}
-			if (vector3.x + rect.max.x > zero2.x || i == 0)
+			if (localPosition.x + rect.max.x > max.x || i == 0)
 			{
-				zero2.x = vector3.x + rect.max.x;
+				max.x = localPosition.x + rect.max.x;
 			}
-			if (vector3.y + rect.max.y > zero2.y || i == 0)
+			if (localPosition.y + rect.max.y > max.y || i == 0)
 			{
-				zero2.y = vector3.y + rect.max.y;
+				max.y = localPosition.y + rect.max.y;
 			}
 		}
-		result.x = zero.x;
-		result.y = zero.y;
-		result.width = zero2.x - zero.x;
-		result.height = zero2.y - zero.y;
+		result.x = min.x;
+		result.y = min.y;
+		result.width = max.x - min.x;
+		result.height = max.y - min.y;
 		Debug.Log("Bounds: " + result);
 		return result;
 	}
@@ -180,58 +180,58 @@ public class MimosaEditorUtils : MonoBehaviour
 	public static Rect GetRect(Transform[] segments)
 	{
 		Rect result = default(Rect);
-		Vector2 zero = Vector2.zero;
-		Vector2 zero2 = Vector2.zero;
-		int num = segments.Length;
-		for (int i = 0; i < num; i++)
+		Vector2 min = Vector2.zero;
+		Vector2 max = Vector2.zero;
+		int count = segments.Length;
+		for (int i = 0; i < count; i++)
 		{
 			Transform transform = segments[i];
 			// SegmentPieceBase supplies its own bounds in place of the Renderer or collider
 			// search.
-			SegmentPieceBase component = transform.GetComponent<SegmentPieceBase>();
+			SegmentPieceBase segmentPiece = transform.GetComponent<SegmentPieceBase>();
 			Bounds bounds;
-			if (component == null)
+			if (segmentPiece == null)
 			{
 				bounds = GetBounds(transform);
 			}
 			else
 			{
-				bounds = component.GetBounds();
+				bounds = segmentPiece.GetBounds();
 			}
-			if (bounds.min.x < zero.x || i == 0)
+			if (bounds.min.x < min.x || i == 0)
 			{
-				zero.x = bounds.min.x;
+				min.x = bounds.min.x;
 			}
-			if (bounds.min.y < zero.y || i == 0)
+			if (bounds.min.y < min.y || i == 0)
 			{
-				zero.y = bounds.min.y;
+				min.y = bounds.min.y;
 			}
-			if (bounds.max.x > zero2.x || i == 0)
+			if (bounds.max.x > max.x || i == 0)
 			{
-				zero2.x = bounds.max.x;
+				max.x = bounds.max.x;
 			}
-			if (bounds.max.y > zero2.y || i == 0)
+			if (bounds.max.y > max.y || i == 0)
 			{
-				zero2.y = bounds.max.y;
+				max.y = bounds.max.y;
 			}
 		}
-		result.x = zero.x;
-		result.y = zero.y;
-		result.width = zero2.x - zero.x;
-		result.height = zero2.y - zero.y;
+		result.x = min.x;
+		result.y = min.y;
+		result.width = max.x - min.x;
+		result.height = max.y - min.y;
 		return result;
 	}
 
 	public static Transform[] GetChildren(Transform parent)
 	{
-		Transform[] array = new Transform[parent.childCount];
-		int num = 0;
+		Transform[] children = new Transform[parent.childCount];
+		int index = 0;
 		foreach (Transform item in parent)
 		{
-			array[num] = item;
-			num++;
+			children[index] = item;
+			index++;
 		}
-		return array;
+		return children;
 	}
 
 	/// <summary>
@@ -240,8 +240,8 @@ public class MimosaEditorUtils : MonoBehaviour
 	/// </summary>
 	public static Transform GetParent(Transform[] selections)
 	{
-		int num = selections.Length;
-		for (int i = 0; i < num; i++)
+		int count = selections.Length;
+		for (int i = 0; i < count; i++)
 		{
 			if (!(selections[i].parent == null))
 			{
@@ -274,13 +274,13 @@ public class MimosaEditorUtils : MonoBehaviour
 		// Adding 0.5 before Floor rounds halves upward: 2.5 with increment 1 gives 3, and -2.5
 		// gives -2. An increment of 0 with a target of 0 gives NaN, so the input is returned
 		// instead.
-		float num = Mathf.Floor(targetValue / increment + 0.5f) * increment;
-		if (float.IsNaN(num))
+		float rounded = Mathf.Floor(targetValue / increment + 0.5f) * increment;
+		if (float.IsNaN(rounded))
 		{
-			num = targetValue;
+			rounded = targetValue;
 			Debug.LogWarning("Rounded value is NaN");
 		}
-		return num;
+		return rounded;
 	}
 
 	public static Vector3 MultiplyVectors(Vector3 vector1, Vector3 vector2)
