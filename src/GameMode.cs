@@ -317,7 +317,7 @@ public class GameMode
             data.Add(KEY_GAMEMODE, (int)EnumGameMode.offline);
 
         // Add throws if LEVEL_VERSION is already present.
-        data.Add("LEVEL_VERSION", (int)0);
+        data.Add("LEVEL_VERSION", 0);
 
         return data;
     }
@@ -327,7 +327,7 @@ public class GameMode
         if (!data.ContainsKey(KEY_GAMEMODE))
             data.Add(KEY_GAMEMODE, (int)EnumGameMode.offline);
 
-        data.Add("LEVEL_VERSION", (int)0);
+        data.Add("LEVEL_VERSION", 0);
 
         return data;
     }

@@ -425,12 +425,12 @@ public class MIMCharacterBase : StateMachine
     protected virtual void ProbeAhead(Vector3 position, Vector3 velocity, float distance)
     {
         RaycastHit[] hitInfo;
-        int num = controller.ProbeAhead(position, velocity, distance, out hitInfo);
+        int hitCount = controller.ProbeAhead(position, velocity, distance, out hitInfo);
 
-        // Only the first num entries are read; the array may be longer than the number of hits.
+        // Only the first hitCount entries are read; the array may be longer than the number of hits.
         if (hitInfo != null && hitInfo.Length > 0)
         {           
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < hitCount; i++)
             {
                 RaycastHit hit = hitInfo[i];
                 if (hit.collider != null)

@@ -106,7 +106,7 @@ namespace Player
                 new GameObject("LoadingPipe", typeof(LoadingPipe));
                 // The results room holds a pedestal for the player and each of up to four ghosts.
                 var room = new GameObject("ResultScreenRoom", typeof(ResultScreenRoom)).GetComponent<ResultScreenRoom>();
-                room.pedestals = new Transform[5];
+                room.pedestals = new Transform[Defines.maxNumberOfGhosts + 1];
                 for (int i = 0; i < room.pedestals.Length; i++)
                 {
                     room.pedestals[i] = new GameObject("Pedestal" + (i + 1)).transform;
@@ -159,7 +159,7 @@ namespace Player
                 ui.endlessMissionsPanel = UiChild<EndlessMissionsPanel>("endlessMissionsPanel", ui.transform);
                 ui.endlessMissionsPanel.missionsHolder = UiChild<EndlessMissionsHolder>("missionsHolder", ui.endlessMissionsPanel.transform);
                 ui.endlessMissionsPanel.missionsHolder.rows = new EndlessMissionRow[3];
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < ui.endlessMissionsPanel.missionsHolder.rows.Length; i++)
                 {
                     ui.endlessMissionsPanel.missionsHolder.rows[i] = UiChild<EndlessMissionRow>("row" + (i + 1), ui.endlessMissionsPanel.missionsHolder.transform);
                 }

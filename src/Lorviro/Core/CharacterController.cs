@@ -16,10 +16,10 @@ namespace Lorviro.Core
     public class CharacterController : MonoBehaviour
     {
         /// <summary>Layers whose colliders block the character.</summary>
-        public LayerMask solidLayers = ~0;
+        public LayerMask solidLayers = AllLayers;
 
         /// <summary>Layers whose colliders the character can stand on.</summary>
-        public LayerMask walkable = ~0;
+        public LayerMask walkable = AllLayers;
 
         [SerializeField]
         private float radius = 0.5f;
