@@ -159,18 +159,18 @@ public class OpponentHighscoreHolder : ScreenBase
         {
             return;
         }
-        hidingOpponent = false;
-        SetDefaultImage(true);
         OpponentData d = data[currIdx];
-        opponentScore = d.score;
 
         // Opponents already beaten or with no score are skipped without loading a picture, and
         // the next one is taken at once.
-        if(opponentScore < currentScore || opponentScore <= 0)
+        if(d.score < currentScore || d.score <= 0)
         {
             ShowNext();
             return;
         }
+        hidingOpponent = false;
+        SetDefaultImage(true);
+        opponentScore = d.score;
 
         UpdatePicture(d.fbId);
 
