@@ -27,6 +27,7 @@ namespace frame8.Logic.Misc.Reflection
 			set
 			{
 				_TargetPath = value;
+				_DataNode = null;
 			}
 		}
 
