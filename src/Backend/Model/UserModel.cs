@@ -263,8 +263,9 @@ namespace Backend.Model
             if(!inventory.ContainsKey(shortCode)) return;
 
             // A decrease is ignored if it would bring the amount below zero. For example, 3
-            // minus 4 leaves 3.
-            if(inventory[shortCode] - amount >= 0) inventory[shortCode] = inventory[shortCode] - amount;
+            // minus 4 leaves 3. At zero the item is removed, since a listed item counts as owned.
+            if(inventory[shortCode] - amount > 0) inventory[shortCode] = inventory[shortCode] - amount;
+            else if(inventory[shortCode] == amount) inventory.Remove(shortCode);
         }
 
         /*
