@@ -79,12 +79,10 @@ public class HUDEndlessMode : ScreenBase {
   void Update() {
     UpdateShield();
     
-    if (powerUpModel != null) {
-      UpdateDoubleCoins();
-      UpdateMagnet();
-      UpdateDoubleScore();
-      UpdateSuperKickScore();
-    }
+    UpdateDoubleCoins();
+    UpdateMagnet();
+    UpdateDoubleScore();
+    UpdateSuperKickScore();
 
     UpdateScore();
     UpdateCurrency();
