@@ -161,7 +161,6 @@ public static class IOManager {
                               " bytes. Compression ratio: " + totalOriginalSize / totalCompressedSize + "%) in " +
                               (Time.realtimeSinceStartup - timer) + " seconds");
                     }
-                    tempStream.Seek(0, SeekOrigin.Begin);
                 }
                 return tempStream.ToArray();
             }
