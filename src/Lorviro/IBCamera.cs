@@ -202,11 +202,11 @@ namespace Lorviro {
 
         // Get ideal position for target
         public Vector3 GetPosition() {
-            // With no targets the previous tracked position is returned, clamped to limits if
-            // limitMovement is set.
+            // With no targets, or only destroyed ones, the previous tracked position is returned,
+            // clamped to limits if limitMovement is set.
             var camPosition = cameraPosition;
 
-            if (!trackObjects || trackingTargets == null || trackingTargets.Count == 0) {
+            if (!trackObjects || trackingTargets == null || !trackingTargets.Exists(t => t != null)) {
                 cameraBounds = new Bounds(cameraPosition, Vector3.zero);
             } else {
                 // get bounds
