@@ -170,6 +170,44 @@ namespace Game.Tests
             Assert.Equal(GameManager.GameModes.Career, GameManager.CurrentGameMode);
         }
 
+        [Theory]
+        [InlineData(nameof(SkipDuringScore))]
+        [InlineData(nameof(SkipDuringCoins))]
+        public void Skipping_the_result_tally_leaves_every_drawer_complete(string scenario) => Isolated.Run(typeof(CareerTests), scenario);
+
+        internal static void SkipDuringScore()
+        {
+            SkipTally(scores => scores.scoreDrawer.gameObject.activeSelf);
+        }
+
+        internal static void SkipDuringCoins()
+        {
+            SkipTally(scores => scores.creditsDrawer.gameObject.activeSelf);
+        }
+
+        /// <summary>
+        /// The player taps past the position page, then taps the tally away while the given drawer still waits to
+        /// hand on to the next; well after that wait, the continue button and every drawer's expand button still show.
+        /// </summary>
+        private static void SkipTally(System.Func<ScoreResultSubScreen, bool> waiting)
+        {
+            Start.ToLockerRoom();
+            CareerRace.OpenLevels();
+            CareerRace.Play();
+            CareerRace.Finish();
+            ScoreResultSubScreen scores = UIManager.instance.resultScreen.scoreResultScreen;
+            UIManager.instance.resultScreen.OnClosePositionResultScreen();
+            Start.Until(() => waiting(scores), 120);
+
+            scores.OnSkip();
+            Start.Frames(90);
+            Assert.True(scores.continueButton.activeSelf);
+            Assert.True(scores.scoreDrawer.expandButton.gameObject.activeSelf);
+            Assert.True(scores.creditsDrawer.expandButton.gameObject.activeSelf);
+            Assert.True(scores.rewardDrawer.expandButton.gameObject.activeSelf);
+            Assert.Empty(Start.Exceptions());
+        }
+
         /// <summary>
         /// A player who has won the tier's first two levels, so its boss duel (a streak of two races: the playlist
         /// ARN_0001 then ARN_0003) is open, with the streak run so far; then the boss card on the career map.

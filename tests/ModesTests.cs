@@ -26,6 +26,9 @@ namespace Game.Tests
         public void Events_tile_counts_the_live_events_and_the_events_screen_lists_live_and_upcoming_ones_and_enters_the_live_one() => Isolated.Run(typeof(ModesTests), nameof(EventsBrowse));
 
         [Fact]
+        public void Events_screen_tap_on_the_cards_keeps_the_event_shown() => Isolated.Run(typeof(ModesTests), nameof(EventsTap));
+
+        [Fact]
         public void Endless_mission_and_store_rows_each_show_their_own_item() => Isolated.Run(typeof(ModesTests), nameof(EndlessRows));
 
         [Fact]
@@ -447,6 +450,20 @@ namespace Game.Tests
             Assert.True(SceneManager.GetSceneByName("ARN_0002").isLoaded);
             Assert.Equal(coins - 100, StandInServer.Instance.Player.Balance("currency2"));
             Assert.Equal(gems, StandInServer.Instance.Player.Balance("currency1"));
+            Assert.Empty(Start.Exceptions());
+        }
+
+        /// <summary>A tap on the event cards, without a drag, leaves the carousel on the event it shows.</summary>
+        internal static void EventsTap()
+        {
+            Start.ReturningPlayer();
+            EventsScreen screen = OpenEvents();
+            Assert.Equal(EventsService.MetaData.events[0].id, EventsService.CurrentEventId);
+            // The player taps the middle of the cards: finger down and up at the same point.
+            InRace.Tap(screen.cardHolder.transform.position);
+            Start.Frames(30);
+            Assert.Equal(EventsService.MetaData.events[0].id, EventsService.CurrentEventId);
+            Assert.Equal(0f, screen.cardHolder.fullPercentage);
             Assert.Empty(Start.Exceptions());
         }
 

@@ -90,6 +90,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Race_music_fades_out_when_the_pause_menu_quits_to_the_locker_room() => Isolated.Run(typeof(RaceTests), nameof(QuitFadesMusic));
+
+        internal static void QuitFadesMusic()
+        {
+            InRace.Start();
+            Start.Frames(10);
+            AudioSource music = AudioManager.GetAudioSource(AudioManager.MusicChannel.Primary);
+            Assert.True(music.isPlaying);
+
+            // Back to the main menu from the pause menu: the race music fades out over a second instead of stopping at once.
+            UIManager.instance.hudScreen.OnShowPauseMenu();
+            UIManager.instance.pauseScreen.OnBackToMainMenu();
+            Assert.True(music.isPlaying);
+            Start.Frames(90);
+            Assert.False(music.isPlaying);
+            Assert.Empty(Start.Exceptions());
+        }
+
+        [Fact]
         public void Race_counts_pickups_and_score_and_race_end_rewards_them() => Isolated.Run(typeof(RaceTests), nameof(Scoring));
 
         internal static void Scoring()

@@ -77,6 +77,40 @@ namespace Game.Tests
             Assert.Empty(Start.Exceptions());
         }
 
+        [Fact]
+        public void Customization_ball_preview_turns_again_after_a_finger_lifts_on_another_tab() => Isolated.Run(typeof(StoreTests), nameof(BallPreviewFingerLiftedElsewhere));
+
+        internal static void BallPreviewFingerLiftedElsewhere()
+        {
+            Start.ReturningPlayer(p => p.Flags["customizeTutorialViewed_v2"] = true);
+            UIManager.instance.lockerRoomScreen.OnShowCustomize();
+            Start.Until(() => UIManager.instance.customizationScreen.showing);
+            CustomizationBarButton ball = Ui.All<CustomizationBarButton>(b => b.type == InventoryItem.ItemTypes.Ball).Single();
+            CustomizationBarButton suit = Ui.All<CustomizationBarButton>(b => b.type == InventoryItem.ItemTypes.Suit).Single();
+            ManualRotator preview = GameManager.Player.rig.projectileRotator;
+
+            // The player opens the ball tab, puts a finger on the ball, switches to suits and lifts it there.
+            ball.OnClick();
+            Start.Until(() => Ui.Field<bool>(preview, "isEnabled"));
+            Input.SimulateTouch(0, TouchPhase.Began, new Vector2(500f, 300f));
+            Start.Frames(2);
+            suit.OnClick();
+            Input.SimulateTouch(0, TouchPhase.Ended, new Vector2(500f, 300f));
+            Start.Frames(2);
+
+            // Back on the ball tab, a 100-pixel swipe to the right turns the ball by 100 degrees, without errors.
+            ball.OnClick();
+            Start.Until(() => Ui.Field<bool>(preview, "isEnabled"));
+            Start.Frames(5);
+            Input.SimulateTouch(0, TouchPhase.Began, new Vector2(200f, 300f));
+            Start.Frames(1);
+            Input.SimulateTouch(0, TouchPhase.Moved, new Vector2(300f, 300f));
+            Start.Frames(1);
+
+            Assert.Equal(260f, preview.transform.localEulerAngles.y, 1);
+            Assert.Empty(Start.Exceptions());
+        }
+
         // ------------------------------------------------------------------ crew
 
         private static CrewScreen OpenCrew()
