@@ -68,8 +68,10 @@ public class CharacterRotator : MonoBehaviour
 
             if (isTouching)
             {
+                // A finger or button let go while rotation was off or input blocked ends the
+                // drag too.
                 if ( (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) 
-                    || Input.GetMouseButtonUp(0))
+                    || Input.GetMouseButtonUp(0) || (Input.touchCount == 0 && !Input.GetMouseButton(0)))
                 {
                     isTouching = false;
                 }

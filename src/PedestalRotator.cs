@@ -114,7 +114,10 @@ public class PedestalRotator : MonoBehaviour
 					startRotation = transform.eulerAngles;
 					isTouching = true;
 				}
-				else if (isTouching && ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) || Input.GetMouseButtonUp(0)))
+				// A finger or button let go while rotation was off or input blocked ends the drag
+				// too.
+				else if (isTouching && ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) || Input.GetMouseButtonUp(0)
+					|| (Input.touchCount == 0 && !Input.GetMouseButton(0))))
 				{
 					isTouching = false;
 
