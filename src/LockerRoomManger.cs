@@ -96,7 +96,6 @@ public class LockerRoomManger : MonoBehaviour {
         // falls back to IBCamera.current.
         if (LevelDirectionalLight.exists) {
             gameplayCamera              = IBCamera.current;
-            levelLightStartColor        = Color.white;
         }
 
 
