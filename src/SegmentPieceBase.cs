@@ -33,8 +33,8 @@ public class SegmentPieceBase : MonoBehaviour
     private Bounds GetBounds(Transform selection)
     {
         Renderer rr = selection.GetComponent<Renderer>();
-        // A child with no renderer and no box collider returns an empty box at this object's position,
-        // which is already inside the encapsulated bounds.
+        // A child with no renderer and no box collider returns an empty box at this object's
+        // position, which is already inside the encapsulated bounds.
         Bounds bound = new Bounds(transform.position, Vector3.zero);
 
         if (rr != null)

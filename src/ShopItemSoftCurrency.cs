@@ -60,7 +60,8 @@ public class ShopItemSoftCurrency : MonoBehaviour
             // With a base of 100 for 10 (10 each) and a pack of 600 for 50 (12 each), (12 / 10 -
             // 1) * 100 = 20 percent.
             float pricePerItem = (float)baseOfferReward.currency2 / baseOfferCost.currency1;
-            // Uses the currency2 of the granted item's inventory entry, not of this pack, times the granted amount.
+            // Uses the currency2 of the granted item's inventory entry, not of this pack, times the
+            // granted amount.
             float priceCurrent = (float)itemData.currency2 * kvp.Value / data.currency1;
             float percentage = Mathf.Round(((priceCurrent / pricePerItem) - 1) * 100);
 

@@ -1157,8 +1157,8 @@ namespace Backend.Model
 					int playerLevel = Services.UserService.User.stats.level;
 
 					// Passes only if every set bound holds: with min 5 and max 10, levels 3 and 20
-					// both fail. A bound of
-					// -1 is skipped, so with neither bound set the requirement is never met.
+					// both fail. A bound of -1 is skipped, so with neither bound set the
+					// requirement is never met.
 					if(
 						(min >= 0 || max >= 0) &&
 						(min < 0 || playerLevel >= min) &&

@@ -89,8 +89,8 @@ namespace Backend.Service
 		{
 			if (Defines.VerboseLogging) Debug.Log("TournamentService.LoadTournamantData :: loadSeason : " + loadSeason + ":: loadDivisions : "+ loadDivisions + " :: loadProgression : "+ loadProgression);
 			
-			// Cleared before a progression request so that CurrentDivisionIdx and CurrentRanking read the
-			// user stats, not the half-updated progression model, until this load finishes.
+			// Cleared before a progression request so that CurrentDivisionIdx and CurrentRanking
+			// read the user stats, not the half-updated progression model, until this load finishes.
 			if (loadProgression) m_progressionLoaded = false;
 
 			Dictionary<string, object> ht = new Dictionary<string, object>();
@@ -161,8 +161,8 @@ namespace Backend.Service
 					}
 				}
 
-				// Only a successful progression load switches those getters over to the progression model; a
-				// failed one leaves them on the user stats.
+				// Only a successful progression load switches those getters over to the progression
+				// model; a failed one leaves them on the user stats.
 				if (loadProgression) m_progressionLoaded = success;
 
 				if (callback != null)
