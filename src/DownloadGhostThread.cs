@@ -65,7 +65,7 @@ class DownloadGhostThread : WorkerThread
                 request.Timeout = 10000;
 
 
-                BinaryFormatter fmt = new BinaryFormatter();
+                BinaryFormatter fmt = new BinaryFormatter { Binder = new IOManager.GameTypesBinder() };
                 object output;
                 using (MemoryStream rawStream = new MemoryStream())
                 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Ionic.Zlib;
 /// <summary>
@@ -192,7 +193,7 @@ public static class IOManager {
         }
         try
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new GameTypesBinder() };
             using (var file = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite))
             {
                 data = (T)bf.Deserialize(file);
@@ -228,7 +229,7 @@ public static class IOManager {
         }
         try
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new GameTypesBinder() };
             using (FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite))
             {
                 using (ZlibStream dataStream = new ZlibStream(fileStream, CompressionMode.Decompress))
@@ -339,4 +340,21 @@ public static class IOManager {
         return retVal;
     }
     #endregion
+
+    /// <summary>
+    /// Lets the binary formatter create the game's own types only (a recording, its frames and their
+    /// state enums), so a file that names any other type is refused instead of read.
+    /// </summary>
+    public sealed class GameTypesBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = typeof(IOManager).Assembly.GetType(typeName);
+            if (type == null)
+            {
+                throw new SerializationException("Type not allowed in a saved file: " + typeName + ", " + assemblyName);
+            }
+            return type;
+        }
+    }
 }
