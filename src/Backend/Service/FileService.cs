@@ -72,11 +72,11 @@ namespace Backend.Service {
 				ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(ValidateCertificate);
 
 				HttpWebRequest request = WebRequest.Create(new Uri(url)) as HttpWebRequest;
+				// create our boundary key for the request per w3 
+				// https://www.w3.org/TR/html401/interact/forms.html#h-17.13.4.2
+				var requestBoundry = new byte[40];
 				if (request != null)
 				{
-					// create our boundary key for the request per w3 
-					// https://www.w3.org/TR/html401/interact/forms.html#h-17.13.4.2
-					var requestBoundry = new byte[40];
 					for (int i = 0; i < requestBoundry.Length; i++)
 					{
 						// Range(48, 110) gives 48..109. Values above 57 move up by 7 and values
@@ -107,8 +107,15 @@ namespace Backend.Service {
 				using (var rs = request.GetRequestStream())
 				{
 					UnityEngine.Debug.Log("Got request stream, trying to write");
-					// The raw bytes are written with no multipart part headers around them.
+					// The bytes go in one file part, between the boundary lines the content type
+					// declares.
+					byte[] partStart = Encoding.ASCII.GetBytes("--" + Encoding.ASCII.GetString(requestBoundry) + "\r\n" +
+						"Content-Disposition: form-data; name=\"file\"; filename=\"" + StripFilename(fileName) + "\"\r\n" +
+						"Content-Type: application/octet-stream\r\n\r\n");
+					byte[] partEnd = Encoding.ASCII.GetBytes("\r\n--" + Encoding.ASCII.GetString(requestBoundry) + "--\r\n");
+					rs.Write(partStart, 0, partStart.Length);
 					rs.Write(data, 0, data.Length);
+					rs.Write(partEnd, 0, partEnd.Length);
 				}
 
 				// read the response
