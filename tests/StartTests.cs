@@ -55,13 +55,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void The_lost_connection_marker_is_hidden_while_connected() => Isolated.Run(typeof(StartTests), nameof(ConnectionMarker));
+        public void The_lost_connection_marker_is_hidden_while_connected_also_after_a_refresh() => Isolated.Run(typeof(StartTests), nameof(ConnectionMarker));
 
         internal static void ConnectionMarker()
         {
             Start.ToLockerRoom();
             Assert.Equal(ConnectionStatusType.Connected, Services.ConnectionStatus);
             Assert.False(UIManager.instance.connectionIndicator.connectionLostIndicator.activeSelf);
+
+            // Refreshing the services while connected, as an account switch does, ends connected again.
+            Services.RefreshServices();
+            Start.Until(() => Services.ServicesReady, 900);
+            Assert.Equal(ConnectionStatusType.Connected, Services.ConnectionStatus);
+            Assert.True(Services.IsConnected);
         }
 
         [Fact]

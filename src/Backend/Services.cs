@@ -322,6 +322,7 @@ namespace Backend
             Debug.Log("Services.ConnectToGamesparks");
             UIManager.ShowConnectionScreen();
             ResetServices();
+            ConnectionStatus = ConnectionStatusType.Connecting;
 
             if (GS.Available)
             {
@@ -331,8 +332,6 @@ namespace Backend
             {
                 GS.Reconnect();
             }
-
-            ConnectionStatus = ConnectionStatusType.Connecting;
         }
         #endregion
 
