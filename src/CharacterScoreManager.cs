@@ -56,7 +56,8 @@ public class CharacterScoreManager : MonoBehaviour
         bool isStarterShot = false;
         if (firstShotFired == false)
         {
-            double distanceStart = 0;
+            // Time since the level started, in seconds; SimulationTime is in milliseconds.
+            double distanceStart = SimulationManager.SimulationTime / 1000.0;
             if (distanceStart <= 0.0f)
             {
                 return;
