@@ -376,11 +376,14 @@ public class EventsMode : GameMode
             // The setting value is in seconds and timeLimit is in milliseconds, so 90 becomes
             // 90000.
             timeLimit = cds.value * 1000;
-            // A value of zero or less leaves timerMode unchanged, so a countdown set earlier stays
-            // active.
+            // A value of zero or less turns the countdown off, so a limit of 0 never fails the race.
             if (timeLimit > 0)
             {
                 timerMode = TimerMode.Countdown;
+            }
+            else
+            {
+                timerMode = TimerMode.Normal;
             }
             if (Defines.VerboseLogging)
                 Debug.Log("EventsMode.ParseEventSettings: Time limit: " + timeLimit);
