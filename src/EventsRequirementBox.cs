@@ -37,7 +37,12 @@ public class EventsRequirementBox : MonoBehaviour {
     lOrgSize = leftTopLine.rectTransform.sizeDelta;
     rOrgSize = rightTopLine.rectTransform.sizeDelta;
 
-    SetIsGreen();
+    // A SetRequirementsMet(false) that ran before Init keeps its red state.
+    if (reqsMet) {
+      SetIsGreen();
+    } else {
+      SetIsRed();
+    }
   }
 
   public void SetRequirementsMet(bool requirementsMet) {
