@@ -18,10 +18,6 @@ public class LevelScriptingEvent : ScriptingEvent
     /// </summary>
     public override void OnTrigger()
     {
-        // The base call comes first here, so the trigger sound, the end request and any chain
-        // events are already set off before the level action runs.
-        base.OnTrigger();
-
         switch (type)
         {
             case Type.Start:
@@ -58,6 +54,10 @@ public class LevelScriptingEvent : ScriptingEvent
             default:
                 break;
         }
+
+        // The base call comes last, so the trigger sound, the end request and any chain events
+        // follow the level action.
+        base.OnTrigger();
     }
 
     public enum Type
