@@ -340,8 +340,9 @@ namespace Lorviro.AssetBundles
                 get
                 {
                     // A finished request that yields no asset, for example from a wrong name or
-                    // type, is also treated as a failure.
-                    if (request == null || request.asset == null)
+                    // type, is also treated as a failure. The asset is read only once the request is
+                    // done, since reading it earlier finishes the load at once.
+                    if (request == null || (request.isDone && request.asset == null))
                     {
                         return "Asset could not be loaded";
                     }
@@ -470,6 +471,13 @@ namespace Lorviro.AssetBundles
                 }
 
                 Status = LoaderStatus.Idle;
+
+                // Items queued while the scene loaded found the queue paused; run them now.
+                if (!isLoading && loadQueue.Count > 0)
+                {
+                    isLoading = true;
+                    StartCoroutine(ProcessQueue());
+                }
             }
         }
 
@@ -512,9 +520,9 @@ namespace Lorviro.AssetBundles
                 },
                 OnComplete = (bool success, LoadingOperation operation) =>
                 {
-                    // When onComplete is null the bundle is never registered and the manifest is
-                    // never extracted, so HasManifest stays false.
-                    if (onComplete != null)
+                    // A success registers the bundle and extracts the manifest even without a
+                    // completion callback; a failure only reports to the callback.
+                    if (success || onComplete != null)
                     {
                         if (success)
                         {
@@ -620,9 +628,9 @@ namespace Lorviro.AssetBundles
 
         public void LoadLevelAsync(string bundleName, string levelName, LoadSceneMode mode, Action<float> onProgress, Action<bool, Scene> onComplete)
         {
-            // The check is skipped when loadLocalAssetBundles is set, but RemapVariantName and
-            // LoadAssetBundleAsync below still use the manifest.
-            if (!HasManifest && !Defines.loadLocalAssetBundles)
+            // Local bundles need the manifest too: RemapVariantName and LoadAssetBundleAsync below
+            // read it.
+            if (!HasManifest)
             {
                 Debug.LogError("Unable to load bundle: " + bundleName + ", manifest has not been loaded");
                 onComplete(false, new Scene());
@@ -856,11 +864,13 @@ namespace Lorviro.AssetBundles
             }
 
             // Stops as soon as Status is not Idle after an item, for example while a scene waits
-            // for sceneLoaded. The next AddToQueue call resumes processing.
+            // for sceneLoaded. OnSceneLoaded or the next AddToQueue call resumes processing.
             while (loadQueue.Count > 0 && Status == LoaderStatus.Idle)
             {
-                LoadingOperation operation = loadQueue.Dequeue();
+                // The operation stays queued while it runs, so IsLoading still sees it.
+                LoadingOperation operation = loadQueue.Peek();
                 yield return ProcessQueueItem(operation);
+                loadQueue.Dequeue();
             }
 
             //No more operations left in the queue
@@ -921,9 +931,7 @@ namespace Lorviro.AssetBundles
                         {
                             operation.OnComplete(true, operation);
                         }
-                        // This yield does not end the coroutine, so the request is still sent and
-                        // OnComplete runs a second time after the download.
-                        yield return null;
+                        yield break;
                     }
 
                     ((LoadingBundleOperation)operation).request.Send();
@@ -939,9 +947,7 @@ namespace Lorviro.AssetBundles
                     {
                         operation.OnComplete(true, operation);
                     }
-                    // After this yield, execution falls through to the wait loop, so the operation
-                    // is awaited and OnComplete fires a second time.
-                    yield return null;
+                    yield break;
                 }
 
                 Status = LoaderStatus.ProcessingBundle;
@@ -997,10 +1003,21 @@ namespace Lorviro.AssetBundles
             }
 
             // A scene operation leaves Status as ProcessingScene so that the queue stays paused
-            // until OnSceneLoaded sets it to Idle.
+            // until OnSceneLoaded sets it to Idle. A failed one loads no scene, so it ends here.
             if (!(operation is LoadingLevelOperation))
             {
                 Status = LoaderStatus.Idle;
+            }
+            else if (!success)
+            {
+                onSceneLoaded = null;
+                Status = LoaderStatus.Idle;
+
+                var sceneOperation = operation as LoadingLevelOperation;
+                if (sceneOperation.OnSceneComplete != null)
+                {
+                    sceneOperation.OnSceneComplete(false, new Scene());
+                }
             }
         }
 
@@ -1078,8 +1095,8 @@ namespace Lorviro.AssetBundles
 
         public bool IsLoading(string bundleName)
         {
-            // Only queued operations are checked. A bundle being processed right now has already
-            // been dequeued and is not reported as loading.
+            // Queued operations are checked, including the one being processed, which leaves the
+            // queue only when it is done.
             foreach (var item in loadQueue)
             {
                 if (item.bundleName == bundleName)
@@ -1144,8 +1161,10 @@ namespace Lorviro.AssetBundles
             get
             {
                 // Bundles are read from StreamingAssets under assetBundleOutputPath, so they ship
-                // with the build.
-                return Application.streamingAssetsPath + "/" + Defines.assetBundleOutputPath;
+                // with the build. WWW needs a URL: the path is one on Android ("jar:file://") and a
+                // plain file path elsewhere.
+                string streamingAssets = Application.streamingAssetsPath;
+                return (streamingAssets.Contains("://") ? streamingAssets : "file://" + streamingAssets) + "/" + Defines.assetBundleOutputPath;
             }
         }
 
