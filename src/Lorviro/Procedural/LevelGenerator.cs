@@ -162,8 +162,8 @@ namespace Lorviro.Procedural
             if (isBuffering)
                 return;
 
-            // The next chunk is picked by the current exit, and currentExit is never changed after
-            // Reset, so every pick uses "START".
+            // The next chunk is picked by the current exit, which each placed chunk moves on to its
+            // own exit.
             ChunkLibrary.Chunk tile = library.GetChunk(currentExit);
 
             if (tile != null)
@@ -203,6 +203,7 @@ namespace Lorviro.Procedural
                                 // Height is added after any recentre, so the new chunk's height is
                                 // counted in the shifted frame.
                                 LevelHeight += loadedChunk.data.height;
+                                currentExit = tile.exit;
 
                                 if (Defines.VerboseLogging && verboseLogging)
                                     Debug.Log("Chunk placed, new level height is: " + LevelHeight + " (Offset: " + LevelOffset + ")");
