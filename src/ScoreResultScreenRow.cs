@@ -80,10 +80,10 @@ public class ScoreResultScreenRow : UIRowBase
 
 	public void Skip()
 	{
-		if (fadeTween != null)	fadeTween.Kill(true);
-		// Completing both tweens leaves the label at the final score before the completion
-		// callback reads it.
+		// The count-up is completed first, so the label holds the final score before the fade's
+		// completion callback reads it.
 		if (valueTween != null) valueTween.Kill(true);
+		if (fadeTween != null)	fadeTween.Kill(true);
 	}
 
 	public int score
