@@ -95,29 +95,29 @@ public class ShopItemOffer : MonoBehaviour
         {
             buttonLabel.text = storeProduct.localizedPriceString;
             disabledButtonLabel.text = storeProduct.localizedPriceString;
-
-            // Set texts
-            header.key = "ID_ITEM_" + data.shortCode + "_NAME";
-            description.key = "ID_ITEM_" + data.shortCode + "_DESCRIPTION";
-            discountLabel.key = "ID_ITEM_" + data.shortCode + "_DISCOUNT";
-
-            // The discount timer is shown only if a timer named "<shortCode>_TIMER" exists and is
-            // active.
-            if (TimerService.GetTimer(data.shortCode + "_TIMER") != null && TimerService.GetTimer(data.shortCode + "_TIMER").active)
-            {
-                discountTimer.timerID = data.shortCode + "_TIMER";
-                discountTimer.gameObject.SetActive(true);
-                discountTimerIcon.SetActive(true);
-            }
-            else
-            {
-                discountTimer.gameObject.SetActive(false);
-                discountTimerIcon.SetActive(false);
-            }
         }
         else
         {
             Debug.Log("couldn't get product data");
+        }
+
+        // Set texts
+        header.key = "ID_ITEM_" + data.shortCode + "_NAME";
+        description.key = "ID_ITEM_" + data.shortCode + "_DESCRIPTION";
+        discountLabel.key = "ID_ITEM_" + data.shortCode + "_DISCOUNT";
+
+        // The discount timer is shown only if a timer named "<shortCode>_TIMER" exists and is
+        // active.
+        if (TimerService.GetTimer(data.shortCode + "_TIMER") != null && TimerService.GetTimer(data.shortCode + "_TIMER").active)
+        {
+            discountTimer.timerID = data.shortCode + "_TIMER";
+            discountTimer.gameObject.SetActive(true);
+            discountTimerIcon.SetActive(true);
+        }
+        else
+        {
+            discountTimer.gameObject.SetActive(false);
+            discountTimerIcon.SetActive(false);
         }
 
         // Cleared first because SetData can run many times on the same card, and each call would

@@ -352,8 +352,13 @@ namespace Game.Tests
             UIManager.instance.lockerRoomScreen.OnShowShop();
             Assert.True(Shop.showing);
             Assert.True(Shop.offersPanel.showing);
+            // The card of an offer priced in gems names it and shows its timer.
+            ShopItemOffer offer = Ui.All<ShopItemOffer>().Single();
+            Assert.Equal("ID_ITEM_STARTER_OFFER_NAME", offer.header.key);
+            Assert.Equal("ID_ITEM_STARTER_OFFER_DESCRIPTION", offer.description.key);
+            Assert.True(offer.discountTimer.gameObject.activeSelf);
 
-            Tap(Ui.All<ShopItemOffer>().Single().purchaseButton.button);
+            Tap(offer.purchaseButton.button);
             Start.Until(() => player.GoodCount("STARTER_OFFER") == 1);
             Start.Frames(5);
             Assert.Equal(gems - 20, player.Balance("currency1"));
