@@ -109,10 +109,11 @@ namespace Backend.Service {
 					UnityEngine.Debug.Log("Got request stream, trying to write");
 					// The bytes go in one file part, between the boundary lines the content type
 					// declares.
-					byte[] partStart = Encoding.ASCII.GetBytes("--" + Encoding.ASCII.GetString(requestBoundry) + "\r\n" +
+					string boundary = Encoding.ASCII.GetString(requestBoundry);
+					byte[] partStart = Encoding.ASCII.GetBytes("--" + boundary + "\r\n" +
 						"Content-Disposition: form-data; name=\"file\"; filename=\"" + StripFilename(fileName) + "\"\r\n" +
 						"Content-Type: application/octet-stream\r\n\r\n");
-					byte[] partEnd = Encoding.ASCII.GetBytes("\r\n--" + Encoding.ASCII.GetString(requestBoundry) + "--\r\n");
+					byte[] partEnd = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 					rs.Write(partStart, 0, partStart.Length);
 					rs.Write(data, 0, data.Length);
 					rs.Write(partEnd, 0, partEnd.Length);
